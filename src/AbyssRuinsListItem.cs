@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty list item component.
+/// </summary>
+public class AbyssRuinsListItem : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty page component.
+/// </summary>
+public class AbyssRuinsPage : RevertiblePage
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Button with no behaviour of its own beyond RevertibleButton.
+/// </summary>
+public class AdventureAssociationButton : RevertibleButton 
+{
+
+}

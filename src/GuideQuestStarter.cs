@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GuideQuestStarter : MonoBehaviour 
+{
+	/// <summary>
+	/// Assigned in the inspector.
+	/// </summary>
+	public GuideQuestPage gqp;
+
+	void Awake()
+	{
+		
+	}
+}

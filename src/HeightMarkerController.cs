@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class HeightMarkerController : MonoBehaviour {
+	
+	public GameObject _defaultMarker = null;
+	public GameObject _upMarker = null;
+	
+	// Use this for initialization
+	void Awake () {
+		if(_defaultMarker != null)
+		{
+			_defaultMarker.SetActive(true);
+		}
+
+		if(_upMarker != null)
+		{
+			_upMarker.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Only UP shows a marker. Every other flag hides both markers, including the default one that
+	/// Awake shows.
+	/// </summary>
+	public void SetHeightMarker(BattleCoreDll.PublicCore_HeightCheckFlag heightCheckFlag)
+	{
+		switch(heightCheckFlag)
+		{
+		case BattleCoreDll.PublicCore_HeightCheckFlag.UP:
+			{
+				if(_defaultMarker != null)
+				{
+					_defaultMarker.SetActive(false);
+				}
+				if(_upMarker != null)
+				{
+					_upMarker.SetActive(true);
+				}
+
+			}break;
+		default:
+			{
+				if(_defaultMarker != null)
+				{
+					_defaultMarker.SetActive(false);
+				}
+				if(_upMarker != null)
+				{
+					_upMarker.SetActive(false);
+				}
+				
+			}break;
+		}
+
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Has an empty OnDisable.
+/// </summary>
+public class ItemSlotEventListener : BaseItemSlot
+{
+	void OnDisable()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty singleton with no members of its own.
+/// </summary>
+public class SkillManager: ISingleton<SkillManager>
+{
+}

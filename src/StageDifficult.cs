@@ -1,0 +1,9 @@
+/// <summary>
+/// Starts at 1, so 0 matches no difficulty.
+/// </summary>
+public enum StageDifficult
+{
+	Normal = 1,
+	Elite,
+	Myth
+}

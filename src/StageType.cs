@@ -1,0 +1,8 @@
+/// <summary>
+/// Starts at 1, so 0 matches no stage type.
+/// </summary>
+public enum StageType
+{
+	Normal = 1,
+	Boss
+}

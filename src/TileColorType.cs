@@ -1,0 +1,18 @@
+/// <summary>
+/// NoEnableMarker is 0 and is the default state.
+/// </summary>
+public enum TileColorType
+{
+	NoEnableMarker,
+	DestMarker,
+	TargetMarker,
+	MoveRange,
+	MoveRangeTeam,
+	MoveRangeAll,
+	AddAttackRangeTeam,
+	AddAttackRangeEnemy,
+	AddAttackRangeAll,
+	AttackRangeDirection,
+	BuffRangeDirection,
+	AllSkillRangeDirection
+}
