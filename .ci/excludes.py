@@ -11,7 +11,7 @@ first = set(subprocess.run(["git", "ls-tree", "-r", "--name-only", root_commit, 
 def write(old, new):
     text = open(PROJ).read()
     def group(label, files):
-        items = "".join(f'    <Compile Remove="{f[4:]}" />\n' for f in sorted(files))
+        items = "".join(f'    <Compile Remove="{f[4:] if f.startswith("src/") else "../" + f}" />\n' for f in sorted(files))
         return f'  <ItemGroup Label="{label}" Condition="\'$(AllSources)\' != \'true\'">\n{items}  </ItemGroup>\n'
     text = re.sub(r'  <ItemGroup Label="NotYetCompiling".*?</ItemGroup>\n', lambda m: group("NotYetCompiling", old), text, flags=re.S)
     text = re.sub(r'  <ItemGroup Label="NewNotYetCompiling".*?</ItemGroup>\n', "", text, flags=re.S)
@@ -35,13 +35,13 @@ while True:
     added = False
     for path in errs:
         rel = path.split("/work/main/")[-1] if "/work/main/" in path else path
-        rel = re.sub(r"^.*?/(src/)", r"\1", rel)
+        rel = re.sub(r"^.*?/((src|stubs)/)", r"\1", rel)
         if rel in first and rel not in old:
             old.add(rel); added = True
         elif rel.startswith("src/") and rel not in first and rel not in new:
             new.add(rel); added = True
-        elif not rel.startswith("src/"):
-            print("error outside src:", rel)
+        elif rel.startswith("stubs/Plugins/") and rel not in new:
+            new.add(rel); added = True
     print(f"left out: {len(old)} first-commit, {len(new)} new", flush=True)
     if not added:
         print(out[-3000:]); sys.exit(1)

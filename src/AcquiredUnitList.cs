@@ -705,8 +705,8 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
         ISingletonDontDestroy<Main>.Instance.ShowWait();
         // The reply handler is registered before the packet is sent, so a fast reply still reaches
         // it.
-        Net.Instance.AddNetworkFunction((short)MSG_SC_ID.MSG_RECV_SUPPORT_ENCHANT, RecvHeroEnchant);
-        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((short)MSG_CS_ID.MSG_SEND_SUPPORT_ENCHANT);
+        Net.Instance.AddNetworkFunction((ushort)MSG_SC_ID.MSG_RECV_SUPPORT_ENCHANT, RecvHeroEnchant);
+        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((ushort)MSG_CS_ID.MSG_SEND_SUPPORT_ENCHANT);
         // Convert.ToByte throws OverflowException for more than 255 materials, and no packet is
         // sent in that case.
         byte cardCount = Convert.ToByte(listMaterial.Count);
@@ -765,8 +765,8 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
 
         ISingletonDontDestroy<Main>.Instance.ShowWait();
 
-        Net.Instance.AddNetworkFunction((short)MSG_SC_ID.MSG_RECV_REQ_SELL_HERO, RecvHeroSell);
-        PacketSend send = Net.Instance.GetPacketSend((short)MSG_CS_ID.MSG_SEND_REQ_SELL_HERO);
+        Net.Instance.AddNetworkFunction((ushort)MSG_SC_ID.MSG_RECV_REQ_SELL_HERO, RecvHeroSell);
+        PacketSend send = Net.Instance.GetPacketSend((ushort)MSG_CS_ID.MSG_SEND_REQ_SELL_HERO);
         // The count goes out as one byte. More than 255 heroes makes Convert.ToByte throw before
         // anything is sent.
         byte cardCount = Convert.ToByte(materialHeros.Count);
@@ -811,8 +811,8 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
         heroEvolveCall_ = callFunc;
 
         ISingletonDontDestroy<Main>.Instance.ShowWait();
-        Net.Instance.AddNetworkFunction((short)MSG_SC_ID.MSG_RECV_REQ_UPGRADE_HERO, RecvHeroEvolve);
-        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((short)MSG_CS_ID.MSG_SEND_REQ_UPGRADE_HERO);
+        Net.Instance.AddNetworkFunction((ushort)MSG_SC_ID.MSG_RECV_REQ_UPGRADE_HERO, RecvHeroEvolve);
+        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((ushort)MSG_CS_ID.MSG_SEND_REQ_UPGRADE_HERO);
         send.Add(ref stat.uniqueKey);
         Net.Instance.SendPacket(send);
     }
@@ -874,8 +874,8 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
         heroTranscendCall_ = callFunc;
 
         ISingletonDontDestroy<Main>.Instance.ShowWait();
-        Net.Instance.AddNetworkFunction((short)MSG_SC_ID.MSG_RECV_REQ_TRANSCEND_HERO, RecvHeroTranscend);
-        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((short)MSG_CS_ID.MSG_SEND_REQ_TRANSCEND_HERO);
+        Net.Instance.AddNetworkFunction((ushort)MSG_SC_ID.MSG_RECV_REQ_TRANSCEND_HERO, RecvHeroTranscend);
+        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((ushort)MSG_CS_ID.MSG_SEND_REQ_TRANSCEND_HERO);
         send.Add(ref stat.uniqueKey);
         send.Add(ref materialKey);
         Net.Instance.SendPacket(send);
@@ -924,8 +924,8 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
         this.heroFinalityEnchantCall_ = callFunc;
 
         ISingletonDontDestroy<Main>.Instance.ShowWait();
-        Net.Instance.AddNetworkFunction((short)MSG_SC_ID.MSG_RECV_REQ_FINALITY_ENCHANT, RecvHeroFinalityEnchant);
-        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((short)MSG_CS_ID.MSG_SEND_REQ_FINALITY_ENCHANT);
+        Net.Instance.AddNetworkFunction((ushort)MSG_SC_ID.MSG_RECV_REQ_FINALITY_ENCHANT, RecvHeroFinalityEnchant);
+        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((ushort)MSG_CS_ID.MSG_SEND_REQ_FINALITY_ENCHANT);
         send.Add(ref stat.uniqueKey);
         send.Add(ref materialHero);
         Net.Instance.SendPacket(send);
@@ -974,9 +974,9 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
         heroSkillEnchantReqCall_ = callFunc;
 
         ISingletonDontDestroy<Main>.Instance.ShowWait();
-        Net.Instance.AddNetworkFunction((short)MSG_SC_ID.MSG_RECV_REQ_SKILL_ENCHANT, RecvHeroSkillEnchant);
+        Net.Instance.AddNetworkFunction((ushort)MSG_SC_ID.MSG_RECV_REQ_SKILL_ENCHANT, RecvHeroSkillEnchant);
 
-        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((short)MSG_CS_ID.MSG_SEND_REQ_SKILL_ENCHANT);
+        ClientNetwork.PacketSend send = Net.Instance.GetPacketSend((ushort)MSG_CS_ID.MSG_SEND_REQ_SKILL_ENCHANT);
         send.Add(ref stat.uniqueKey);
         send.Add(ref materialHero);
         Net.Instance.SendPacket(send);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TableInfo;
 
 public class AdventureRequestCard : MonoBehaviour
 {

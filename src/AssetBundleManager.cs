@@ -268,17 +268,17 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
         func(null, string.Empty);
     }
 
-    public IEnumerator DoLoadCoroutine(string assetBundleName, string assetName, ABFunction func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.NONE)
+    public IEnumerator DoLoadCoroutine(string assetBundleName, string assetName, ABFunction func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.None)
     {
         yield return StartCoroutine(InnerLoad(assetBundleName, assetName, func, createType, autoInstantiate, abTag));
     }
 
-    public void DoLoadByPlayMaker(string assetBundleName, string assetName, ABFunction func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.NONE)
+    public void DoLoadByPlayMaker(string assetBundleName, string assetName, ABFunction func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.None)
     {
         StartCoroutine(DoLoadCoroutine(assetBundleName, assetName, func, createType, autoInstantiate, abTag));
     }
 
-    public void DoLoad(string assetBundleName, string assetName, ABFunction func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.NONE)
+    public void DoLoad(string assetBundleName, string assetName, ABFunction func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.None)
     {
         StartCoroutine(InnerLoad(assetBundleName, assetName, func, createType, autoInstantiate, abTag));
     }
@@ -294,7 +294,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
     /// <param name="autoInstantiate"></param>
     /// <param name="abTag"></param>
     /// <returns></returns>
-    public IEnumerator DoLoadCoroutine(string assetBundleName, string assetName, ABFunctionTDBID func, int tdbID, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.NONE)
+    public IEnumerator DoLoadCoroutine(string assetBundleName, string assetName, ABFunctionTDBID func, int tdbID, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.None)
     {
         // Same flow as InnerLoad, but the callback receives tdbID instead of the bundle name.
         AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(UnityEngine.Object));
@@ -311,7 +311,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
         {
             // NONE means the bundle is grouped under whatever Main.CurrentABType is when the load
             // completes.
-            if (abTag != ABLoadingType.NONE)
+            if (abTag != ABLoadingType.None)
             {
                 AddDataInUnloadAssetBundleList(abTag, assetBundleName);
             }
@@ -338,7 +338,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
         }
     }
 
-    public IEnumerator DoLoadCoroutine(string assetBundleName, string assetName, List<ABFunctionTDBID> funcList, int tdbID, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.NONE)
+    public IEnumerator DoLoadCoroutine(string assetBundleName, string assetName, List<ABFunctionTDBID> funcList, int tdbID, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.None)
     {
         AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(UnityEngine.Object));
         if (request == null)
@@ -354,7 +354,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
 
         if (prefab != null)
         {
-            if (abTag != ABLoadingType.NONE)
+            if (abTag != ABLoadingType.None)
             {
                 AddDataInUnloadAssetBundleList(abTag, assetBundleName);
             }
@@ -422,7 +422,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
         yield return StartCoroutine(InnerLoadCinematicUnit(assetBundleName, assetName, func, _spawnInfo, createType));
     }
 
-    public IEnumerator DoLoadCoroutineTexture(string assetBundleName, string assetName, UITexture tex, ABFunctionUITexture func, SafeInstantiater.InstantiateType createType, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.NONE)
+    public IEnumerator DoLoadCoroutineTexture(string assetBundleName, string assetName, UITexture tex, ABFunctionUITexture func = null, SafeInstantiater.InstantiateType createType = SafeInstantiater.InstantiateType.UI, bool autoInstantiate = true, ABLoadingType abTag = ABLoadingType.None)
     {
         yield return StartCoroutine(InnerLoadTexture(assetBundleName, assetName, tex, func, createType, autoInstantiate, abTag));
     }
@@ -442,7 +442,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
 
         if (prefab != null)
         {
-            if (abTag != ABLoadingType.NONE)
+            if (abTag != ABLoadingType.None)
             {
                 AddDataInUnloadAssetBundleList(abTag, assetBundleName);
             }
@@ -570,7 +570,7 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
         UnityEngine.Object prefab = request.GetAsset<UnityEngine.Object>();
         if (prefab != null)
         {
-            if (abTag != ABLoadingType.NONE)
+            if (abTag != ABLoadingType.None)
             {
                 AddDataInUnloadAssetBundleList(abTag, assetBundleName);
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lobby;
 
 public class BaseHeroSlot : UnitSlot
 {

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ClientPacket;
-using DllBattleCore;
-using ClientOrder;
-using TDBC_ENUM;
+using static DllBattleCore;
 
 
 public class BattleController : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Turns bloom on only when some BloomCounter updated during the frame and the graphics quality is

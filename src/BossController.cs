@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class BossController : MonsterController 
 {
@@ -98,7 +97,7 @@ public class BossController : MonsterController
 	public override void OnDead(Vector3 _attackerPos, bool _instantDead)
 	{
 		// Ignored once the combat result phase starts or the boss is already dead.
-		if (BattleController.Phase >= ClientGameDefine.CombatPhase.CombatResult)
+		if (BattleController.Phase >= BattlePhase.End)
 			return;
 	
 		StopCoroutine("DamageEffect");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belvilix;
 
 /// <summary>
 /// Table database type that adds nothing to its library base.

@@ -16,6 +16,7 @@ public class CameraControler : MonoBehaviour
 	public enum EventType
 	{
 		None,
+		Normal = None,
 		Focus,
 		Rotate,
 		Shake,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class CameraScreenQuad : MonoBehaviour
 {

@@ -150,7 +150,7 @@ public class CharacterLookAt : MonoBehaviour
 		}
 		else
 		{
-			if(BattleController.Phase >= BattleController.BattlePhase.ALLBATTLE_START)
+			if(BattleController.Phase >= BattlePhase.Battle)
 			{
 				StartCoroutine(Init2());
 			}

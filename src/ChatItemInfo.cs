@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using TypeCOSTTYPE	;
 using TypeREWARDTYPE;
-using TypeEQUIPMENT;
 using TypeATLAS;
 
 /// <summary>

@@ -81,7 +81,7 @@ public class ChatItemInfoPopup : LobbyPopup {
 	
 
 		callbackTierIconImageFunc = GetItemImage;
-		StartCoroutine (ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine (iconBundlePath1,spritePath1, callbackTierIconImageFunc));
+		StartCoroutine (ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine (iconBundlePath1,spritePath1, callbackTierIconImageFunc, SafeInstantiater.InstantiateType.UI, false));
 
 		// Equipment whose TYPE column is 1 is treated as main equipment; this decides the option
 		// query and whether random options are shown.

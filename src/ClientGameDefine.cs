@@ -374,12 +374,15 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 	// [enum] 이동 타입.
 	public enum MoveType : int { Normal = 0, Jump, Teleport, Knockback, }
 
+	// [enum] 캐릭터 정보 화면(툴) 카메라 위치 타입.
+	public enum CHAR_INFO_TOOL_TYPE : int { CHAR_INFO_NORMAL = 0, CHAR_INFO_GACHA, CHAR_INFO_EVOLVE, }
+
 	// [enum] 회전(방향전환) 타입.
 	public enum RotateType { Direct = 0, Smooth, }
 
 
 	// [enum] 연출 진행용 대상자 타입.
-	public enum SelectTarget { Self = 0, Target, }
+	public enum SelectTarget { Self = 0, Target, Caster = Self, Actor = Self, }
 
 	// [enum] 연출에 표시할 대상의 범위 타입.
 	public enum ShowTargetGroup { All = 0, Caster, Targets, Others, }
@@ -411,7 +414,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 	public enum eGachaType : int { OneDay = 1, OneGarnet, TenGarnet, OneFriend, TenFriend, FreeGarnet, FreeFriend, }
 
 	// [enum] 정렬 타입.
-	public enum OrederType : int { Hero = 0, kind, Grade, Level, Attribute, UniqueID, Max, }
+	public enum OrederType : int { Hero = 0, kind, Grade, Level, Attribute, UniqueID, Kind, Max, }
 
 	#endregion
 
@@ -445,6 +448,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 
 	public enum ItemOrederType{
 		Grade = 0,
+		Rare = 1,
 		Max = 2
 	}
 
@@ -2105,7 +2109,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 
 	#region [ 프리팹 연결 위치 ( 포토샵 Link 로 참조 ) ]
 		public enum LinkNode {
-			None = 0, Link_Top, Link_RightHand, Link_LeftHand, Link_Damage, Link_Attack, Link_Bottom,
+			None = 0, Null = None, Link_None = None, Link_Top, Link_RightHand, Link_LeftHand, Link_Damage, Link_Attack, Link_Bottom,
 			Link_Camera_0, Link_Camera_1, Link_Camera_2, Link_Camera_3, Link_Camera_4, Link_Camera_5, Link_Camera_6, Link_Camera_7, 
 			Link_Camera_8, Link_Camera_9, Link_Camera_10, Link_CameraOrigin, Link_Camera, Link_Head, Link_CurrentCamera, Max,
 		}
@@ -2260,7 +2264,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 	/**
 	 *  장비 얻어오기
 	 */
-	public static bool GetItemOption(ItemDataManager.ItemInfo itemInfo, UIGrid typeGrid, UIGrid valueGrid, bool enchantOption) {
+	public static bool GetItemOption(ItemDataManager.ItemInfo itemInfo, UIGrid typeGrid, UIGrid valueGrid, bool enchantOption = true) {
 		List<int> optTypes = new List<int>();
 		List<int> optValues = new List<int>();
 

@@ -1,7 +1,7 @@
 using System;
 
 //! ClientTDBPath 정의 선언
-public class ClientTDBDefine
+public partial class ClientTDBDefine
 {
 	/////////////////////////////////////////////////////////////
 	//                          Enum Type
@@ -31,6 +31,7 @@ public class ClientTDBDefine
 		Achievement,
 		Raid,
 
-		MAX
+		MAX,
+		Max = MAX
 	}
 }

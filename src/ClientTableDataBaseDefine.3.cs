@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using TDBDefineDll;
 using TDBLoader;
 
 public partial class ClientTableDataBaseDefine

@@ -1,9 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ClientTDBDefine;
-using DefineTdbTableIndex;
-using EventData;
+using static ClientTDBDefine;
+using static DefineTdbTableIndex;
 using TDBLoader;
 
 
@@ -164,6 +163,10 @@ public partial class ClientTableDataBaseDefine
 		{
 			UInt32 result = TDB.GetColumnIntValueByUID(path, table, (uint)_uid, (uint)type);
 			return (int)result;
+		}
+		public static int GetIntColumn(int _uid, int type)
+		{
+			return GetIntColumn(_uid, (FieldStageInfo.FIELD)type);
 		}
 		public static string GetStringColumn(int _uid, FieldStageInfo.FIELD type, bool localKey = false)
 		{

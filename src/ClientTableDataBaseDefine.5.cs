@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 
-using TableDataBase.Define;
-using TableDataBase.Struct;
 
 
 public partial class ClientTableDataBaseDefine
@@ -294,6 +292,16 @@ public partial class ClientTableDataBaseDefine
 				return Localization.Get(value.m_string);
 			else
 				return value.m_string;
+		}
+
+		static public int GetIntColumn(int _uid, int type)
+		{
+			return GetIntColumn(_uid, (FieldRaidInfo.FIELD)type);
+		}
+
+		static public string GetStringColumn(int _uid, int type, bool localKey = false)
+		{
+			return GetStringColumn(_uid, (FieldRaidInfo.FIELD)type, localKey);
 		}
 
 		static public int GetRecordCount()

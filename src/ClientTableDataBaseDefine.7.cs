@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataBase;
 
 public partial class ClientTableDataBaseDefine
 {

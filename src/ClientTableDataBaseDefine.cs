@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TDBDefine;
 
 public partial class ClientTableDataBaseDefine
 {
@@ -257,6 +256,11 @@ public partial class ClientTableDataBaseDefine
             return result;
 		}
 		
+		public static string GetStringColumn(int uid, int type, bool localKey = false)
+		{
+			return GetStringColumn(uid, (FieldMaterial.FIELD)type, localKey);
+		}
+
 		public static string GetStringColumn(int uid, FieldMaterial.FIELD type, bool localKey = false)
 		{
 			string outStr;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TableInfo;
 using System;
 
 public class ContentsMapPage : RevertiblePage

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using MapNavKit;
 using BattleCoreDll;
-using DllBattleCore;
+using static DllBattleCore;
 
 /// <summary>
 /// Square-grid map that keeps the scene's tile array, spawn facings and marker setup, and mirrors

@@ -108,5 +108,6 @@ public class DefineTdbTableIndex
 		/// by this enum.
 		/// </summary>
 		MAX_TABLE_INDEX,
+		TDB_MAX = MAX_TABLE_INDEX,
 	}
 }

@@ -699,7 +699,7 @@ public class EquipManagerPageHandler : BaseItemScroll
 
         // With a filter set, the display elements come from the filtered update; otherwise every
         // item is used.
-        if (currentFilterType_ != ItemDataManager.FilterType.None) //필터 타입으로 들어왔을 때(필터 됐을 때)
+        if (currentFilterType_ != ItemDataManager.FilterType.FilterType_None) //필터 타입으로 들어왔을 때(필터 됐을 때)
         {
             ISingletonDontDestroy<ItemDataManager>.Instance.UpdateFilterDisplayElement(currentFilterType_, currentFilterMainItem);
             //UpdateFilterDisplayElement : currentFilterType_값으로 필터링 element 를 생성해줌.

@@ -1,4 +1,3 @@
-using LobbyNetData;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

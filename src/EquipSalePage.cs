@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ClientTableDataBaseDefine;
-using SPELL;
+using static ClientTableDataBaseDefine;
 
 // 장비판매
 public class EquipSalePage : RevertiblePage

@@ -1,9 +1,7 @@
 using ClientNetwork;
-using Master;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TsBundle;
 using UnityEngine;
 
 /// <summary>

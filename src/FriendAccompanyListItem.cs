@@ -47,7 +47,7 @@ public class FriendAccompanyListItem : MonoBehaviour
 	
 	private void Initialize()
 	{			
-		GameObject instance = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(heroSlotPrefab, SafeInstantiater.InstantiateType.UI);
+		GameObject instance = (GameObject)ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(heroSlotPrefab, SafeInstantiater.InstantiateType.UI);
 		instance.name = "HeroIcon";
 		instance.transform.parent = heroSlot.transform;
 		instance.transform.localPosition = Vector3.zero;

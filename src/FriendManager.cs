@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using ClientGameDefine;
-using ClientTableData;
-using HiveCommonDefine;
+using static ClientGameDefine;
 using UnityEngine;
 
 public class FriendManager : ISingletonDontDestroy<FriendManager>
@@ -23,6 +21,12 @@ public class FriendManager : ISingletonDontDestroy<FriendManager>
 		FST_FRIEND = 1,
 		FST_FRIEND_RECEIVED_REQUEST = 2,
 		FST_FRIEND_REQUESTED = 3
+	}
+
+	public enum __FRIEND_FELLOWSHIP_TYPE__
+	{
+		FFT_NONE = 0,
+		FFT_COMPANIED_FELLOWSHIP_FRIEND = 1
 	}
 
 	/// <summary>
@@ -893,7 +897,7 @@ public class FriendManager : ISingletonDontDestroy<FriendManager>
 		// The deleted UID is removed from whichever list holds it, since the message does not say
 		// which list it came from.
 		DeleteFriendItem(FriendListType.All_of_Them, deletedUID);
-		ClientGameDefine.MsgNotify("msg_Release_Friend", open: true);
+		ClientGameDefine.MsgNotify("msg_Release_Friend", true);
 		FriendPageReset();
 		return true;
 	}
@@ -918,7 +922,7 @@ public class FriendManager : ISingletonDontDestroy<FriendManager>
 		long deletedUID = 0L;
 		packet.parse(ref deletedUID);
 		DeleteFriendItem(FriendListType.All_of_Them, deletedUID);
-		ClientGameDefine.MsgNotify("msg_Friends_RequestDelete_Done", open: true);
+		ClientGameDefine.MsgNotify("msg_Friends_RequestDelete_Done", true);
 		FriendPageReset();
 		return true;
 	}

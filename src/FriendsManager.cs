@@ -141,7 +141,7 @@ public class FriendsManager : MonoBehaviour {
     {
         if (FriendManager.Instance.GetCrashSwitchState())
         {
-            ClientGameDefine.MsgNotify("msg_community_server_down", isAlert: true);
+            ClientGameDefine.MsgNotify("msg_community_server_down", true);
             return;
         }
 
@@ -290,7 +290,7 @@ public class FriendsManager : MonoBehaviour {
             AddFriend_InputField.enabled = true;
             AddFriend_InputField.value = string.Empty;
             Main.Instance.HideWait();
-            ClientGameDefine.MsgNotify("MSG_REMAIN_COOLTIME_LIMIT", isAlert: true);
+            ClientGameDefine.MsgNotify("MSG_REMAIN_COOLTIME_LIMIT", true);
             return;
         }
         // Case-insensitive, so "Bob" and "bob" both count as searching for yourself.
@@ -298,7 +298,7 @@ public class FriendsManager : MonoBehaviour {
         {
             Main.Instance.HideWait();
             AddFriend_InputField.value = string.Empty;
-            ClientGameDefine.MsgNotify("msg_NoSelfSearch", isAlert: true);
+            ClientGameDefine.MsgNotify("msg_NoSelfSearch", true);
             return;
         }
 
@@ -306,13 +306,13 @@ public class FriendsManager : MonoBehaviour {
         {
             AddFriend_InputField.value = string.Empty;
             Main.Instance.HideWait();
-            ClientGameDefine.MsgNotify("Login_InfoKoServer", isAlert: true);
+            ClientGameDefine.MsgNotify("Login_InfoKoServer", true);
             return;
         }
         string badWord = ProhibitedWords.IsContainsProhibitedWords(ID);
         if (badWord != string.Empty)
         {
-            ClientGameDefine.MsgNotify("msg_CantUseLetter", isAlert: true);
+            ClientGameDefine.MsgNotify("msg_CantUseLetter", true);
             AddFriend_InputField.enabled = true;
             AddFriend_InputField.value = string.Empty;
             Main.Instance.HideWait();

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Text;
 using UnityEngine;
 using ClientNetwork;
-using LNRSupport;
 
 /// <summary>
 /// Profile popup for another player. One instance is reachable through Instance; it shows level,

@@ -1,4 +1,3 @@
-using TsBundle;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Belvilix;
-using SmartLocalization;
 using System.IO;
 
 public class Global : ClientGlobalDefine

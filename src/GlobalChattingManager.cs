@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using ClientNetwork;
-using ClientTableDataBaseDefine;
+using static ClientTableDataBaseDefine;
 using UnityEngine;
 
 public class GlobalChattingManager : ISingletonDontDestroy<GlobalChattingManager>

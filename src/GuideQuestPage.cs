@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using ClientEnum;
 using ClientNetwork;
-using Lobby;
-using NGUISample;
 
 /// <summary>
 /// 가이드 퀘스트 전체 오브젝트 일괄처리 Script

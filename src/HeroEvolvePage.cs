@@ -571,7 +571,7 @@ public class HeroEvolvePage : RevertiblePage
 		// progress.
 		goBackEvent = EffectEnd;
 		// Touch is blocked here; this file never lifts the block.
-		Main.Instance.SetTouchBlock(block: true);
+		Main.Instance.SetTouchBlock(true);
 		// stat must still be the selected hero's; it is null after Init, so this depends on a hero
 		// being selected.
 		_saveHeroUKEY = _heroUniqueKey;

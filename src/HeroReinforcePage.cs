@@ -1,4 +1,3 @@
-using Network;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -718,7 +717,7 @@ public class HeroReinforcePage : RevertiblePage
 			}
 			else if (selectHeroSlot.IsChecked)
 			{
-				selectHeroSlot.SetChecked(check: false, HeroCheckType.Default);
+				selectHeroSlot.SetChecked(false, HeroCheckType.Default);
 				OnClickMaterialCancel(selectHeroSlot.gameObject);
 			}
 			else if (materialHeros.Count >= 5)
@@ -814,7 +813,7 @@ public class HeroReinforcePage : RevertiblePage
 		// so the material message is the one the player sees.
 		if (AccountDataManager.gold < needCost_)
 		{
-			ClientGameDefine.MsgNotify("MSG_GOLD_SHORTAGE", is_encrypt: false);
+			ClientGameDefine.MsgNotify("MSG_GOLD_SHORTAGE", false);
 		}
 		else if (materialHeros.Count <= 0)
 		{
@@ -890,7 +889,7 @@ public class HeroReinforcePage : RevertiblePage
 		// The target key is saved because the result is shown later, after the effect finishes,
 		// when heroUKEY_ may have changed.
 		saveHeroUKEY = heroUKEY_;
-		ISingletonDontDestroy<Main>.Instance.SetTouchBlock(block: true);
+		ISingletonDontDestroy<Main>.Instance.SetTouchBlock(true);
 		if ((bool)enchantEffect)
 		{
 			enchantEffect.SetData(saveHeroUKEY, materialHeros, ShowPopupLevelUp);

@@ -190,7 +190,7 @@ public class HeroSlot : BaseHeroSlot
     {
         float w = 0f;
         float h = 0f;
-        GetSize(out w, out h);
+        GetSize(ref w, ref h);
 
         float widgetScaleWidth = _width / w;
         float widgetScaleHeight = _height / h;

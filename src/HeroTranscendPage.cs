@@ -1,4 +1,3 @@
-using GameDataDefineEnum;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -309,7 +308,7 @@ public class HeroTranscendPage : RevertiblePage
 				Action onCancel = null;
 				Action onSecondConfirm = null;
 				ClientGameDefine.IconType iconType = ClientGameDefine.IconType.None;
-				instance.PopupDialogDefault(type, message, message2, onConfirm, onCancel, onSecondConfirm, null, iconType, 0, string.Empty, null);
+				instance.PopupDialogDefault(type, message, message2, null, null, null, null, iconType, 0, string.Empty, null);
 				return;
 			}
 		}
@@ -386,7 +385,7 @@ public class HeroTranscendPage : RevertiblePage
 				Action onCancel = null;
 				Action onSecondConfirm = null;
 				ClientGameDefine.IconType iconType = ClientGameDefine.IconType.None;
-				instance.PopupDialogDefault(type, message, message2, onConfirm, onCancel, onSecondConfirm, null, iconType, 0, string.Empty, null);
+				instance.PopupDialogDefault(type, message, message2, null, null, null, null, iconType, 0, string.Empty, null);
 			}
 			else
 			{
@@ -431,7 +430,7 @@ public class HeroTranscendPage : RevertiblePage
 			Action onCancel = null;
 			Action onSecondConfirm = null;
 			ClientGameDefine.IconType iconType = ClientGameDefine.IconType.None;
-			instance.PopupDialogDefault(type, message, message2, onConfirm, onCancel, onSecondConfirm, null, iconType, 0, string.Empty, null);
+			instance.PopupDialogDefault(type, message, message2, null, null, null, null, iconType, 0, string.Empty, null);
 			return;
 		}
 		if (this._heroTranscendPopup)

@@ -30,7 +30,7 @@ public class ItemInfoPopup : MonoBehaviour
         // Guarded, because Display can run before Awake when the popup starts out inactive.
         if(isInialized == true)     return;
 
-		GameObject instance = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab, SafeInstantiater.InstantiateType.UI);
+		GameObject instance = (GameObject)ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab, SafeInstantiater.InstantiateType.UI);
 		instance.name = "ItemIcon";
 		instance.transform.parent = itemSlot.transform;
 		instance.transform.localPosition = Vector3.zero;

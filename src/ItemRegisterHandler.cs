@@ -73,7 +73,7 @@ public class ItemRegisterHandler : EquipManagerPageHandler
 		
 		itemSortList_.Clear();
 
-		if(currentFilterType_ != ItemDataManager.ItemFilterType.Inven_Normal)
+		if(currentFilterType_ != ItemDataManager.FilterType.FilterType_None)
 		{
 			ISingletonDontDestroy<ItemDataManager>.Instance.UpdateFilterDisplayElement(currentFilterType_, currentFilterMainItem);
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FiniteStateMachine;
 
 public class LaboratorySelectPage : RevertiblePage
 {

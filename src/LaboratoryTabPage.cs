@@ -69,7 +69,7 @@ public class LaboratoryTabPage : BaseTabPage
         {
             // Only slots in the PROGRESSING state get time updates. All other slots keep their
             // last display.
-            if (researchListItem[i].GetState() != FiniteStateMachine.AdventureLaboratorySlotState.ADVENTURE_LABORATORY_SLOT_STATE.PROGRESSING)
+            if (researchListItem[i].GetState() != AdventureLaboratorySlotState.ADVENTURE_LABORATORY_SLOT_STATE.PROGRESSING)
             {
                 continue;
             }

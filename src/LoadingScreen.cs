@@ -222,6 +222,156 @@ public class LoadingScreen : ISingletonWithPrefab<LoadingScreen>
 
 	}
 
+    /// <summary>
+    /// Raid loading, like LoadingBattle but for the units the raid start message listed
+    /// (RaidManager's queues, consumed here in order): the raid battle controller and the battle
+    /// UI with the raid map nav, then each hero and monster, then the raid scene and the battle
+    /// setup. The battle starts when the server answers the battle start request.
+    /// </summary>
+    private IEnumerator LoadingRaidSpawnUnits()
+    {
+        Main.Instance.DestroyPopupDialog();
+        Main.Instance.DestroyWaitIcon();
+
+        BattleController.InitLoadedUnits();
+        BattleController.RecvAddBattlePackets();
+        BattleController.SetNetworkMode();
+
+        // The battle controller bundle and one more, as in LoadingBattle, plus one per unit.
+        TotalLoadResourceCount += 2 + RaidManager.playerHeroInfoDatas.Count + RaidManager.monsterInfoDatas.Count;
+
+        string battleControllerBundlePath = "battle/raidbattlecontroller.abd";
+        yield return StartCoroutine(AssetBundleManager.Instance.DoLoadCoroutine(battleControllerBundlePath, "RAIDBattleController", LoadedBattleController, SafeInstantiater.InstantiateType.None));
+        yield return StartCoroutine(BattleController.Instance.CreateBattleUI());
+
+        int teamArrayIdx = 0;
+        while (RaidManager.playerHeroInfoDatas.Count > 0)
+        {
+            yield return StartCoroutine(SpawnRaidUnit(RaidManager.playerHeroInfoDatas.Dequeue(), true, teamArrayIdx++));
+        }
+
+        teamArrayIdx = 0;
+        while (RaidManager.monsterInfoDatas.Count > 0)
+        {
+            yield return StartCoroutine(SpawnRaidUnit(RaidManager.monsterInfoDatas.Dequeue(), false, teamArrayIdx++));
+        }
+
+        if (!AssetBundleManager.Instance.ShuttingDown)
+        {
+            yield return StartCoroutine(RaidBattleSceneLoadStart());
+            yield return StartCoroutine(BattleController.Instance.BattleInitialize());
+
+            BattleController.SendBattleStart();
+        }
+    }
+
+    /// <summary>
+    /// Loads one raid unit and sets it on its start tile. Heroes of both raid players stand on the
+    /// player team (only the local player's are its own units); monsters, a boss among them, on
+    /// the enemy team. Stats come from the tables at the unit's level, HP from the message.
+    /// </summary>
+    private IEnumerator SpawnRaidUnit(RaidManager.RaidInfoData _info, bool _isHero, int _teamArrayIdx)
+    {
+        string bundleName;
+        string prefabName;
+        SafeInstantiater.InstantiateType instantiateType;
+        TypeMONSTERTYPE.MONSTER_TYPE unitType = TypeMONSTERTYPE.MONSTER_TYPE.HERO;
+
+        if (_isHero)
+        {
+            if (ClientTableDataBaseDefine.Hero.Check(_info.heroIndex) == false)
+            {
+                IncreaseLoadedResourceCount(string.Empty, false);
+                yield break;
+            }
+            bundleName = ClientTableDataBaseDefine.Hero.GetStringColumn(_info.heroIndex, FieldHero.FIELD.RESOURCE_BUNDLENAME, false);
+            prefabName = ClientTableDataBaseDefine.Hero.GetStringColumn(_info.heroIndex, FieldHero.FIELD.RESOURCE_PREFABNAME, false);
+            instantiateType = SafeInstantiater.InstantiateType.Hero;
+        }
+        else
+        {
+            if (ClientTableDataBaseDefine.Monster.Check(_info.heroIndex) == false)
+            {
+                IncreaseLoadedResourceCount(string.Empty, false);
+                yield break;
+            }
+            bundleName = ClientTableDataBaseDefine.Monster.GetStringColumn(_info.heroIndex, FieldMonster.FIELD.RESOURCE_BUNDLENAME, false);
+            prefabName = ClientTableDataBaseDefine.Monster.GetStringColumn(_info.heroIndex, FieldMonster.FIELD.RESOURCE_PREFABNAME, false);
+            unitType = (TypeMONSTERTYPE.MONSTER_TYPE)ClientTableDataBaseDefine.Monster.GetintColumn(_info.heroIndex, FieldMonster.FIELD.COMMON_TYPE);
+            instantiateType = SafeInstantiater.InstantiateType.Monster;
+        }
+
+        GameObject unitObject = null;
+        yield return StartCoroutine(AssetBundleManager.Instance.DoLoadCoroutine(bundleName, prefabName,
+            delegate(UnityEngine.Object _obj, string _abName) { unitObject = _obj as GameObject; return unitObject != null; },
+            instantiateType, true, ABLoadingType.None));
+        IncreaseLoadedResourceCount(bundleName, false);
+
+        if (unitObject == null)
+        {
+            yield break;
+        }
+        DontDestroyOnLoad(unitObject);
+
+        UnitBase unit;
+        if (_isHero)
+        {
+            unit = unitObject.AddComponent<HeroController>();
+        }
+        else if (unitType == TypeMONSTERTYPE.MONSTER_TYPE.BOSS)
+        {
+            unit = unitObject.AddComponent<BossController>();
+        }
+        else
+        {
+            unit = unitObject.AddComponent<MonsterController>();
+        }
+
+        unit.battleId = _info.battleIndex;
+        unit.uniqueId = _info.heroIndex;
+        unit.level = _info.level;
+        unit.starRank = _info.unitStarRank;
+        unit.raidMember = _info.memeber;
+        unit.teamArrayIdx = _teamArrayIdx;
+
+        if (_isHero)
+        {
+            unit.teamIndex = 0;
+            unit.myUnit = (_info.memeber == RaidManager.PlayerTeam);
+            unit.SetObjectType(ClientGameDefine.ObjectType.Player);
+            HeroController.SetStat(unit.uniqueId, ref unit.totalStatus, (int)_info.level, _info.unitStarRank);
+            BattleUI.playerStatistics.Add(unit.battleId);
+        }
+        else
+        {
+            unit.teamIndex = 1;
+            unit.myUnit = false;
+            unit.SetObjectType(ClientGameDefine.ObjectType.Enemy);
+            MonsterController.SetStat(unit.uniqueId, ref unit.totalStatus, (int)_info.level);
+            BattleUI.enemyStatistics.Add(unit.battleId);
+        }
+        unit.totalStatus.CopyTo(unit.baseStatus, 0);
+
+        BattleController.Instance.AddBattleUnits(unit, false);
+        BattleController.Instance.AddTeamUnit(unit);
+
+        unit.CreateUnit();
+        unit.BattleCoreDllAddUnit();
+        unit.Health.SetHP(_info.hp);
+        if (_isHero)
+        {
+            unit.SetUnitBattleServerStat(_info.battleInfoServerStat);
+        }
+        unit.CreateAllSkill();
+
+        CustomMapNavSquare mapNav = BattleController.Instance.mapNav;
+        unit.startTile = mapNav.GetTile(_info.startPosition);
+        unit.startRotate = mapNav.GetTileRotate(_info.startPosition, _isHero ? TypeMONSTERTYPE.MONSTER_TYPE.HERO : unitType);
+        unit.SetTilePosition(unit.startTile, unit.startRotate);
+
+        StartCoroutine(unit.LoadBattleUnitIcon());
+    }
+
 	/// <summary>
 	/// Se the Cinematic scene.
 	/// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnitDefine;
 
 /// <summary>
 /// Arena loading screen; Display must be called before the gauge updates so teams and decks are

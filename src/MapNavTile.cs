@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MapNavKit;
-using DllBattleCore;
+using static DllBattleCore;
 
 /// <summary>
 /// One grid cell: its links to neighbours, its marker visuals, and the unit standing on it.
@@ -54,7 +54,7 @@ public class MapNavTile : MonoBehaviour
         set
         {
 
-            if (value != null && BattleController.Phase < (int)FSMStatePhase.PHASE.GAME_INIT_OK)
+            if (value != null && BattleController.Phase < BattlePhase.Start)
             {
                 DllBattleCore.Core.DirectTileOnUnitClient(idx, value.battleId);
             }
@@ -174,7 +174,7 @@ public class MapNavTile : MonoBehaviour
                     if (tileOnUnit.UnitType != TypeMONSTERTYPE.MONSTER_TYPE.HERO)
                     {
                         MonsterController monster = (MonsterController)tileOnUnit;
-                        if (monster.monsterTileSize > TypeMONSTERTILE.MONSTER_TILE.ONE)
+                        if ((int)monster.monsterTileSize > (int)TypeMONSTERTILE.MONSTER_TILE.ONE)
                             bE = true;
                     }
 

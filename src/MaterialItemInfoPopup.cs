@@ -28,7 +28,7 @@ public class MaterialItemInfoPopup : MonoBehaviour
         // Guarded so the first Display works even before Awake.
         if(isInialized == true)     return;
 
-		GameObject instance = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab, SafeInstantiater.InstantiateType.UI);
+		GameObject instance = (GameObject)ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab, SafeInstantiater.InstantiateType.UI);
 		instance.name = "ItemIcon";
 		instance.transform.parent = itemSlot.transform;
 		instance.transform.localPosition = Vector3.zero;

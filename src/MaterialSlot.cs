@@ -161,7 +161,7 @@ public class MaterialSlot : InventoryMaterialSlot
 	/// <summary>
 	/// Without forceApply only the label changes, and the next Display restores info_.count.
 	/// </summary>
-	public void SetCount(int count, bool enable, bool forceApply = false)
+	public void SetCount(int count, bool enable = false, bool forceApply = false)
 	{
 		if (itemCnt_ == null)
 			return;

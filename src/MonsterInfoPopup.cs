@@ -25,7 +25,7 @@ public class MonsterInfoPopup : MonoBehaviour
 	
 	private void Initialize()
 	{
-		GameObject instance = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(monsterIconPrefab, SafeInstantiater.InstantiateType.UI);
+		GameObject instance = (GameObject)ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(monsterIconPrefab, SafeInstantiater.InstantiateType.UI);
 		instance.name = "MonsterIcon";
 		instance.transform.parent = slotParent.transform;
 		instance.transform.localPosition = Vector3.zero;
@@ -37,7 +37,7 @@ public class MonsterInfoPopup : MonoBehaviour
         // number.
         for(int i=0; i<4; i++)
 		{
-			GameObject skillInstance = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(skillSlotPrefab, SafeInstantiater.InstantiateType.UI);
+			GameObject skillInstance = (GameObject)ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(skillSlotPrefab, SafeInstantiater.InstantiateType.UI);
 			skillInstance.name = "SkillIcon_" + i;
 			skillInstance.transform.parent = skillGrid.transform;
 			skillInstance.transform.localPosition = Vector3.zero;

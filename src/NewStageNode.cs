@@ -1,5 +1,5 @@
 using UnityEngine;
-using ClientTableDataBaseDefine;
+using static ClientTableDataBaseDefine;
 
 /// <summary>
 /// Map marker for one stage of a chapter: shows its number, up to three earned stars or a lock, and

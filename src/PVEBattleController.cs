@@ -101,7 +101,7 @@ public class PVEBattleController : BattleController
             string spawnPointBundlePath = string.Concat("spawnpoint/", spawnPoint.Remove(spawnPoint.Length - 4, 4), ".abd");
 
             yield return StartCoroutine(AssetBundleManager.Instance
-                .DoLoadCoroutine(spawnPointBundlePath.ToLower(), spawnPoint, GetMapNavSpawnPoint));
+                .DoLoadCoroutine(spawnPointBundlePath.ToLower(), spawnPoint, GetMapNavSpawnPoint, SafeInstantiater.InstantiateType.None));
         }
         else
         {
@@ -152,7 +152,7 @@ public class PVEBattleController : BattleController
             yield break;
         }
 
-        cameraController.InitCameraController();
+        cameraController.InitCameraController(Vector3.zero);
         
         yield return StartCoroutine(SpawnUnits());
     }
@@ -180,7 +180,7 @@ public class PVEBattleController : BattleController
                 continue;
             
             yield return StartCoroutine(_unit.CreateOverheadUIGauge());
-            _unit.Show();
+            _unit.Show(true);
             yield return new WaitForSeconds(showDelay);
         }
     }

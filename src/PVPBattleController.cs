@@ -100,7 +100,7 @@ public class PVPBattleController : BattleController
             string spawnPointBundlePath = string.Concat("spawnpoint/", spawnPoint.Remove(spawnPoint.Length - 4, 4), ".abd");
 
             yield return StartCoroutine(AssetBundleManager.Instance
-                .DoLoadCoroutine(spawnPointBundlePath.ToLower(), spawnPoint, GetMapNavSpawnPoint));
+                .DoLoadCoroutine(spawnPointBundlePath.ToLower(), spawnPoint, GetMapNavSpawnPoint, SafeInstantiater.InstantiateType.None));
         }
         else
         {
@@ -165,7 +165,7 @@ public class PVPBattleController : BattleController
             yield break;
         }
 
-        cameraController.InitCameraController();
+        cameraController.InitCameraController(Vector3.zero);
 
 		// The red player views the map from the other side: the view direction is turned by 180
 		// degrees and the camera is orbited around the world origin, so each player's team appears
@@ -227,7 +227,7 @@ public class PVPBattleController : BattleController
 				redCurrentHP = redMaxHP;
 			}
 
-            _unit.Show();
+            _unit.Show(true);
             yield return new WaitForSeconds(showDelay);
         }
     }

@@ -30,7 +30,7 @@ public abstract class Packet
 	private static packetGenerator rd;
 	static Packet()
 	{
-		packetMap[(ulong)(CLIENT_PROTOCOL.CS_REQ_LOGIN)] = delegate() { return new PacketUserLogin(); };		
+		packetMap[(ulong)(CLIENT_PROTOCOL.C2S_LOGIN)] = delegate() { return new PacketUserLogin(); };		
 	}
 
 	/// <summary>

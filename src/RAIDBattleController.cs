@@ -4,9 +4,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DllBattNet;
 
-using DllBattleCore;
+using static DllBattleCore;
 
 /// <summary>
 /// Raid variant of the battle controller: a per-player turn timer, a turn HUD that shows whose turn

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using _CM_QRY_RAID_MATCH_FLAG;
-using _SM_RAID_LOBBY_INIT_MSG_CLEAR_FLAG;
 using _SM_REP_READY_RAID_START_FLAG;
 using _SM_REP_RAID_CHAGE_MODE_FLAG;
 

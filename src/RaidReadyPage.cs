@@ -3,18 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-/// <summary>
-/// Pick state of one side of the room. The local player's side and the other side are tracked
-/// separately, and each value selects which ready button or label that side's window shows.
-/// </summary>
-enum RaidPickPhase
-{
-    SelectHero, // 영웅선택 안한상태
-    Selecting, // 영웅선택 중
-    PreReady, // 준비하기 활성화
-    ResetHero, // 영웅 다시선택 버튼 활성화
-    Complete, // 파티 구성 완료
-}
 
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ClientTableDataBaseDefine;
+using static ClientTableDataBaseDefine;
 
 /// <summary>
 /// Reward icon slot that can show a hero, gear, material or currency, with an optional count and

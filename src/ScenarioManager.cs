@@ -5,21 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientNetwork;
 
-public enum ScenarioState
-{
-    /// <summary>
-    /// None and OpenningScene_1st share the value 0, so the opening of the first battle is the
-    /// starting state; checks against None also match it.
-    /// </summary>
-    None = 0,
-    OpenningScene_1st = 0,
-    Battle_1st,
-    EndingScene_1st,
-    OpenningScene_2nd,
-    Battle_2nd,
-    EndingScene_2nd,
-};
-
 /// <summary>
 /// Drives one story stage through up to two cutscene and battle pairs in a fixed order. Clear
 /// progress is kept in static fields, so it is shared by every caller.

@@ -3,7 +3,8 @@
 /// </summary>
 public enum ScenarioState
 {
-	OpenningScene_1st,
+	None = 0,
+	OpenningScene_1st = 0,
 	Battle_1st,
 	EndingScene_1st,
 	OpenningScene_2nd,

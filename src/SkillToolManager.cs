@@ -54,7 +54,7 @@ public class SkillToolManager : MonoBehaviour
 
         // Walks every link node in enum order up to Max; only nodes whose name contains
         // "Link_Camera_" get a gizmo, blue for player units and red for others.
-        for (ClientGameDefine.LinkNode link = ClientGameDefine.LinkNode.Link_Center; link != ClientGameDefine.LinkNode.Max; ++link)
+        for (ClientGameDefine.LinkNode link = ClientGameDefine.LinkNode.None; link != ClientGameDefine.LinkNode.Max; ++link)
         {
             Transform linkPosition = _unit.GetLinkNode(link);
             if ((linkPosition == null) || linkPosition.name.Contains("Link_Camera_") == false)

@@ -3,13 +3,9 @@ using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using ClientEnum;
-using TDBCalculator;
-using TDBComponent;
-using TDBVariable;
-using ClientGameDefine;
-using ClientTableDataBaseDefine;
+using static ClientGameDefine;
+using static ClientTableDataBaseDefine;
 using TypeSTAGESTAGEINFOMODE;
-using TypeSTAGESTAGEMODE;
 
 
 /// <summary>

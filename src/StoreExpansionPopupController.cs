@@ -135,8 +135,9 @@ public class StoreExpansionPopupController : LobbyPopup
         ISingletonDontDestroy<Main>.Instance.ShowWait();
 
         Net.Instance.AddNetworkFunction(59, ISingletonDontDestroy<StorePreloadManager>.Instance.RecvBuyExpansionItemRecv);
-        Net.Instance.GetPacketSend(58).Add(ref StoreID);
-        Net.Instance.SendPacket();
+        ClientNetwork.PacketSend packet = Net.Instance.GetPacketSend(58);
+        packet.Add(ref StoreID);
+        Net.Instance.SendPacket(packet);
 
         gameObject.SetActive(false);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AsyncTask;
 using System;
 
 public class StoreManager : ISingletonDontDestroy<StoreManager>

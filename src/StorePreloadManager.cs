@@ -6,10 +6,7 @@ using System.Collections;
 using System.Security.Cryptography;
 using System.Text;
 using System.Net.Sockets;
-using ClientDefine;
 using ClientNetwork;
-using Network.Packet.ClientPacket;
-using Network.Error;
 using TableDBDefine;
 
 /// <summary>

@@ -5,6 +5,8 @@ public class TeamMember
 	public enum FLAG
 	{
 		LEADER			= 0, //! 팀 리더
+		MASTER			= LEADER,
+		RAID_PLAYER1	= LEADER,
 		MEMBER1			= 1, //! 팀원 1
 		NON_USER		= 2, //! NonUser 는 서버에대만 사용하고, 다른쪽에서는 사용할수 없다.
         /// <summary>

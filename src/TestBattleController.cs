@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientTableDataBaseDefine;
+using static ClientTableDataBaseDefine;
 
 public class TestBattleController : BattleController
 {
@@ -750,7 +750,7 @@ public class TestBattleController : BattleController
                 // 전투 통계
                 if ( targetUnit.ObjectType == ClientGameDefine.ObjectType.Player )
                 {
-                    if ( nTargetDamageType == (int)NetworkDamageType.HEAL )
+                    if ( nTargetDamageType == (int)BattleCoreDll.PublicCore_DamageFlag.HEAL )
                     {
                         BattleUI.playerStatistics.AccumulateData(uniqueId, BattleStatisticsType.Heal, networkDamage.value);
                     }
@@ -762,7 +762,7 @@ public class TestBattleController : BattleController
                 }
                 else
                 {
-                    if ( nTargetDamageType == (int)NetworkDamageType.HEAL )
+                    if ( nTargetDamageType == (int)BattleCoreDll.PublicCore_DamageFlag.HEAL )
                     {
                         BattleUI.enemyStatistics.AccumulateData(uniqueId, BattleStatisticsType.Heal, networkDamage.value);
                     }

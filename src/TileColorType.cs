@@ -4,6 +4,7 @@
 public enum TileColorType
 {
 	NoEnableMarker,
+	NoEnable = NoEnableMarker,
 	DestMarker,
 	TargetMarker,
 	MoveRange,

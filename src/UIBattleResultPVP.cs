@@ -97,7 +97,7 @@ public class UIBattleResultPVP : UIBattleResultBase
             // as well so the effect camera renders them.
             _starGroup.SetParent(BattleUI.Instance.GetLayerUIEffectCanvasTransform(), true);
             clearStars[0].transform.parent.localScale = Vector3.one;
-            _starGroup.gameObject.Setlayer(BattleUI.Instance.GetLayerUIEffectCanvasTransform().gameObject.layer);
+            ClientGameDefine.Setlayer(_starGroup.gameObject, BattleUI.Instance.GetLayerUIEffectCanvasTransform().gameObject.layer);
            
             for (int i = 0; i < 3; i++)
             {

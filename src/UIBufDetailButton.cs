@@ -68,7 +68,7 @@ public class UIBufDetailButton : UIBehaviour, IPointerDownHandler, IPointerUpHan
 	public void OnPointerDown (PointerEventData eventData)
 	{
 		// Input is taken only in phases after kInGame.
-		if(BattleController.Phase > BattleController.BATTLE_PHASE.kInGame)
+		if(BattleController.Phase > BattlePhase.Start)
 		{
 			OnPress();
 		}
@@ -76,7 +76,7 @@ public class UIBufDetailButton : UIBehaviour, IPointerDownHandler, IPointerUpHan
 
 	public void OnPointerUp (PointerEventData eventData)
 	{
-		if(BattleController.Phase > BattleController.BATTLE_PHASE.kInGame)
+		if(BattleController.Phase > BattlePhase.Start)
 		{
 			OnRelease();
 		}
@@ -87,7 +87,7 @@ public class UIBufDetailButton : UIBehaviour, IPointerDownHandler, IPointerUpHan
 	/// </summary>
 	public void OnPointerExit (PointerEventData eventData)
 	{
-		if(BattleController.Phase > BattleController.BATTLE_PHASE.kInGame)
+		if(BattleController.Phase > BattlePhase.Start)
 		{
 			OnRelease();
 		}

@@ -48,7 +48,7 @@ public class UIPlayerTurnHud : MonoBehaviour
             }
             else if (StageManager.BattleType == ClientGameDefine.BattleType.Arena)
             {
-                if (BattleUI.state == BATTLE_UI_STATE.NONE)
+                if (BattleUI.state == BattleUIState.NONE)
                 {
                     this.gameObject.SetActive(false);
                 }

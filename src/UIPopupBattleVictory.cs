@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientGameDefine;
+using static ClientGameDefine;
 
 /// <summary>
 /// Victory flow: stars, then either the level-up window or the chest, then the chest opens on click

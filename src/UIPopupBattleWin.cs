@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using ClientGameDefine;
+using static ClientGameDefine;
 
 /// <summary>
 /// Win popup with no separate level-up step; rewards are shown through battleRewardWindow.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pd;
 using UnityEngine.UI;
 
 /// <summary>

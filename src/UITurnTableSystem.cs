@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using Pd;
 
 /// <summary>
 /// Portrait bar that shows turn order and animates each element as the order changes between calls.

@@ -234,7 +234,7 @@ public class UI_EquipmentEnchantEffect : MonoBehaviour {
         for (int i = 0; i < slotCount; i++)
         {
             StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine("effect/ui.abd", cardEffect, new ABFunction(DoLoadSkillUpEffect)
-                , SafeInstantiater.InstantiateType.Effect, isSetLifeTime: true, loadingType: ABLoadingType.Lobby));
+                , SafeInstantiater.InstantiateType.Effect, true, ABLoadingType.Lobby));
         }
 
 		// Step3 begins after cardVisibleDelayTime no matter whether the loads have finished.
@@ -338,7 +338,7 @@ public class UI_EquipmentEnchantEffect : MonoBehaviour {
 
 
             StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine("effect/ui.abd", bHitEffect, new ABFunction(DoLoadSkillHitEffect)
-               , SafeInstantiater.InstantiateType.Effect, isSetLifeTime: true, loadingType: ABLoadingType.Lobby));
+               , SafeInstantiater.InstantiateType.Effect, true, ABLoadingType.Lobby));
 
             Invoke("EffectEnd", delayPopupTime);
             return;
@@ -348,7 +348,7 @@ public class UI_EquipmentEnchantEffect : MonoBehaviour {
 
 
         StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine("effect/ui.abd", sHitEffect, new ABFunction(DoLoadSkillHitEffect)
-               , SafeInstantiater.InstantiateType.Effect, isSetLifeTime: true, loadingType: ABLoadingType.Lobby));
+               , SafeInstantiater.InstantiateType.Effect, true, ABLoadingType.Lobby));
     }
 
     private bool DoLoadSkillHitEffect(Object obj, string abName)

@@ -145,7 +145,7 @@ public class UI_FinalityEnchant : MonoBehaviour {
 	public void Step2()
 	{
         StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine("effect/ui.abd", cardEffect, new ABFunction(DoLoadSkillUpEffect)
-               , SafeInstantiater.InstantiateType.Effect, isSetLifeTime: true, loadingType: ABLoadingType.Lobby));
+               , SafeInstantiater.InstantiateType.Effect, true, ABLoadingType.Lobby));
 
 		Invoke("Step3",cardVisibleDelayTime);
 	}
@@ -225,7 +225,7 @@ public class UI_FinalityEnchant : MonoBehaviour {
 
 
         StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine("effect/ui.abd", bHitEffect, new ABFunction(DoLoadSkillHitEffect)
-               , SafeInstantiater.InstantiateType.Effect, isSetLifeTime: true, loadingType: ABLoadingType.Lobby));
+               , SafeInstantiater.InstantiateType.Effect, true, ABLoadingType.Lobby));
 
         Invoke("EffectEnd", delayPopupTime);
 	}

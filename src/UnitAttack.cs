@@ -589,7 +589,7 @@ public class UnitAttack : MonoBehaviour
     public virtual void OnSkill()
     {
         // Phases from Noting on are treated as no active battle, and skill input is ignored there.
-        if (BattleController.Phase >= BattleController.BattlePhase.Noting)
+        if (BattleController.Phase >= BattlePhase.End)
         {
             return;
         }
@@ -994,7 +994,7 @@ public class UnitAttack : MonoBehaviour
         if (currentSkill == null)
             return;
 
-        if (StageManager.Mode != SceneMode.SkillTest && BattleController.Phase >= BattleController.BattlePhase.Noting)
+        if (StageManager.Mode != SceneMode.SkillTest && BattleController.Phase >= BattlePhase.End)
         {
             return;
         }
@@ -1117,7 +1117,7 @@ public class UnitAttack : MonoBehaviour
         if (currentSkill == null)
             return;
 
-        if (StageManager.Mode != SceneMode.SkillTest && BattleController.Phase >= BattleController.BattlePhase.Noting)
+        if (StageManager.Mode != SceneMode.SkillTest && BattleController.Phase >= BattlePhase.End)
         {
             return;
         }
@@ -1150,7 +1150,7 @@ public class UnitAttack : MonoBehaviour
             // Enemy-group skills target the other side; ALLY targets its own type;
             // MYSELF_ALLY_ENEMY keeps None, which accepts any type.
             targetType = me.ObjectType == ClientGameDefine.ObjectType.Player 
-                ? ClientGameDefine.ObjectType.Monster 
+                ? ClientGameDefine.ObjectType.Enemy 
                 : ClientGameDefine.ObjectType.Player;
         }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ClientNetwork;
 using System.Collections.Generic;
-using PlayerSpawnBox;
 
 /// <summary>
 /// 팩션과 트라이브 상관없이 히어로를 수집하여 덱에 넣어 사용할 수 있음
@@ -43,8 +42,8 @@ public class UnitDeckManager : ISingletonDontDestroy<UnitDeckManager>
 	/// </summary>
 	void NetInit()
 	{
-		Net.Instance.AddNetworkFunction( (short)PROTOCOL.DECK_UPDATE_ACK, new _NetworkFunction( RecvDeckUpdate ) );
-		Net.Instance.AddNetworkFunction( (short)PROTOCOL.DECK_INFO_ACK, new _NetworkFunction( RecvDeckInfo ) );
+		Net.Instance.AddNetworkFunction( (ushort)PROTOCOL.DECK_UPDATE_ACK, new _NetworkFunction( RecvDeckUpdate ) );
+		Net.Instance.AddNetworkFunction( (ushort)PROTOCOL.DECK_INFO_ACK, new _NetworkFunction( RecvDeckInfo ) );
 	}
 
 	/// <summary>
@@ -530,7 +529,7 @@ public class UnitDeckManager : ISingletonDontDestroy<UnitDeckManager>
 		long uniqueKey = _heroID;
 
 		/* PACKET START */
-		PacketSend packet = Net.Instance.GetPacketSend( (short)PROTOCOL.DECK_UPDATE_REQ );
+		PacketSend packet = Net.Instance.GetPacketSend( (ushort)PROTOCOL.DECK_UPDATE_REQ );
 		packet.Add( ref deckType );
 		packet.Add( ref position );
 		packet.Add( ref uniqueKey );

@@ -2,7 +2,6 @@ using MiniJSON;
 using UnityEngine;
 using System;
 using System.Security.Cryptography.X509Certificates;
-using PathologicalGames;
 
 [System.Serializable]
 public class UnitEffect {

@@ -69,7 +69,7 @@ public class UnitSlot : MonoBehaviour
 	public virtual void Display(long heroUniqueKey){}
 	public virtual void Display(){}
 
-	public virtual void SetLevel(int _level ,int _maxLevel ,bool _showMaxLevel = true) 
+	public virtual void SetLevel(int _level ,int _maxLevel = 0 ,bool _showMaxLevel = true) 
 	{
 		if (unitLevel == null)
 		{

@@ -13,6 +13,7 @@ namespace BattleCoreDll
 	public enum PublicCore_AttributeMapTile
 	{
 		NONE,
+		NORMAL = NONE,
 		WATER,
 		FOREST,
 		SNOW,

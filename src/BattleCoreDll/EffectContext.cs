@@ -13,8 +13,8 @@ namespace BattleCoreDll
 		public int _targetId;
 		public HeroData.HeroInfo _targetInfo = null;
 		public float _value = 0;
-		public PublicCore_DamageFlag _baseDamageType = null;
-		public PublicCore_DamageFlag _damageType = null;
+		public PublicCore_DamageFlag _baseDamageType;
+		public PublicCore_DamageFlag _damageType;
 
 		public float GetValue()
 		{

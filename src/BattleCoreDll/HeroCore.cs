@@ -40,9 +40,9 @@ namespace BattleCoreDll
 			_attackTargetList = new List<int>();
 		}
 
-		public Dictionary<int, HeroCoreData>.Enumerator GetHeroCoreIter()
+		public Dictionary<int, HeroCoreData> GetHeroCoreIter()
 		{
-			return _dicHeroCoreData.GetEnumerator();
+			return _dicHeroCoreData;
 		}
         /// <summary>
         /// Registers one unit. The uniqueId must be new, because a duplicate is logged and ignored,

@@ -28,6 +28,7 @@ namespace _SM_REP_RAID_CHAGE_MODE_FLAG
 		/// <summary>
 		/// 기타 에러
 		/// </summary>
-		UNKNOWN_ERROR
+		UNKNOWN_ERROR,
+		SUCCESS = CHAGED_PUBLIC_ROOM
 	}
 }

@@ -19,5 +19,6 @@ namespace _SM_REP_READY_RAID_START_FLAG
         /// UNKNOWN_ERROR is 6, after the six named outcomes; keep it last to hold that value.
         /// </summary>
         UNKNOWN_ERROR,
+        READY = SET_READY,
     }
 }

@@ -102,7 +102,7 @@ namespace HutongGames.PlayMaker.Actions
                     effectList.Add(linkNode.name, effect);
                 }
 
-                if (type == CinematicEffectType.Object
+                if (type == CinematicEffectType.Link
 				    && linkNode != null)
                 {
                     effect.linkOffset = offset;

@@ -23,7 +23,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             if ( action == CinematicSoundAction.Stop)
             {
-                if (type == CinematicSoundType.Bgm)
+                if (type == CinematicSoundType.BGM)
                 {
                     SoundManager.Instance.StopBGM();
                 }
@@ -31,7 +31,7 @@ namespace HutongGames.PlayMaker.Actions
                 return;
             }
 
-            if (type == CinematicSoundType.Bgm)
+            if (type == CinematicSoundType.BGM)
             {
                 SoundManager.Instance.PlayBGM(soundName, isLoop);
             }

@@ -1,0 +1,11 @@
+using System;
+
+namespace ClientNetwork
+{
+	/// <summary>
+	/// Argument of ClientNet's connected, connect-failed and disconnected callbacks.
+	/// </summary>
+	public class NetWorkEvent : EventArgs
+	{
+	}
+}

@@ -1,0 +1,194 @@
+// Stand-in for the Unity engine: Resources and TextAsset. There are no imported assets here: a load gives a
+// blank placeholder of the asked type (a prefab GameObject carrying the asked component, an empty texture,
+// clip, material...), except text, whose bytes come from a file under Engine.DataPath/Resources.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		internal byte[] m_Bytes = new byte[0];
+
+		public TextAsset() { }
+
+		public TextAsset(string text)
+		{
+			m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
+		}
+
+		internal TextAsset(string name, byte[] bytes)
+		{
+			this.name = name;
+			m_Bytes = bytes ?? new byte[0];
+		}
+
+		public byte[] bytes { get { return m_Bytes; } }
+
+		public string text
+		{
+			get
+			{
+				byte[] b = m_Bytes;
+				if (b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF) return Encoding.UTF8.GetString(b, 3, b.Length - 3);
+				return Encoding.UTF8.GetString(b);
+			}
+		}
+
+		public override string ToString() { return text; }
+	}
+
+	public sealed class ResourceRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		internal ResourceRequest(Object asset) : base(true) { m_Asset = asset; }
+		public Object asset { get { return m_Asset; } }
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+
+		internal static void ClearCache() { s_Cache.Clear(); }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null) return null;
+			if (systemTypeInstance == null) systemTypeInstance = typeof(Object);
+			string key = path.ToLowerInvariant() + "|" + systemTypeInstance.FullName;
+			Object o;
+			if (s_Cache.TryGetValue(key, out o) && o) return o;
+			string file = FindFile(path);
+			o = Assets.Make(Path.GetFileName(path), systemTypeInstance, file == null ? null : Path.GetExtension(file), () => File.ReadAllBytes(file));
+			if (o != null) s_Cache[key] = o;
+			return o;
+		}
+
+		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(Load(path)); }
+		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(Load(path, type)); }
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load(path, typeof(T))); }
+
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+
+		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
+
+		// Every file under Resources/<path>; with no file there, nothing.
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			string dir = Path.Combine(Path.Combine(Engine.DataPath, "Resources"), path ?? "");
+			if (!Directory.Exists(dir)) return new Object[0];
+			List<Object> list = new List<Object>();
+			foreach (string f in Directory.GetFiles(dir))
+			{
+				string rel = (string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f);
+				Object o = Load(rel, systemTypeInstance);
+				if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
+			}
+			return list.ToArray();
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (string k in s_Cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).Select(kv => kv.Key).ToList())
+				s_Cache.Remove(k);
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation(true);
+		}
+
+		// Resources/<path> with any extension (the path has none in Unity).
+		static string FindFile(string path)
+		{
+			string full = Path.Combine(Path.Combine(Engine.DataPath, "Resources"), path);
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir)) return null;
+			string name = Path.GetFileName(full);
+			foreach (string f in Directory.GetFiles(dir))
+				if (string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(Path.GetFileName(f), name, StringComparison.OrdinalIgnoreCase)) return f;
+			return null;
+		}
+	}
+
+	// Blank assets of a type, shared by Resources and AssetBundle.
+	internal static class Assets
+	{
+		// The asset type a file stands for, by its extension, as Unity's importers decide it.
+		static readonly Dictionary<string, string> s_ByExtension = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ ".prefab", "UnityEngine.GameObject" }, { ".png", "UnityEngine.Texture2D" }, { ".jpg", "UnityEngine.Texture2D" },
+			{ ".jpeg", "UnityEngine.Texture2D" }, { ".tga", "UnityEngine.Texture2D" }, { ".psd", "UnityEngine.Texture2D" },
+			{ ".mat", "UnityEngine.Material" }, { ".ttf", "UnityEngine.Font" }, { ".otf", "UnityEngine.Font" },
+			{ ".fontsettings", "UnityEngine.Font" }, { ".wav", "UnityEngine.AudioClip" }, { ".mp3", "UnityEngine.AudioClip" },
+			{ ".ogg", "UnityEngine.AudioClip" }, { ".anim", "UnityEngine.AnimationClip" }, { ".shader", "UnityEngine.Shader" },
+		};
+
+		// A file of the given extension (null: none exists) as an asset of the asked type.
+		internal static Object Make(string name, Type asked, string extension, Func<byte[]> read)
+		{
+			Type t = asked;
+			if (t == typeof(Object) || t.IsAbstract)
+			{
+				string tn;
+				if (extension == null) t = t == typeof(Object) ? typeof(GameObject) : asked;
+				else if (s_ByExtension.TryGetValue(extension, out tn)) t = Engine.FindType(tn) ?? typeof(GameObject);
+				else t = typeof(TextAsset);
+				if (!asked.IsAssignableFrom(t)) t = asked;
+			}
+			if (t == typeof(TextAsset))
+			{
+				if (extension == null) return null;
+				return new TextAsset(name, read());
+			}
+			return Blank(name, t);
+		}
+
+		internal static Object Blank(string name, Type t)
+		{
+			if (t == typeof(GameObject)) return Prefab(name, null);
+			if (typeof(Component).IsAssignableFrom(t) || t.IsInterface)
+			{
+				if (t.IsAbstract || t.IsInterface) return null;
+				return Prefab(name, t).GetComponent(t);
+			}
+			if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract) return null;
+			Object o = Create(t);
+			o.name = name;
+			return o;
+		}
+
+		internal static GameObject Prefab(string name, Type component)
+		{
+			GameObject go = new GameObject(name);
+			go.m_IsAsset = true;
+			go.m_SceneHandle = 0;
+			if (component != null) go.AddComponent(component);
+			return go;
+		}
+
+		internal static Object Create(Type t)
+		{
+			if (t.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return (Object)Activator.CreateInstance(t, true);
+			foreach (System.Reflection.ConstructorInfo ci in t.GetConstructors())
+			{
+				System.Reflection.ParameterInfo[] ps = ci.GetParameters();
+				if (ps.Length > 0 && ps.All(p => p.ParameterType == typeof(int)))
+					return (Object)ci.Invoke(ps.Select(p => (object)2).ToArray());
+			}
+			Object o = (Object)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t);
+			o.NewInstanceId();
+			o.name = "";
+			return o;
+		}
+	}
+}

@@ -1,4 +1,0 @@
-// Stand-in for the Unity engine (UnityEngine.dll): see the README.
-namespace UnityEngine
-{
-}
