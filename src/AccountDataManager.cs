@@ -27,6 +27,7 @@ public class AccountDataManager : ISingletonDontDestroy<AccountDataManager> {
 	public static int		level					{ get; set; }
 	public static uint		exp						{ get; set; }
 	public static int		ELOScore				{ get; set; }
+	public static TypePVPTIER.PVP_TIER	LeagueTier	{ get; set; }
 	public static int		gold					{ get; set; }
 	public static int		garnet					{ get; set; }
 	public static int		freegarnet				{ get; set; }

@@ -1116,7 +1116,7 @@ public class BattleUI : MonoBehaviour {
 		if(uiTransition)
 		{
 			uiTransition.gameObject.SetActive(true);
-			uiTransition.StartEffect();
+			uiTransition.StartEffect(0);
 		}
 
 		// The 2.5 second wait keeps the caller waiting until the start transition has played.
@@ -1158,7 +1158,7 @@ public class BattleUI : MonoBehaviour {
 
 		if(uiTransition)
 		{
-			uiTransition.StartEffect();
+			uiTransition.StartEffect(0);
 		}
 
 		yield return new WaitForSeconds(0.5f);

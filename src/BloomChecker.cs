@@ -44,7 +44,7 @@ public class BloomChecker : MonoBehaviour
 		{
 			// When force is set, bloom follows the quality setting no matter how many counters
 			// there are.
-			imageEffect.enabled = ISingletonDontDestroy<OptionManager>.Instance.GetGraphicQuality() >= OptionManager.GraphicQualityEnum.HIGH;
+			imageEffect.enabled = ISingletonDontDestroy<OptionManager>.Instance.GetGraphicQuality() >= OptionManager.GraphicQuality.HIGH;
 		}
 		else if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "TestSkillCameraWithFXMaker")
 		{
@@ -52,7 +52,7 @@ public class BloomChecker : MonoBehaviour
 		}
 		else
 		{
-	        imageEffect.enabled = count > 0 && ISingletonDontDestroy<OptionManager>.Instance.GetGraphicQuality() >= OptionManager.GraphicQualityEnum.HIGH;
+	        imageEffect.enabled = count > 0 && ISingletonDontDestroy<OptionManager>.Instance.GetGraphicQuality() >= OptionManager.GraphicQuality.HIGH;
 		}
 
         // Resetting in LateUpdate assumes the counters' Update calls run earlier in the same

@@ -910,7 +910,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 
 	// 유닛의 얼굴용 이미지를 얻는다.
 	public static string GetUnitFaceTypeImageName(string _iconName, FaceType _faceType) {
-		if(_faceType == FaceType.NORMAL) // 기본 이미지.
+		if(_faceType == FaceType.Normal) // 기본 이미지.
 			return _iconName;
 
 		// For a non-normal face, everything from the first underscore onward is cut off and the

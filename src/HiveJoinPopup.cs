@@ -126,7 +126,7 @@ public class HiveJoinPopup : LobbyPopup
 		byte userLevel = 0;
 		packet.parse<byte> (ref userLevel);
 		
-		HiveMgr.ChangeSnsLogin_Select (changeAccountPopup.existVid, userName, userLevel, userGarnet, userGold, userCrystal);
+		HiveMgr.ChangeSnsLogin_Select (changeAccountPopup.existVid, userName, userLevel, 0, userGarnet, userCrystal, userGold);
 
 		return true;
 	}

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ShaderState : MonoBehaviour
 {
-    protected ShaderManager.State state = ShaderManager.State.None;
+    protected ShaderManager.State state = ShaderManager.State.Normal;
     protected ShaderManager.MultiPassState multiPassState = ShaderManager.MultiPassState.None;
 
     protected bool updateTimer = false;

@@ -271,7 +271,7 @@ public class SongOfBardPage : RevertiblePage
 		// callback.
 		if (obj == null)
 		{
-			AssetBundleManager.UnloadAssetBundle(abName, _immediately: false);
+			AssetBundleManager.UnloadAssetBundle(abName, false);
 			return false;
 		}
 		GameObject currentStageEffect = (GameObject)obj;
@@ -352,9 +352,9 @@ public class SongOfBardPage : RevertiblePage
 		{
 			stageType.spriteName = "Lobby_icon_bard_scenario_2";
 		}
-		string stringColumn = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_TITLE, preLocalized: false);
+		string stringColumn = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_TITLE, false);
 		stageName.text = Localization.Get(stringColumn);
-		string stringColumn2 = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_DESC, preLocalized: false);
+		string stringColumn2 = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_DESC, false);
 		stageDesc.text = Localization.Get(stringColumn2);
 		int intColumn = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.CHAPTER);
 		int intColumn2 = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.MAIN_ID);
@@ -406,7 +406,7 @@ public class SongOfBardPage : RevertiblePage
 			MonsterSlot component = transform.gameObject.GetComponent<MonsterSlot>();
 			if (!(component == null))
 			{
-				component.SetLevel(list2[i], 0, _IsTextActive: true);
+				component.SetLevel(list2[i], 0, true);
 				component.Display(list[i]);
 			}
 		}
@@ -439,7 +439,7 @@ public class SongOfBardPage : RevertiblePage
 			RewardItemSlot component = childList[i].GetComponent<RewardItemSlot>();
 			if (!(component == null))
 			{
-				component.Display(array[i], array2[i], _IsTextActive: false);
+				component.Display(array[i], array2[i], false);
 			}
 		}
 	}

@@ -127,9 +127,9 @@ public class StageInfoPopup : LobbyPopup
 
 	private void DisplayStageInfo(int _stageUniqueID)
 	{
-		string stringColumn = ClientTableDataBaseDefine.Stage.GetStringColumn(_stageUniqueID, FieldStageInfo.FIELD.LABEL_TITLE, preLocalized: false);
+		string stringColumn = ClientTableDataBaseDefine.Stage.GetStringColumn(_stageUniqueID, FieldStageInfo.FIELD.LABEL_TITLE, false);
 		stageName.text = Localization.Get(stringColumn);
-		string stringColumn2 = ClientTableDataBaseDefine.Stage.GetStringColumn(_stageUniqueID, FieldStageInfo.FIELD.LABEL_DESC, preLocalized: false);
+		string stringColumn2 = ClientTableDataBaseDefine.Stage.GetStringColumn(_stageUniqueID, FieldStageInfo.FIELD.LABEL_DESC, false);
 		stageDesc.text = Localization.Get(stringColumn2);
 		expLabel.text = ClientTableDataBaseDefine.Stage.GetIntColumn(_stageUniqueID, FieldStageInfo.FIELD.ACC_EXP).ToString();
 	}

@@ -120,7 +120,7 @@ public class UIPopupBattleVictory : MonoBehaviour
 		boxButton.interactable = false;
         StartCoroutine(OnRewardItemsAnimation());
 
-        if (StageManager.BattleType == BattleType.Adventure)
+        if (StageManager.BattleType == ClientGameDefine.BattleType.Adventure)
         {
             ISingletonDontDestroy<AdventurerAssociationManager>.Instance.ShowQuestCompletePopup();
         }

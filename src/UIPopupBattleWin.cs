@@ -103,7 +103,7 @@ public class UIPopupBattleWin : MonoBehaviour
 	{
         // Adventure battles hand off to the quest-complete popup and never play the chest
         // animation here.
-        if (StageManager.BattleType == BattleType.Adventure)
+        if (StageManager.BattleType == ClientGameDefine.BattleType.Adventure)
         {
             touchToScreenButton.SetActive(false);
             ISingletonDontDestroy<AdventurerAssociationManager>.Instance.ShowQuestCompletePopup();

@@ -171,8 +171,9 @@ public class HeroController : UnitBase {
 	/// </summary>
 	public override void Initialize( int _unitID, uint _level ) {
 		unitType			= TypeMONSTERTYPE.MONSTER_TYPE.HERO;
+		// Offline units come without an object type; team 0 is the player's side.
 		if( objectType == ClientGameDefine.ObjectType.None ) {
-			objectType		= ClientGameDefine.ObjectType.Player;
+			objectType		= ( teamIndex == 0 ) ? ClientGameDefine.ObjectType.Player : ClientGameDefine.ObjectType.Enemy;
 		}
 		ClientGameDefine.Setlayer( this.gameObject, LayerMask.NameToLayer( objectType.ToString() ) );
 

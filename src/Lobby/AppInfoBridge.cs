@@ -3,14 +3,18 @@ using System.Globalization;
 /// <summary>
 /// Device locale as the game asks for it: language code ("ko", "en", ...), country code ("KR",
 /// "US", ...) and the mobile country code of the SIM. Read from the culture of the process; a
-/// machine without a SIM has no mobile country code and answers an empty string, which sends the
-/// server query without one.
+/// machine without a SIM has no mobile country code, and a process without a culture no language
+/// or country; each of those answers an empty string, which the callers take as "unknown".
 /// </summary>
 public class AppInfoBridge
 {
 	public string getLanguage()
 	{
-		return CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		if (culture.LCID == CultureInfo.InvariantCulture.LCID)
+			return string.Empty;
+
+		return culture.TwoLetterISOLanguageName;
 	}
 
 	public string getCountry()

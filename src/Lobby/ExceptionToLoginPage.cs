@@ -33,6 +33,11 @@ public class ExceptionToLoginPage : MonoBehaviour
 		if (_isUse == false)
 			return;
 
+		// Before Main exists (or while it is still being made) there is no dialog to show and no
+		// logout to go through.
+		if (!ISingletonDontDestroy<Main>.IsCreated())
+			return;
+
 		// One dialog at a time; OnConfirm turns it back on.
 		_isUse = false;
 

@@ -42,7 +42,7 @@ public static class FieldPVPTIERINFO
 }
 
 /// <summary>
-/// Columns of Battle/Battle_Rule.
+/// Columns of Battle/Battle_Rule. Row 1 is also read by column number (7, then 0 to 6) into the battle core.
 /// </summary>
 public static class FieldBattleRule
 {

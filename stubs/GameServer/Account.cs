@@ -74,7 +74,7 @@ namespace GameServer
 	{
 		public long Vid, Uid;
 		public string Nickname = "";
-		public short Level = 1, HeroSlots = 50, ItemSlots = 100, MaterialSlots = 100;
+		public short Level = 1, HeroSlots = 1, ItemSlots = 1, MaterialSlots = 1;	// slots: Item/Inven_Slot_Expansion steps
 		public uint Exp;
 		public int Crystal, Garnet, FreeGarnet, Gold, ArenaCoin, AchievementPoint;
 		public short FriendshipPoint, Mandolin = 30, MaxMandolin = 30;
@@ -147,7 +147,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Reads a starting account: one entry a line, '#' starts a comment, options as name=value.
-		///   level N | exp N | slots hero=N item=N material=N | crystal N | garnet N | freegarnet N |
+		///   level N | exp N | slots hero=N item=N material=N (Inven_Slot_Expansion steps) | crystal N | garnet N | freegarnet N |
 		///   gold N | friendship N | arenacoin N | mandolin N | maxmandolin N | achievement N |
 		///   attendance type=N count=N state=N | gachacool garnet=N friend=N |
 		///   hero TABLEID [star= maxstar= level= exp= slots= transcend= skills=a,b,c,d weapon=ITEMID leader] |

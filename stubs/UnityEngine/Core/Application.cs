@@ -42,11 +42,7 @@ namespace UnityEngine
 
 		public static string dataPath { get { return Engine.DataPath; } }
 
-		public static string streamingAssetsPath { get { return Path.Combine(Engine.DataPath, "StreamingAssets"); } }
-
 		public static string persistentDataPath { get { return Folder("persistent"); } }
-
-		public static string temporaryCachePath { get { return Folder("cache"); } }
 
 		static string Folder(string sub)
 		{

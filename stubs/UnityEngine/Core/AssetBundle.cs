@@ -18,13 +18,8 @@ namespace UnityEngine
 		// entry path inside the bundle (with '/' separators) -> reader of its bytes
 		readonly Dictionary<string, Func<byte[]>> m_Entries = new Dictionary<string, Func<byte[]>>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
-		static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
 
 		AssetBundle(string name) { this.name = name; }
-
-		public Object mainAsset { get { return m_Entries.Count == 0 ? null : LoadAsset(m_Entries.Keys.First()); } }
-
-		public bool isStreamedSceneAssetBundle { get { return GetAllScenePaths().Length > 0 && GetAllScenePaths().Length == m_Entries.Count; } }
 
 		public static AssetBundle LoadFromFile(string path)
 		{
@@ -40,42 +35,26 @@ namespace UnityEngine
 			}
 			else if (File.Exists(path)) b.ReadZip(File.ReadAllBytes(path));
 			else Debug.LogWarning("AssetBundle " + path + " does not exist: it loads empty");
-			s_Loaded.Add(b);
 			return b;
 		}
-
-		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
-		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
 
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			AssetBundle b = new AssetBundle("");
 			b.ReadZip(binary);
-			s_Loaded.Add(b);
 			return b;
 		}
-
-		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return LoadFromMemory(binary); }
-
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(LoadFromFile(path)); }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return LoadFromFileAsync(path); }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest(LoadFromMemory(binary)); }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) { return LoadFromMemoryAsync(binary); }
-
-		public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
 
 		internal static AssetBundle FromBytes(string name, byte[] bytes)
 		{
 			AssetBundle b = new AssetBundle(name);
 			if (bytes != null && bytes.Length > 0) b.ReadZip(bytes);
-			s_Loaded.Add(b);
 			return b;
 		}
 
 		internal static AssetBundle Empty(string name)
 		{
 			AssetBundle b = new AssetBundle(name);
-			s_Loaded.Add(b);
 			return b;
 		}
 
@@ -111,12 +90,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public bool Contains(string name) { return FindEntry(name) != null; }
-
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-
-		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-
 		public Object LoadAsset(string name, Type type)
 		{
 			if (m_Destroyed) return null;
@@ -140,66 +113,22 @@ namespace UnityEngine
 			return o;
 		}
 
-		public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(LoadAsset(name), null); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset(name, typeof(T)), null); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type), null); }
-
-		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-
-		public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
-
-		public Object[] LoadAllAssets(Type type)
-		{
-			return m_Entries.Keys.Where(k => !k.EndsWith(".unity", StringComparison.OrdinalIgnoreCase))
-				.Select(k => LoadAsset(k, type)).Where(o => o != null && type.IsInstanceOfType(o)).ToArray();
-		}
-
-		public AssetBundleRequest LoadAllAssetsAsync() { Object[] all = LoadAllAssets(); return new AssetBundleRequest(all.FirstOrDefault(), all); }
-		public AssetBundleRequest LoadAllAssetsAsync(Type type) { Object[] all = LoadAllAssets(type); return new AssetBundleRequest(all.FirstOrDefault(), all); }
-
-		public string[] GetAllAssetNames()
-		{
-			return m_Entries.Keys.Where(k => !k.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)).Select(k => k.ToLowerInvariant()).ToArray();
-		}
-
-		public string[] GetAllScenePaths()
-		{
-			return m_Entries.Keys.Where(k => k.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)).ToArray();
-		}
+		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			if (unloadAllLoadedObjects)
 				foreach (Object o in m_Loaded.Values) if (o) DestroyImmediate(o);
 			m_Loaded.Clear();
-			s_Loaded.Remove(this);
 			m_Destroyed = true;
 		}
-
-		public static void UnloadAllAssetBundles(bool unloadAllObjects)
-		{
-			foreach (AssetBundle b in s_Loaded.ToArray()) b.Unload(unloadAllObjects);
-		}
-	}
-
-	public sealed class AssetBundleCreateRequest : AsyncOperation
-	{
-		readonly AssetBundle m_Bundle;
-		internal AssetBundleCreateRequest(AssetBundle bundle) : base(true) { m_Bundle = bundle; }
-		public AssetBundle assetBundle { get { return m_Bundle; } }
 	}
 
 	public sealed class AssetBundleRequest : AsyncOperation
 	{
 		readonly Object m_Asset;
-		readonly Object[] m_All;
-		internal AssetBundleRequest(Object asset, Object[] all) : base(true)
-		{
-			m_Asset = asset;
-			m_All = all ?? (asset == null ? new Object[0] : new[] { asset });
-		}
+		internal AssetBundleRequest(Object asset) : base(true) { m_Asset = asset; }
 		public Object asset { get { return m_Asset; } }
-		public Object[] allAssets { get { return m_All; } }
 	}
 
 	public sealed class AssetBundleManifest : Object
@@ -220,11 +149,9 @@ namespace UnityEngine
 			}
 		}
 
-		public string[] GetAllAssetBundles() { return m_Bundles.Keys.ToArray(); }
-
 		public string[] GetAllAssetBundlesWithVariant() { return m_Bundles.Keys.Where(k => k.IndexOf('.') >= 0).ToArray(); }
 
-		public string[] GetDirectDependencies(string assetBundleName)
+		string[] GetDirectDependencies(string assetBundleName)
 		{
 			string[] d;
 			return m_Bundles.TryGetValue(assetBundleName ?? "", out d) ? (string[])d.Clone() : new string[0];
@@ -258,7 +185,7 @@ namespace UnityEngine
 	{
 		readonly uint m_U32_0, m_U32_1, m_U32_2, m_U32_3;
 
-		public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3)
+		internal Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3)
 		{
 			m_U32_0 = u32_0; m_U32_1 = u32_1; m_U32_2 = u32_2; m_U32_3 = u32_3;
 		}
@@ -269,17 +196,6 @@ namespace UnityEngine
 		{
 			return string.Format("{0:x8}{1:x8}{2:x8}{3:x8}", m_U32_0, m_U32_1, m_U32_2, m_U32_3);
 		}
-
-		public static Hash128 Parse(string hashString)
-		{
-			string s = (hashString ?? "").PadRight(32, '0');
-			return new Hash128(Convert.ToUInt32(s.Substring(0, 8), 16), Convert.ToUInt32(s.Substring(8, 8), 16), Convert.ToUInt32(s.Substring(16, 8), 16), Convert.ToUInt32(s.Substring(24, 8), 16));
-		}
-
-		public override bool Equals(object obj) { return obj is Hash128 && this == (Hash128)obj; }
-		public override int GetHashCode() { return (int)(m_U32_0 ^ m_U32_1 ^ m_U32_2 ^ m_U32_3); }
-		public static bool operator ==(Hash128 a, Hash128 b) { return a.m_U32_0 == b.m_U32_0 && a.m_U32_1 == b.m_U32_1 && a.m_U32_2 == b.m_U32_2 && a.m_U32_3 == b.m_U32_3; }
-		public static bool operator !=(Hash128 a, Hash128 b) { return !(a == b); }
 	}
 
 	// The smallest zip reader a bundle needs: the central directory, stored and deflated entries.

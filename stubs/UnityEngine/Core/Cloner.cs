@@ -9,30 +9,15 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		internal static GameObject CloneHierarchy(GameObject src, Transform parent, bool worldStays, out Dictionary<Object, Object> map)
+		// The copy is a root at the original's world position and rotation.
+		internal static GameObject CloneHierarchy(GameObject src, out Dictionary<Object, Object> map)
 		{
 			map = new Dictionary<Object, Object>(new RefEq());
 			List<KeyValuePair<Component, Component>> comps = new List<KeyValuePair<Component, Component>>();
-			if (parent != null && parent.m_Destroyed) parent = null;
 			GameObject root = CopyTree(src, map, comps);
 			root.name = src.name + "(Clone)";
-			if (parent != null)
-			{
-				Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation;
-				root.m_Transform.m_Parent = parent;
-				parent.m_Children.Add(root.m_Transform);
-				foreach (Transform t in root.AllTransforms()) t.m_GameObject.m_SceneHandle = parent.m_GameObject.m_SceneHandle;
-				if (worldStays)
-				{
-					root.transform.position = wp;
-					root.transform.rotation = wr;
-				}
-			}
-			else
-			{
-				root.transform.position = src.transform.position;
-				root.transform.rotation = src.transform.rotation;
-			}
+			root.transform.position = src.transform.position;
+			root.transform.rotation = src.transform.rotation;
 			foreach (KeyValuePair<Component, Component> kv in comps) RemapFields(kv.Key, kv.Value, map);
 			return root;
 		}
@@ -41,7 +26,9 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(src.name, true);
 			go.m_ActiveSelf = src.m_ActiveSelf;
-			go.tag = src.tag;
+			go.m_Placeholder = src.m_Placeholder;
+			go.m_PlaceholderDepth = src.m_PlaceholderDepth;
+			go.m_Tag = src.m_Tag;
 			go.layer = src.layer;
 			go.isStatic = src.isStatic;
 			map[src] = go;

@@ -24,7 +24,7 @@ namespace UnityEngine
 		/// <summary>Scene name -> creates that scene's root objects.</summary>
 		public static Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
 
-		/// <summary>Scene names by build index (for LoadScene(int)); when empty the SceneBuilders order is used.</summary>
+		/// <summary>Scene names in build-settings order. The game loads scenes by name only, so nothing reads this list.</summary>
 		public static List<string> BuildScenes = new List<string>();
 
 		/// <summary>Seconds of game time one frame lasts (before timeScale).</summary>
@@ -45,7 +45,7 @@ namespace UnityEngine
 		static bool s_QuitSent;
 
 		// ---- time ----
-		internal static double s_Time, s_UnscaledTime, s_FixedTime, s_LevelLoadTime;
+		internal static double s_Time, s_UnscaledTime;
 		internal static int s_FrameCount;
 		internal static float s_TimeScale = 1f;
 
@@ -73,17 +73,6 @@ namespace UnityEngine
 			return s_Objects.Where(g => ReferenceEquals(g.m_Transform.m_Parent, null)).ToArray();
 		}
 
-		internal static int RootIndex(GameObject go)
-		{
-			int i = 0;
-			foreach (GameObject g in Roots())
-			{
-				if (g.m_SceneHandle != go.m_SceneHandle) continue;
-				if (ReferenceEquals(g, go)) return i;
-				i++;
-			}
-			return 0;
-		}
 
 		internal static IEnumerable<Object> LiveObjectsOfType(Type type, bool includeInactive)
 		{
@@ -113,7 +102,7 @@ namespace UnityEngine
 		}
 
 		// ---- components ----
-		const int PlaceholderDepth = 2;
+		const int PlaceholderDepth = 3;
 
 		internal static Component AddComponent(GameObject go, Type type, int depth)
 		{
@@ -133,7 +122,7 @@ namespace UnityEngine
 
 			Component c = Construct(type, go);
 			go.m_Components.Add(c);
-			FillSerializedFields(c, c, depth);
+			FillSerializedFields(c, c, depth, 0);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
@@ -177,7 +166,7 @@ namespace UnityEngine
 			go.m_Components[ci] = t;
 			go.m_Transform = t;
 			old.m_Destroyed = true;
-			FillSerializedFields(t, t, 0);
+			FillSerializedFields(t, t, 0, 0);
 			return t;
 		}
 
@@ -192,6 +181,15 @@ namespace UnityEngine
 				foreach (PropertyInfo p in at.GetProperties(BindingFlags.Instance | BindingFlags.Public))
 					if (p.PropertyType == typeof(Type) && p.GetIndexParameters().Length == 0 && p.CanRead && p.GetValue(a, null) is Type) yield return (Type)p.GetValue(a, null);
 			}
+		}
+
+		// A placeholder prefab (a loaded asset that is not here) and its copies stand for whatever the
+		// caller looks for on them: the asked component is added on first request.
+		internal static Component PlaceholderComponent(GameObject go, Type type)
+		{
+			if (!go.m_Placeholder || go.m_Destroyed || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type))
+				return null;
+			return AddComponent(go, type, go.m_PlaceholderDepth);
 		}
 
 		// Awake, then OnEnable when enabled, then Start before the first Update.
@@ -514,7 +512,6 @@ namespace UnityEngine
 
 			float dt = FrameSeconds * s_TimeScale;
 			s_Time += dt;
-			s_FixedTime += dt;
 			s_UnscaledTime += FrameSeconds;
 			s_FrameCount++;
 		}
@@ -523,15 +520,6 @@ namespace UnityEngine
 		public static void Run(int frames)
 		{
 			for (int i = 0; i < frames; i++) Step();
-		}
-
-		/// <summary>Sends OnApplicationQuit to every live script (once).</summary>
-		public static void Quit()
-		{
-			QuitRequested = true;
-			if (s_QuitSent) return;
-			s_QuitSent = true;
-			CallAll("OnApplicationQuit");
 		}
 
 		/// <summary>Destroys every object, clears scenes and time.</summary>
@@ -546,7 +534,7 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			s_PendingOps.Clear();
 			s_FrameStartActions.Clear();
-			s_Time = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0;
+			s_Time = s_UnscaledTime = 0;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
 			QuitRequested = false;
@@ -600,24 +588,24 @@ namespace UnityEngine
 			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 		}
 
-		internal static void FillSerializedFields(object target, Component owner, int depth)
+		// depth: how many placeholder GameObjects lie above; nest: serializable objects within the component
+		internal static void FillSerializedFields(object target, Component owner, int depth, int nest)
 		{
-			if (depth > 6) return;
+			if (nest > 6) return;
 			foreach (FieldInfo f in InstanceFields(target.GetType()))
 			{
 				if (!IsSerializedField(f) || f.FieldType.IsValueType) continue;
 				object v;
 				try { v = f.GetValue(target); } catch { continue; }
-				if (v != null && !(v is Object && !(Object)v)) continue;
-				if (v != null) continue; // a destroyed reference stays as it is
-				object p = Placeholder(f.FieldType, owner, f.Name, depth);
+				if (v != null) continue;
+				object p = Placeholder(f.FieldType, owner, f.Name, depth, nest);
 				if (p != null) f.SetValue(target, p);
 			}
 		}
 
 		static readonly HashSet<Type> s_PlaceholderFailed = new HashSet<Type>();
 
-		internal static object Placeholder(Type type, Component owner, string fieldName, int depth)
+		internal static object Placeholder(Type type, Component owner, string fieldName, int depth, int nest)
 		{
 			try
 			{
@@ -628,6 +616,8 @@ namespace UnityEngine
 				{
 					if (depth >= PlaceholderDepth) return null;
 					GameObject go = new GameObject(fieldName);
+					go.m_Placeholder = true;
+					go.m_PlaceholderDepth = depth + 1;
 					go.transform.SetParent(owner.transform, false);
 					return go;
 				}
@@ -635,6 +625,8 @@ namespace UnityEngine
 				{
 					if (depth >= PlaceholderDepth || type.IsAbstract) return null;
 					GameObject go = new GameObject(fieldName);
+					go.m_Placeholder = true;
+					go.m_PlaceholderDepth = depth + 1;
 					go.transform.SetParent(owner.transform, false);
 					return AddComponent(go, type, depth + 1);
 				}
@@ -648,7 +640,7 @@ namespace UnityEngine
 				if (IsPlainSerializable(type))
 				{
 					object o = Activator.CreateInstance(type, true);
-					FillSerializedFields(o, owner, depth + 1);
+					FillSerializedFields(o, owner, depth, nest + 1);
 					return o;
 				}
 			}

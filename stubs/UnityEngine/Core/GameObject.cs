@@ -14,8 +14,10 @@ namespace UnityEngine
 		internal Transform m_Transform;
 		internal bool m_ActiveSelf = true;
 		internal int m_SceneHandle;
-		internal bool m_IsAsset;   // a loaded prefab: never active, in no scene; its copies are
-		string m_Tag = "Untagged";
+		internal bool m_IsAsset;       // a loaded prefab: never active, in no scene; its copies are
+		internal bool m_Placeholder;   // a prefab that is not here (and its copies): see Engine.PlaceholderComponent
+		internal int m_PlaceholderDepth;
+		internal string m_Tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 
@@ -49,25 +51,9 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public string tag
-		{
-			get { return m_Tag; }
-			set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
-		}
-
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-
 		public bool isStatic { get; set; }
 
-		public Scene scene { get { return new Scene(m_SceneHandle); } }
-
 		public bool activeSelf { get { return m_ActiveSelf; } }
-
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
 
 		public bool activeInHierarchy
 		{
@@ -122,13 +108,6 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component AddComponent(string className)
-		{
-			Type t = Engine.FindType(className);
-			if (t == null) { Debug.LogError("AddComponent: no class named " + className); return null; }
-			return AddComponent(t);
-		}
-
 		static bool Match(Component c, Type type)
 		{
 			return !c.m_Destroyed && type.IsInstanceOfType(c);
@@ -138,7 +117,7 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < m_Components.Count; i++)
 				if (Match(m_Components[i], type)) return m_Components[i];
-			return null;
+			return Engine.PlaceholderComponent(this, type);
 		}
 
 		public T GetComponent<T>()
@@ -154,26 +133,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return m_Components.Where(c => Match(c, type)).ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_Components.Where(c => Match(c, typeof(T))).Cast<T>().ToArray();
-		}
-
-		public void GetComponents(Type type, List<Component> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponents(type));
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponents<T>());
 		}
 
 		internal List<Component> CollectInChildren(Type type, bool includeInactive, bool firstOnly)
@@ -193,27 +155,14 @@ namespace UnityEngine
 			return list;
 		}
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			List<Component> l = CollectInChildren(type, includeInactive, true);
-			return l.Count > 0 ? l[0] : null;
-		}
-
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			object c = GetComponentInChildren(typeof(T), includeInactive);
+			List<Component> l = CollectInChildren(typeof(T), includeInactive, true);
+			if (l.Count > 0) return (T)(object)l[0];
+			object c = Engine.PlaceholderComponent(this, typeof(T));
 			return c == null ? default(T) : (T)c;
-		}
-
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return CollectInChildren(type, includeInactive, false).ToArray();
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -221,14 +170,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return CollectInChildren(typeof(T), includeInactive, false).Cast<T>().ToArray();
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren<T>(false, results); }
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponentsInChildren<T>(includeInactive));
 		}
 
 		internal List<Component> CollectInParent(Type type, bool includeInactive, bool firstOnly)
@@ -248,30 +189,10 @@ namespace UnityEngine
 			return list;
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			List<Component> l = CollectInParent(type, false, true);
-			return l.Count > 0 ? l[0] : null;
-		}
-
 		public T GetComponentInParent<T>()
 		{
-			object c = GetComponentInParent(typeof(T));
-			return c == null ? default(T) : (T)c;
-		}
-
-		public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive)
-		{
-			return CollectInParent(type, includeInactive, false).ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return CollectInParent(typeof(T), includeInactive, false).Cast<T>().ToArray();
+			List<Component> l = CollectInParent(typeof(T), false, true);
+			return l.Count > 0 ? (T)(object)l[0] : default(T);
 		}
 
 		// ---- messages ----
@@ -286,28 +207,11 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool got = false;
-			for (Transform t = m_Transform; !ReferenceEquals(t, null); t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy) got |= t.m_GameObject.Deliver(methodName, value);
-			if (!got && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			bool got = false;
 			foreach (Transform t in AllTransforms().ToList())
-				if (t.m_GameObject.activeInHierarchy) got |= t.m_GameObject.Deliver(methodName, parameter);
+				if (t.m_GameObject.activeInHierarchy) got |= t.m_GameObject.Deliver(methodName, null);
 			if (!got && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
@@ -348,20 +252,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.AllGameObjects())
 				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.AllGameObjects())
-				if (go.m_Tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.AllGameObjects().Where(go => go.m_Tag == tag && go.activeInHierarchy).ToArray();
 		}
 
 		// Destroying a GameObject destroys its children and its components.

@@ -15,18 +15,12 @@ namespace UnityEngine
 		internal List<Coroutine> m_Coroutines = new List<Coroutine>();
 		internal List<Engine.InvokeEntry> m_Invokes = new List<Engine.InvokeEntry>();
 
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message) { Debug.Log(message); }
-
 		// ---- coroutines ----
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
 			return Engine.StartCoroutine(this, routine, null);
 		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -88,18 +82,6 @@ namespace UnityEngine
 			foreach (Engine.InvokeEntry e in m_Invokes.ToArray())
 				if (e.Method == methodName) { e.Cancelled = true; m_Invokes.Remove(e); }
 		}
-
-		public bool IsInvoking()
-		{
-			return m_Invokes.Count > 0;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			foreach (Engine.InvokeEntry e in m_Invokes)
-				if (e.Method == methodName) return true;
-			return false;
-		}
 	}
 
 	public class YieldInstruction { }
@@ -145,36 +127,14 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_Until;
-		public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until; } }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
-
 	// An operation that finishes later; a coroutine that yields it waits until isDone.
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
 		internal float m_Progress;
 		internal Func<bool> m_Poll;   // polled each frame until it answers true
-		bool m_AllowActivation = true;
 
-		public AsyncOperation() { }
+		internal AsyncOperation() { }
 
 		internal AsyncOperation(bool done) { m_IsDone = done; m_Progress = done ? 1f : 0f; }
 
@@ -188,29 +148,14 @@ namespace UnityEngine
 			get { Poll(); return m_IsDone ? 1f : m_Progress; }
 		}
 
-		public int priority { get; set; }
-
-		public bool allowSceneActivation
-		{
-			get { return m_AllowActivation; }
-			set { m_AllowActivation = value; }
-		}
-
-		public event Action<AsyncOperation> completed;
-
 		internal void Poll()
 		{
 			if (m_IsDone || m_Poll == null) return;
-			if (m_Poll()) Finish();
-		}
-
-		internal void Finish()
-		{
-			if (m_IsDone) return;
-			m_IsDone = true;
-			m_Progress = 1f;
-			Action<AsyncOperation> c = completed;
-			if (c != null) c(this);
+			if (m_Poll())
+			{
+				m_IsDone = true;
+				m_Progress = 1f;
+			}
 		}
 	}
 }

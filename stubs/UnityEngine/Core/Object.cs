@@ -6,11 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-		DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-	}
+	public enum HideFlags { HideInHierarchy = 1, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -86,16 +82,13 @@ namespace UnityEngine
 			Engine.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if (IsNull(obj)) return;
 			obj.DestroyNow();
 		}
 
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		internal virtual void DestroyNow()
 		{
@@ -122,15 +115,17 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Instantiate(original, null, false);
+			return Copy(original, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Instantiate(original, parent, false);
+			return Copy(original, true, position, rotation);
 		}
 
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+		public static T Instantiate<T>(T original) where T : Object { return (T)Copy(original, false, Vector3.zero, Quaternion.identity); }
+
+		static Object Copy(Object original, bool placed, Vector3 position, Quaternion rotation)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
@@ -141,38 +136,17 @@ namespace UnityEngine
 				return c;
 			}
 			Dictionary<Object, Object> map;
-			GameObject copy = Cloner.CloneHierarchy(srcGo, parent, instantiateInWorldSpace, out map);
+			GameObject copy = Cloner.CloneHierarchy(srcGo, out map);
+			if (placed)
+			{
+				copy.transform.position = position;
+				copy.transform.rotation = rotation;
+			}
 			Cloner.Awaken(copy);
 			if (original is GameObject) return copy;
 			Object mapped;
 			return map.TryGetValue(original, out mapped) ? mapped : copy;
 		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject srcGo = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
-			if (srcGo == null) return Instantiate(original);
-			Dictionary<Object, Object> map;
-			GameObject copy = Cloner.CloneHierarchy(srcGo, parent, false, out map);
-			copy.transform.position = position;
-			copy.transform.rotation = rotation;
-			Cloner.Awaken(copy);
-			if (original is GameObject) return copy;
-			Object mapped;
-			return map.TryGetValue(original, out mapped) ? mapped : copy;
-		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		// ---- find ----
 		public static Object FindObjectOfType(Type type)
@@ -191,11 +165,6 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			return Engine.LiveObjectsOfType(typeof(T), false).Cast<T>().ToArray();
-		}
-
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			return Engine.LiveObjectsOfType(type, true).ToArray();
 		}
 	}
 }

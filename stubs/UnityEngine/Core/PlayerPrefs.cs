@@ -8,11 +8,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error) { }
-	}
-
 	public static class PlayerPrefs
 	{
 		static readonly object s_Lock = new object();
@@ -96,21 +91,17 @@ namespace UnityEngine
 			return TryGet(key, 'i', out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-		public static float GetFloat(string key, float defaultValue)
+		public static float GetFloat(string key)
 		{
 			string v;
 			float r;
-			return TryGet(key, 'f', out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
+			return TryGet(key, 'f', out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : 0f;
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-
-		public static string GetString(string key, string defaultValue)
+		public static string GetString(string key)
 		{
 			string v;
-			return TryGet(key, 's', out v) ? v : defaultValue;
+			return TryGet(key, 's', out v) ? v : "";
 		}
 
 		public static bool HasKey(string key)
@@ -123,15 +114,6 @@ namespace UnityEngine
 			lock (s_Lock)
 			{
 				if (Values.Remove(key ?? "")) Write();
-			}
-		}
-
-		public static void DeleteAll()
-		{
-			lock (s_Lock)
-			{
-				Values.Clear();
-				Write();
 			}
 		}
 

@@ -13,13 +13,6 @@ namespace UnityEngine
 	{
 		internal byte[] m_Bytes = new byte[0];
 
-		public TextAsset() { }
-
-		public TextAsset(string text)
-		{
-			m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
-		}
-
 		internal TextAsset(string name, byte[] bytes)
 		{
 			this.name = name;
@@ -39,13 +32,6 @@ namespace UnityEngine
 		}
 
 		public override string ToString() { return text; }
-	}
-
-	public sealed class ResourceRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		internal ResourceRequest(Object asset) : base(true) { m_Asset = asset; }
-		public Object asset { get { return m_Asset; } }
 	}
 
 	public static class Resources
@@ -69,29 +55,6 @@ namespace UnityEngine
 			o = Assets.Make(Path.GetFileName(path), systemTypeInstance, file == null ? null : Path.GetExtension(file), () => File.ReadAllBytes(file));
 			if (o != null) s_Cache[key] = o;
 			return o;
-		}
-
-		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(Load(path)); }
-		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(Load(path, type)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load(path, typeof(T))); }
-
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-
-		// Every file under Resources/<path>; with no file there, nothing.
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			string dir = Path.Combine(Path.Combine(Engine.DataPath, "Resources"), path ?? "");
-			if (!Directory.Exists(dir)) return new Object[0];
-			List<Object> list = new List<Object>();
-			foreach (string f in Directory.GetFiles(dir))
-			{
-				string rel = (string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f);
-				Object o = Load(rel, systemTypeInstance);
-				if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
-			}
-			return list.ToArray();
 		}
 
 		public static void UnloadAsset(Object assetToUnload)
@@ -170,6 +133,7 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(name);
 			go.m_IsAsset = true;
+			go.m_Placeholder = true;
 			go.m_SceneHandle = 0;
 			if (component != null) go.AddComponent(component);
 			return go;

@@ -7,8 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform m_Parent;
@@ -19,16 +17,12 @@ namespace UnityEngine
 
 		protected internal Transform() { }
 
-		internal static Transform Create() { return new Transform(); }
-
 		internal void CopyLocalFrom(Transform other)
 		{
 			m_LocalPosition = other.m_LocalPosition;
 			m_LocalRotation = other.m_LocalRotation;
 			m_LocalScale = other.m_LocalScale;
 		}
-
-		public bool hasChanged { get; set; }
 
 		// ---- hierarchy ----
 		public Transform parent
@@ -62,13 +56,12 @@ namespace UnityEngine
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
 			}
-			hasChanged = true;
 			Engine.ApplyActiveChanges(before);
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-		public Transform root
+		internal Transform root
 		{
 			get
 			{
@@ -88,7 +81,7 @@ namespace UnityEngine
 			return m_Children[index];
 		}
 
-		public Transform Find(string n)
+		internal Transform Find(string n)
 		{
 			if (n == null) return null;
 			string[] parts = n.Split('/');
@@ -114,16 +107,6 @@ namespace UnityEngine
 			return new List<Transform>(m_Children).GetEnumerator();
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform c in new List<Transform>(m_Children)) c.SetParent(null, true);
-		}
-
-		public int GetSiblingIndex()
-		{
-			return ReferenceEquals(m_Parent, null) ? Engine.RootIndex(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (ReferenceEquals(m_Parent, null)) return;
@@ -138,30 +121,23 @@ namespace UnityEngine
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-				if (ReferenceEquals(t, p)) return true;
-			return false;
-		}
-
 		// ---- local values ----
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; hasChanged = true; }
+			set { m_LocalPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; hasChanged = true; }
+			set { m_LocalRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; hasChanged = true; }
+			set { m_LocalScale = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -189,7 +165,7 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get
 			{
@@ -234,8 +210,6 @@ namespace UnityEngine
 			return ReferenceEquals(m_Parent, null) ? v : m_Parent.TransformPoint(v);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = ReferenceEquals(m_Parent, null) ? p : m_Parent.InverseTransformPoint(p);
@@ -243,65 +217,8 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			Vector3 r = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
-			return ReferenceEquals(m_Parent, null) ? r : m_Parent.TransformVector(r);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			Vector3 r = ReferenceEquals(m_Parent, null) ? v : m_Parent.InverseTransformVector(v);
-			r = Quaternion.Inverse(m_LocalRotation) * r;
-			return new Vector3(Div(r.x, m_LocalScale.x), Div(r.y, m_LocalScale.y), Div(r.z, m_LocalScale.z));
-		}
-
 		// ---- motion ----
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if (relativeTo == Space.World) position += translation;
-			else position += TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			if (relativeTo != null) position += relativeTo.TransformDirection(translation);
-			else position += translation;
-		}
-
-		public void Translate(float x, float y, float z, Transform relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-			else rotation = q * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
+		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -310,15 +227,12 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude < 1e-12f) return;
-			rotation = Quaternion.LookRotation(d, worldUp);
+			rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
+
 	}
 }

@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine: WWW and WWWForm. http(s) goes over real HTTP on a background thread to
+// Stand-in for the Unity engine: WWW. http(s) goes over real HTTP on a background thread to
 // the address Engine.HostMap gives for the URL's host (https to a mapped host goes as plain http to the
 // mapped address); a host that is neither mapped nor this machine is not contacted. file:// reads a file.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -17,27 +16,18 @@ namespace UnityEngine
 		string m_Error;
 		byte[] m_Bytes = new byte[0];
 		long m_Received, m_Total = -1;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		AssetBundle m_Bundle;
 		Texture2D m_Texture;
 		string m_LocalPath;   // file:// target (a bundle may be a folder)
-		int m_StartFrame;
 
-		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url) : this(url, null) { }
 
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		// A request with post data is a POST.
+		public WWW(string url, byte[] postData)
 		{
 			m_Url = url;
-			m_StartFrame = Time.frameCount;
-			Start(postData, headers);
+			Start(postData);
 		}
-
-		public WWW(string url, WWWForm form)
-			: this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
-
-		public string url { get { return m_Url; } }
 
 		public bool isDone { get { return m_Done; } }
 
@@ -53,15 +43,11 @@ namespace UnityEngine
 			}
 		}
 
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
-
 		public int bytesDownloaded { get { return (int)Interlocked.Read(ref m_Received); } }
 
 		public string error { get { return m_Done ? m_Error : null; } }
 
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-
-		public int size { get { return bytes.Length; } }
 
 		public string text
 		{
@@ -72,8 +58,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b);
 			}
 		}
-
-		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 
 		// The downloaded bundle (a zip, or the folder a file:// URL names); what fails to load is empty.
 		public AssetBundle assetBundle
@@ -106,15 +90,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Texture2D textureNonReadable { get { return texture; } }
-
-		public void LoadImageIntoTexture(Texture2D tex) { }
-
 		public void Dispose() { }
-
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace('+', ' ')); }
 
 		void Finish(byte[] data, string err)
 		{
@@ -123,7 +99,7 @@ namespace UnityEngine
 			m_Done = true;
 		}
 
-		void Start(byte[] postData, Dictionary<string, string> headers)
+		void Start(byte[] postData)
 		{
 			Uri uri;
 			if (string.IsNullOrEmpty(m_Url) || !Uri.TryCreate(m_Url, UriKind.Absolute, out uri))
@@ -152,9 +128,8 @@ namespace UnityEngine
 			{
 				try
 				{
-					Http.Response r = Http.Send(uri, postData == null ? "GET" : "POST", postData, headers,
+					Http.Response r = Http.Send(uri, postData == null ? "GET" : "POST", postData,
 						(got, total) => { Interlocked.Exchange(ref m_Received, got); Interlocked.Exchange(ref m_Total, total); });
-					m_ResponseHeaders = r.Headers;
 					Finish(r.Body, r.Status >= 400 ? r.Status + " " + r.StatusText : r.Error);
 				}
 				catch (Exception e)
@@ -181,55 +156,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWWForm
-	{
-		readonly List<KeyValuePair<string, byte[]>> m_Fields = new List<KeyValuePair<string, byte[]>>();
-		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
-
-		public WWWForm()
-		{
-			m_Headers["Content-Type"] = "application/x-www-form-urlencoded";
-		}
-
-		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-
-		public void AddField(string fieldName, string value, Encoding e)
-		{
-			m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? "")));
-		}
-
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-		public void AddBinaryData(string fieldName, byte[] contents) { m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0])); }
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents); }
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
-
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string>(m_Headers); } }
-
-		public byte[] data
-		{
-			get
-			{
-				StringBuilder sb = new StringBuilder();
-				foreach (KeyValuePair<string, byte[]> f in m_Fields)
-				{
-					if (sb.Length > 0) sb.Append('&');
-					sb.Append(Uri.EscapeDataString(f.Key)).Append('=');
-					foreach (byte b in f.Value)
-					{
-						char c = (char)b;
-						if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '~') sb.Append(c);
-						else sb.Append('%').Append(b.ToString("X2"));
-					}
-				}
-				return Encoding.ASCII.GetBytes(sb.ToString());
-			}
-		}
-	}
-
-	// HTTP for WWW and UnityWebRequest: the host is replaced per Engine.HostMap before connecting.
+	// HTTP for WWW: the host is replaced per Engine.HostMap before connecting.
 	internal static class Http
 	{
 		internal sealed class Response
@@ -238,7 +165,6 @@ namespace UnityEngine
 			internal string StatusText = "";
 			internal byte[] Body = new byte[0];
 			internal string Error;
-			internal Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		}
 
 		internal static string LocalPath(string url)
@@ -283,7 +209,7 @@ namespace UnityEngine
 			return IsLocal(uri.Host) ? uri : null;
 		}
 
-		internal static Response Send(Uri uri, string method, byte[] body, Dictionary<string, string> headers, Action<long, long> progress)
+		internal static Response Send(Uri uri, string method, byte[] body, Action<long, long> progress)
 		{
 			Response r = new Response();
 			Uri target = Map(uri);
@@ -298,17 +224,9 @@ namespace UnityEngine
 			req.ReadWriteTimeout = 30000;
 			req.Proxy = null;
 			if (!string.Equals(target.Host, uri.Host, StringComparison.OrdinalIgnoreCase)) req.Host = uri.Host;
-			if (headers != null)
-				foreach (KeyValuePair<string, string> h in headers)
-				{
-					if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) req.ContentType = h.Value;
-					else if (string.Equals(h.Key, "User-Agent", StringComparison.OrdinalIgnoreCase)) req.UserAgent = h.Value;
-					else if (string.Equals(h.Key, "Accept", StringComparison.OrdinalIgnoreCase)) req.Accept = h.Value;
-					else if (!string.Equals(h.Key, "Content-Length", StringComparison.OrdinalIgnoreCase) && !string.Equals(h.Key, "Host", StringComparison.OrdinalIgnoreCase)) req.Headers[h.Key] = h.Value;
-				}
 			if (body != null && method != "GET")
 			{
-				if (req.ContentType == null) req.ContentType = "application/x-www-form-urlencoded";
+				req.ContentType = "application/x-www-form-urlencoded";
 				req.ContentLength = body.Length;
 				using (Stream s = req.GetRequestStream()) s.Write(body, 0, body.Length);
 			}
@@ -326,7 +244,6 @@ namespace UnityEngine
 			{
 				r.Status = (int)resp.StatusCode;
 				r.StatusText = resp.StatusDescription;
-				foreach (string k in resp.Headers.AllKeys) r.Headers[k] = resp.Headers[k];
 				long total = resp.ContentLength;
 				using (Stream s = resp.GetResponseStream())
 				using (MemoryStream ms = new MemoryStream())

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -48,7 +47,7 @@ public class TdbLoadTests
 	// returns what the load reported to its callback.
 	static bool Load(byte[] tdbZip, out TDB tdb)
 	{
-		TextAsset asset = (TextAsset)AssetBundle.LoadFromMemory(Zip(("tdb.bytes", tdbZip))).LoadAsset("tdb", typeof(TextAsset));
+		TextAsset asset = (TextAsset)AssetBundle.LoadFromMemory(Zip(z => z.AddEntry("tdb.bytes", tdbZip))).LoadAsset("tdb", typeof(TextAsset));
 		tdb = new GameObject("TDB").AddComponent<TDB>();
 		bool? reported = null;
 		typeof(TDB).GetField("tdbLoadCompleteFunc", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -59,14 +58,13 @@ public class TdbLoadTests
 		return reported.Value;
 	}
 
-	static byte[] Zip(params (string name, byte[] bytes)[] entries)
+	static byte[] Zip(Action<Ionic.Zip.ZipFile> fill, byte[] from = null)
 	{
+		using (Ionic.Zip.ZipFile zip = from == null ? new Ionic.Zip.ZipFile() : Ionic.Zip.ZipFile.Read(new MemoryStream(from)))
 		using (MemoryStream ms = new MemoryStream())
 		{
-			using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-				foreach (var e in entries)
-					using (Stream s = zip.CreateEntry(e.name).Open())
-						s.Write(e.bytes, 0, e.bytes.Length);
+			fill(zip);
+			zip.Save(ms);
 			return ms.ToArray();
 		}
 	}
@@ -109,15 +107,7 @@ public class TdbLoadTests
 	[Fact]
 	public void AMissingTableFileMakesTheLoadFail()
 	{
-		byte[] packed = PackedTdb();
-		byte[] withoutHeroExp;
-		using (MemoryStream ms = new MemoryStream())
-		{
-			ms.Write(packed, 0, packed.Length);
-			using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Update, true))
-				zip.GetEntry("Hero/Hero_Exp.bytes").Delete();
-			withoutHeroExp = ms.ToArray();
-		}
+		byte[] withoutHeroExp = Zip(z => z.RemoveEntry("Hero/Hero_Exp.bytes"), PackedTdb());
 
 		TDB tdb;
 		Assert.False(Load(withoutHeroExp, out tdb));
