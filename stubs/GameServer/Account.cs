@@ -92,7 +92,8 @@ namespace GameServer
 		public List<StoreEntry> Store = new List<StoreEntry>();
 		/// <summary>Laboratory slot states by slot number (AdventureLaboratorySlotState).</summary>
 		public byte[] LabSlots = { 2, 1, 1, 1 };
-		public List<uint> Recipes = new List<uint>();
+		/// <summary>Known laboratory recipes, one bit each: the 30 words (960 recipes) LaboratoryManager reads.</summary>
+		public uint[] Recipes = new uint[30];
 		long nextKey = 1;
 
 		public long NewKey()
@@ -141,7 +142,7 @@ namespace GameServer
 			a.SentRequests = new List<FriendEntry>(SentRequests);
 			a.Store = Store.Select(s => new StoreEntry { Index = s.Index, BuyCount = s.BuyCount, CoolTime = s.CoolTime }).ToList();
 			a.LabSlots = (byte[])LabSlots.Clone();
-			a.Recipes = new List<uint>(Recipes);
+			a.Recipes = (uint[])Recipes.Clone();
 			return a;
 		}
 
@@ -154,7 +155,7 @@ namespace GameServer
 		///   item TABLEID [level= exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
 		///   mail REWARD_TYPE ID COUNT [type= days=] |
 		///   friend|recommend|request|requested NICKNAME [level= hero= star= herolevel= score= online=] |
-		///   store INDEX BUYCOUNT COOLTIME | lab SLOT STATE | recipe BITS
+		///   store INDEX BUYCOUNT COOLTIME | lab SLOT STATE | recipe INDEX
 		/// </summary>
 		public static ServerAccount Load(string path)
 		{
@@ -257,7 +258,7 @@ namespace GameServer
 					}
 					case "store":		a.Store.Add(new StoreEntry { Index = (ushort)arg(0), BuyCount = (ushort)arg(1), CoolTime = (uint)arg(2) }); break;
 					case "lab":			a.LabSlots[arg(0)] = (byte)arg(1); break;
-					case "recipe":		a.Recipes.Add((uint)arg(0)); break;
+					case "recipe":		a.Recipes[arg(0) / 32] |= 1u << (int)(arg(0) % 32); break;
 					default:			throw new FormatException("unknown entry '" + words[0] + "'");
 					}
 				}

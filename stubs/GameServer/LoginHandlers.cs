@@ -131,10 +131,11 @@ namespace GameServer
 			// Laboratory: the recipe bits now; the slots go with the laboratory's enter reply
 			// (LobbyHandlers), as the slot-info handler refreshes the laboratory page, which only
 			// exists once it is open.
-			PacketSend recipes = Wire.Packet((int)Client_Header.CLIENT_PROTOCOL.SM_CMD_RECIPE_INFO).W((ushort)a.Recipes.Count);
+			PacketSend recipes = Wire.Packet((int)Client_Header.CLIENT_PROTOCOL.SM_CMD_RECIPE_INFO).W((ushort)a.Recipes.Length);
 			foreach (uint bits in a.Recipes)
 				recipes.W(bits);
-			s.Send(recipes, a.Recipes.Count + " recipe words");
+			int known = a.Recipes.Sum(w => Enumerable.Range(0, 32).Count(b => (w >> b & 1) != 0));
+			s.Send(recipes, known + " recipes");
 		}
 
 		static void WriteHero(PacketSend p, OwnedHero h)

@@ -1,4 +1,4 @@
-// Stand-in game server: the program. GameServer.exe [--port 7777] [--web-port 7780] [--data DIR] [--ping SECONDS]
+// Stand-in game server: the program. GameServer.exe [--port 7777 | 7777] [--web-port 7780] [--data DIR] [--ping SECONDS]
 // starts the game server (TCP) and the web server (HTTP) on 127.0.0.1 and runs until Ctrl+C.
 using System;
 using System.IO;
@@ -18,7 +18,7 @@ namespace GameServer
 			DataDir = Path.GetFullPath(dataDir);
 			ServerAccount start = ServerAccount.Load(Path.Combine(DataDir, "GameServer", "account.txt"));
 			Game = new GameListener(port, new AccountStore(start));
-			Web = new WebServer(webPort, Path.Combine(DataDir, "AssetBundle"), () => Game.Port);
+			Web = new WebServer(webPort, Path.Combine(DataDir, "AssetBundle"), Path.Combine(DataDir, "GameServer", "web"), () => Game.Port);
 		}
 
 		public void Start()
@@ -62,6 +62,8 @@ namespace GameServer
 				case "--data":		data = value; ++i; break;
 				case "--ping":		ping = int.Parse(value); ++i; break;
 				default:
+					if (int.TryParse(args[i], out port))
+						break;
 					Console.Error.WriteLine("usage: GameServer.exe [--port 7777] [--web-port 7780] [--data DIR] [--ping SECONDS]");
 					return 2;
 				}

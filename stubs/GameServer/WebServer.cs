@@ -1,6 +1,7 @@
 // Stand-in game server: the web side the client fetches before it logs in, on 127.0.0.1 only —
 // the server check (DivergenceServerModule), the version file (DivergenceVersionModule) and the
-// asset-bundle patch files (AssetBundlePatcher) from data/AssetBundle. It is a plain HTTP/1.1 GET
+// asset-bundle patch files (AssetBundlePatcher) from data/AssetBundle, and any other file put in
+// data/GameServer/web (e.g. a routinecheck.gvs maintenance notice, which is absent normally). It is a plain HTTP/1.1 GET
 // server on a TcpListener: HttpListener matches requests by their Host header, and the server check
 // arrives with the code's own host name (mapped to this address by the engine stand-in).
 using System;
@@ -19,7 +20,7 @@ namespace GameServer
 	public sealed class WebServer
 	{
 		readonly TcpListener listener;
-		readonly string bundleRoot;
+		readonly string bundleRoot, webRoot;
 		readonly Func<int> gamePort;
 		volatile bool running;
 		byte[] packZip;
@@ -28,10 +29,12 @@ namespace GameServer
 		public int Port { get; private set; }
 
 		/// <param name="bundleRoot">data/AssetBundle: the files the patcher downloads, by their path under it.</param>
-		public WebServer(int port, string bundleRoot, Func<int> gamePort)
+		/// <param name="webRoot">data/GameServer/web: other files, by their path under it.</param>
+		public WebServer(int port, string bundleRoot, string webRoot, Func<int> gamePort)
 		{
 			listener = new TcpListener(IPAddress.Loopback, port);
 			this.bundleRoot = Path.GetFullPath(bundleRoot);
+			this.webRoot = Path.GetFullPath(webRoot);
 			this.gamePort = gamePort;
 		}
 
@@ -142,6 +145,10 @@ namespace GameServer
 					+ "{\"devicetype\":\"IOS\",\"kind\":\"service\",\"version\":[\"" + version + "\"]}]}\n");
 			}
 
+			string other = Under(webRoot, path);
+			if (other != null)
+				return File.ReadAllBytes(other);
+
 			// {cdn}/{sub address}/{aos|ios}/file
 			int platform = Math.Max(path.IndexOf("/aos/", StringComparison.Ordinal), path.IndexOf("/ios/", StringComparison.Ordinal));
 			if (platform < 0)
@@ -163,8 +170,8 @@ namespace GameServer
 				type = "application/zip";
 				return Pack();
 			}
-			string full = Full(file);
-			if (!full.StartsWith(bundleRoot + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(full))
+			string full = Under(bundleRoot, file);
+			if (full == null)
 				return null;
 			type = "application/octet-stream";
 			return File.ReadAllBytes(full);
@@ -173,6 +180,13 @@ namespace GameServer
 		string Full(string file)
 		{
 			return Path.GetFullPath(bundleRoot + file.Replace('/', Path.DirectorySeparatorChar));
+		}
+
+		/// <summary>The existing file at this URL path under root, or null (also for a path that leaves root).</summary>
+		static string Under(string root, string path)
+		{
+			string full = Path.GetFullPath(root + path.Replace('/', Path.DirectorySeparatorChar));
+			return full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) && File.Exists(full) ? full : null;
 		}
 
 		/// <summary>

@@ -157,9 +157,13 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
+		// The array's element type is the asked type, so callers may cast it to that type's array.
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Engine.LiveObjectsOfType(type, false).ToArray();
+			List<Object> found = Engine.LiveObjectsOfType(type, false).ToList();
+			Object[] result = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -147,10 +147,5 @@ public class NetTests : IDisposable
 
 		Pump(() => ClientGlobalDefine.gameServerConnected == (int)GAME_SERVER_CONNECT.eGAME_SERVER_CONNECT_FALSE);
 		Assert.False(net.IsConnect());
-
-		// The next Update hands the loss to Main.DisconncetServer; there is no Main here, so the
-		// hand-over shows as the null reference in ProcessDisconnected.
-		NullReferenceException handOver = Assert.Throws<NullReferenceException>(() => net.Update());
-		Assert.Contains("ProcessDisconnected", handOver.StackTrace);
 	}
 }

@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The login as the client runs it — Main's start-up registers AccountDataManager's handlers on Net,
-// then SendLoginData / SendLoginReq, the pushed account, LoadInfoDone — against the stand-in game
-// server on 127.0.0.1, pumping Net once a frame as Main does.
+// The login as the client runs it — the tables loaded, Main started (its start-up registers
+// AccountDataManager's handlers on Net), then SendLoginData / SendLoginReq, the pushed account,
+// LoadInfoDone — against the stand-in game server on 127.0.0.1, pumping Net once a frame.
 [Collection("Client singletons")]
 public class LoginFlowTests : IDisposable
 {
@@ -22,10 +24,12 @@ public class LoginFlowTests : IDisposable
 		server = new StandInServer(data, 0, 0);
 		server.Start();
 
-		Engine.DataPath = data;
 		Engine.Reset();
+		Engine.DataPath = data;
+		LoadTables(data);
 		AccountDataManager.ackChecker.Clear();
-		ISingletonDontDestroy<Main>.Instance.InitializeNetwork();
+		Main main = ISingletonDontDestroy<Main>.Instance;
+		Engine.Step();
 		ClientGlobalDefine.serverIP = "127.0.0.1:" + server.Game.Port;
 	}
 
@@ -33,6 +37,22 @@ public class LoginFlowTests : IDisposable
 	{
 		Net.Instance.Disconnect();
 		server.Stop();
+		Engine.Reset();
+	}
+
+	// The tables as TDB takes them from the tdb bundle once the patcher has it.
+	static void LoadTables(string data)
+	{
+		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(data, "AssetBundle", "tdb", "tdb.abd"));
+		TextAsset asset = (TextAsset)bundle.LoadAsset("tdb", typeof(TextAsset));
+		TDB tdb = ISingletonDontDestroy<TDB>.Instance;
+		bool loaded = false;
+		typeof(TDB).GetField("tdbLoadCompleteFunc", BindingFlags.NonPublic | BindingFlags.Instance)
+			.SetValue(tdb, new TDB.TDBLoadCompleteFunc(result => loaded = result));
+		typeof(TDB).GetMethod("DownloadCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(tdb, new object[] { asset, "tdb/tdb.abd" });
+		bundle.Unload(false);
+		Assert.True(loaded, "tables did not load");
 	}
 
 	static void Pump(Func<bool> done)
@@ -42,6 +62,7 @@ public class LoginFlowTests : IDisposable
 		{
 			Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
 			Net.Instance.Update();
+			Engine.Step();
 			Thread.Sleep(1);
 		}
 	}
@@ -103,6 +124,10 @@ public class LoginFlowTests : IDisposable
 	{
 		const long vid = 5002;
 		LoginPage page = new GameObject("LoginPage").AddComponent<LoginPage>();
+		// The scene shows none of the nickname panels until the game opens one.
+		page.createNickName.SetActive(false);
+		page.successNickName.SetActive(false);
+		page.failedNickName.SetActive(false);
 		ISingletonDontDestroy<AccountDataManager>.Instance.openCreateNicknamePopupCallback = page.OpenCreateNickNamePopup;
 
 		Login(vid);
@@ -110,11 +135,12 @@ public class LoginFlowTests : IDisposable
 
 		foreach (string bad in new[] { "", "admin", "gm7", "two words" })
 		{
-			page.failedNickName.SetActive(false);
 			page.newNickname.value = bad;
 			page.OnConfirmNickName();
 			Assert.True(page.failedNickName.activeSelf, "refused: '" + bad + "'");
 			Assert.False(page.successNickName.activeSelf, "refused: '" + bad + "'");
+			page.OnFailedNickName();
+			Assert.True(page.createNickName.activeSelf);
 		}
 		bool created;
 		Assert.Equal("", server.Game.Accounts.Get(vid, out created).Nickname);
