@@ -70,7 +70,7 @@ namespace GameServer
 		public uint CoolTime;
 	}
 
-	public class ServerAccount
+	public partial class ServerAccount
 	{
 		public long Vid, Uid;
 		public string Nickname = "";
@@ -94,6 +94,8 @@ namespace GameServer
 		public byte[] LabSlots = { 2, 1, 1, 1 };
 		/// <summary>Known laboratory recipes, one bit each: the 30 words (960 recipes) LaboratoryManager reads.</summary>
 		public uint[] Recipes = new uint[30];
+		/// <summary>The data folder the starting account came from (its tables are under tdb/).</summary>
+		public string DataDir;
 		long nextKey = 1;
 
 		public long NewKey()
@@ -155,11 +157,13 @@ namespace GameServer
 		///   item TABLEID [level= exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
 		///   mail REWARD_TYPE ID COUNT [type= days=] |
 		///   friend|recommend|request|requested NICKNAME [level= hero= star= herolevel= score= online=] |
-		///   store INDEX BUYCOUNT COOLTIME | lab SLOT STATE | recipe INDEX
+		///   store INDEX BUYCOUNT COOLTIME | lab SLOT STATE | recipe INDEX |
+		///   mission ACHIEVEMENTID PROGRESS | arena [score= top= win= lose=] (SocialAccount.cs)
 		/// </summary>
 		public static ServerAccount Load(string path)
 		{
 			ServerAccount a = new ServerAccount();
+			a.DataDir = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(path)));
 			long friendUid = 900000;
 			int lineNo = 0;
 			foreach (string raw in File.ReadAllLines(path))
@@ -259,6 +263,8 @@ namespace GameServer
 					case "store":		a.Store.Add(new StoreEntry { Index = (ushort)arg(0), BuyCount = (ushort)arg(1), CoolTime = (uint)arg(2) }); break;
 					case "lab":			a.LabSlots[arg(0)] = (byte)arg(1); break;
 					case "recipe":		a.Recipes[arg(0) / 32] |= 1u << (int)(arg(0) % 32); break;
+					case "mission":
+					case "arena":		a.Social.Load(words[0].ToLowerInvariant(), arg, get); break;
 					default:			throw new FormatException("unknown entry '" + words[0] + "'");
 					}
 				}

@@ -32,6 +32,9 @@ namespace GameServer
 			listener = new TcpListener(IPAddress.Loopback, port);
 			LoginHandlers.Register(handlers);
 			LobbyHandlers.Register(handlers);
+			SocialHandlers.Register(handlers);
+			ItemHandlers.Register(handlers);
+			HeroStageHandlers.Register(handlers);
 		}
 
 		public void Start()

@@ -58,9 +58,7 @@ namespace GameServer
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_ADVENTURE_LABORATORY_ENTER).W((sbyte)0).W((ushort)a.LabSlots.Length);
 				for (int i = 0; i < a.LabSlots.Length; ++i)
 				{
-					LoadAdventureLaboratoryInfo slot = new LoadAdventureLaboratoryInfo();
-					slot.m_wSlotNumber = (ushort)i;
-					slot.m_bySlotState = a.LabSlots[i];
+					LoadAdventureLaboratoryInfo slot = a.LabSlotRecord(i);
 					reply.Add(ref slot);
 				}
 				s.Send(reply, a.LabSlots.Length + " slots");

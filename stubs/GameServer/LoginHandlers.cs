@@ -138,7 +138,7 @@ namespace GameServer
 			s.Send(recipes, known + " recipes");
 		}
 
-		static void WriteHero(PacketSend p, OwnedHero h)
+		internal static void WriteHero(PacketSend p, OwnedHero h)
 		{
 			p.W(h.Key).W(h.TableId).W(h.Star).W(h.MaxStar).W(h.Level).W(h.Exp).W(h.ItemSlots).W(h.Transcend);
 			for (int i = 0; i < 4; ++i)
@@ -148,7 +148,7 @@ namespace GameServer
 				p.W(h.EquipKeys[i]);
 		}
 
-		static void WriteItem(PacketSend p, OwnedItem i)
+		internal static void WriteItem(PacketSend p, OwnedItem i)
 		{
 			p.W(i.Key).W(i.TableId).W(i.Level).W(i.Crafting).W(i.Exp).W((short)i.RandomType.Count(t => t != 0));
 			for (int j = 0; j < 3; ++j)

@@ -16,6 +16,7 @@ namespace GameServer
 		public StandInServer(string dataDir, int port, int webPort)
 		{
 			DataDir = Path.GetFullPath(dataDir);
+			TableData.DataDir = DataDir;
 			ServerAccount start = ServerAccount.Load(Path.Combine(DataDir, "GameServer", "account.txt"));
 			Game = new GameListener(port, new AccountStore(start));
 			Web = new WebServer(webPort, Path.Combine(DataDir, "AssetBundle"), Path.Combine(DataDir, "GameServer", "web"), () => Game.Port);

@@ -141,6 +141,7 @@ public static class HiveMain
 			arg["isAuthorized"] = remembered;
 			arg["did"] = DeviceId.ToString();
 			arg["autoLoginType"] = remembered ? "guest" : string.Empty;
+			Debug.Log("Hive: initialized" + (remembered ? ", signing the guest in again" : ", nobody signed in"));
 			Answer(C2SModule.Api.Initialize, arg, null);
 			return true;
 		}
@@ -167,6 +168,7 @@ public static class HiveMain
 			PlayerPrefs.SetInt(SignedInKey, 1);
 			PlayerPrefs.Save();
 
+			Debug.Log("Hive: guest signed in, vid " + vid);
 			C2SModule.Parameter arg = new C2SModule.Parameter();
 			arg["type"] = "guest";
 			arg["uid"] = vid.ToString();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Resources and TextAsset. There are no imported assets here: a load gives a
 // blank placeholder of the asked type (a prefab GameObject carrying the asked component, an empty texture,
-// clip, material...), except text, whose bytes come from a file under Engine.DataPath/Resources.
+// clip, material...), except text, whose bytes come from a file under Engine.DataPath/Resources, and a prefab
+// that a .prefab file describes (its components' fields and its children, see Assets.Describe).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,7 +113,53 @@ namespace UnityEngine
 				if (extension == null) return null;
 				return new TextAsset(name, read());
 			}
-			return Blank(name, t);
+			Object o = Blank(name, t);
+			GameObject prefab = o is Component ? ((Component)o).gameObject : o as GameObject;
+			if (prefab != null && string.Equals(extension, ".prefab", StringComparison.OrdinalIgnoreCase) && read != null)
+				Describe(prefab, new TextAsset(name, read()).text);
+			return o;
+		}
+
+		// A .prefab file holds what a prefab's art would set, a line each ('#' starts a comment):
+		// "child NAME" adds an empty child object; "Class.field = value" adds that component (once) and sets
+		// the field (text, number, enum, a comma-separated list for an array, or None for an unset reference).
+		static void Describe(GameObject prefab, string text)
+		{
+			foreach (string raw in text.Split('\n'))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				if (line.StartsWith("child "))
+				{
+					GameObject child = new GameObject(line.Substring(6).Trim());
+					child.transform.SetParent(prefab.transform, false);
+					continue;
+				}
+				int eq = line.IndexOf('='), dot = line.IndexOf('.');
+				Type type = dot > 0 && eq > dot ? Engine.FindType(line.Substring(0, dot).Trim()) : null;
+				System.Reflection.FieldInfo f = type == null ? null : type.GetField(line.Substring(dot + 1, eq - dot - 1).Trim(),
+					System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				if (f == null) { Debug.LogWarning("prefab " + prefab.name + ": not a component field: " + line); continue; }
+				Component c = prefab.GetComponent(type) ?? prefab.AddComponent(type);
+				string value = line.Substring(eq + 1).Trim();
+				f.SetValue(c, f.FieldType.IsArray ? ToArray(f.FieldType.GetElementType(), value) : ToValue(f.FieldType, value));
+			}
+		}
+
+		static Array ToArray(Type element, string value)
+		{
+			string[] parts = value.Length == 0 ? new string[0] : value.Split(',');
+			Array a = Array.CreateInstance(element, parts.Length);
+			for (int i = 0; i < parts.Length; i++) a.SetValue(ToValue(element, parts[i].Trim()), i);
+			return a;
+		}
+
+		static object ToValue(Type type, string value)
+		{
+			if (type == typeof(string)) return value;
+			if (typeof(Object).IsAssignableFrom(type) && value == "None") return null;
+			if (type.IsEnum) return Enum.Parse(type, value);
+			return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		internal static Object Blank(string name, Type t)

@@ -1,0 +1,1074 @@
+// Stand-in game server: the requests of mail receipts, arena (PvP), friends, chat, achievements and
+// attendance. Each reply is written in the order the client's handler parses it (MailSystemManager,
+// ArenaManager, ArenaHeroSelectPage, FriendManager, FriendsUserInfoPopupManager,
+// FriendRequestItemController, GlobalChattingManager, AchievementPopupManager, AccountDataManager).
+// The other players are the ones the account file names (friend, recommend, request, requested)
+// and the other accounts logged in to this server; the arena has no battle: a match is a draft
+// against an opponent the account knows, with a team from the Hero table.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Client_Header;
+using ClientNetwork;
+
+namespace GameServer
+{
+	public static class SocialHandlers
+	{
+		const int MaxFriends = 50, MaxSentRequests = 50, DraftSize = 5;
+		/// <summary>The client's last-change phase lasts 10 seconds; the draft ends a second later.</summary>
+		public static int LastChangeMs = 11000;
+		const string AchievementTable = "Achievement/Achievement.txt", AttendanceTable = "Account/Attendance_Check.txt",
+			HeroTable = "Hero/Hero.txt", TierTable = "Battle/PVP_TIER_INFO.txt";
+
+		/// <summary>Logged-in accounts by uid, for chat and invitations between them.</summary>
+		static readonly Dictionary<long, Session> online = new Dictionary<long, Session>();
+
+		public static void Register(Dictionary<ushort, RequestHandler> h)
+		{
+			h[(ushort)CLIENT_PROTOCOL.C2S_MAIL_SINGLE_RECEIPT] = MailSingleReceipt;
+			h[(ushort)CLIENT_PROTOCOL.C2S_MAIL_MULTI_RECEIPT] = MailMultiReceipt;
+
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING] = ArenaMatching;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING_CANCEL] = ArenaMatchingCancel;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_LOBBY_LOADCOMPLETED] = ArenaPickLobbyLoaded;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK] = (s, p) => ArenaPick(s, p, false);
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_COMPLETED] = (s, p) => ArenaPick(s, p, true);
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_SWAP] = ArenaPickSwap;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_LOADING] = ArenaLoading;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_SEASON_INFO] = ArenaSeasonInfo;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_HERO_PICK_STASTICS_INFO] = ArenaPickStatistics;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_LEAGUE_RANK_USER_INFO] = (s, p) => ArenaRanking(s, p, true);
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_TOTAL_TOP_RANK_USER_INFO] = (s, p) => ArenaRanking(s, p, false);
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MATCH_HISTORY_INFO] = ArenaRecords;
+			h[ArenaManager.CM_QRY_INVITE_FRIEND_BATTLE] = InviteFriendBattle;
+
+			h[(ushort)PROTOCOL.FRIEND_DELETE_REQ] = FriendDelete;
+			h[(ushort)PROTOCOL.FR_REQ_DELETE_REQ] = FriendRequestRefuse;
+			h[(ushort)PROTOCOL.COMMUNITY_ACCEPT_REQ] = FriendRequestAccept;
+			h[(ushort)PROTOCOL.COMMUNITY_ADD_FRIEND_REQ] = FriendRequest;
+			h[(ushort)PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL] = FriendRequestCancel;
+			h[(ushort)PROTOCOL.COMMUNITY_CM_QRY_USER_SEARCH] = FriendSearch;
+			h[(ushort)PROTOCOL.COMMUNITY_GET_SIMPLE_INFO_REQ] = FriendSimpleInfo;
+			h[(ushort)PROTOCOL.COMMUNITY_REFRESH_COMMON_INFO_REQ] = FriendRefresh;
+
+			h[(ushort)Command.GLOBAL_CHAT_CHANNEL_REQ] = ChatChannelJoin;
+			h[(ushort)Command.GLOBAL_CHAT_MSG_REQ] = Chat;
+			h[(ushort)Command.GLOBAL_CHAT_SPECIFIC_REQ] = RoomChat;
+
+			h[(ushort)COMMAND_CLIENT.ACHIEVEMENT_CLEAR_REQ] = AchievementReward;
+
+			// Pushes that belong to the login and the lobby enter, sent around their own replies.
+			Chain(h, (ushort)EN_NETWORK.REQ.LOAD_INFO_DONE, LoadInfoDone, null);
+			Chain(h, (ushort)FUNCTION.USER_LIST, null, LobbyEntered);
+		}
+
+		/// <summary>Runs before and after the handler already registered for the id.</summary>
+		static void Chain(Dictionary<ushort, RequestHandler> h, ushort id, Action<Session> before, Action<Session> after)
+		{
+			RequestHandler inner;
+			h.TryGetValue(id, out inner);
+			h[id] = (s, p) =>
+			{
+				if (before != null && s.Account != null)
+					before(s);
+				if (inner != null)
+					inner(s, p);
+				if (after != null && s.Account != null)
+					after(s);
+			};
+		}
+
+		static string Flag(EN_MESSAGE_FLAG.FLAG flag)
+		{
+			return flag == EN_MESSAGE_FLAG.FLAG.MSG_OK ? "ok" : flag.ToString();
+		}
+
+		#region Login and lobby pushes
+
+		/// <summary>
+		/// Before the LOAD_INFO_DONE reply: the day's attendance (once a day: the count moves on, the
+		/// day's reward of the attendance table comes as a new mail and the check is pushed with
+		/// state 1), then the achievement list.
+		/// </summary>
+		static void LoadInfoDone(Session s)
+		{
+			ServerAccount a = s.Account;
+			lock (online)
+				online[a.Uid] = s;
+
+			lock (a)
+			{
+				SocialState st = a.Social;
+				DateTime today = DateTime.UtcNow.Date;
+				if (st.LastAttendance != today)
+				{
+					List<Dictionary<string, string>> days = SocialTables.Rows(a, AttendanceTable)
+						.Where(r => SocialTables.Int(r, "ATTENDANCE_CHECK_ACCOUNT") == a.AttendanceType).ToList();
+					if (st.LastAttendance != DateTime.MinValue && days.Count > 0)
+						a.AttendanceCount = (byte)(a.AttendanceCount % days.Count + 1);
+					st.LastAttendance = today;
+
+					Dictionary<string, string> day = days.FirstOrDefault(r => SocialTables.Int(r, "XDAYCOUNT") == a.AttendanceCount);
+					if (day != null)
+						AddMail(s, a, (byte)TypeMAIL.MAIL.ATTENDANCE, (byte)SocialTables.Int(day, "REWARD_TYPE"),
+							(ushort)SocialTables.Int(day, "REWARD_VALUE"), (uint)SocialTables.Int(day, "COUNT"));
+					s.Send(Wire.Packet((int)EN_NETWORK.ACK.ATTENDANCE_CHECK).W(Wire.OK).W(a.AttendanceType).W(a.AttendanceCount).W((byte)1),
+						"attendance day " + a.AttendanceCount);
+					// Counted for today: the next login's check shows no new stamp.
+					a.AttendanceState = 0;
+				}
+
+				List<AchievementRow> rows = Achievements(a);
+				PacketSend list = Wire.Packet((int)CLIENT_PROTOCOL.S2C_ACHIEVEMENT_LIST).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK)
+					.W((byte)1).W((ushort)rows.Count);
+				foreach (AchievementRow r in rows)
+					list.W(r.Key).W((byte)(r.Rewarded ? 1 : 0)).W((ushort)Math.Min(r.Progress, ushort.MaxValue));
+				s.Send(list, rows.Count + " achievements");
+			}
+		}
+
+		/// <summary>After the lobby enter: the chat channel the account is in, and the friend mark when requests wait.</summary>
+		static void LobbyEntered(Session s)
+		{
+			ServerAccount a = s.Account;
+			lock (a)
+			{
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_CHANNEL_JOIN).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W((ushort)a.Social.ChatChannel),
+					"channel " + a.Social.ChatChannel);
+				if (a.ReceivedRequests.Count > 0)
+					s.Send(Wire.Packet((int)PROTOCOL.COMMUNITY_SC_NOT_NEW_COMMUNITY_INFO).W((byte)1), a.ReceivedRequests.Count + " friend requests wait");
+			}
+		}
+
+		#endregion
+
+		#region Rewards
+
+		/// <summary>A new mail in the mailbox, pushed as S2C_MAIL_NEW_INSERT (short result, then the mail as in the list).</summary>
+		static void AddMail(Session s, ServerAccount a, byte type, byte category, ushort id, uint count)
+		{
+			MailEntry m = new MailEntry { Key = a.NewKey(), Type = type, Category = category, ItemId = id, Count = count };
+			m.Expire = Wire.Now() + m.Days * 86400;
+			a.Mails.Add(m);
+			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_MAIL_NEW_INSERT).W(Wire.OK).W(m.Key).W(m.Type).W(m.Category).W(m.ItemId).W(m.Count).W(m.Expire),
+				"mail " + m.Key + ": reward type " + category + " id " + id + " x" + count);
+		}
+
+		/// <summary>
+		/// Adds a reward (TypeREWARDTYPE category, table id, count) to the account and pushes the
+		/// update the client keeps it with: the currency's new value, each new hero or item, the
+		/// material's new count. Tickets and points the client keeps no counter for are only kept here.
+		/// </summary>
+		static void Grant(Session s, ServerAccount a, byte category, ushort id, uint count)
+		{
+			int n = (int)Math.Min(count, int.MaxValue);
+			switch ((TypeREWARDTYPE.REWARD_TYPE)category)
+			{
+			case TypeREWARDTYPE.REWARD_TYPE.GOLD:
+				a.Gold += n;
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_GOLD).W(Wire.OK).W(a.Gold), "gold=" + a.Gold);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.GARNET:
+				a.Garnet += n;
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_GARNET).W(Wire.OK).W(a.Garnet), "garnet=" + a.Garnet);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.GOLD_DIA_EVENT:
+				a.FreeGarnet += n;
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_FREEGARNET).W(Wire.OK).W(a.FreeGarnet), "freegarnet=" + a.FreeGarnet);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.CRYSTAL_COIN:
+				a.Crystal += n;
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_CRYSTAL).W(Wire.OK).W(a.Crystal), "crystal=" + a.Crystal);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.FRIENDSHIP_POINT:
+				a.FriendshipPoint = (short)Math.Min(a.FriendshipPoint + n, HeaderDefine.FRIENDSHIP_POINT_MAX);
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_FRIENDSHIP_POINT).W(Wire.OK).W(a.FriendshipPoint), "friendship=" + a.FriendshipPoint);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.PVP_COIN:
+				a.ArenaCoin += n;
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_ARENA_COIN).W(Wire.OK).W(a.ArenaCoin), "arenacoin=" + a.ArenaCoin);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.STAGEKEY:
+				a.Mandolin = (short)Math.Min(a.Mandolin + n, short.MaxValue);
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_MANDOLIN).W(Wire.OK).W(a.Mandolin).W(a.MaxMandolin).W(a.KeyChargeSeconds), "mandolin=" + a.Mandolin);
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.EQUIPMENT:
+				for (int i = 0; i < n; ++i)
+				{
+					OwnedItem item = new OwnedItem { Key = a.NewKey(), TableId = id };
+					a.Items.Add(item);
+					PacketSend p = Wire.Packet((int)EN_NETWORK.ACK.INSERT_ITEM_INFO).W(Wire.OK);
+					LoginHandlers.WriteItem(p, item);
+					s.Send(p, "item " + item.Key + " (" + id + ")");
+				}
+				break;
+			case TypeREWARDTYPE.REWARD_TYPE.MATERIAL:
+			{
+				uint held;
+				a.Materials.TryGetValue((short)id, out held);
+				a.Materials[(short)id] = held + count;
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.UPDATE_MATERIAL_INFO).W(Wire.OK).W((short)id).W(held + count), "material " + id + " x" + (held + count));
+				break;
+			}
+			case TypeREWARDTYPE.REWARD_TYPE.HERO:
+				for (int i = 0; i < n; ++i)
+				{
+					OwnedHero hero = NewHero(a, (short)id);
+					a.Heroes.Add(hero);
+					PacketSend p = Wire.Packet((int)EN_NETWORK.ACK.INSERT_HERO_INFO).W(Wire.OK);
+					LoginHandlers.WriteHero(p, hero);
+					s.Send(p, "hero " + hero.Key + " (" + id + ")");
+				}
+				break;
+			default:
+			{
+				long held;
+				a.Social.OtherCurrencies.TryGetValue(category, out held);
+				a.Social.OtherCurrencies[category] = held + count;
+				Wire.Log("   reward type " + category + " id " + id + " +" + count + " (kept by the server)");
+				break;
+			}
+			}
+		}
+
+		/// <summary>A hero at level 1 with the star ranks and skills its Hero table row gives.</summary>
+		static OwnedHero NewHero(ServerAccount a, short tableId)
+		{
+			OwnedHero h = new OwnedHero { Key = a.NewKey(), TableId = tableId };
+			Dictionary<string, string> row = SocialTables.Find(a, HeroTable, tableId);
+			if (row != null)
+			{
+				h.Star = (byte)Math.Max(1, SocialTables.Int(row, "STARRANK"));
+				h.MaxStar = (byte)Math.Max(h.Star, SocialTables.Int(row, "HERO_MaxStarRank"));
+				h.Skills = new[] { "HERO_PASSIVE01", "HERO_ACTIVE02", "HERO_PASSIVE02", "HERO_PASSIVE03" }
+					.Select(c => (ushort)SocialTables.Int(row, c)).ToArray();
+			}
+			return h;
+		}
+
+		#endregion
+
+		#region Mail
+
+		/// <summary>long mail key in; the reward's updates, then short result and the key out.</summary>
+		static void MailSingleReceipt(Session s, PacketRecv p)
+		{
+			long key = 0;
+			p.parse(ref key);
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_MAIL_SINGLE_RECEIPT, "mail=" + key);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+
+			lock (a)
+			{
+				MailEntry m = a.Mails.FirstOrDefault(x => x.Key == key);
+				EN_MESSAGE_FLAG.FLAG flag = m == null ? EN_MESSAGE_FLAG.FLAG.MSG_NOT_FIND
+					: m.Expire <= Wire.Now() ? EN_MESSAGE_FLAG.FLAG.MSG_EXPIRED : EN_MESSAGE_FLAG.FLAG.MSG_OK;
+				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_MAIL_SINGLE_RECEIPT).W((short)flag);
+				if (flag == EN_MESSAGE_FLAG.FLAG.MSG_OK)
+				{
+					a.Mails.Remove(m);
+					Grant(s, a, m.Category, m.ItemId, m.Count);
+					reply.W(key);
+				}
+				else if (m != null)
+					a.Mails.Remove(m);
+				s.Send(reply, Flag(flag));
+			}
+		}
+
+		/// <summary>
+		/// byte count and that many mail keys in. The currency mails among them (the kinds
+		/// MailSystemManager claims together) are claimed; short result, byte count, their keys out.
+		/// </summary>
+		static void MailMultiReceipt(Session s, PacketRecv p)
+		{
+			byte count = 0;
+			p.parse(ref count);
+			List<long> keys = new List<long>();
+			for (int i = 0; i < count; ++i)
+				keys.Add(p.parse<long>());
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_MAIL_MULTI_RECEIPT, count + " mails");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+
+			lock (a)
+			{
+				uint now = Wire.Now();
+				List<long> claimed = new List<long>();
+				foreach (long key in keys.Distinct())
+				{
+					MailEntry m = a.Mails.FirstOrDefault(x => x.Key == key);
+					TypeCOSTTYPE.COST_TYPE cost = TypeCOSTTYPE.COST_TYPE.MAX;
+					if (m == null || m.Expire <= now || !MailSystemManager.GetCurrencyType(m.Category, ref cost))
+						continue;
+					a.Mails.Remove(m);
+					Grant(s, a, m.Category, m.ItemId, m.Count);
+					claimed.Add(key);
+				}
+
+				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_MAIL_MULTI_RECEIPT).W(Wire.OK).W((byte)claimed.Count);
+				foreach (long key in claimed)
+					reply.W(key);
+				s.Send(reply, claimed.Count + " claimed");
+			}
+		}
+
+		#endregion
+
+		#region Arena
+
+		/// <summary>Tier and tier level of a score, from the PVP_TIER_INFO score ranges.</summary>
+		static void Tier(ServerAccount a, int score, out byte tier, out byte level)
+		{
+			Dictionary<string, string> row = SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
+				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= score && score <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
+			tier = (byte)(row == null ? 1 : Math.Max(1, SocialTables.Int(row, "TierType")));
+			level = (byte)(row == null ? 1 : Math.Max(1, SocialTables.Int(row, "TierLevel")));
+		}
+
+		static byte TierOf(ServerAccount a, int score)
+		{
+			byte tier, level;
+			Tier(a, score, out tier, out level);
+			return tier;
+		}
+
+		/// <summary>The players the account knows, without repeats: friends, recommendations, requests.</summary>
+		static List<FriendEntry> KnownPlayers(ServerAccount a)
+		{
+			return a.Friends.Concat(a.ReceivedRequests).Concat(a.SentRequests).Concat(a.Recommended)
+				.GroupBy(f => f.Uid).Select(g => g.First()).ToList();
+		}
+
+		/// <summary>
+		/// No payload. With fewer heroes than a draft takes the match is refused; otherwise the
+		/// opponent is the known player whose score is nearest, its team the first Hero table rows.
+		/// The player takes blue and picks first in every other match. 176 (found) and 177 follow.
+		/// </summary>
+		static void ArenaMatching(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+
+			lock (a)
+			{
+				SocialState st = a.Social;
+				if (a.Heroes.Count < DraftSize)
+				{
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MACTHING).W((short)EN_MESSAGE_FLAG.FLAG.MSG_PVP_MATCHING_HERO_LACK),
+						a.Heroes.Count + " heroes: " + EN_MESSAGE_FLAG.FLAG.MSG_PVP_MATCHING_HERO_LACK);
+					return;
+				}
+
+				EndDraft(st);
+				FriendEntry rival = KnownPlayers(a).OrderBy(f => Math.Abs(f.PvpScore - st.ArenaScore)).FirstOrDefault();
+				ArenaDraft d = new ArenaDraft
+				{
+					OpponentUid = rival != null ? rival.Uid : 990001,
+					OpponentName = rival != null ? rival.Nickname : "Rival",
+					OpponentScore = rival != null ? rival.PvpScore : st.ArenaScore,
+					PlayerFirst = st.ArenaMatches % 2 == 0,
+				};
+				d.PlayerTeam = (byte)(d.PlayerFirst ? TeamColor.Blue : TeamColor.Red);
+				short[] team = SocialTables.Rows(a, HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
+					.OrderBy(id => id).ToArray();
+				for (int i = 0; i < DraftSize && team.Length > 0; ++i)
+					d.OpponentHeroes[i] = team[i % team.Length];
+				st.Draft = d;
+				++st.ArenaMatches;
+
+				byte tier, level;
+				Tier(a, d.OpponentScore, out tier, out level);
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MACTHING).W(Wire.OK).W((sbyte)_SM_REP_PVP_MATCH_FLAG.SM_REP_PVP_MATCH_FLAG.SET_READY), "found");
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_INFO).W(Wire.OK).W(d.PlayerTeam).W((byte)(d.PlayerFirst ? 1 : 0))
+					.W(d.OpponentUid).W(d.OpponentName).W((uint)Math.Max(0, d.OpponentScore)).W(tier).W(level),
+					"vs " + d.OpponentName + " (" + d.OpponentScore + "), " + (TeamColor)d.PlayerTeam + (d.PlayerFirst ? ", picks first" : ""));
+			}
+		}
+
+		static void EndDraft(SocialState st)
+		{
+			if (st.Draft != null && st.Draft.End != null)
+				st.Draft.End.Dispose();
+			st.Draft = null;
+		}
+
+		static void ArenaMatchingCancel(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING_CANCEL, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+				EndDraft(a.Social);
+			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MACTHING_CANCEL).W(Wire.OK), "ok");
+		}
+
+		/// <summary>The hero selection page is up: short result, byte match state; the opponent opens the draft when it picks first.</summary>
+		static void ArenaPickLobbyLoaded(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_LOBBY_LOADCOMPLETED, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				ArenaDraft d = a.Social.Draft;
+				if (d == null)
+				{
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_LOADCOMPLETED).W((short)EN_MESSAGE_FLAG.FLAG.MSG_MATCHING_WRONG), "no match");
+					return;
+				}
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_LOADCOMPLETED).W(Wire.OK).W((byte)0), "ok");
+				if (d.Phase == 0 && !d.PlayersPhase)
+					OpponentPicks(s, a, d);
+			}
+		}
+
+		/// <summary>
+		/// A pick (180) or the end of the player's turn (182): three hero keys, the slots of the
+		/// phase in order, 0 for none. The reply (181 / 183) has short result, the account, then per
+		/// key the key, the hero's table id and the slot. After the turn the opponent takes its turn;
+		/// after the last one both sides are ready and the draft ends once the last change is over.
+		/// </summary>
+		static void ArenaPick(Session s, PacketRecv p, bool complete)
+		{
+			long[] keys = { p.parse<long>(), p.parse<long>(), p.parse<long>() };
+			ushort id = (ushort)(complete ? CLIENT_PROTOCOL.C2S_PVP_PICK_COMPLETED : CLIENT_PROTOCOL.C2S_PVP_PICK);
+			int replyId = (int)(complete ? CLIENT_PROTOCOL.S2C_PVP_PICK_COMPLETED : CLIENT_PROTOCOL.S2C_PVP_PICK);
+			s.Received(id, string.Join(",", keys));
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+
+			lock (a)
+			{
+				ArenaDraft d = a.Social.Draft;
+				EN_MESSAGE_FLAG.FLAG flag = EN_MESSAGE_FLAG.FLAG.MSG_OK;
+				int[] slots = d == null || d.Phase >= ArenaDraft.Slots.Length ? null : ArenaDraft.Slots[d.Phase];
+				if (d == null)
+					flag = EN_MESSAGE_FLAG.FLAG.MSG_MATCHING_WRONG;
+				else if (!d.PlayersPhase)
+					flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_ORDER_WROMG;
+				else if (keys.Any(k => k != 0 && !a.Heroes.Any(h => h.Key == k)))
+					flag = EN_MESSAGE_FLAG.FLAG.MSG_HERO_NOT_FIND;
+				else
+				{
+					List<long> deck = d.PlayerKeys.Where((k, slot) => !slots.Contains(slot) && k != 0)
+						.Concat(keys.Take(slots.Length).Where(k => k != 0)).ToList();
+					if (deck.Count != deck.Distinct().Count())
+						flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_DUPLICATION;
+					else if (complete && keys.Take(slots.Length).Any(k => k == 0))
+						flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG;
+				}
+				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
+				{
+					s.Send(Wire.Packet(replyId).W((short)flag), flag.ToString());
+					return;
+				}
+
+				PacketSend reply = Wire.Packet(replyId).W(Wire.OK).W(a.Uid);
+				for (int i = 0; i < 3; ++i)
+				{
+					bool inPhase = i < slots.Length;
+					if (inPhase)
+						d.PlayerKeys[slots[i]] = keys[i];
+					OwnedHero hero = inPhase ? a.Heroes.FirstOrDefault(h => h.Key == keys[i]) : null;
+					reply.W(hero == null ? 0L : hero.Key).W(hero == null ? (short)0 : hero.TableId).W((byte)(inPhase ? slots[i] : 0));
+				}
+				s.Send(reply, complete ? "turn over" : "picked");
+				if (!complete)
+					return;
+
+				++d.Phase;
+				if (d.Phase == ArenaDraft.Slots.Length)
+					DraftReady(s, a, d);
+				else if (!d.PlayersPhase)
+					OpponentPicks(s, a, d);
+			}
+		}
+
+		/// <summary>The opponent's turn: its heroes for the phase's slots (181), then its turn over (183).</summary>
+		static void OpponentPicks(Session s, ServerAccount a, ArenaDraft d)
+		{
+			int[] slots = ArenaDraft.Slots[d.Phase];
+			foreach (int id in new[] { (int)CLIENT_PROTOCOL.S2C_PVP_PICK, (int)CLIENT_PROTOCOL.S2C_PVP_PICK_COMPLETED })
+			{
+				PacketSend p = Wire.Packet(id).W(Wire.OK).W(d.OpponentUid);
+				for (int i = 0; i < 3; ++i)
+				{
+					if (i < slots.Length)
+						p.W(d.OpponentKey(slots[i])).W(d.OpponentHeroes[slots[i]]).W((byte)slots[i]);
+					else
+						p.W(0L).W((short)0).W((byte)0);
+				}
+				s.Send(p, d.OpponentName + " " + (id == (int)CLIENT_PROTOCOL.S2C_PVP_PICK ? "picks " + string.Join(",", slots.Select(x => d.OpponentHeroes[x])) : "turn over"));
+			}
+			++d.Phase;
+			if (d.Phase == ArenaDraft.Slots.Length)
+				DraftReady(s, a, d);
+		}
+
+		/// <summary>
+		/// Both teams are full: S2C_PVP_READY, the picks counted in the account's statistics. There
+		/// is no PvP battle here, so when the last change is over the player is taken out of the
+		/// match with the battle-exit reply, which sends the hero selection page back to the ranking page.
+		/// </summary>
+		static void DraftReady(Session s, ServerAccount a, ArenaDraft d)
+		{
+			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_READY).W(Wire.OK), "both teams picked");
+			foreach (long key in d.PlayerKeys)
+			{
+				OwnedHero hero = a.Heroes.FirstOrDefault(h => h.Key == key);
+				if (hero == null)
+					continue;
+				int picks;
+				a.Social.ArenaPicks.TryGetValue(hero.TableId, out picks);
+				a.Social.ArenaPicks[hero.TableId] = picks + 1;
+			}
+			d.End = new Timer(_ =>
+			{
+				lock (a)
+				{
+					if (a.Social.Draft != d)
+						return;
+					EndDraft(a.Social);
+				}
+				s.Send(Wire.Packet((int)EN_NETWORK.ACK.BATTLE_EXIT).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(a.Uid), "draft over, no battle on this server");
+			}, null, LastChangeMs, Timeout.Infinite);
+		}
+
+		/// <summary>Two of the player's picked heroes change places: short result, the account, both keys.</summary>
+		static void ArenaPickSwap(Session s, PacketRecv p)
+		{
+			long first = p.parse<long>(), second = p.parse<long>();
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_SWAP, first + "<->" + second);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				ArenaDraft d = a.Social.Draft;
+				int i = d == null ? -1 : Array.IndexOf(d.PlayerKeys, first), j = d == null ? -1 : Array.IndexOf(d.PlayerKeys, second);
+				if (i < 0 || j < 0 || first == 0 || second == 0)
+				{
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_SWAP).W((short)EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG), EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG.ToString());
+					return;
+				}
+				d.PlayerKeys[i] = second;
+				d.PlayerKeys[j] = first;
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_SWAP).W(Wire.OK).W(a.Uid).W(first).W(second), "slots " + i + "," + j);
+			}
+		}
+
+		/// <summary>byte percent in; short result, account, percent out for the player and for the opponent.</summary>
+		static void ArenaLoading(Session s, PacketRecv p)
+		{
+			byte percent = 0;
+			p.parse(ref percent);
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_LOADING, percent + "%");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_LOADING).W(Wire.OK).W(a.Uid).W(percent), percent + "%");
+				if (a.Social.Draft != null)
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_LOADING).W(Wire.OK).W(a.Social.Draft.OpponentUid).W(percent), "opponent " + percent + "%");
+			}
+		}
+
+		/// <summary>
+		/// short result, score, top score, tier, tier level, league rank and size (the account among
+		/// the players it knows in its tier), wins, losses, then the five most drafted heroes
+		/// (hero id, wins, drafts, share of the account's drafts).
+		/// </summary>
+		static void ArenaSeasonInfo(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_SEASON_INFO, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				SocialState st = a.Social;
+				byte tier, level;
+				Tier(a, st.ArenaScore, out tier, out level);
+				List<RankRow> league = Ranking(a, true);
+				int rank = league.FindIndex(r => r.Uid == a.Uid) + 1;
+
+				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_SEASON_INFO).W(Wire.OK)
+					.W((uint)Math.Max(0, st.ArenaScore)).W((uint)Math.Max(0, st.ArenaTopScore)).W(tier).W(level)
+					.W((uint)rank).W((uint)league.Count).W(st.ArenaWins).W(st.ArenaLosses);
+				List<KeyValuePair<short, int>> most = st.ArenaPicks.OrderByDescending(x => x.Value).ThenBy(x => x.Key).Take(5).ToList();
+				for (int i = 0; i < 5; ++i)
+				{
+					if (i < most.Count)
+						reply.W((int)most[i].Key).W(0u).W((uint)most[i].Value).W(st.ArenaMatches == 0 ? 0f : (float)most[i].Value / st.ArenaMatches);
+					else
+						reply.W(0).W(0u).W(0u).W(0f);
+				}
+				s.Send(reply, "score=" + st.ArenaScore + " tier=" + tier + "-" + level + " rank " + rank + "/" + league.Count);
+			}
+		}
+
+		/// <summary>short result, byte count, per drafted hero: int id, ushort drafts, wins, losses.</summary>
+		static void ArenaPickStatistics(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_HERO_PICK_STASTICS_INFO, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				List<KeyValuePair<short, int>> picks = a.Social.ArenaPicks.Take(byte.MaxValue).ToList();
+				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_HERO_PICK_STASTICS_INFO).W(Wire.OK).W((byte)picks.Count);
+				foreach (KeyValuePair<short, int> x in picks)
+					reply.W((int)x.Key).W((ushort)Math.Min(x.Value, ushort.MaxValue)).W((ushort)0).W((ushort)0);
+				s.Send(reply, picks.Count + " heroes");
+			}
+		}
+
+		class RankRow
+		{
+			public long Uid, LeaderHero;
+			public string Nickname;
+			public int Score;
+		}
+
+		/// <summary>The account and the players it knows, best score first; the league keeps those of the account's tier.</summary>
+		static List<RankRow> Ranking(ServerAccount a, bool league)
+		{
+			OwnedHero leader = a.Heroes.FirstOrDefault(h => h.Key == a.LeaderKey);
+			List<RankRow> rows = KnownPlayers(a).Where(f => f.Uid != a.Uid)
+				.Select(f => new RankRow { Uid = f.Uid, LeaderHero = f.LeaderHero, Nickname = f.Nickname, Score = f.PvpScore }).ToList();
+			rows.Add(new RankRow { Uid = a.Uid, LeaderHero = leader == null ? 0 : leader.TableId, Nickname = a.Nickname, Score = a.Social.ArenaScore });
+			if (league)
+			{
+				byte tier = TierOf(a, a.Social.ArenaScore);
+				rows = rows.Where(r => TierOf(a, r.Score) == tier).ToList();
+			}
+			return rows.OrderByDescending(r => r.Score).ThenBy(r => r.Uid != a.Uid).ToList();
+		}
+
+		/// <summary>short result, ushort count, per row: account, leader hero id, nickname, guild, score.</summary>
+		static void ArenaRanking(Session s, PacketRecv p, bool league)
+		{
+			ushort id = (ushort)(league ? CLIENT_PROTOCOL.C2S_PVP_LEAGUE_RANK_USER_INFO : CLIENT_PROTOCOL.C2S_PVP_TOTAL_TOP_RANK_USER_INFO);
+			s.Received(id, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				List<RankRow> rows = Ranking(a, league).Take(100).ToList();
+				PacketSend reply = Wire.Packet(id + 1).W(Wire.OK).W((ushort)rows.Count);
+				foreach (RankRow r in rows)
+					reply.W(r.Uid).W(r.LeaderHero).W(r.Nickname).W("").W((uint)Math.Max(0, r.Score));
+				s.Send(reply, rows.Count + " players");
+			}
+		}
+
+		/// <summary>short result, byte count of recent matches; no battle is fought here, so the record stays empty.</summary>
+		static void ArenaRecords(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_MATCH_HISTORY_INFO, "");
+			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MATCH_HISTORY_INFO).W(Wire.OK).W((byte)0), "0 matches");
+		}
+
+		/// <summary>
+		/// sbyte flag, long friend account, uint raid, uint room. An invitation (or its withdrawal)
+		/// reaches the invited account when it is logged in here, as SM_REP_INVITE_FRIEND_BATTLE
+		/// (flag, inviter, inviter's name, raid, room); the inviter gets no reply.
+		/// </summary>
+		static void InviteFriendBattle(Session s, PacketRecv p)
+		{
+			sbyte flag = 0;
+			long friend = 0;
+			uint raid = 0, room = 0;
+			p.parse(ref flag);
+			p.parse(ref friend);
+			p.parse(ref raid);
+			p.parse(ref room);
+			_CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG kind = (_CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG)flag;
+			s.Received(ArenaManager.CM_QRY_INVITE_FRIEND_BATTLE, kind + " friend=" + friend + " raid=" + raid + " room=" + room);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+
+			long target;
+			lock (a)
+			{
+				if (kind == _CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG.CANCEL && friend == 0)
+					friend = a.Social.InvitedUid;
+				else if (kind != _CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG.ACCEPT_RAID)
+					a.Social.InvitedUid = friend;
+				target = friend;
+			}
+			Session other;
+			lock (online)
+				online.TryGetValue(target, out other);
+			if (other == null || other == s || kind == _CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG.ACCEPT_RAID)
+			{
+				Wire.Log("   " + kind + ": account " + target + " is not logged in here, nothing to deliver");
+				return;
+			}
+			other.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_INVITE_FRIEND_BATTLE).W(flag).W(a.Uid).W(a.Nickname).W(raid).W(room),
+				kind + " from " + a.Nickname);
+		}
+
+		#endregion
+
+		#region Friends
+
+		/// <summary>Relation byte of FriendManager: 1 friend, 2 request received, 3 request sent, 0 none.</summary>
+		static FriendEntry FindPlayer(ServerAccount a, Func<FriendEntry, bool> match, out byte relation)
+		{
+			List<FriendEntry>[] lists = { a.Friends, a.ReceivedRequests, a.SentRequests, a.Recommended };
+			byte[] relations = { 1, 2, 3, 0 };
+			for (int i = 0; i < lists.Length; ++i)
+			{
+				FriendEntry f = lists[i].FirstOrDefault(match);
+				if (f != null)
+				{
+					relation = relations[i];
+					return f;
+				}
+			}
+			relation = 0;
+			return null;
+		}
+
+		/// <summary>ushort result, then uid, vid, level, nickname, score, leader hero, its stars and level, relation.</summary>
+		static void SendUserInfo(Session s, ServerAccount a, int id, FriendEntry f, byte relation, string what)
+		{
+			if (f == null)
+			{
+				s.Send(Wire.Packet(id).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_NOT_FIND), what + ": " + EN_MESSAGE_FLAG.FLAG.MSG_NOT_FIND);
+				return;
+			}
+			s.Send(Wire.Packet(id).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore)
+				.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel).W(relation), f.Nickname + " relation=" + relation);
+		}
+
+		static void FriendSearch(Session s, PacketRecv p)
+		{
+			string name = p.parse();
+			s.Received((ushort)PROTOCOL.COMMUNITY_CM_QRY_USER_SEARCH, "\"" + name + "\"");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				byte relation;
+				FriendEntry f = FindPlayer(a, x => string.Equals(x.Nickname, name, StringComparison.OrdinalIgnoreCase), out relation);
+				SendUserInfo(s, a, PROTOCOL.COMMUNITY_CM_QRY_USER_SEARCH_ANSWER, f, relation, name);
+			}
+		}
+
+		static void FriendSimpleInfo(Session s, PacketRecv p)
+		{
+			long uid = p.parse<long>();
+			s.Received((ushort)PROTOCOL.COMMUNITY_GET_SIMPLE_INFO_REQ, "uid=" + uid);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				byte relation;
+				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation);
+				SendUserInfo(s, a, PROTOCOL.COMMUNITY_GET_SIMPLE_INFO_ACK, f, relation, "uid " + uid);
+			}
+		}
+
+		/// <summary>Removes a player from one of the account's lists: ushort result, then the uid.</summary>
+		static void RemoveFrom(Session s, PacketRecv p, ushort id, int replyId, Func<ServerAccount, List<FriendEntry>> list)
+		{
+			long uid = p.parse<long>();
+			s.Received(id, "uid=" + uid);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				FriendEntry f = list(a).FirstOrDefault(x => x.Uid == uid);
+				if (f == null)
+				{
+					s.Send(Wire.Packet(replyId).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_DELETED), EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_DELETED.ToString());
+					return;
+				}
+				list(a).Remove(f);
+				s.Send(Wire.Packet(replyId).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(uid), f.Nickname + " removed");
+			}
+		}
+
+		static void FriendDelete(Session s, PacketRecv p)
+		{
+			RemoveFrom(s, p, (ushort)PROTOCOL.FRIEND_DELETE_REQ, PROTOCOL.FRIEND_DELETE_ACK, a => a.Friends);
+		}
+
+		static void FriendRequestRefuse(Session s, PacketRecv p)
+		{
+			RemoveFrom(s, p, (ushort)PROTOCOL.FR_REQ_DELETE_REQ, PROTOCOL.FR_REQ_DELETE_ACK, a => a.ReceivedRequests);
+		}
+
+		static void FriendRequestCancel(Session s, PacketRecv p)
+		{
+			RemoveFrom(s, p, (ushort)PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL, PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL_ANSWER, a => a.SentRequests);
+		}
+
+		/// <summary>
+		/// A received request accepted: the player becomes a friend; ushort result and the friend
+		/// as in the friend list. A request no longer there, or a full friend list, answers its
+		/// error with the uid, and the request is dropped.
+		/// </summary>
+		static void FriendRequestAccept(Session s, PacketRecv p)
+		{
+			long uid = p.parse<long>();
+			s.Received((ushort)PROTOCOL.COMMUNITY_ACCEPT_REQ, "uid=" + uid);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				FriendEntry f = a.ReceivedRequests.FirstOrDefault(x => x.Uid == uid);
+				EN_MESSAGE_FLAG.FLAG flag = f == null ? EN_MESSAGE_FLAG.FLAG.MSG_RESULT_ERR_9_FRIEND_IS_DISABLED
+					: a.Friends.Count >= MaxFriends ? EN_MESSAGE_FLAG.FLAG.MSG_RESULT_ERR_1_NORMAL : EN_MESSAGE_FLAG.FLAG.MSG_OK;
+				if (f != null)
+					a.ReceivedRequests.Remove(f);
+				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
+				{
+					s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ACCEPT_ACK).W((ushort)flag).W(uid), flag.ToString());
+					return;
+				}
+				a.Friends.Add(f);
+				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ACCEPT_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore)
+					.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel).W(f.Online).W(f.Channel).W(f.LastLogin).W(f.Accompanied), f.Nickname + " is a friend");
+			}
+		}
+
+		/// <summary>A friend request to a recommended player: ushort result, uid, vid, level, nickname.</summary>
+		static void FriendRequest(Session s, PacketRecv p)
+		{
+			long uid = p.parse<long>();
+			s.Received((ushort)PROTOCOL.COMMUNITY_ADD_FRIEND_REQ, "uid=" + uid);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				byte relation;
+				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation);
+				EN_MESSAGE_FLAG.FLAG flag = f == null ? EN_MESSAGE_FLAG.FLAG.MSG_NOT_FIND
+					: relation == 1 ? EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_EXISTS_FRIEND
+					: relation == 2 ? EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_EXISTS_FRIEND_RECEIVED_REQUEST
+					: relation == 3 ? EN_MESSAGE_FLAG.FLAG.MSG_RESULT_FLAG_FRIEND_ALREADY_GIVEN_REQUEST
+					: a.SentRequests.Count >= MaxSentRequests ? EN_MESSAGE_FLAG.FLAG.MSG_RESULT_ERR_17_FRIEND_MY_REQUEST_FULL
+					: EN_MESSAGE_FLAG.FLAG.MSG_OK;
+				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
+				{
+					s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ADD_FRIEND_ACK).W((ushort)flag), flag.ToString());
+					return;
+				}
+				a.SentRequests.Add(f);
+				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ADD_FRIEND_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname), "request to " + f.Nickname);
+			}
+		}
+
+		/// <summary>
+		/// ushort result, server time, then the changes since the lists were sent: the live fields
+		/// of every friend and received request (score, online, channel, last login), and no
+		/// deletions or additions — the lists change only through the client's own requests.
+		/// </summary>
+		static void FriendRefresh(Session s, PacketRecv p)
+		{
+			s.Received((ushort)PROTOCOL.COMMUNITY_REFRESH_COMMON_INFO_REQ, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				PacketSend reply = Wire.Packet(PROTOCOL.COMMUNITY_REFRESH_COMMON_INFO_ACK).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(Wire.Now());
+				foreach (List<FriendEntry> list in new[] { a.Friends, a.ReceivedRequests })
+				{
+					reply.W((ushort)list.Count);
+					foreach (FriendEntry f in list)
+						reply.W(f.Uid).W(f.PvpScore).W(f.Online).W(f.Channel).W(f.LastLogin);
+					reply.W((ushort)0).W((ushort)0);
+				}
+				reply.W((ushort)0);
+				s.Send(reply, a.Friends.Count + " friends, " + a.ReceivedRequests.Count + " requests");
+			}
+		}
+
+		#endregion
+
+		#region Chat
+
+		/// <summary>uint channel in; ushort result, ushort channel out.</summary>
+		static void ChatChannelJoin(Session s, PacketRecv p)
+		{
+			uint channel = p.parse<uint>();
+			s.Received((ushort)Command.GLOBAL_CHAT_CHANNEL_REQ, "channel " + channel);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			if (channel < GlobalChattingManager.MIN_CHANNEL || channel > GlobalChattingManager.MAX_CHANNEL)
+			{
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_CHANNEL_JOIN).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_CHANNEL_NOT_FIND), EN_MESSAGE_FLAG.FLAG.MSG_CHANNEL_NOT_FIND.ToString());
+				return;
+			}
+			lock (a)
+				a.Social.ChatChannel = channel;
+			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_CHANNEL_JOIN).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W((ushort)channel), "channel " + channel);
+		}
+
+		static List<Session> Online()
+		{
+			lock (online)
+				return online.Values.ToList();
+		}
+
+		/// <summary>
+		/// byte tab (GlobalChattingManager.CHAT_TAB), string sender or whisper target, string text.
+		/// A channel message goes to every account logged in here in the sender's channel, the
+		/// sender too (ushort result, byte chat type, name, text). A whisper comes back to the
+		/// sender with the target's name, and reaches the target when it is logged in here; a
+		/// target that is neither logged in nor known to the account is answered with an error.
+		/// </summary>
+		static void Chat(Session s, PacketRecv p)
+		{
+			byte tab = p.parse<byte>();
+			string name = p.parse();
+			string text = p.parse();
+			s.Received((ushort)Command.GLOBAL_CHAT_MSG_REQ, (GlobalChattingManager.CHAT_TAB)tab + " " + name + ": " + text);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+
+			string sender;
+			uint channel;
+			byte relation;
+			FriendEntry known;
+			lock (a)
+			{
+				sender = a.Nickname;
+				channel = a.Social.ChatChannel;
+				known = FindPlayer(a, f => f.Nickname == name, out relation);
+			}
+			Func<byte, string, PacketSend> message = (type, from) => Wire.Packet((int)CLIENT_PROTOCOL.S2C_CHAT)
+				.W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(type).W(from).W(text);
+
+			if (tab == (byte)GlobalChattingManager.CHAT_TAB.WHISPER)
+			{
+				Session target = Online().FirstOrDefault(o => o != s && o.Account != null && o.Account.Nickname == name);
+				if (target == null && known == null)
+				{
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_CHAT).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_CHANNEL_PLAYER_NOT_FIND), "no player " + name);
+					return;
+				}
+				byte whisper = (byte)EN_SERVER_COMMON.__CHAT_TYPE__.CHAT_TYPE_WHISPER;
+				if (target != null)
+					target.Send(message(whisper, sender), "whisper from " + sender);
+				s.Send(message(whisper, name), "whisper to " + name);
+				return;
+			}
+
+			byte normal = (byte)EN_SERVER_COMMON.__CHAT_TYPE__.CHAT_TYPE_NORMAL;
+			List<Session> listeners = Online().Where(o => o != s && o.Account != null && o.Account.Social.ChatChannel == channel).ToList();
+			foreach (Session o in listeners)
+				o.Send(message(normal, sender), "channel " + channel);
+			s.Send(message(normal, sender), "channel " + channel + ", " + (listeners.Count + 1) + " listening");
+		}
+
+		/// <summary>
+		/// uint room, string text: the raid or PvP room's chat. The sender shows its own line; the
+		/// other members would get it, and no room has other members on this server.
+		/// </summary>
+		static void RoomChat(Session s, PacketRecv p)
+		{
+			uint room = p.parse<uint>();
+			string text = p.parse();
+			s.Received((ushort)Command.GLOBAL_CHAT_SPECIFIC_REQ, "room " + room + ": " + text + " (no other members)");
+		}
+
+		#endregion
+
+		#region Achievements
+
+		/// <summary>
+		/// The achievement rows the client shows, built on first use from the Achievement table: of
+		/// each tab and division the rows of the lowest group, with the account file's progress.
+		/// </summary>
+		static List<AchievementRow> Achievements(ServerAccount a)
+		{
+			SocialState st = a.Social;
+			if (st.Achievements == null)
+			{
+				st.Achievements = SocialTables.Rows(a, AchievementTable)
+					.GroupBy(r => SocialTables.Int(r, "ACHIEVEMENT_TYPE") * 100000 + SocialTables.Int(r, "ACHIEVEMENT_DIVISION"))
+					.SelectMany(g => g.Where(r => SocialTables.Int(r, "ACHIEVEMENT_GROUP") == g.Min(x => SocialTables.Int(x, "ACHIEVEMENT_GROUP"))))
+					.Select(r => NewRow(st, (ushort)SocialTables.Int(r, "UID"))).ToList();
+			}
+			return st.Achievements;
+		}
+
+		static AchievementRow NewRow(SocialState st, ushort key)
+		{
+			uint progress;
+			st.MissionProgress.TryGetValue(key, out progress);
+			return new AchievementRow { Key = key, Progress = progress };
+		}
+
+		/// <summary>
+		/// ushort achievement id in. A reached, unrewarded row gives its table reward; the row makes
+		/// way for the next group of its tab and division, or stays as rewarded when there is none
+		/// (as AchievementPopupManager redraws it). The reward's updates, then ushort result and the id.
+		/// </summary>
+		static void AchievementReward(Session s, PacketRecv p)
+		{
+			ushort key = p.parse<ushort>();
+			s.Received((ushort)COMMAND_CLIENT.ACHIEVEMENT_CLEAR_REQ, "achievement " + key);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				List<AchievementRow> rows = Achievements(a);
+				AchievementRow row = rows.FirstOrDefault(r => r.Key == key);
+				Dictionary<string, string> table = SocialTables.Find(a, AchievementTable, key);
+				EN_MESSAGE_FLAG.FLAG flag = row == null || table == null ? EN_MESSAGE_FLAG.FLAG.MSG_ACHIEVEMENT_NO_DATA
+					: row.Rewarded ? EN_MESSAGE_FLAG.FLAG.MSG_ACHIEVEMENT_ALREADY_COMPLETED
+					: row.Progress < SocialTables.Int(table, "DISPLAY_VALUE") ? EN_MESSAGE_FLAG.FLAG.MSG_ACHIEVEMENT_SHOTAGE_PROGRESS
+					: EN_MESSAGE_FLAG.FLAG.MSG_OK;
+				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
+				{
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_ACHIEVEMENT_COMPLETE).W((ushort)flag), flag.ToString());
+					return;
+				}
+
+				Grant(s, a, (byte)SocialTables.Int(table, "REWARD_TYPE"), (ushort)SocialTables.Int(table, "REWARD_TABLE"), (uint)SocialTables.Int(table, "REWARD_VALUE"));
+				int index = rows.IndexOf(row);
+				rows.RemoveAt(index);
+				List<AchievementRow> next = SocialTables.Rows(a, AchievementTable).Where(r =>
+						SocialTables.Int(r, "ACHIEVEMENT_TYPE") == SocialTables.Int(table, "ACHIEVEMENT_TYPE")
+						&& SocialTables.Int(r, "ACHIEVEMENT_DIVISION") == SocialTables.Int(table, "ACHIEVEMENT_DIVISION")
+						&& SocialTables.Int(r, "ACHIEVEMENT_GROUP") == SocialTables.Int(table, "ACHIEVEMENT_GROUP") + 1)
+					.Select(r => NewRow(a.Social, (ushort)SocialTables.Int(r, "UID"))).ToList();
+				if (next.Count == 0)
+					next.Add(new AchievementRow { Key = key, Progress = (uint)SocialTables.Int(table, "DISPLAY_VALUE"), Rewarded = true });
+				rows.InsertRange(index, next);
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_ACHIEVEMENT_COMPLETE).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(key), "rewarded");
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// One start of the game as its user starts it: Player's GamePlayer does the host's part (the stand-in
+// servers' addresses, the Login scene) and the frames run without pacing, as with --fast. The user's
+// actions are Player's input lines, each given once the screen waits for it. The game keeps its state in
+// statics, as one run of the app does, so each run gets an application domain of its own.
+public sealed class StartRun : MarshalByRefObject
+{
+	[Serializable]
+	public sealed class Settings
+	{
+		public string Server, Web, Data, Home;
+		public long Vid;
+		public string Nickname = "Newcomer";
+		public int Seconds = 30;
+	}
+
+	[Serializable]
+	public sealed class Result
+	{
+		public List<string> Lines = new List<string>();		// the input lines given, in order
+		public List<string> Exceptions = new List<string>();	// what the game logged as exceptions
+		public string Log;									// the run's log
+		public bool InLobby, Quit;
+		public string UserName, PopupText, PopupSecondButton, RetryText;
+		public string[] Goods = new string[0];		// the texts of ResourceMenu's lobby currencies
+		public int DeckHeroes;						// spawn points of the lobby showing a deck hero
+	}
+
+	public static Result Go(Settings settings)
+	{
+		AppDomain domain = AppDomain.CreateDomain("start run", null, new AppDomainSetup
+		{
+			ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+			ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile,
+		});
+		try
+		{
+			StartRun run = (StartRun)domain.CreateInstanceAndUnwrap(typeof(StartRun).Assembly.FullName, typeof(StartRun).FullName);
+			return run.Run(settings);
+		}
+		finally
+		{
+			try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+		}
+	}
+
+	Result result;
+	GamePlayer player;
+	readonly HashSet<string> given = new HashSet<string>();
+
+	public Result Run(Settings s)
+	{
+		result = new Result();
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		HiveMain.GuestVid = s.Vid;
+		string input = Path.Combine(s.Home, "no-input.txt");
+		Directory.CreateDirectory(s.Home);
+		File.WriteAllText(input, "");
+		Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) result.Exceptions.Add(condition); };
+
+		player = new GamePlayer(Options.Parse(new[] { "--server", s.Server, "--web", s.Web, "--data", s.Data, "--home", s.Home, "--fast", "--input", input }));
+		player.Start();
+
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!Engine.QuitRequested && !InLobby() && clock.Elapsed.TotalSeconds < s.Seconds)
+		{
+			Engine.Step();
+			LoginPage login = UnityEngine.Object.FindObjectOfType<LoginPage>();
+			PopupDialog popup = Main.IsCreated() ? Main.Instance.popupDialog : null;
+			AssetBundlePatcher patcher = Main.IsCreated() ? Main.Instance.GetComponent<AssetBundlePatcher>() : null;
+			if (popup != null && popup.gameObject.activeSelf && patcher != null && patcher.GetTotalCount() > 0)
+				Once("download", "PopupDialog.OnClick2ndButton");
+			if (login == null)
+				continue;
+			if (login._skipButton.activeSelf)
+				Once("downloaded", "LoginPage.EndDownloadData");
+			if (login.hiveInput.activeSelf)
+				Once("guest", "LoginPage.ShowHiveGuestLogin");
+			if (login.createNickName.activeSelf)
+				Once("nickname", "LoginPage.newNickname = " + s.Nickname, "LoginPage.OnConfirmNickName", "LoginPage.OnSendConfirmNickName");
+			if (LoginPage.GetCurrentState() == LoginPage.PageState.WaitingForUserInput)
+				Once("touch", "LoginPage.TouchScreenToLoadLobby");
+			if (popup != null && popup.gameObject.activeSelf && login.downloaded && HiveData._vid != 0 && LoginPage.GetCurrentState() == LoginPage.PageState.InputID)
+			{
+				result.PopupText = popup.defaultLayout.description.text;
+				ClientGlobalDefine.OnEvent second = (ClientGlobalDefine.OnEvent)typeof(PopupDialog)
+					.GetField("event2ndButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(popup);
+				result.PopupSecondButton = second == null ? null : second.Method.DeclaringType.Name + "." + second.Method.Name;
+				Once("quit", "PopupDialog.OnClick1stButton");
+			}
+		}
+		for (int i = 0; i < 10; i++)
+			Engine.Step();
+
+		result.Quit = Engine.QuitRequested;
+		result.InLobby = InLobby();
+		result.UserName = AccountDataManager.UserName;
+		result.RetryText = Localization.Get("msg_RetryConnectServer");
+		if (ResourceMenu.Instance != null)
+			result.Goods = ResourceMenu.Instance.lobbyGoodGroups_.itemCategory.Select(c => c.itemValue_.text).ToArray();
+		if (LobbyPage.Instance != null)
+			result.DeckHeroes = LobbyPage.Instance.spawnPoints.Count(p => p.activeSelf
+				&& Enumerable.Range(0, p.transform.childCount).Any(k => p.transform.GetChild(k).name.StartsWith("Hero_")));
+		if (Net.Instance != null)
+			Net.Instance.Disconnect();
+		result.Log = log.ToString();
+		return result;
+	}
+
+	// The lobby is up: its page is showing and the loading screen has gone.
+	static bool InLobby()
+	{
+		return LobbyPage.Instance != null && LobbyPage.Instance.gameObject.activeInHierarchy
+			&& ResourceMenu.Instance != null && !ISingletonWithPrefab<LoadingScreen>.Instance.isLoading;
+	}
+
+	void Once(string step, params string[] lines)
+	{
+		if (!given.Add(step))
+			return;
+		foreach (string line in lines)
+		{
+			result.Lines.Add(line);
+			player.Execute(line);
+		}
+	}
+}

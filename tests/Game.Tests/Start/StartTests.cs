@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServer;
+using Xunit;
+
+// The login job from Player's own start: the stand-in server runs in this process on free 127.0.0.1
+// ports, and the game goes from its Login scene through the server and version checks, the guest
+// sign-in, the resource patch, the tables and the login to the Lobby scene (see StartRun).
+[Collection("Engine")]
+public class StartTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+
+	public StartTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Settings Settings(long vid, int gamePort)
+	{
+		return new StartRun.Settings { Server = "127.0.0.1:" + gamePort, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid };
+	}
+
+	[Fact]
+	public void ARunReachesTheLobbyWithTheAccountsCurrencies()
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(510001, out created);
+		account.Nickname = "Alice";
+		account.Gold = 45678;
+		account.Garnet = 300;
+		account.FreeGarnet = 21;
+		account.Crystal = 77;
+		account.Mandolin = account.MaxMandolin = 12;
+
+		StartRun.Result run = StartRun.Go(Settings(510001, server.Game.Port));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		Assert.DoesNotContain("LoginPage.OnSendConfirmNickName", run.Lines);
+		Assert.Equal("Alice", run.UserName);
+		// The lobby's bar: keys, gold, garnets (paid and free), crystals.
+		Assert.Equal(new[] { "12/12", string.Format("{0:n0}", 45678), "321", "77" }, run.Goods);
+		Assert.Contains("-> FUNCTION.LOBBY_ENTER ok", serverLog.ToString());
+		Assert.Equal(Math.Min(4, account.Heroes.Count), run.DeckHeroes);
+	}
+
+	[Fact]
+	public void ARunWithANewVidPassesTheNicknamePopup()
+	{
+		StartRun.Result run = StartRun.Go(Settings(520002, server.Game.Port));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Contains("LoginPage.OnSendConfirmNickName", run.Lines);
+		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		Assert.Equal("Newcomer", run.UserName);
+		bool created;
+		Assert.Equal("Newcomer", server.Game.Accounts.Get(520002, out created).Nickname);
+		Assert.False(created);
+	}
+
+	[Fact]
+	public void ARunWithTheGameServerDownEndsInTheClientsDisconnectHandling()
+	{
+		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+		closed.Start();
+		int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+		closed.Stop();
+
+		StartRun.Result run = StartRun.Go(Settings(530003, port));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.False(run.InLobby);
+		Assert.Equal("Main.Reconnect", run.PopupSecondButton);
+		Assert.Equal(run.RetryText, run.PopupText);
+		Assert.Equal("PopupDialog.OnClick1stButton", run.Lines[run.Lines.Count - 1]);
+		Assert.True(run.Quit, "the quit button of the disconnect popup did not end the run");
+	}
+}
