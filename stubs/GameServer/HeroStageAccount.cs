@@ -107,10 +107,9 @@ namespace GameServer
 		static string dir;
 
 		/// <summary>data/tdb of the data folder the server runs on.</summary>
-		public static string Dir
+		static string Dir
 		{
 			get { return dir ?? (dir = Path.Combine(StandInServer.FindData(null), "tdb")); }
-			set { lock (tables) { dir = value; tables.Clear(); } }
 		}
 
 		/// <summary>A table by its path under data/tdb without ".txt", e.g. "Stage/Stage_Info".</summary>
@@ -184,11 +183,6 @@ namespace GameServer
 			public int Int(int uid, string column)
 			{
 				return Int(Row(uid), column);
-			}
-
-			public float Float(int uid, string column)
-			{
-				return Float(Row(uid), column);
 			}
 
 			public string Str(int uid, string column)

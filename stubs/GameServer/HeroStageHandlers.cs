@@ -1210,10 +1210,16 @@ namespace GameServer
 			if (!won)
 				return;
 
+			// The clear goes with the account's stage clears (short ids, as the account info sends
+			// them); a bard stage's clear is kept with the bard clears.
 			const byte stars = 3;
-			byte had;
-			bool firstClear = !a.Stages.TryGetValue((short)b.StageId, out had);
-			a.Stages[(short)b.StageId] = Math.Max(had, stars);
+			byte had = 0;
+			bool firstClear = false;
+			if (b.Kind != BattleKind.Scenario && b.StageId <= short.MaxValue)
+			{
+				firstClear = !a.Stages.TryGetValue((short)b.StageId, out had);
+				a.Stages[(short)b.StageId] = Math.Max(had, stars);
+			}
 
 			StageTables.Table bard = T("Stage/BARDSCENARIO_INFO");
 			if (b.Kind == BattleKind.Scenario && b.StageId == bard.Int(b.BardStage, "FIRST_STAGE_UID") && bard.Int(b.BardStage, "SECOND_STAGE_UID") != 0)

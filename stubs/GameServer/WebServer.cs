@@ -157,7 +157,7 @@ namespace GameServer
 			if (file == "/md5.csv")
 			{
 				type = "text/csv";
-				return Encoding.UTF8.GetBytes(string.Concat(BundleFiles().Select(f => f + "," + Md5(File.ReadAllBytes(Full(f))) + "," + new FileInfo(Full(f)).Length + "\n")));
+				return Md5Csv(BundleFiles());
 			}
 			if (file == "/mdzip.csv")
 			{
@@ -177,6 +177,12 @@ namespace GameServer
 			return File.ReadAllBytes(full);
 		}
 
+		/// <summary>The index of the bundle files, one "/dir/name,md5,size" line each.</summary>
+		byte[] Md5Csv(List<string> files)
+		{
+			return Encoding.UTF8.GetBytes(string.Concat(files.Select(f => f + "," + Md5(File.ReadAllBytes(Full(f))) + "," + new FileInfo(Full(f)).Length + "\n")));
+		}
+
 		string Full(string file)
 		{
 			return Path.GetFullPath(bundleRoot + file.Replace('/', Path.DirectorySeparatorChar));
@@ -191,7 +197,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Every bundle file in one zip, for a client with no md5.csv of its own yet: the patcher then
-		/// asks for mdzip.csv and unpacks the zip it names into its AssetBundle folder.
+		/// asks for mdzip.csv and unpacks the zip it names into its AssetBundle folder. The zip holds the
+		/// index md5.csv too: after unpacking, the patcher deletes mdzip.csv and the zip, and the next start
+		/// compares the unpacked index with the server's.
 		/// </summary>
 		byte[] Pack()
 		{
@@ -204,13 +212,13 @@ namespace GameServer
 				using (MemoryStream ms = new MemoryStream())
 				{
 					using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-						foreach (string f in files)
+						foreach (string f in files.Concat(new[] { "/md5.csv" }))
 						{
 							ZipArchiveEntry entry = zip.CreateEntry(f.Substring(1));
 							entry.LastWriteTime = new DateTimeOffset(2000, 1, 1, 0, 0, 0, TimeSpan.Zero);
 							using (Stream s = entry.Open())
 							{
-								byte[] bytes = File.ReadAllBytes(Full(f));
+								byte[] bytes = f == "/md5.csv" ? Md5Csv(files) : File.ReadAllBytes(Full(f));
 								s.Write(bytes, 0, bytes.Length);
 							}
 						}
