@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using TypeCOSTTYPE	;
 using TypeREWARDTYPE;
+using TypeEQUIPMENT;
 using TypeATLAS;
 
 /// <summary>

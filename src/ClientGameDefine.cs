@@ -2109,7 +2109,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 
 	#region [ 프리팹 연결 위치 ( 포토샵 Link 로 참조 ) ]
 		public enum LinkNode {
-			None = 0, Null = None, Link_None = None, Link_Top, Link_RightHand, Link_LeftHand, Link_Damage, Link_Attack, Link_Bottom,
+			None = 0, Link_Top, Link_RightHand, Link_LeftHand, Link_Damage, Link_Attack, Link_Bottom,
 			Link_Camera_0, Link_Camera_1, Link_Camera_2, Link_Camera_3, Link_Camera_4, Link_Camera_5, Link_Camera_6, Link_Camera_7, 
 			Link_Camera_8, Link_Camera_9, Link_Camera_10, Link_CameraOrigin, Link_Camera, Link_Head, Link_CurrentCamera, Max,
 		}

@@ -52,7 +52,7 @@ public class ClientSocket
 			}
 
 			socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-			socket.BeginConnect(new IPEndPoint(Array.Find(Dns.GetHostAddresses(ip), a => a.AddressFamily == AddressFamily.InterNetwork), port), OnConnect, socket);
+			socket.BeginConnect(new IPEndPoint(IPAddress.Parse(ip), port), OnConnect, socket);
 		}
 		catch (Exception ex)
 		{
@@ -91,14 +91,14 @@ public class ClientSocket
 	}
 
     /// <summary>
-    /// Returns the byte count, 0 when the socket would block, and -1 when the
+    /// Returns the byte count, 0 when the socket would block (native error 10035), and -1 when the
     /// peer has closed or any other error occurs.
     /// </summary>
-    public int Receive(byte[] buffer, int offset, int size)
+    public int Receive(byte[] buffer)
     {
 		try
 		{
-			int receiveSize = socket.Receive(buffer, offset, size, SocketFlags.None);
+			int receiveSize = socket.Receive(buffer);
 
 			// A zero-byte read means the peer closed the connection, so it falls through to -1.
 			if (receiveSize > 0)
@@ -108,7 +108,7 @@ public class ClientSocket
 		}
 		catch (SocketException ex)
 		{
-			if (ex.SocketErrorCode == SocketError.WouldBlock)
+			if (ex.NativeErrorCode == 10035)
 			{
                 return 0;
 			}
@@ -143,7 +143,7 @@ public class ClientSocket
 		}
 		catch (SocketException ex)
 		{
-			if (ex.SocketErrorCode == SocketError.WouldBlock)
+			if (ex.NativeErrorCode == 10035)
 			{
 				return 0;
 			}

@@ -72,7 +72,7 @@ public class EquipHeroMenu : MonoBehaviour {
 	
 	public void EquipManaging()
 	{
-		StartCoroutine( OpenPageWithBlur(equipManagingPage, "HeroListPage"));
+		StartCoroutine( OpenPageWithBlur(equipManagingPage, "EquipManagerPage"));
 	}
 	
 	public void EquipSell()

@@ -20,7 +20,7 @@ public class EquipmentPage : RevertiblePage
 	
 	public void OnClickInventoryButton(GameObject openPage)
 	{
-		StartCoroutine(OpenPageWithBlur(openPage, "HeroListPage"));
+		StartCoroutine(OpenPageWithBlur(openPage, "EquipManagerPage"));
 	}
 	
 	public void OnClickEquipSaleButton(GameObject openPage)

@@ -301,6 +301,7 @@ public class LaboratoryManager : ISingletonDontDestroy<LaboratoryManager>
 				, null);
 			return;
 		}
+		SendReserchStart((ushort)SelectedResearchSlot, GetResearchID(), GetHeroEffectID());
 	}
 
 	public static string GetHeroEffectString(AdventureLaboratoryHeroEffectState.ADVENTURE_LABORATORY_HERO_EFFECT _effectType)

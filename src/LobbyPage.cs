@@ -833,7 +833,7 @@ public class LobbyPage : BasePage
 	
 	public void OnClickInventoryButton(GameObject openPage)
 	{
-		StartCoroutine(OpenPageWithBlur(openPage, "HeroListPage"));
+		StartCoroutine(OpenPageWithBlur(openPage, "EquipManagerPage"));
 	}
 	
 	public void OnClickStoreButton(GameObject openPage)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Text;
+using TypeInstall;
 
 /// <summary>
 /// Fills one mail row from server data. Rows are recycled by the scroll list, so every call must

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using TypeInstall;
 
 /// <summary>
 /// Mailbox screen: six recycled row objects inside a wrap-content list, paged in 30s, filled after

@@ -174,7 +174,7 @@ public class MapNavTile : MonoBehaviour
                     if (tileOnUnit.UnitType != TypeMONSTERTYPE.MONSTER_TYPE.HERO)
                     {
                         MonsterController monster = (MonsterController)tileOnUnit;
-                        if ((int)monster.monsterTileSize > (int)TypeMONSTERTILE.MONSTER_TILE.ONE)
+                        if (monster.monsterTileSize > TypeMONSTERTILE.MONSTER_TILE.ONE)
                             bE = true;
                     }
 

@@ -637,14 +637,14 @@ public class SkillBase : MonoBehaviour
 				GameObject _go = effectSet.projectileEffect[_effectIndex].prefab;
 				if (_go == null)
 				{
-					Bugsnag.Notify(new InvalidOperationException(string.Format("{0} : {1}", "Dev Error Test", "{OnShoot : _go == null")));
+					Bugsnag.Notify(new InvalidOperationException("{0} : {1}".F("Dev Error Test", "{OnShoot : _go == null")));
 				}
 				else
 				{
 					Projectile _projectile = _go.GetComponent<Projectile>();
 					if (_projectile == null)
 					{
-						Bugsnag.Notify(new InvalidOperationException(string.Format("{0} : {1}", "Dev Error Test", "{OnShoot : _proj == null")));
+						Bugsnag.Notify(new InvalidOperationException("{0} : {1}".F("Dev Error Test", "{OnShoot : _proj == null")));
 					}
 				}
 			}

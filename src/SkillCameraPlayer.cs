@@ -79,7 +79,7 @@ public class SkillCameraPlayer : MonoBehaviour
             ub = _skillBase.GetTargets().FirstOrDefault();
 
         ClientGameDefine.LinkNode lastNode = prevScw.moveTo;
-        if (prevScw.moveTo == ClientGameDefine.LinkNode.Link_None)
+        if (prevScw.moveTo == ClientGameDefine.LinkNode.None)
             lastNode = ClientGameDefine.LinkNode.Link_Bottom;
 
         Transform prevTr = ub.GetLinkNode(lastNode);
@@ -100,10 +100,10 @@ public class SkillCameraPlayer : MonoBehaviour
             fromUb = _skillBase.GetTargets().FirstOrDefault();
 
         Transform fromTr = fromUb.GetLinkNode(_scw.fromTo);
-        if (_scw.fromTo != ClientGameDefine.LinkNode.Link_None && fromTr == null)
+        if (_scw.fromTo != ClientGameDefine.LinkNode.None && fromTr == null)
             fromTr = fromUb.GetLinkNode(ClientGameDefine.LinkNode.Link_Bottom);
 
-        if (_scw.fromTo != ClientGameDefine.LinkNode.Link_None)
+        if (_scw.fromTo != ClientGameDefine.LinkNode.None)
             currPos = fromTr.position;
         else
             isCameraWorkContinued = true;
@@ -183,10 +183,10 @@ public class SkillCameraPlayer : MonoBehaviour
             return;
 
         // 카메라워크 의 link 후보인 Node 설정
-        if (scw.lookAt == ClientGameDefine.LinkNode.Link_None)
+        if (scw.lookAt == ClientGameDefine.LinkNode.None)
             scw.lookAt = ClientGameDefine.LinkNode.Link_Bottom;
 
-        if (scw.moveTo == ClientGameDefine.LinkNode.Link_None)
+        if (scw.moveTo == ClientGameDefine.LinkNode.None)
             scw.moveTo = ClientGameDefine.LinkNode.Link_Bottom;
 
         Transform targetTr = targetUb.GetLinkNode(scw.lookAt); 
@@ -194,7 +194,7 @@ public class SkillCameraPlayer : MonoBehaviour
             targetTr = targetUb.GetLinkNode(ClientGameDefine.LinkNode.Link_Bottom);
 
         Transform fromTr = fromUb.GetLinkNode(scw.fromTo);
-		if (scw.fromTo != ClientGameDefine.LinkNode.Link_None && fromTr == null)
+		if (scw.fromTo != ClientGameDefine.LinkNode.None && fromTr == null)
             fromTr = fromUb.GetLinkNode(ClientGameDefine.LinkNode.Link_Bottom);
 
         Transform toTr = toUb.GetLinkNode(scw.moveTo);
@@ -203,7 +203,7 @@ public class SkillCameraPlayer : MonoBehaviour
 
 
         // from position
-        if (scw.fromTo == ClientGameDefine.LinkNode.Link_None)
+        if (scw.fromTo == ClientGameDefine.LinkNode.None)
         {
             from = Camera.main.gameObject.transform.position;
         }

@@ -6,6 +6,7 @@ using ClientEnum;
 using static ClientGameDefine;
 using static ClientTableDataBaseDefine;
 using TypeSTAGESTAGEINFOMODE;
+using TypeSTAGESTAGEMODE;
 
 
 /// <summary>

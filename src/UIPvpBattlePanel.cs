@@ -76,7 +76,7 @@ public class UIPvpBattlePanel : MonoBehaviour
 		else
 		{
 			// A UID matching neither side is only logged.
-			Debug.LogError("[ACK] WarnningTurnTimeOverAck 몬의 턴이 넘어왔다.");
+			DebugUtil.LogError("[ACK] WarnningTurnTimeOverAck 몬의 턴이 넘어왔다.");
 		}
 	}
 }

@@ -96,7 +96,7 @@ public class UnitEffect {
 		}
 
 		// An unset link node becomes the bottom node and stays set on this field for later plays.
-		if(linkNode == ClientGameDefine.LinkNode.Null)
+		if(linkNode == ClientGameDefine.LinkNode.None)
 			linkNode = ClientGameDefine.LinkNode.Link_Bottom;
 
 		Transform	trLinkNode = null;
@@ -197,7 +197,7 @@ public class UnitEffect {
 			}
 		}
 		
-		if(linkNode == ClientGameDefine.LinkNode.Null)
+		if(linkNode == ClientGameDefine.LinkNode.None)
 			linkNode = ClientGameDefine.LinkNode.Link_Bottom;
 
 		Transform	trLinkNode = null;

@@ -78,9 +78,23 @@ namespace ClientNetwork
 			received.initialize();
 			sendingLength = 0;
 			state = State.Connecting;
-			socket.Connect(host, port);
+			socket.Connect(Resolve(host), port);
 			CheckConnecting();
 			return state != State.Closed;
+		}
+
+		/// <summary>
+		/// The address to connect to: an address as it is, a host name (e.g. localhost) by its first IPv4 address.
+		/// </summary>
+		static string Resolve(string name)
+		{
+			System.Net.IPAddress address;
+			if (System.Net.IPAddress.TryParse(name, out address))
+				return name;
+			foreach (System.Net.IPAddress a in System.Net.Dns.GetHostAddresses(name))
+				if (a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+					return a.ToString();
+			return name;
 		}
 
 		public bool Connected
@@ -149,12 +163,14 @@ namespace ClientNetwork
 			received.Prepare();
 			if (received.size > 0)
 			{
-				int count = socket.Receive(received.buffer, received.index + received.length, received.size);
+				byte[] chunk = new byte[received.size];
+				int count = socket.Receive(chunk);
 				if (count < 0)
 				{
 					Lost();
 					return false;
 				}
+				Buffer.BlockCopy(chunk, 0, received.buffer, received.index + received.length, count);
 				received.Forward(count);
 			}
 			return TakePacket(packet);

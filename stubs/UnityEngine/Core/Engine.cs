@@ -598,8 +598,8 @@ namespace UnityEngine
 				object v;
 				try { v = f.GetValue(target); } catch { continue; }
 				Array sized = v as Array;
-				// an array of references that the field's initializer sized: its unset elements get placeholders too
-				if (sized != null && sized.Rank == 1 && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+				// an array that the field's initializer sized: its unset references and serializable objects get placeholders too
+				if (sized != null && sized.Rank == 1 && (typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) || IsPlainSerializable(f.FieldType.GetElementType())))
 					for (int i = 0; i < sized.Length; i++)
 						if (sized.GetValue(i) == null) sized.SetValue(Placeholder(f.FieldType.GetElementType(), owner, f.Name + i, depth, nest), i);
 				if (v != null) continue;

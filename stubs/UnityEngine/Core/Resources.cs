@@ -121,8 +121,11 @@ namespace UnityEngine
 		}
 
 		// A .prefab file holds what a prefab's art would set, a line each ('#' starts a comment):
-		// "child NAME" adds an empty child object; "Class.field = value" adds that component (once) and sets
-		// the field (text, number, enum, a comma-separated list for an array, or None for an unset reference).
+		// "child PATH" adds an empty object at PATH ("A" under the prefab, "A/B" under A); "Class.field = value"
+		// adds that component (once) and sets the field, and "PATH/Class.field = value" does so on the object at
+		// PATH. A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array,
+		// None for an unset reference, or for a reference the path of an object of the prefab ("." itself).
+		// A property (e.g. Transform.localPosition) is set where the class has no field of that name.
 		static void Describe(GameObject prefab, string text)
 		{
 			foreach (string raw in text.Split('\n'))
@@ -131,34 +134,74 @@ namespace UnityEngine
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				if (line.StartsWith("child "))
 				{
-					GameObject child = new GameObject(line.Substring(6).Trim());
-					child.transform.SetParent(prefab.transform, false);
+					Find(prefab, line.Substring(6).Trim());
 					continue;
 				}
-				int eq = line.IndexOf('='), dot = line.IndexOf('.');
-				Type type = dot > 0 && eq > dot ? Engine.FindType(line.Substring(0, dot).Trim()) : null;
-				System.Reflection.FieldInfo f = type == null ? null : type.GetField(line.Substring(dot + 1, eq - dot - 1).Trim(),
-					System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-				if (f == null) { Debug.LogWarning("prefab " + prefab.name + ": not a component field: " + line); continue; }
-				Component c = prefab.GetComponent(type) ?? prefab.AddComponent(type);
+				int eq = line.IndexOf('=');
+				string left = eq > 0 ? line.Substring(0, eq).Trim() : "";
+				int slash = left.LastIndexOf('/');
+				GameObject at = slash > 0 ? Find(prefab, left.Substring(0, slash)) : prefab;
+				left = left.Substring(slash + 1);
+				int dot = left.IndexOf('.');
+				Type type = dot > 0 ? Engine.FindType(left.Substring(0, dot)) : null;
+				const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				System.Reflection.FieldInfo f = type == null ? null : type.GetField(left.Substring(dot + 1), all);
+				System.Reflection.PropertyInfo p = type == null || f != null ? null : type.GetProperty(left.Substring(dot + 1), all);
+				if (f == null && (p == null || !p.CanWrite)) { Debug.LogWarning("prefab " + prefab.name + ": not a component field: " + line); continue; }
+				Component c = at.GetComponent(type) ?? at.AddComponent(type);
 				string value = line.Substring(eq + 1).Trim();
-				f.SetValue(c, f.FieldType.IsArray ? ToArray(f.FieldType.GetElementType(), value) : ToValue(f.FieldType, value));
+				Type ft = f != null ? f.FieldType : p.PropertyType;
+				object v = ft.IsArray ? ToArray(prefab, ft.GetElementType(), value) : ToValue(prefab, ft, value);
+				if (f == null) { p.SetValue(c, v, null); continue; }
+				// the blank placeholders that the engine put in a reference field go when the prefab names the objects
+				object before = f.GetValue(c);
+				foreach (object old in before is Array ? (Array)before : new[] { before })
+				{
+					GameObject blank = old is Component ? ((Component)old).gameObject : old as GameObject;
+					if (blank != null && blank.m_Placeholder && blank.transform.parent == c.transform) Object.DestroyImmediate(blank);
+				}
+				f.SetValue(c, v);
 			}
 		}
 
-		static Array ToArray(Type element, string value)
+		// The object at a path under the prefab ("." is the prefab itself), made if missing.
+		static GameObject Find(GameObject prefab, string path)
+		{
+			GameObject at = prefab;
+			if (path == ".") return at;
+			foreach (string name in path.Split('/'))
+			{
+				Transform t = at.transform.Find(name);
+				if (t == null)
+				{
+					t = new GameObject(name).transform;
+					t.SetParent(at.transform, false);
+				}
+				at = t.gameObject;
+			}
+			return at;
+		}
+
+		static Array ToArray(GameObject prefab, Type element, string value)
 		{
 			string[] parts = value.Length == 0 ? new string[0] : value.Split(',');
 			Array a = Array.CreateInstance(element, parts.Length);
-			for (int i = 0; i < parts.Length; i++) a.SetValue(ToValue(element, parts[i].Trim()), i);
+			for (int i = 0; i < parts.Length; i++) a.SetValue(ToValue(prefab, element, parts[i].Trim()), i);
 			return a;
 		}
 
-		static object ToValue(Type type, string value)
+		static object ToValue(GameObject prefab, Type type, string value)
 		{
 			if (type == typeof(string)) return value;
 			if (typeof(Object).IsAssignableFrom(type) && value == "None") return null;
+			if (type == typeof(GameObject)) return Find(prefab, value);
+			if (typeof(Component).IsAssignableFrom(type)) { GameObject go = Find(prefab, value); return go.GetComponent(type) ?? go.AddComponent(type); }
 			if (type.IsEnum) return Enum.Parse(type, value);
+			if (type == typeof(Vector3))
+			{
+				float[] xyz = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+				return new Vector3(xyz[0], xyz[1], xyz[2]);
+			}
 			return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 

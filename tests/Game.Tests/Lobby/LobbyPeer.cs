@@ -27,7 +27,7 @@ public sealed class LobbyPeer : IDisposable
 		Engine.Step();
 
 		listener.Start();
-		Net.Instance.ConnectGameServer("localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+		Net.Instance.ConnectGameServer("127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
 		peer = listener.AcceptTcpClient();
 		Pump(() => Net.Instance.IsConnect());
 	}

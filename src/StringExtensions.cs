@@ -1,0 +1,13 @@
+/// <summary>
+/// Extension methods on string.
+/// </summary>
+public static class StringExtensions
+{
+	/// <summary>
+	/// string.Format with this string as the format.
+	/// </summary>
+	public static string F(this string format, params object[] args)
+	{
+		return string.Format(format, args);
+	}
+}
