@@ -19,7 +19,7 @@ public class ClientVersionTests : IDisposable
 	public ClientVersionTests()
 	{
 		Engine.Reset();
-		Engine.DataPath = LobbyPeer.DataDir();
+		Engine.DataPath = LobbyScene.DataDir();
 
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();

@@ -135,7 +135,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(0, first.IS_REWARD_ACHIEVEMENT);
 		Assert.True(first.PROGRESS_COUNT >= first.DISPLAY_VALUE);
 
-		LobbyPeer.Page<AchievementManager>("AchievementPage", true);
+		LobbyScene.Page<AchievementManager>("AchievementPage", true);
 		AchievementItemController row = new GameObject("AchvItem").AddComponent<AchievementItemController>();
 		row.InitItem(first, (TypeACHIEVEMENTDIVISION.ACHIEVEMENT_DIVISION)first.ACHIEVEMENT_TYPE, first.IS_REWARD_ACHIEVEMENT);
 		int gold = AccountDataManager.gold;
@@ -156,7 +156,7 @@ public class SocialTests : IDisposable
 		Login(6002);
 		TopBar();
 
-		MailManager page = LobbyPeer.Page<MailManager>("MailPage", false);
+		MailManager page = LobbyScene.Page<MailManager>("MailPage", false);
 		page._MyScrollView.gameObject.AddComponent<UIPanel>();
 		page.MyMailListObject = new GameObject[6];
 		for (int i = 0; i < 6; i++)
@@ -196,10 +196,10 @@ public class SocialTests : IDisposable
 		long[] keys = account.Heroes.Select(h => h.Key).ToArray();
 		Login(6003);
 
-		ArenaHeroSelectPage select = LobbyPeer.Page<ArenaHeroSelectPage>("ArenaHeroSelectPage", false);
+		ArenaHeroSelectPage select = LobbyScene.Page<ArenaHeroSelectPage>("ArenaHeroSelectPage", false);
 		// The sort button's two labels, which the page resets on every opening.
 		select.sortButton.currentSortingLabels_ = new[] { select.sortButton.gameObject.AddComponent<UILabel>(), select.sortButton.gameObject.AddComponent<UILabel>() };
-		ArenaRankingBattlePage ranking = LobbyPeer.Page<ArenaRankingBattlePage>("ArenaRankingBattlePage", false);
+		ArenaRankingBattlePage ranking = LobbyScene.Page<ArenaRankingBattlePage>("ArenaRankingBattlePage", false);
 		// The page's ranking popup starts closed, as in the scene.
 		ranking.rankingPopup.gameObject.SetActive(false);
 		ranking.gameObject.SetActive(true);
@@ -250,7 +250,7 @@ public class SocialTests : IDisposable
 		ServerAccount account = Account(6004, "Companion");
 		Login(6004);
 		FriendManager friends = ISingletonDontDestroy<FriendManager>.Instance;
-		FriendsManager page = LobbyPeer.Page<FriendsManager>("FriendPage", true);
+		FriendsManager page = LobbyScene.Page<FriendsManager>("FriendPage", true);
 		FriendsUserInfoPopupManager popup = page.FriendsUserInfoPopup;
 		// The popup makes its leader-hero slot from the prefab the scene gives it.
 		popup.CreatedHeroSlot = null;
@@ -287,7 +287,7 @@ public class SocialTests : IDisposable
 		Account(6005, "Chatter");
 		Login(6005);
 		GlobalChattingManager chatting = ISingletonDontDestroy<GlobalChattingManager>.Instance;
-		ChatManager chat = LobbyPeer.Page<ChatManager>("ChatPopup", true);
+		ChatManager chat = LobbyScene.Page<ChatManager>("ChatPopup", true);
 
 		chat.OnChannelChange("7");
 		Pump(() => chatting.MY_VIEW_CHANNEL == 7);
