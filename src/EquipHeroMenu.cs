@@ -72,7 +72,7 @@ public class EquipHeroMenu : MonoBehaviour {
 	
 	public void EquipManaging()
 	{
-		StartCoroutine( OpenPageWithBlur(equipManagingPage, "EquipManagerPage"));
+		StartCoroutine( OpenPageWithBlur(equipManagingPage, "HeroListPage"));
 	}
 	
 	public void EquipSell()

@@ -20,7 +20,7 @@ public class EquipmentPage : RevertiblePage
 	
 	public void OnClickInventoryButton(GameObject openPage)
 	{
-		StartCoroutine(OpenPageWithBlur(openPage, "EquipManagerPage"));
+		StartCoroutine(OpenPageWithBlur(openPage, "HeroListPage"));
 	}
 	
 	public void OnClickEquipSaleButton(GameObject openPage)

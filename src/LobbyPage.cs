@@ -833,7 +833,7 @@ public class LobbyPage : BasePage
 	
 	public void OnClickInventoryButton(GameObject openPage)
 	{
-		StartCoroutine(OpenPageWithBlur(openPage, "EquipManagerPage"));
+		StartCoroutine(OpenPageWithBlur(openPage, "HeroListPage"));
 	}
 	
 	public void OnClickStoreButton(GameObject openPage)

@@ -15,6 +15,9 @@ namespace UnityEngine
 			map = new Dictionary<Object, Object>(new RefEq());
 			List<KeyValuePair<Component, Component>> comps = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CopyTree(src, map, comps);
+			// a copy of a placeholder prefab is an instance of its own: the blank parts its components get count from it
+			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+				t.m_GameObject.m_PlaceholderDepth = Math.Max(0, t.m_GameObject.m_PlaceholderDepth - src.m_PlaceholderDepth);
 			root.name = src.name + "(Clone)";
 			root.transform.position = src.transform.position;
 			root.transform.rotation = src.transform.rotation;

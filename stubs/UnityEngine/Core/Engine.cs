@@ -103,9 +103,13 @@ namespace UnityEngine
 
 		// ---- components ----
 		const int PlaceholderDepth = 3;
+		// The placeholder depth of the component whose Awake runs: what it adds counts as that deep, so a
+		// placeholder's Awake that adds a component whose placeholders wake the same way comes to an end.
+		static int s_AwakeDepth;
 
 		internal static Component AddComponent(GameObject go, Type type, int depth)
 		{
+			depth = Math.Max(depth, s_AwakeDepth);
 			if (go == null) throw new NullReferenceException("AddComponent on a destroyed GameObject");
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface)
 			{
@@ -198,7 +202,10 @@ namespace UnityEngine
 			if (!mb.m_Awoken)
 			{
 				mb.m_Awoken = true;
-				CallMessage(mb, "Awake");
+				int outer = s_AwakeDepth;
+				s_AwakeDepth = Math.Max(outer, mb.gameObject.m_PlaceholderDepth);
+				try { CallMessage(mb, "Awake"); }
+				finally { s_AwakeDepth = outer; }
 			}
 			if (mb.m_Destroyed || !mb.m_Enabled || !mb.gameObject.activeInHierarchy) return;
 			CallMessage(mb, "OnEnable");
@@ -481,6 +488,22 @@ namespace UnityEngine
 			}
 		}
 
+		// Rendering draws nothing here, but each enabled camera still hands its frame to OnRenderImage(source,
+		// destination) of the behaviours on its object, as image effects get it, before the end of the frame.
+		static void RenderCameras()
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Destroyed || !mb.m_Started || !mb.isActiveAndEnabled) continue;
+				Camera cam = mb.gameObject.m_Components.OfType<Camera>().FirstOrDefault();
+				MethodInfo m = cam == null || !cam.enabled ? null : mb.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
+				if (m == null) continue;
+				RenderTexture source = RenderTexture.GetTemporary(Screen.width, Screen.height);
+				Invoke(mb, m, new object[] { source, null });
+				RenderTexture.ReleaseTemporary(source);
+			}
+		}
+
 		/// <summary>Runs one frame.</summary>
 		public static void Step()
 		{
@@ -501,6 +524,7 @@ namespace UnityEngine
 			RunCoroutines(false);
 			RunStarts();
 			CallAll("LateUpdate");
+			RenderCameras();
 			RunCoroutines(true);
 			RunDestroyQueue();
 

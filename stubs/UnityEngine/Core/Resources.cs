@@ -121,10 +121,12 @@ namespace UnityEngine
 		}
 
 		// A .prefab file holds what a prefab's art would set, a line each ('#' starts a comment):
-		// "child PATH" adds an empty object at PATH ("A" under the prefab, "A/B" under A); "Class.field = value"
+		// "child PATH" adds an empty object at PATH ("A" under the prefab, "A/B" under A), "inactive PATH" saves
+		// the object at PATH (made if missing) inactive, as a hidden window is saved; "Class.field = value"
 		// adds that component (once) and sets the field, and "PATH/Class.field = value" does so on the object at
-		// PATH. A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array,
-		// None for an unset reference, or for a reference the path of an object of the prefab ("." itself).
+		// PATH; "[PATH/]Class" alone adds the component. A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array,
+		// None for an unset reference, or for a reference the path of an object of the prefab ("." itself), or
+		// the name of an asset (sprite, texture...), which is blank.
 		// A property (e.g. Transform.localPosition) is set where the class has no field of that name.
 		static void Describe(GameObject prefab, string text)
 		{
@@ -137,12 +139,24 @@ namespace UnityEngine
 					Find(prefab, line.Substring(6).Trim());
 					continue;
 				}
+				if (line.StartsWith("inactive "))
+				{
+					Find(prefab, line.Substring(9).Trim()).m_ActiveSelf = false;
+					continue;
+				}
 				int eq = line.IndexOf('=');
-				string left = eq > 0 ? line.Substring(0, eq).Trim() : "";
+				string left = eq > 0 ? line.Substring(0, eq).Trim() : line;
 				int slash = left.LastIndexOf('/');
 				GameObject at = slash > 0 ? Find(prefab, left.Substring(0, slash)) : prefab;
 				left = left.Substring(slash + 1);
 				int dot = left.IndexOf('.');
+				if (eq < 0)
+				{
+					Type only = Engine.FindType(left);
+					if (only == null || !typeof(Component).IsAssignableFrom(only)) Debug.LogWarning("prefab " + prefab.name + ": not a component: " + line);
+					else if (at.GetComponent(only) == null) at.AddComponent(only);
+					continue;
+				}
 				Type type = dot > 0 ? Engine.FindType(left.Substring(0, dot)) : null;
 				const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 				System.Reflection.FieldInfo f = type == null ? null : type.GetField(left.Substring(dot + 1), all);
@@ -196,6 +210,7 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(type) && value == "None") return null;
 			if (type == typeof(GameObject)) return Find(prefab, value);
 			if (typeof(Component).IsAssignableFrom(type)) { GameObject go = Find(prefab, value); return go.GetComponent(type) ?? go.AddComponent(type); }
+			if (typeof(Object).IsAssignableFrom(type)) return Blank(value, type);	// an asset (sprite, texture...) by its name
 			if (type.IsEnum) return Enum.Parse(type, value);
 			if (type == typeof(Vector3))
 			{

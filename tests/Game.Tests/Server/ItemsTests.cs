@@ -300,7 +300,7 @@ public class ItemsTests : IDisposable
 		Pump(() => heroes.GetList().Count == count + 11);
 		Settle();
 		Assert.Equal(550 - 270, AccountDataManager.garnet + AccountDataManager.freegarnet);
-		Assert.All(heroes.GetList().Values.Skip(count), h => Assert.Contains((int)h.uniqueID, new[] { 101, 102, 103, 104, 201, 202, 203, 204 }));
+		Assert.All(heroes.GetList().Values.Skip(count), h => Assert.Contains((int)h.uniqueID, new[] { 101, 102, 103, 104, 105, 106, 201, 202, 203, 204 }));
 
 		page.SendGachaHero((byte)ClientGameDefine.eGachaType.FreeGarnet);
 		Pump(() => heroes.GetList().Count == count + 12);

@@ -225,7 +225,7 @@ public class SocialTests : IDisposable
 			Assert.Equal(101, ArenaManager.GetOtherPlayerPickHero(ArenaManager.OtherPlayerUID * 10 + 1).heroID);
 			ArenaHeroSelectPage.SendPick(keys[2], keys[3], keys[4]);
 			Pump(() => select.SelectPhase == ArenaSelectHeroPhase.LastChange, true);
-			Assert.Equal(keys, UnitDeckManager.GetUnitList(EN_SERVER_COMMON.__DECK__.DECK_ARENA_PLAYER).Take(5));
+			Assert.Equal(keys.Take(5), UnitDeckManager.GetUnitList(EN_SERVER_COMMON.__DECK__.DECK_ARENA_PLAYER).Take(5));
 			Assert.NotNull(ArenaManager.GetOtherPlayerPickHero(ArenaManager.OtherPlayerUID * 10 + 5));
 
 			// No battle is fought here: the draft ends and the ranking page opens again, asking for the season.
