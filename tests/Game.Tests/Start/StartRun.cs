@@ -18,6 +18,7 @@ public sealed class StartRun : MarshalByRefObject
 		public long Vid;
 		public string Nickname = "Newcomer";
 		public int Seconds = 30;
+		public string[] LobbyLines = new string[0];	// input lines given once the lobby is up
 	}
 
 	[Serializable]
@@ -30,6 +31,7 @@ public sealed class StartRun : MarshalByRefObject
 		public string UserName, PopupText, PopupSecondButton, RetryText;
 		public string[] Goods = new string[0];		// the texts of ResourceMenu's lobby currencies
 		public int DeckHeroes;						// spawn points of the lobby showing a deck hero
+		public string[] PagesBefore = new string[0], PagesAfter = new string[0];	// the shown pages under UI_Page, before and after the lobby lines
 	}
 
 	public static Result Go(Settings settings)
@@ -98,6 +100,15 @@ public sealed class StartRun : MarshalByRefObject
 		}
 		for (int i = 0; i < 10; i++)
 			Engine.Step();
+		if (InLobby())
+		{
+			result.PagesBefore = ShownPages();
+			foreach (string line in s.LobbyLines)
+				Once(line, line);
+			for (int i = 0; i < 10; i++)
+				Engine.Step();
+			result.PagesAfter = ShownPages();
+		}
 
 		result.Quit = Engine.QuitRequested;
 		result.InLobby = InLobby();
@@ -119,6 +130,12 @@ public sealed class StartRun : MarshalByRefObject
 	{
 		return LobbyPage.Instance != null && LobbyPage.Instance.gameObject.activeInHierarchy
 			&& ResourceMenu.Instance != null && !ISingletonWithPrefab<LoadingScreen>.Instance.isLoading;
+	}
+
+	static string[] ShownPages()
+	{
+		Transform pages = GameObject.Find("UI_Page").transform;
+		return Enumerable.Range(0, pages.childCount).Select(pages.GetChild).Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
 	}
 
 	void Once(string step, params string[] lines)

@@ -77,6 +77,20 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
+	public void ALobbyButtonOpensItsPageThatTheLobbySceneHolds()
+	{
+		StartRun.Settings settings = Settings(540004, server.Game.Port);
+		settings.LobbyLines = new[] { "LobbyPage.OnClickHeroButton HeroPage" };
+
+		StartRun.Result run = StartRun.Go(settings);
+
+		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		Assert.DoesNotContain("HeroPage", run.PagesBefore);
+		Assert.Contains("HeroPage", run.PagesAfter);
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+	}
+
+	[Fact]
 	public void ARunWithTheGameServerDownEndsInTheClientsDisconnectHandling()
 	{
 		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
