@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -13,73 +10,21 @@ using Xunit;
 // UnitDeckManager's deck, BattleController's adventure start — against the stand-in server started
 // in-process, after the login of LoginFlowTests.
 [Collection("Client singletons")]
-public class HeroStageTests : IDisposable
+public class HeroStageTests : ServerClientTest
 {
 	const long Vid = 6001;
-	readonly StandInServer server;
 	readonly ServerAccount account;
 
 	public HeroStageTests()
 	{
-		string data = StandInServer.FindData(null);
-		Wire.Logging = false;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-		bool created;
-		account = server.Game.Accounts.Get(Vid, out created);
-		account.Nickname = "Carol";
-
-		Engine.Reset();
-		Engine.DataPath = data;
-		LoadTables(data);
-		AccountDataManager.ackChecker.Clear();
-		Main main = ISingletonDontDestroy<Main>.Instance;
-		Engine.Step();
-		ClientGlobalDefine.serverIP = "127.0.0.1:" + server.Game.Port;
-	}
-
-	public void Dispose()
-	{
-		Net.Instance.Disconnect();
-		server.Stop();
-		Engine.Reset();
-	}
-
-	static void LoadTables(string data)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(data, "AssetBundle", "tdb", "tdb.abd"));
-		TextAsset asset = (TextAsset)bundle.LoadAsset("tdb", typeof(TextAsset));
-		TDB tdb = ISingletonDontDestroy<TDB>.Instance;
-		typeof(TDB).GetField("tdbLoadCompleteFunc", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(tdb, new TDB.TDBLoadCompleteFunc(result => { }));
-		typeof(TDB).GetMethod("DownloadCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(tdb, new object[] { asset, "tdb/tdb.abd" });
-		bundle.Unload(false);
-	}
-
-	static void Pump(Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
-			Net.Instance.Update();
-			Engine.Step();
-			Thread.Sleep(1);
-		}
+		account = Account(Vid, "Carol");
 	}
 
 	/// <summary>The login, the pushed account, LoadInfoDone (the decks follow it), and the lobby's resource menu.</summary>
 	void Login()
 	{
-		AccountDataManager manager = ISingletonDontDestroy<AccountDataManager>.Instance;
-		Assert.True(manager.SendLoginData(Vid, "session"));
-		Pump(() => Net.Instance.GameServerConnectionOK());
-		manager.SendLoginReq(Vid, "session", true);
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
-		ISingletonDontDestroy<ItemDataManager>.Instance.AwakeEquipmentItemSetting();
-		AccountDataManager.SendLoadInfoDone();
-		Pump(() => AccountDataManager.ackChecker.Count == 0 && UnitDeckManager.GetUnitList(EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE).Any(k => k != 0));
+		Login(Vid);
+		Pump(() => UnitDeckManager.GetUnitList(EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE).Any(k => k != 0));
 		new GameObject("ResourceMenu").AddComponent<ResourceMenu>();
 	}
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -13,64 +10,15 @@ using Xunit;
 // in through AccountDataManager, each request sent by the manager or page the game uses for it,
 // Net pumped once a frame, then what the client's managers hold and what the account holds.
 [Collection("Client singletons")]
-public class ItemsTests : IDisposable
+public class ItemsTests : ServerClientTest
 {
 	const long Vid = 7001;
-	readonly StandInServer server;
 	readonly ServerAccount account;
 
 	public ItemsTests()
 	{
-		string data = StandInServer.FindData(null);
-		Wire.Logging = false;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-
-		Engine.Reset();
-		Engine.DataPath = data;
-		LoadTables(data);
-		AccountDataManager.ackChecker.Clear();
-		Main main = ISingletonDontDestroy<Main>.Instance;
-		Engine.Step();
-		ClientGlobalDefine.serverIP = "127.0.0.1:" + server.Game.Port;
 		new GameObject("ResourceMenu").AddComponent<ResourceMenu>();
-
-		bool created;
-		account = server.Game.Accounts.Get(Vid, out created);
-		account.Nickname = "Smith";
-	}
-
-	public void Dispose()
-	{
-		Net.Instance.Disconnect();
-		server.Stop();
-		Engine.Reset();
-	}
-
-	static void LoadTables(string data)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(data, "AssetBundle", "tdb", "tdb.abd"));
-		TextAsset asset = (TextAsset)bundle.LoadAsset("tdb", typeof(TextAsset));
-		TDB tdb = ISingletonDontDestroy<TDB>.Instance;
-		bool loaded = false;
-		typeof(TDB).GetField("tdbLoadCompleteFunc", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(tdb, new TDB.TDBLoadCompleteFunc(result => loaded = result));
-		typeof(TDB).GetMethod("DownloadCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(tdb, new object[] { asset, "tdb/tdb.abd" });
-		bundle.Unload(false);
-		Assert.True(loaded, "tables did not load");
-	}
-
-	static void Pump(Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
-			Net.Instance.Update();
-			Engine.Step();
-			Thread.Sleep(1);
-		}
+		account = Account(Vid, "Smith");
 	}
 
 	/// <summary>Runs frames until the server has nothing more on the way.</summary>
@@ -87,14 +35,7 @@ public class ItemsTests : IDisposable
 	/// <summary>The login as LoginPage runs it, up to LoadInfoDone.</summary>
 	void Login()
 	{
-		AccountDataManager manager = ISingletonDontDestroy<AccountDataManager>.Instance;
-		Assert.True(manager.SendLoginData(Vid, "session"));
-		Pump(() => Net.Instance.GameServerConnectionOK());
-		manager.SendLoginReq(Vid, "session", true);
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
-		ItemData.AwakeEquipmentItemSetting();
-		AccountDataManager.SendLoadInfoDone();
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
+		Login(Vid);
 		Settle();
 	}
 

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -13,77 +9,8 @@ using Xunit;
 // AccountDataManager's handlers on Net), then SendLoginData / SendLoginReq, the pushed account,
 // LoadInfoDone — against the stand-in game server on 127.0.0.1, pumping Net once a frame.
 [Collection("Client singletons")]
-public class LoginFlowTests : IDisposable
+public class LoginFlowTests : ServerClientTest
 {
-	readonly StandInServer server;
-
-	public LoginFlowTests()
-	{
-		string data = StandInServer.FindData(null);
-		Wire.Logging = false;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-
-		Engine.Reset();
-		Engine.DataPath = data;
-		LoadTables(data);
-		AccountDataManager.ackChecker.Clear();
-		Main main = ISingletonDontDestroy<Main>.Instance;
-		Engine.Step();
-		ClientGlobalDefine.serverIP = "127.0.0.1:" + server.Game.Port;
-	}
-
-	public void Dispose()
-	{
-		Net.Instance.Disconnect();
-		server.Stop();
-		Engine.Reset();
-	}
-
-	// The tables as TDB takes them from the tdb bundle once the patcher has it.
-	static void LoadTables(string data)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(data, "AssetBundle", "tdb", "tdb.abd"));
-		TextAsset asset = (TextAsset)bundle.LoadAsset("tdb", typeof(TextAsset));
-		TDB tdb = ISingletonDontDestroy<TDB>.Instance;
-		bool loaded = false;
-		typeof(TDB).GetField("tdbLoadCompleteFunc", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(tdb, new TDB.TDBLoadCompleteFunc(result => loaded = result));
-		typeof(TDB).GetMethod("DownloadCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(tdb, new object[] { asset, "tdb/tdb.abd" });
-		bundle.Unload(false);
-		Assert.True(loaded, "tables did not load");
-	}
-
-	static void Pump(Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
-			Net.Instance.Update();
-			Engine.Step();
-			Thread.Sleep(1);
-		}
-	}
-
-	static void Login(long vid)
-	{
-		AccountDataManager account = ISingletonDontDestroy<AccountDataManager>.Instance;
-		Assert.True(account.SendLoginData(vid, "session"));
-		Pump(() => Net.Instance.GameServerConnectionOK());
-		account.SendLoginReq(vid, "session", true);
-	}
-
-	/// <summary>What LoginPage does once the pushed account is in: mount the items, then LoadInfoDone.</summary>
-	static void FinishLoading()
-	{
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
-		ISingletonDontDestroy<ItemDataManager>.Instance.AwakeEquipmentItemSetting();
-		AccountDataManager.SendLoadInfoDone();
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
-	}
-
 	[Fact]
 	public void LoginLeavesTheAccountInTheClientsManagers()
 	{
@@ -93,7 +20,6 @@ public class LoginFlowTests : IDisposable
 		expected.Nickname = "Alice";
 
 		Login(vid);
-		FinishLoading();
 
 		Assert.Equal("Alice", AccountDataManager.UserName);
 		Assert.Equal(expected.Level, AccountDataManager.level);
@@ -130,7 +56,7 @@ public class LoginFlowTests : IDisposable
 		page.failedNickName.SetActive(false);
 		ISingletonDontDestroy<AccountDataManager>.Instance.openCreateNicknamePopupCallback = page.OpenCreateNickNamePopup;
 
-		Login(vid);
+		SendLogin(vid);
 		Pump(() => page.createNickName.activeSelf);
 
 		foreach (string bad in new[] { "", "admin", "gm7", "two words" })

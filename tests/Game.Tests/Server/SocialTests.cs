@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -13,92 +9,8 @@ using Xunit;
 // client's own pages and managers after a login: mail receipts, the arena matching and draft,
 // friends, chat, and the attendance and achievements pushed at login.
 [Collection("Client singletons")]
-public class SocialTests : IDisposable
+public class SocialTests : ServerClientTest
 {
-	readonly StandInServer server;
-
-	public SocialTests()
-	{
-		string data = StandInServer.FindData(null);
-		Wire.Logging = false;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-
-		Engine.Reset();
-		Engine.DataPath = data;
-		LoadTables(data);
-		AccountDataManager.ackChecker.Clear();
-		Main main = ISingletonDontDestroy<Main>.Instance;
-		Engine.Step();
-		ClientGlobalDefine.serverIP = "127.0.0.1:" + server.Game.Port;
-	}
-
-	public void Dispose()
-	{
-		Net.Instance.Disconnect();
-		server.Stop();
-		Engine.Reset();
-	}
-
-	static void LoadTables(string data)
-	{
-		AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(data, "AssetBundle", "tdb", "tdb.abd"));
-		TextAsset asset = (TextAsset)bundle.LoadAsset("tdb", typeof(TextAsset));
-		TDB tdb = ISingletonDontDestroy<TDB>.Instance;
-		bool loaded = false;
-		typeof(TDB).GetField("tdbLoadCompleteFunc", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(tdb, new TDB.TDBLoadCompleteFunc(result => loaded = result));
-		typeof(TDB).GetMethod("DownloadCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(tdb, new object[] { asset, "tdb/tdb.abd" });
-		bundle.Unload(false);
-		Assert.True(loaded, "tables did not load");
-	}
-
-	/// <summary>
-	/// Frames with Net's dispatch until done. With uiErrors, an exception a handler's page throws
-	/// is logged and the next frame goes on, as the engine does with an update: some pages draw
-	/// into scene objects that are blank here.
-	/// </summary>
-	static void Pump(Func<bool> done, bool uiErrors = false)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
-			try
-			{
-				Net.Instance.Update();
-			}
-			catch (Exception e) when (uiErrors)
-			{
-				UnityEngine.Debug.LogException(e);
-			}
-			Engine.Step();
-			Thread.Sleep(1);
-		}
-	}
-
-	ServerAccount Account(long vid, string nickname)
-	{
-		bool created;
-		ServerAccount a = server.Game.Accounts.Get(vid, out created);
-		a.Nickname = nickname;
-		return a;
-	}
-
-	/// <summary>The login as LoginPage runs it, up to LoadInfoDone.</summary>
-	static void Login(long vid)
-	{
-		AccountDataManager account = ISingletonDontDestroy<AccountDataManager>.Instance;
-		Assert.True(account.SendLoginData(vid, "session"));
-		Pump(() => Net.Instance.GameServerConnectionOK());
-		account.SendLoginReq(vid, "session", true);
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
-		ISingletonDontDestroy<ItemDataManager>.Instance.AwakeEquipmentItemSetting();
-		AccountDataManager.SendLoadInfoDone();
-		Pump(() => AccountDataManager.ackChecker.Count == 0);
-	}
-
 	/// <summary>The lobby's top bar, which takes the currency updates.</summary>
 	static void TopBar()
 	{
