@@ -175,9 +175,9 @@ public class SkillBase : MonoBehaviour
 	{
 		// InitOwner must run first: both table loaders return early while owner is null.
 		InitOwner(_owner);
-		// Only NORMAL units read the attribute-keyed skill table; every other unit type uses the
-		// monster tables. DoLoadSkillIcon splits on the same test.
-		if (owner.UnitType == TypeMONSTERTYPE.MONSTER_TYPE.NORMAL)
+		// Heroes read the attribute-keyed skill table; every other unit type uses the monster
+		// tables. DoLoadSkillIcon splits on the same test.
+		if (owner.UnitType == TypeMONSTERTYPE.MONSTER_TYPE.HERO)
 			SetSkillTableData(owner.AttributeType);
 		else
 			SetMonsterSkillTableData();
@@ -254,7 +254,7 @@ public class SkillBase : MonoBehaviour
 	{
 		string _bundleName = string.Empty;
 		string _spriteID = string.Empty;
-		if (owner.UnitType == TypeMONSTERTYPE.MONSTER_TYPE.NORMAL)
+		if (owner.UnitType == TypeMONSTERTYPE.MONSTER_TYPE.HERO)
 		{
 			_bundleName = ClientTableDataBaseDefine.Skill.GetStringColumn(uSkillID, owner.AttributeType, TypeSKILL.SKILL.ATLAS_NAME, false);
 			_spriteID = ClientTableDataBaseDefine.Skill.GetStringColumn(uSkillID, owner.AttributeType, TypeSKILL.SKILL.SPRITE_NAME, false);
