@@ -121,13 +121,16 @@ namespace UnityEngine
 		}
 
 		// A .prefab file holds what a prefab's art would set, a line each ('#' starts a comment):
-		// "child PATH" adds an empty object at PATH ("A" under the prefab, "A/B" under A), "inactive PATH" saves
-		// the object at PATH (made if missing) inactive, as a hidden window is saved; "Class.field = value"
-		// adds that component (once) and sets the field, and "PATH/Class.field = value" does so on the object at
-		// PATH; "[PATH/]Class" alone adds the component. A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array,
-		// None for an unset reference, or for a reference the path of an object of the prefab ("." itself), or
-		// the name of an asset (sprite, texture...), which is blank.
-		// A property (e.g. Transform.localPosition) is set where the class has no field of that name.
+		// - "child PATH" adds an empty object at PATH ("A" under the prefab, "A/B" under A);
+		// - "inactive PATH" saves the object at PATH (made if missing) inactive, as a hidden window is saved;
+		// - "Class.field = value" adds that component (once) and sets the field (or, where the class has no field
+		//   of that name, the property, e.g. Transform.localPosition); "PATH/Class.field = value" does so on the
+		//   object at PATH; "[PATH/]Class" alone adds the component;
+		// - "described components only": the prefab holds no component that the file does not name (a blank
+		//   prefab otherwise gives whatever component is asked of it).
+		// A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array, None for
+		// an unset reference; for a reference, the path of an object of the prefab ("." itself) or the name of an
+		// asset (sprite, texture...), which is blank.
 		static void Describe(GameObject prefab, string text)
 		{
 			foreach (string raw in text.Split('\n'))
@@ -137,6 +140,11 @@ namespace UnityEngine
 				if (line.StartsWith("child "))
 				{
 					Find(prefab, line.Substring(6).Trim());
+					continue;
+				}
+				if (line == "described components only")
+				{
+					prefab.m_Placeholder = false;
 					continue;
 				}
 				if (line.StartsWith("inactive "))
