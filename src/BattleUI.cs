@@ -1759,8 +1759,7 @@ public class BattleUI : MonoBehaviour {
 
 	public void PlayContentsOpenScene()
 	{
-		// Without an event scene this falls back to the lobby; OnClickToLobby calls back here only
-		// while a reservation is open, so the event scene and the reservation have to match.
+		// Without an event scene this falls back to the lobby.
 		if(ContentsManager.GetEventScene() != null && ContentsManager.GetEventScene().Length > 0)
 		{
 			Main.Instance.HideWait();
@@ -1771,7 +1770,7 @@ public class BattleUI : MonoBehaviour {
 		}
 		else
 		{
-			OnClickToLobby();
+			BattleController.Instance.OnBattleSceneEnd();
 		}
 	}
 }
