@@ -9,10 +9,10 @@ using UnityEngine;
 // servers' addresses, the Login scene) and the frames run without pacing, as with --fast. The user's
 // actions are Player's input lines, each given once the screen waits for it. The game keeps its state in
 // statics, as one run of the app does, so each run gets an application domain of its own.
-public sealed class StartRun : MarshalByRefObject
+public sealed partial class StartRun : MarshalByRefObject
 {
 	[Serializable]
-	public sealed class Settings
+	public sealed partial class Settings
 	{
 		public string Server, Web, Data, Home;
 		public long Vid;
@@ -22,7 +22,7 @@ public sealed class StartRun : MarshalByRefObject
 	}
 
 	[Serializable]
-	public sealed class Result
+	public sealed partial class Result
 	{
 		public List<string> Lines = new List<string>();		// the input lines given, in order
 		public List<string> Exceptions = new List<string>();	// what the game logged as exceptions
@@ -108,6 +108,7 @@ public sealed class StartRun : MarshalByRefObject
 			for (int i = 0; i < 10; i++)
 				Engine.Step();
 			result.PagesAfter = ShownPages();
+			AfterLobby(s);
 		}
 
 		result.Quit = Engine.QuitRequested;
@@ -124,6 +125,9 @@ public sealed class StartRun : MarshalByRefObject
 		result.Log = log.ToString();
 		return result;
 	}
+
+	// What a run does next in the lobby (a battle: AdventureRun.cs).
+	partial void AfterLobby(Settings s);
 
 	// The lobby is up: its page is showing and the loading screen has gone.
 	static bool InLobby()
