@@ -1,7 +1,8 @@
 // Stand-in for the Hive SDK (sign-in, promotion and in-app purchase service): HiveMain, the game-facing
-// entry points, and the local service behind C2SModule. Sign-in answers with one local guest account
-// (vid HiveMain.GuestVid, a fresh session token per sign-in) and is remembered between runs in
-// PlayerPrefs, so the next Initialize reports a guest auto-login. In-app purchase answers
+// entry points, and the local service behind C2SModule. Sign-in answers with the device's guest account
+// (a vid made at the device's first sign-in and kept in its PlayerPrefs, or HiveMain.GuestVid where a test
+// sets one; a fresh session token per sign-in) and is remembered between runs in PlayerPrefs, so the next
+// Initialize reports a guest auto-login. In-app purchase answers
 // PurchaseFailed (unpaid) unless a test has set the next result; restore finds nothing. Promotion,
 // home, terms and inquiry screens show nothing. Local push registrations are only kept in a table.
 using System;
@@ -11,9 +12,22 @@ using UnityEngine;
 public static class HiveMain
 {
 	const string SignedInKey = "HiveStandIn.GuestSignedIn";
+	const string GuestVidKey = "HiveStandIn.GuestVid";
 
-	/// <summary>The local guest account's vid (a setting; the same number every run unless changed).</summary>
-	public static long GuestVid = 100001L;
+	/// <summary>The guest account's vid where a test sets one; 0: the device's own guest account.</summary>
+	public static long GuestVid;
+
+	/// <summary>The device's guest vid: made at its first sign-in (100001 and up) and kept in its PlayerPrefs.</summary>
+	static long DeviceGuestVid()
+	{
+		if (GuestVid != 0L) return GuestVid;
+		string kept = PlayerPrefs.GetString(GuestVidKey);
+		long vid;
+		if (long.TryParse(kept, out vid)) return vid;
+		vid = 100001L + new System.Random().Next(0, 899999);
+		PlayerPrefs.SetString(GuestVidKey, vid.ToString());
+		return vid;
+	}
 
 	/// <summary>This device's id, reported by Initialize as "did".</summary>
 	public static long DeviceId = 1L;
@@ -155,7 +169,7 @@ public static class HiveMain
 			}
 			error = null;
 
-			long vid = GuestVid;
+			long vid = DeviceGuestVid();
 			object type;
 			if (param != null && param.TryGetValue("type", out type) && "select".Equals(type))
 			{

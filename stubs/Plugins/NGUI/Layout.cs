@@ -28,7 +28,8 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 200f;
 	// Children are placed at once; there is nothing drawn to animate.
 	public bool animateSmoothly = false;
-	public bool hideInactive = true;
+	// NGUI's UIGrid lays out its hidden children too unless this is set (its UITable leaves them out by default)
+	public bool hideInactive = false;
 	/// <summary>Set to lay out again on the next Update.</summary>
 	public bool repositionNow = false;
 	public OnReposition onReposition;

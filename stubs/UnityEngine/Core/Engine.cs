@@ -540,6 +540,12 @@ namespace UnityEngine
 			s_FrameCount++;
 		}
 
+		/// <summary>The prefab that a .prefab file describes (see Assets.Describe), as an asset: the start's scene values name such files.</summary>
+		public static GameObject LoadPrefabFile(string file)
+		{
+			return (GameObject)Assets.Make(System.IO.Path.GetFileNameWithoutExtension(file), typeof(GameObject), ".prefab", () => System.IO.File.ReadAllBytes(file));
+		}
+
 		/// <summary>Runs frames.</summary>
 		public static void Run(int frames)
 		{

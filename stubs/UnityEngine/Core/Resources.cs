@@ -129,8 +129,8 @@ namespace UnityEngine
 		// - "described components only": the prefab holds no component that the file does not name (a blank
 		//   prefab otherwise gives whatever component is asked of it).
 		// A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array, None for
-		// an unset reference; for a reference, the path of an object of the prefab ("." itself) or the name of an
-		// asset (sprite, texture...), which is blank.
+		// an unset reference; for a reference, the path of an object of the prefab ("." itself), another prefab by
+		// its file under data/ (FILE.prefab), or the name of an asset (sprite, texture...), which is blank.
 		static void Describe(GameObject prefab, string text)
 		{
 			foreach (string raw in text.Split('\n'))
@@ -216,6 +216,11 @@ namespace UnityEngine
 		{
 			if (type == typeof(string)) return value;
 			if (typeof(Object).IsAssignableFrom(type) && value == "None") return null;
+			if (value.EndsWith(".prefab") && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				GameObject other = Engine.LoadPrefabFile(Path.Combine(Engine.DataPath, value));	// another prefab, by its file under data/
+				return type == typeof(GameObject) ? (object)other : other.GetComponent(type) ?? other.AddComponent(type);
+			}
 			if (type == typeof(GameObject)) return Find(prefab, value);
 			if (typeof(Component).IsAssignableFrom(type)) { GameObject go = Find(prefab, value); return go.GetComponent(type) ?? go.AddComponent(type); }
 			if (typeof(Object).IsAssignableFrom(type)) return Blank(value, type);	// an asset (sprite, texture...) by its name

@@ -6,8 +6,9 @@ using System.Linq;
 using UnityEngine;
 
 // One start of the game as its user starts it: Player's GamePlayer does the host's part (the stand-in
-// servers' addresses, the Login scene) and the frames run without pacing, as with --fast. The user's
-// actions are Player's input lines, each given once the screen waits for it. The game keeps its state in
+// servers' addresses, the Login scene) and the frames run without pacing while it logs in. The user's
+// actions are Player's input lines, each given once the screen waits for it; in the lobby, the lines and
+// their waits run as in Player, with game time ten times as fast as real time. The game keeps its state in
 // statics, as one run of the app does, so each run gets an application domain of its own.
 public sealed partial class StartRun : MarshalByRefObject
 {
@@ -18,7 +19,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		public long Vid;
 		public string Nickname = "Newcomer";
 		public int Seconds = 30;
-		public string[] LobbyLines = new string[0];	// input lines given once the lobby is up
+		public string[] LobbyLines = new string[0];	// input lines given once the lobby is up (waits as in Player, ten times as fast)
 	}
 
 	[Serializable]
@@ -32,6 +33,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		public string[] Goods = new string[0];		// the texts of ResourceMenu's lobby currencies
 		public int DeckHeroes;						// spawn points of the lobby showing a deck hero
 		public string[] PagesBefore = new string[0], PagesAfter = new string[0];	// the shown pages under UI_Page, before and after the lobby lines
+		public List<string> Shown = new List<string>();	// what the lobby lines' `show` lines printed, in order
 	}
 
 	public static Result Go(Settings settings)
@@ -67,7 +69,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		File.WriteAllText(input, "");
 		Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) result.Exceptions.Add(condition); };
 
-		player = new GamePlayer(Options.Parse(new[] { "--server", s.Server, "--web", s.Web, "--data", s.Data, "--home", s.Home, "--fast", "--input", input }));
+		player = new GamePlayer(Options.Parse(new[] { "--server", s.Server, "--web", s.Web, "--data", s.Data, "--home", s.Home, "--input", input }));
 		player.Start();
 
 		Stopwatch clock = Stopwatch.StartNew();
@@ -103,11 +105,17 @@ public sealed partial class StartRun : MarshalByRefObject
 		if (InLobby())
 		{
 			result.PagesBefore = ShownPages();
-			foreach (string line in s.LobbyLines)
-				Once(line, line);
+			result.Lines.AddRange(s.LobbyLines);
+			player.Feed(s.LobbyLines);
+			while (player.Busy && !Engine.QuitRequested && clock.Elapsed.TotalSeconds < s.Seconds)
+			{
+				player.Frame();
+				System.Threading.Thread.Sleep((int)(Engine.FrameSeconds * 100));
+			}
 			for (int i = 0; i < 10; i++)
 				Engine.Step();
 			result.PagesAfter = ShownPages();
+			result.Shown = player.Shown;
 			AfterLobby(s);
 		}
 
