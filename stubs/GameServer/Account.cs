@@ -78,7 +78,7 @@ namespace GameServer
 		public uint Exp;
 		public int Crystal, Garnet, FreeGarnet, Gold, ArenaCoin, AchievementPoint;
 		public short FriendshipPoint, Mandolin = 30, MaxMandolin = 30;
-		public uint KeyChargeSeconds, GachaGarnetCoolTime, GachaFriendCoolTime;
+		public uint GachaGarnetCoolTime, GachaFriendCoolTime;
 		public byte AttendanceType = 1, AttendanceCount = 1, AttendanceState;
 		public List<OwnedHero> Heroes = new List<OwnedHero>();
 		public List<OwnedItem> Items = new List<OwnedItem>();
@@ -151,7 +151,7 @@ namespace GameServer
 		/// <summary>
 		/// Reads a starting account: one entry a line, '#' starts a comment, options as name=value.
 		///   level N | exp N | slots hero=N item=N material=N (Inven_Slot_Expansion steps) | crystal N | garnet N | freegarnet N |
-		///   gold N | friendship N | arenacoin N | mandolin N | maxmandolin N | achievement N |
+		///   gold N | friendship N | arenacoin N | mandolin N | maxmandolin N | keycharge SECONDS | achievement N |
 		///   attendance type=N count=N state=N | gachacool garnet=N friend=N |
 		///   hero TABLEID [star= maxstar= level= exp= slots= transcend= skills=a,b,c,d weapon=ITEMID leader] |
 		///   item TABLEID [level= exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
@@ -202,6 +202,7 @@ namespace GameServer
 					case "arenacoin":	a.ArenaCoin = (int)arg(0); break;
 					case "mandolin":	a.Mandolin = (short)arg(0); break;
 					case "maxmandolin":	a.MaxMandolin = (short)arg(0); break;
+					case "keycharge":	a.KeyChargeInterval = (uint)arg(0); break;
 					case "achievement":	a.AchievementPoint = (int)arg(0); break;
 					case "attendance":
 						a.AttendanceType = (byte)get("type", a.AttendanceType);
@@ -302,6 +303,14 @@ namespace GameServer
 					byVid.Add(vid, a = start.CopyFor(vid, nextUid++));
 				return a;
 			}
+		}
+
+		/// <summary>The account of a vid, or null where none is kept.</summary>
+		public ServerAccount Find(long vid)
+		{
+			ServerAccount a;
+			lock (byVid)
+				return byVid.TryGetValue(vid, out a) ? a : null;
 		}
 
 		/// <summary>True when another account already has this nickname.</summary>

@@ -95,6 +95,7 @@ namespace GameServer
 		/// <summary>What the client waits for after the login, unrequested.</summary>
 		static void PushAccount(Session s, ServerAccount a)
 		{
+			a.RechargeKeys();
 			PacketSend info = Wire.Packet((int)EN_NETWORK.ACK.GET_ACCOUNT_INFO).W(Wire.OK)
 				.W(a.Uid).W(a.Level).W(a.Exp).W(a.HeroSlots).W(a.ItemSlots).W(a.MaterialSlots)
 				.W(a.Crystal).W(a.Garnet).W(a.FreeGarnet).W(a.Gold).W(a.FriendshipPoint).W(a.ArenaCoin)
@@ -240,8 +241,11 @@ namespace GameServer
 			if (a == null)
 				return;
 			lock (a)
+			{
+				a.RechargeKeys();
 				s.Send(Wire.Packet((int)EN_NETWORK.ACK.SEND_UPDATE_MANDOLIN).W(Wire.OK).W(a.Mandolin).W(a.MaxMandolin).W(a.KeyChargeSeconds),
 					a.Mandolin + "/" + a.MaxMandolin);
+			}
 		}
 	}
 }

@@ -1,8 +1,11 @@
 // Stand-in for the Hive SDK (sign-in, promotion and in-app purchase service): HiveMain, the game-facing
-// entry points, and the local service behind C2SModule. Sign-in answers with the device's guest account
+// entry points, and the local service behind C2SModule. Guest sign-in answers with the device's guest account
 // (a vid made at the device's first sign-in and kept in its PlayerPrefs, or HiveMain.GuestVid where a test
-// sets one; a fresh session token per sign-in) and is remembered between runs in PlayerPrefs, so the next
-// Initialize reports a guest auto-login. In-app purchase answers
+// sets one; a fresh session token per sign-in). Platform sign-in answers with the device's platform account:
+// a signed-in guest links its vid to a platform account that has none yet; where the platform account has
+// a vid of its own (HiveMain.PlatformVid where a test sets one), a signed-in guest gets "select", and the
+// select sign-in then signs into the platform account's vid (usedVidData). The sign-in is remembered between
+// runs in PlayerPrefs, so the next Initialize reports a guest or platform auto-login. In-app purchase answers
 // PurchaseFailed (unpaid) unless a test has set the next result; restore finds nothing. Promotion,
 // home, terms and inquiry screens show nothing. Local push registrations are only kept in a table.
 using System;
@@ -11,8 +14,9 @@ using UnityEngine;
 
 public static class HiveMain
 {
-	const string SignedInKey = "HiveStandIn.GuestSignedIn";
+	const string SignedInKey = "HiveStandIn.SignedIn";	// "guest" or "platform"
 	const string GuestVidKey = "HiveStandIn.GuestVid";
+	const string PlatformVidKey = "HiveStandIn.PlatformVid";
 
 	/// <summary>The guest account's vid where a test sets one; 0: the device's own guest account.</summary>
 	public static long GuestVid;
@@ -27,6 +31,16 @@ public static class HiveMain
 		vid = 100001L + new System.Random().Next(0, 899999);
 		PlayerPrefs.SetString(GuestVidKey, vid.ToString());
 		return vid;
+	}
+
+	/// <summary>The platform account's vid where a test sets one; 0: the device's own (none until its first platform sign-in).</summary>
+	public static long PlatformVid;
+
+	static long DevicePlatformVid()
+	{
+		if (PlatformVid != 0L) return PlatformVid;
+		long vid;
+		return long.TryParse(PlayerPrefs.GetString(PlatformVidKey), out vid) ? vid : 0L;
 	}
 
 	/// <summary>This device's id, reported by Initialize as "did".</summary>
@@ -145,17 +159,18 @@ public static class HiveMain
 		C2SModule.ResultDelegate resultDelegate;
 		long signedInVid;
 		bool signedIn;
+		string signedInType;
 		internal C2SModule.Parameter NextPurchaseResult;
 
 		public bool Initialize(C2SModule.ResultDelegate callback)
 		{
 			resultDelegate = callback;
-			bool remembered = PlayerPrefs.GetInt(SignedInKey, 0) == 1;
+			string remembered = PlayerPrefs.GetString(SignedInKey);
 			C2SModule.Parameter arg = new C2SModule.Parameter();
-			arg["isAuthorized"] = remembered;
+			arg["isAuthorized"] = remembered.Length > 0;
 			arg["did"] = DeviceId.ToString();
-			arg["autoLoginType"] = remembered ? "guest" : string.Empty;
-			Debug.Log("Hive: initialized" + (remembered ? ", signing the guest in again" : ", nobody signed in"));
+			arg["autoLoginType"] = remembered;
+			Debug.Log("Hive: initialized" + (remembered.Length > 0 ? ", signing the " + remembered + " in again" : ", nobody signed in"));
 			Answer(C2SModule.Api.Initialize, arg, null);
 			return true;
 		}
@@ -169,22 +184,50 @@ public static class HiveMain
 			}
 			error = null;
 
-			long vid = DeviceGuestVid();
 			object type;
-			if (param != null && param.TryGetValue("type", out type) && "select".Equals(type))
+			param = param ?? new C2SModule.Parameter();
+			param.TryGetValue("type", out type);
+			string answerType = "guest";
+			long vid = DeviceGuestVid();
+			if ("select".Equals(type))
 			{
-				long current = VidOf(param, "currentVidData");
-				if (current != 0L) vid = current;
+				// the user keeps the account being signed into
+				answerType = "platform";
+				long used = VidOf(param, "usedVidData");
+				if (used != 0L) vid = used;
+			}
+			else if (!"guest".Equals(type))
+			{
+				answerType = "platform";
+				long platform = DevicePlatformVid();
+				if (platform == 0L)
+				{
+					// a platform account without a vid takes the signed-in guest's, else a new one
+					platform = signedIn ? signedInVid : 100001L + new System.Random().Next(0, 899999);
+					PlayerPrefs.SetString(PlatformVidKey, platform.ToString());
+				}
+				else if (signedIn && signedInType == "guest" && signedInVid != platform)
+				{
+					Debug.Log("Hive: platform account vid " + platform + " plays already: select");
+					C2SModule.Parameter select = new C2SModule.Parameter();
+					select["type"] = "select";
+					select["currentVidData"] = new Dictionary<string, object> { { "vid", signedInVid.ToString() } };
+					select["usedVidData"] = new Dictionary<string, object> { { "vid", platform.ToString() } };
+					Answer(C2SModule.Api.Base_HivePlatformLoginOrGuestLogin, select, null);
+					return true;
+				}
+				vid = platform;
 			}
 
 			signedIn = true;
 			signedInVid = vid;
-			PlayerPrefs.SetInt(SignedInKey, 1);
+			signedInType = answerType;
+			PlayerPrefs.SetString(SignedInKey, answerType);
 			PlayerPrefs.Save();
 
-			Debug.Log("Hive: guest signed in, vid " + vid);
+			Debug.Log("Hive: " + answerType + " signed in, vid " + vid);
 			C2SModule.Parameter arg = new C2SModule.Parameter();
-			arg["type"] = "guest";
+			arg["type"] = answerType;
 			arg["uid"] = vid.ToString();
 			arg["vid"] = vid.ToString();
 			arg["sessionToken"] = Guid.NewGuid().ToString("N");
@@ -197,6 +240,7 @@ public static class HiveMain
 			error = null;
 			signedIn = false;
 			signedInVid = 0L;
+			signedInType = null;
 			PlayerPrefs.DeleteKey(SignedInKey);
 			PlayerPrefs.Save();
 			if (handler != null) handler(new C2SModule.Parameter(), null);

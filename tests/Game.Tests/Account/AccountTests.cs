@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using GameServer;
+using Xunit;
+
+// The account's jobs from the lobby, through Player's input lines: the language, the change to a
+// platform account that already plays, the stage-key recharge and the reconnect after a server restart.
+public sealed partial class StartRun
+{
+	public sealed partial class Settings
+	{
+		public long PlatformVid;	// the Hive stand-in's platform account (0: the device's own)
+
+		// Settings cross into the run's own application domain by serialization: the platform account goes with them.
+		[OnDeserialized]
+		void SetPlatform(StreamingContext context)
+		{
+			HiveMain.PlatformVid = PlatformVid;
+		}
+	}
+}
+
+[Collection("Engine")]
+public class AccountTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "account-tests-" + Guid.NewGuid().ToString("N"));
+
+	public AccountTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Settings Settings(long vid, params string[] lines)
+	{
+		return new StartRun.Settings { Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid, Seconds = 60, LobbyLines = lines };
+	}
+
+	ServerAccount Account(long vid, string nickname)
+	{
+		bool created;
+		ServerAccount a = server.Game.Accounts.Get(vid, out created);
+		a.Nickname = nickname;
+		return a;
+	}
+
+	[Fact]
+	public void TheChangeToAPlatformAccountThatPlaysLogsInAsIt()
+	{
+		ServerAccount platform = Account(560006, "Plato");
+		platform.Gold = 4321;
+		StartRun.Settings settings = Settings(550005,
+			"AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 60",
+			"LoginPage.TouchScreenToLoadLobby", "wait 60",
+			"show HiveData._vid", "show HiveData._state", "show ResourceMenu.lobbyGoodGroups_.itemCategory.1.itemValue_");
+		settings.PlatformVid = 560006;
+
+		StartRun.Result run = StartRun.Go(settings);
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Contains("<- C2S_PLATFORM_ACCOUNT_EXCHANGE vid=560006", serverLog.ToString());
+		Assert.Equal(new[] { "560006", "Play_HiveState", string.Format("{0:n0}", 4321) }, run.Shown);
+		Assert.Equal("Plato", run.UserName);
+	}
+
+	[Fact]
+	public void AStageKeyIsRechargedWhenItsSecondsAreOver()
+	{
+		ServerAccount a = Account(570007, "Keys");
+		a.Mandolin = 5;
+		a.KeyChargeInterval = 2;
+
+		StartRun.Result run = StartRun.Go(Settings(570007, "show AccountKeyManager.isBlock_StageKey",
+			"show ResourceMenu.lobbyGoodGroups_.itemCategory.0.itemValue_", "wait 40", "show ResourceMenu.lobbyGoodGroups_.itemCategory.0.itemValue_"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal("True", run.Shown[0]);	// the countdown runs
+		Assert.StartsWith("5/" + a.MaxMandolin + "[FF0000FF] ", run.Shown[1]);
+		int keys = int.Parse(run.Shown[2].Substring(0, run.Shown[2].IndexOf('/')));
+		Assert.True(keys > 5 && keys == a.Mandolin, run.Shown[2]);	// a key each 2 s since the login
+		Assert.Contains("<- SEND_UPDATE_MANDOLIN", serverLog.ToString());
+	}
+}
