@@ -562,6 +562,7 @@ namespace TypeHEROTYPE
 	{
 		NONE = 0,
 		MONSTER = 1,
+		HERO = 2,
 	}
 }
 
