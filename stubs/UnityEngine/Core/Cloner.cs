@@ -148,6 +148,12 @@ namespace UnityEngine
 				}
 				return changed ? copy : v;
 			}
+			if (!t.IsValueType && (t.Namespace == null || !t.Namespace.StartsWith("System")))
+			{
+				// a plain object that Unity does not serialize: the copy gets a new one, as its field initializer gives
+				ConstructorInfo ci = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				if (ci != null) return ci.Invoke(null);
+			}
 			return v;
 		}
 

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// The equipment and material jobs from Player's own start (issue 17): each run logs a new user in
+// (data/GameServer/account.txt) and gives the lines a user's taps would give, through the pages the
+// user presses, to the stand-in server in this process; results are read back with `show` lines.
+[Collection("Engine")]
+public class EquipTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "equip-tests-" + Guid.NewGuid().ToString("N"));
+
+	// The hero page's detail popup opens the equipment page of the first hero; its weapon list shows
+	// the inventory weapons 2001 level 30 (key 7), 2001 (keys 5 and 6) and 2003 (key 4) as rows 1 to 4.
+	static readonly string[] ToEquipManager =
+	{
+		"LobbyPage.OnClickHeroButton HeroPage", "wait 1",
+		"HeroSettingPage.OnClickOpenPageByLobby HeroSettingPage", "wait 3",
+		"HeroSettingPage.OnClickHeroDetailPage HeroDetailPopup", "wait 1",
+		"HeroDetailPopup.OnClickItemPlusButton EquipManagerPage", "wait 2",
+	};
+
+	public EquipTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Result Run(long vid, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
+			Seconds = 60, LobbyLines = lines,
+		});
+		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		// The hero page's appear effect (MaterialAppear, the hero part's) throws on the way to the equipment page.
+		string[] thrown = run.Exceptions.Where(e => !e.Contains("at MaterialAppear.Init")).ToArray();
+		Assert.True(thrown.Length == 0, string.Join("\n", thrown) + "\n" + run.Log);
+		return run;
+	}
+
+	[Fact]
+	public void EnchantTakesTwoWeaponsAsMaterial()
+	{
+		StartRun.Result run = Run(170001, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[4].itemButton", "wait 1",
+			"EquipManagerPage.OnClickEnchantPage EquipmentEnchantPage", "wait 1",
+			"EquipmentEnchantPage.OnClickEnchant",	// no material chosen: nothing is sent
+			"show EquipmentEnchantPage.levelLabel",
+			"tap MainEquipmentSlot[7].itemButton", "tap MainEquipmentSlot[8].itemButton",
+			"show EquipmentEnchantPage.costLabel",
+			"EquipmentEnchantPage.OnClickEnchant", "wait 1",
+			"EquipmentEnchantPopup.OnConfirm", "wait 2",
+			"show EquipmentEnchantPage.levelLabel",
+		}).ToArray());
+
+		Assert.Equal(new[] { "1 / 30", "400", "2 / 30" }, run.Shown);
+		string log = serverLog.ToString();
+		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_ITEM_ENCHANT_LV_UP")));
+		Assert.Contains("<- C2S_ITEM_ENCHANT_LV_UP item 4 materials 6,5", log);
+	}
+}
