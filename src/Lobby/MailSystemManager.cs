@@ -105,13 +105,18 @@ public class MailSystemManager : ISingletonDontDestroy<MailSystemManager>
 	}
 
 	/// <summary>
-	/// The seven reward kinds that are a currency rather than a hero, equipment, material or item:
+	/// The reward kinds that are a currency rather than a hero, equipment, material or item:
 	/// they need no inventory slot and are claimed together. False for the others.
 	/// </summary>
 	public static bool GetCurrencyType(byte _category, ref TypeCOSTTYPE.COST_TYPE _costType)
 	{
 		switch ((TypeREWARDTYPE.REWARD_TYPE)_category)
 		{
+		case TypeREWARDTYPE.REWARD_TYPE.GOLD:				_costType = TypeCOSTTYPE.COST_TYPE.GOLD;				return true;
+		case TypeREWARDTYPE.REWARD_TYPE.GARNET:				_costType = TypeCOSTTYPE.COST_TYPE.GARNET;				return true;
+		case TypeREWARDTYPE.REWARD_TYPE.FRIENDSHIP_POINT:	_costType = TypeCOSTTYPE.COST_TYPE.FRIENDSHIP_POINT;	return true;
+		case TypeREWARDTYPE.REWARD_TYPE.PVP_COIN:			_costType = TypeCOSTTYPE.COST_TYPE.PVP_COIN;			return true;
+		case TypeREWARDTYPE.REWARD_TYPE.STAGEKEY:			_costType = TypeCOSTTYPE.COST_TYPE.STAGEKEY;			return true;
 		case TypeREWARDTYPE.REWARD_TYPE.TICKET_100CP:		_costType = TypeCOSTTYPE.COST_TYPE.TICKET_CP100;		return true;
 		case TypeREWARDTYPE.REWARD_TYPE.TICKET_NORMALGACHA:	_costType = TypeCOSTTYPE.COST_TYPE.TICKET_NORMALGACHA;	return true;
 		case TypeREWARDTYPE.REWARD_TYPE.CONTENT_POINT:		_costType = TypeCOSTTYPE.COST_TYPE.CONTENT_POINT;		return true;
