@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// Achievement screen, on the same object as AchievementPage. It lists the achievements or
 /// missions of the tab in _MyPageState from the copy AchievementPopupManager keeps, one
 /// AchievementItemController row each in display order, and redraws whenever that copy changes.
-/// A row's go-to button moves to the page where the achievement is made.
+/// A row's go-to button moves to the page where the achievement is made. On a mission tab, the
+/// tab's all-clear row (display number 0) goes to the top item instead of the list.
 /// </summary>
 public class AchievementManager : MonoBehaviour
 {
@@ -17,6 +18,7 @@ public class AchievementManager : MonoBehaviour
 	public UIGrid _MyGrid;
 	public GameObject _AchvItemPrefab;
 	public GameObject _NoAchvObject;
+	public AchievementTopItemController _MissionTopItem;
 
 	private List<AchievementItemController> _Items = new List<AchievementItemController>();
 
@@ -43,11 +45,24 @@ public class AchievementManager : MonoBehaviour
 	{
 		List<AchievementPopupManager.AchvInformation> list = new List<AchievementPopupManager.AchvInformation>();
 		List<AchievementPopupManager.AchvInformation> all = ISingletonDontDestroy<AchievementPopupManager>.Instance._AchvInformation;
+		bool missionTab = _MyPageState == TypeACHIEVEMENTTAP.ACHIEVEMENT_TAP.TYPED_ACHIEVEMENT_TAP_DAILY
+			|| _MyPageState == TypeACHIEVEMENTTAP.ACHIEVEMENT_TAP.TYPE_ACHIEVEMENT_TAP_WEEKLY
+			|| _MyPageState == TypeACHIEVEMENTTAP.ACHIEVEMENT_TAP.TYPE_ACHIEVEMENT_TAP_REPETITION;
+		bool allClear = false;
 		for (int i = 0; i < all.Count; ++i)
 		{
-			if (all[i].ACHIEVEMENT_TAP_TYPE == _MyPageState)
+			if (all[i].ACHIEVEMENT_TAP_TYPE != _MyPageState)
+				continue;
+			if (missionTab && all[i].DISPLAY_NUMBER == 0 && _MissionTopItem != null)
+			{
+				_MissionTopItem.InitItem(all[i]);
+				allClear = true;
+			}
+			else
 				list.Add(all[i]);
 		}
+		if (_MissionTopItem != null)
+			_MissionTopItem.gameObject.SetActive(allClear);
 		list.Sort((a, b) => a.DISPLAY_NUMBER.CompareTo(b.DISPLAY_NUMBER));
 
 		for (int i = _Items.Count; i < list.Count; ++i)
@@ -116,14 +131,6 @@ public class AchievementManager : MonoBehaviour
 		}
 
 		gameObject.SetActive(false);
-
-		BasePage basePage = page.GetComponent(pageName) as BasePage;
-		if (basePage == null || LobbyPage.Instance == null)
-		{
-			UIPageManager.SetPage(pageName);
-			return;
-		}
-
-		LobbyPage.Instance.StartCoroutine(LobbyPage.Instance.OpenPageWithBlur(page, pageName));
+		UIPageManager.SetPage(pageName);
 	}
 }
