@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using GameServer;
+using Xunit;
+
+// Achievements' go-to and mission all-clear, the new account's tutorial and the cinematic replay, each from
+// Player's own start through the lobby's input lines (see StartRun), against the stand-in server in-process.
+[Collection("Engine")]
+public class StoryTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "story-tests-" + Guid.NewGuid().ToString("N"));
+
+	public StoryTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Result Run(long vid, params string[] lines)
+	{
+		return StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
+			Vid = vid, Seconds = 60, LobbyLines = lines,
+		});
+	}
+
+	[Fact]
+	public void AnUnfinishedAchievementsGoToOpensTheAdventurePage()
+	{
+		StartRun.Result run = Run(560001,
+			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
+			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
+			"show AchievementItemController[1]._AchvBtnText",
+			"AchievementItemController[1].OnTouchButton", "wait 2",
+			"show AdventurePage.gameObject", "show AchievementPage.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "Achievement_Move", "AdventurePage (shown, 6 children)", "AchievementPage (hidden, 7 children)" }, run.Shown.ToArray());
+	}
+
+	[Fact]
+	public void TheMissionAllClearIsClaimedOnceFromItsTopItem()
+	{
+		StartRun.Result run = Run(560002,
+			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
+			"AchievementMainPage.OnClickAchievement_MissionButton AchievementPage", "wait 2",
+			"show AchievementTopItemController._PercentRateText",
+			"AchievementTopItemController.OnTouchMissionAllClearButton", "wait 2",
+			"show AchievementTopItemController._AchvGetRewardButton.buttonLabel",
+			"AchievementTopItemController.OnTouchMissionAllClearButton", "wait 2");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "100%", "Mission_GetReward_Complete" }, run.Shown.ToArray());
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(560002, out created);
+		Assert.Equal(550, account.Garnet);
+		Assert.Contains("-> S2C_ACHIEVEMENT_COMPLETE MSG_ACHIEVEMENT_ALREADY_COMPLETED", serverLog.ToString());
+	}
+
+	[Fact]
+	public void ACinematicReplayEndedBySkipGoesBackToTheCinematicPage()
+	{
+		StartRun.Result run = Run(560004,
+			"CinematicPage.OnClickOpenPage", "wait 1",
+			"CinematicPage.OnClickTest1", "wait 8",
+			"show CinematicUI.gameObject",
+			"tap CinematicUI[0].autoToggle", "CinematicUI.OnClickAutoButton",
+			"show CinematicWithPlayMaker.autoDialog",
+			"CinematicUI.OnClickSkipButton", "wait 10",
+			"show CinematicPage.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "CinematicUI(Clone) (shown, 18 children)", "True", "CinematicPage (shown, 1 children)" }, run.Shown.ToArray());
+		Assert.Contains("Loading scene Story_001", run.Log);
+	}
+}
