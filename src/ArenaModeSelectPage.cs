@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Mode select page. Opening it empties both arena decks.
 /// </summary>
@@ -23,9 +25,24 @@ public class ArenaModeSelectPage : RevertiblePage
 
 	public void OnClickMyInfo()
 	{
+		OpenInfoPage(ArenaInfoTab.MyInfo);
 	}
 
 	public void OnClickBattleHistory()
 	{
+		OpenInfoPage(ArenaInfoTab.ArenaRecord);
+	}
+
+	/// <summary>
+	/// Opens the info page on the given tab; the tab is reserved before the page is enabled.
+	/// </summary>
+	private void OpenInfoPage(ArenaInfoTab _tab)
+	{
+		GameObject page = UIPageManager.GetPage("ArenaInfoPage", "UI_Page");
+		if (page == null)
+			return;
+
+		page.GetComponent<ArenaInfoPage>().ReserveTabPage(_tab);
+		UIPageManager.SetPage("ArenaInfoPage");
 	}
 }

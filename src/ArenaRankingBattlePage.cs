@@ -167,7 +167,7 @@ public class ArenaRankingBattlePage : RevertiblePage
 
 	public void OnClickReceiveReward()
 	{
-
+		ArenaManager.SendSeasonRewardReq();
 	}
 
 	public void OnClickStartMatchingButton()

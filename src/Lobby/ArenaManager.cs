@@ -252,6 +252,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 		Net.Instance.AddNetworkFunction(195, new _NetworkFunction(RecvLeagueRankingInfo));
 		Net.Instance.AddNetworkFunction(197, new _NetworkFunction(RecvHighRankingInfo));
 		Net.Instance.AddNetworkFunction(199, new _NetworkFunction(RecvRecordInfo));
+		Net.Instance.AddNetworkFunction(201, new _NetworkFunction(RecvSeasonReward));
 		Net.Instance.AddNetworkFunction(214, new _NetworkFunction(RecvMatchingCancel));
 		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.SM_REP_INVITE_FRIEND_BATTLE, new _NetworkFunction(RecvInviteFriend));
 	}
@@ -529,6 +530,54 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 			ArenaRankingBattlePage.Instance.RefreshAll();
 		}
 
+		return true;
+	}
+
+	/// <summary>
+	/// Receives the season reward of the player's tier.
+	/// </summary>
+	public static void SendSeasonRewardReq()
+	{
+		ISingletonDontDestroy<Main>.Instance.ShowWait();
+		PacketSend packet = Net.Instance.GetPacketSend(200);
+		Net.Instance.SendPacket(packet);
+	}
+
+	/// <summary>
+	/// short result, byte count, then per reward byte reward type, ushort index, uint count. The
+	/// currencies come with their own updates; a notice gives the counts received.
+	/// </summary>
+	static bool RecvSeasonReward(PacketRecv packet)
+	{
+		ISingletonDontDestroy<Main>.Instance.HideWait();
+		if (packet == null)
+			return false;
+
+		short result = 0;
+		packet.parse<short>(ref result);
+		if (result != 1)
+		{
+			ClientGameDefine.NetworkMsgNotify((EN_MESSAGE_FLAG.FLAG)result);
+			return false;
+		}
+
+		byte count = 0;
+		packet.parse<byte>(ref count);
+
+		List<string> rewards = new List<string>();
+		for (int i = 0; i < count; ++i)
+		{
+			byte type = 0;
+			ushort index = 0;
+			uint rewardCount = 0;
+			packet.parse<byte>(ref type);
+			packet.parse<ushort>(ref index);
+			packet.parse<uint>(ref rewardCount);
+			rewards.Add(rewardCount.ToString());
+		}
+
+		Main.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"),
+			string.Format(Localization.Get("Weeklyreward"), string.Join(", ", rewards.ToArray())));
 		return true;
 	}
 

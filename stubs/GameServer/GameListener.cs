@@ -33,6 +33,7 @@ namespace GameServer
 			LoginHandlers.Register(handlers);
 			LobbyHandlers.Register(handlers);
 			SocialHandlers.Register(handlers);
+			ArenaHandlers.Register(handlers);
 			ItemHandlers.Register(handlers);
 			HeroStageHandlers.Register(handlers);
 		}

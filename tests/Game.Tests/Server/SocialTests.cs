@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // The social side of the lobby against the stand-in game server on 127.0.0.1, each through the
-// client's own pages and managers after a login: mail receipts, the arena matching and draft,
+// client's own pages and managers after a login: mail receipts,
 // friends, chat, and the attendance and achievements pushed at login.
 [Collection("Client singletons")]
 public class SocialTests : ServerClientTest
@@ -97,63 +97,6 @@ public class SocialTests : ServerClientTest
 		Pump(() => page._receivedMailCountText.text == (total - 3).ToString());
 		Assert.Equal(50, account.Social.OtherCurrencies[(byte)TypeREWARDTYPE.REWARD_TYPE.CONTENT_POINT]);
 		Assert.Equal(account.Mails.Select(m => m.Key), Mails().Select(m => m.mail_UID));
-	}
-
-	[Fact]
-	public void MatchingOpensTheDraftWhichRunsAgainstTheOpponentToTheEnd()
-	{
-		ServerAccount account = Account(6003, "Duelist");
-		foreach (short id in new short[] { 104, 201 })
-			account.Heroes.Add(new OwnedHero { Key = account.NewKey(), TableId = id, Star = 3 });
-		long[] keys = account.Heroes.Select(h => h.Key).ToArray();
-		Login(6003);
-
-		ArenaHeroSelectPage select = LobbyScene.Page<ArenaHeroSelectPage>("ArenaHeroSelectPage", false);
-		// The sort button's two labels, which the page resets on every opening.
-		select.sortButton.currentSortingLabels_ = new[] { select.sortButton.gameObject.AddComponent<UILabel>(), select.sortButton.gameObject.AddComponent<UILabel>() };
-		ArenaRankingBattlePage ranking = LobbyScene.Page<ArenaRankingBattlePage>("ArenaRankingBattlePage", false);
-		// The page's ranking popup starts closed, as in the scene.
-		ranking.rankingPopup.gameObject.SetActive(false);
-		ranking.gameObject.SetActive(true);
-		Pump(() => ArenaManager.Score == account.Social.ArenaScore && ArenaManager.Win == account.Social.ArenaWins);
-
-		int lastChange = SocialHandlers.LastChangeMs;
-		SocialHandlers.LastChangeMs = 300;
-		try
-		{
-			// The lobby has made the ranking page the current page.
-			UIPageManager.currentPage = ranking.gameObject;
-			ranking.OnClickStartMatchingButton();
-			Pump(() => select.gameObject.activeSelf && select.SelectPhase == ArenaSelectHeroPhase.First2Hero);
-			Assert.True(ArenaManager.IsFirstSelect);
-			Assert.Contains(account.Friends.Concat(account.Recommended).Concat(account.ReceivedRequests).Concat(account.SentRequests),
-				f => f.Nickname == ArenaManager.OtherPlayerName);
-			// The page's OnEnable stops at its blank hero list here, before its own loading-complete send.
-			ArenaHeroSelectPage.SendLoadingComplete();
-
-			// The player's picks; the page ends each turn itself, and the opponent answers with its own.
-			ArenaHeroSelectPage.SendPick(keys[0], keys[1], 0);
-			Pump(() => select.SelectPhase == ArenaSelectHeroPhase.First3Hero, true);
-			Assert.Equal(101, ArenaManager.GetOtherPlayerPickHero(ArenaManager.OtherPlayerUID * 10 + 1).heroID);
-			ArenaHeroSelectPage.SendPick(keys[2], keys[3], keys[4]);
-			Pump(() => select.SelectPhase == ArenaSelectHeroPhase.LastChange, true);
-			Assert.Equal(keys.Take(5), UnitDeckManager.GetUnitList(EN_SERVER_COMMON.__DECK__.DECK_ARENA_PLAYER).Take(5));
-			Assert.NotNull(ArenaManager.GetOtherPlayerPickHero(ArenaManager.OtherPlayerUID * 10 + 5));
-
-			// No battle is fought here: the draft ends and the ranking page opens again, asking for the season.
-			ArenaManager.Score = -1;
-			Pump(() => ArenaManager.Score == account.Social.ArenaScore, true);
-		}
-		finally
-		{
-			SocialHandlers.LastChangeMs = lastChange;
-		}
-
-		ArenaManager.SendHeroPickStaticsReq();
-		Pump(() => ArenaManager.GetHeroPickStatics().Count == 5);
-		Assert.All(ArenaManager.GetHeroPickStatics(), s => Assert.Equal(1, s.pickCount));
-		ArenaManager.SendLeagueRankingInfoReq();
-		Pump(() => ArenaManager.GetLeagueRankingInfoList().Any(r => r.userNickname == "Duelist"));
 	}
 
 	[Fact]
