@@ -293,15 +293,15 @@ public class DecompositionPage : ProfessionSkillBase
     {
         if (_itemGameObject == null) return;
 
-        MaterialSlot materialSlot = _itemGameObject.GetComponent<MaterialSlot>();
+        // The rows are EquipmentSlots (DisplayItemList), and the selection holds item keys.
+        EquipmentSlot materialSlot = _itemGameObject.GetComponent<EquipmentSlot>();
 
         if (materialSlot == null) return;
 
         int itemCount = ISingletonDontDestroy<ItemDataManager>.Instance.displayEles_.Count;
 
-        // The selection key here is info_.uniqueID.
-        int itemID = materialSlot.info_.uniqueID;
-        int index  = materialSlot.info_.uniqueID;
+        long itemID = materialSlot.info_.uniqueKey;
+        long index  = materialSlot.info_.uniqueKey;
 
         //선택된 슬롯을 체크한다
         if (selectList.Contains(index))

@@ -134,6 +134,12 @@ namespace UnityEngine
 				}
 				return copy;
 			}
+			if (!t.IsValueType && !(serialized && t.IsSerializable) && (t.Namespace == null || !t.Namespace.StartsWith("System")))
+			{
+				// a plain object that Unity does not serialize: a copy holds one of its own, as its constructor makes it
+				ConstructorInfo ci = t.GetConstructor(Type.EmptyTypes);
+				if (ci != null) return ci.Invoke(null);
+			}
 			if (t.IsValueType && !t.IsPrimitive && t.IsGenericType == false)
 			{
 				// a struct holding references (e.g. a serializable struct): remap its fields

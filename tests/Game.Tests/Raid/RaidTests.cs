@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// The raid, the adventurer association's laboratory and the decomposition page, each from the start
+// (StartRun) through Player's input lines, against the stand-in server in this process.
+[Collection("Engine")]
+public class RaidTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "raid-tests-" + Guid.NewGuid().ToString("N"));
+
+	public RaidTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	ServerAccount Account(long vid, string name)
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(vid, out created);
+		account.Nickname = name;
+		return account;
+	}
+
+	StartRun.Result Run(long vid, int seconds, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
+			Home = Path.Combine(home, vid.ToString()), Vid = vid, Seconds = seconds, LobbyLines = lines,
+		});
+		Assert.True(run.InLobby || run.Shown.Count > 0, "the lobby did not come up:\n" + run.Log);
+		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
+		return run;
+	}
+
+	[Fact]
+	public void TwoItemsPickedOnTheDecompositionPageAreTakenApartForCrystal()
+	{
+		ServerAccount account = Account(220001, "Alice");
+		int crystal = account.Crystal, items = account.Items.Count;
+
+		StartRun.Result run = Run(220001, 60,
+			"DecompositionPage.OnClickOpenPage", "wait 2",
+			"tap EquipmentSlot[10].itemButton", "tap EquipmentSlot[11].itemButton",
+			"show DecompositionPage.selectList",
+			"DecompositionPage.OnClickDecomposition", "PopupDialog.OnClick2ndButton", "wait 2",
+			"show DecompositionPopup.gameObject", "show ItemDataManager.displayEles_");
+
+		Assert.StartsWith("2: ", run.Shown[0]);
+		Assert.StartsWith("DecompositionPopup (shown", run.Shown[1]);
+		Assert.Equal("0", run.Shown[2]);
+		Assert.Equal(items - 2, account.Items.Count);
+		Assert.True(account.Crystal > crystal);
+	}
+}
