@@ -137,7 +137,7 @@ namespace UnityEngine
 			if (!t.IsValueType && !(serialized && t.IsSerializable) && (t.Namespace == null || !t.Namespace.StartsWith("System")))
 			{
 				// a plain object that Unity does not serialize: a copy holds one of its own, as its constructor makes it
-				ConstructorInfo ci = t.GetConstructor(Type.EmptyTypes);
+				ConstructorInfo ci = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (ci != null) return ci.Invoke(null);
 			}
 			if (t.IsValueType && !t.IsPrimitive && t.IsGenericType == false)
@@ -153,12 +153,6 @@ namespace UnityEngine
 					if (!ReferenceEquals(fv, nfv)) { f.SetValue(copy, nfv); changed = true; }
 				}
 				return changed ? copy : v;
-			}
-			if (!t.IsValueType && (t.Namespace == null || !t.Namespace.StartsWith("System")))
-			{
-				// a plain object that Unity does not serialize: the copy gets a new one, as its field initializer gives
-				ConstructorInfo ci = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				if (ci != null) return ci.Invoke(null);
 			}
 			return v;
 		}
