@@ -58,15 +58,15 @@ public class RaidTests : IDisposable
 		int crystal = account.Crystal, items = account.Items.Count;
 
 		StartRun.Result run = Run(220001, 60,
-			"DecompositionPage.OnClickOpenPage", "wait 2",
+			"DecompositionPage.OnClickOpenPage", "wait 2", "show ItemDataManager.displayEles_.Count",
 			"tap EquipmentSlot[10].itemButton", "tap EquipmentSlot[11].itemButton",
 			"show DecompositionPage.selectList",
 			"DecompositionPage.OnClickDecomposition", "PopupDialog.OnClick2ndButton", "wait 2",
 			"show DecompositionPopup.gameObject", "show ItemDataManager.displayEles_");
 
-		Assert.StartsWith("2: ", run.Shown[0]);
-		Assert.StartsWith("DecompositionPopup (shown", run.Shown[1]);
-		Assert.Equal("0", run.Shown[2]);
+		Assert.StartsWith("2: ", run.Shown[1]);
+		Assert.StartsWith("DecompositionPopup (shown", run.Shown[2]);
+		Assert.Equal((int.Parse(run.Shown[0]) - 2).ToString(), run.Shown[3].Split(':')[0]);
 		Assert.Equal(items - 2, account.Items.Count);
 		Assert.True(account.Crystal > crystal);
 	}
