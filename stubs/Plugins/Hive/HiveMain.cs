@@ -5,7 +5,8 @@
 // a signed-in guest links its vid to a platform account that has none yet; where the platform account has
 // a vid of its own (HiveMain.PlatformVid where a test sets one), a signed-in guest gets "select", and the
 // select sign-in then signs into the platform account's vid (usedVidData). The sign-in is remembered between
-// runs in PlayerPrefs, so the next Initialize reports a guest or platform auto-login. In-app purchase answers
+// runs in PlayerPrefs, so the next Initialize reports a guest or platform auto-login (after a sign-out,
+// "authorized": the Login screen offers the platform sign-in only). In-app purchase answers
 // PurchaseFailed (unpaid) unless a test has set the next result; restore finds nothing. Promotion,
 // home, terms and inquiry screens show nothing. Local push registrations are only kept in a table.
 using System;
@@ -14,7 +15,7 @@ using UnityEngine;
 
 public static class HiveMain
 {
-	const string SignedInKey = "HiveStandIn.SignedIn";	// "guest" or "platform"
+	const string SignedInKey = "HiveStandIn.SignedIn";	// "guest", "platform", or "authorized" once signed out
 	const string GuestVidKey = "HiveStandIn.GuestVid";
 	const string PlatformVidKey = "HiveStandIn.PlatformVid";
 
@@ -170,7 +171,7 @@ public static class HiveMain
 			arg["isAuthorized"] = remembered.Length > 0;
 			arg["did"] = DeviceId.ToString();
 			arg["autoLoginType"] = remembered;
-			Debug.Log("Hive: initialized" + (remembered.Length > 0 ? ", signing the " + remembered + " in again" : ", nobody signed in"));
+			Debug.Log("Hive: initialized" + (remembered == "authorized" ? ", signed out" : remembered.Length > 0 ? ", signing the " + remembered + " in again" : ", nobody signed in"));
 			Answer(C2SModule.Api.Initialize, arg, null);
 			return true;
 		}
@@ -241,7 +242,7 @@ public static class HiveMain
 			signedIn = false;
 			signedInVid = 0L;
 			signedInType = null;
-			PlayerPrefs.DeleteKey(SignedInKey);
+			PlayerPrefs.SetString(SignedInKey, "authorized");	// signed out: the next Initialize asks for a platform sign-in
 			PlayerPrefs.Save();
 			if (handler != null) handler(new C2SModule.Parameter(), null);
 			return true;
