@@ -244,7 +244,7 @@ namespace GameServer
 			{
 				a.RechargeKeys();
 				s.Send(Wire.Packet((int)EN_NETWORK.ACK.SEND_UPDATE_MANDOLIN).W(Wire.OK).W(a.Mandolin).W(a.MaxMandolin).W(a.KeyChargeSeconds),
-					a.Mandolin + "/" + a.MaxMandolin);
+					a.Mandolin + "/" + a.MaxMandolin + ", next in " + a.KeyChargeSeconds + " s");
 			}
 		}
 	}

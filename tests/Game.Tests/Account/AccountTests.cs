@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using GameServer;
 using Xunit;
@@ -57,6 +58,21 @@ public class AccountTests : IDisposable
 		ServerAccount a = server.Game.Accounts.Get(vid, out created);
 		a.Nickname = nickname;
 		return a;
+	}
+
+	[Fact]
+	public void TheLanguageChosenInTheOptionsChangesTheTexts()
+	{
+		Account(580008, "Polyglot");
+		StartRun.Result run = StartRun.Go(Settings(580008, "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
+			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "show AccountLanguageItemController[0].LanguageText",
+			"AccountLanguageItemController[0].OnClick_Button", "SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language",
+			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.StartsWith("Weekly reward ", run.Shown[0]);	// the attendance popup of the login, then again after the change
+		Assert.Equal(new[] { "한국어", "KOR" }, run.Shown.Skip(1).Take(2));
+		Assert.StartsWith("주간 보상 ", run.Shown[3]);
 	}
 
 	[Fact]
