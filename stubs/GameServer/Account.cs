@@ -280,7 +280,8 @@ namespace GameServer
 
 	/// <summary>
 	/// The accounts by vid. A vid seen for the first time gets a copy of the starting account with
-	/// no nickname, so the client asks for one.
+	/// no nickname, so the client asks for one. With a file (--accounts), the accounts are read from it
+	/// at the start and written to it after each request, so that a restart keeps them.
 	/// </summary>
 	public sealed class AccountStore
 	{
@@ -288,9 +289,29 @@ namespace GameServer
 		readonly ServerAccount start;
 		long nextUid = 100001;
 
-		public AccountStore(ServerAccount start)
+		readonly string file;
+
+		public AccountStore(ServerAccount start, string file = null)
 		{
 			this.start = start;
+			this.file = file;
+			if (file != null && File.Exists(file))
+				foreach (ServerAccount a in AccountFile.Read(file))
+				{
+					byVid[a.Vid] = a;
+					nextUid = Math.Max(nextUid, a.Uid + 1);
+				}
+		}
+
+		/// <summary>Writes the accounts to the store's file, if it has one.</summary>
+		public void Save()
+		{
+			if (file == null)
+				return;
+			List<ServerAccount> all;
+			lock (byVid)
+				all = byVid.Values.ToList();
+			AccountFile.Write(file, all);
 		}
 
 		public ServerAccount Get(long vid, out bool created)

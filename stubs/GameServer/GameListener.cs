@@ -100,6 +100,7 @@ namespace GameServer
 			try
 			{
 				handler(session, packet);
+				Accounts.Save();
 			}
 			catch (Exception e)
 			{

@@ -1,5 +1,6 @@
 // Stand-in game server: the program. GameServer.exe [--port 7777 | 7777] [--web-port 7780] [--data DIR] [--ping SECONDS]
-// starts the game server (TCP) and the web server (HTTP) on 127.0.0.1 and runs until Ctrl+C.
+// [--accounts FILE] starts the game server (TCP) and the web server (HTTP) on 127.0.0.1 and runs until Ctrl+C; with
+// --accounts, the accounts are kept in FILE so that a restart keeps them.
 using System;
 using System.IO;
 using System.Threading;
@@ -13,12 +14,12 @@ namespace GameServer
 		public readonly GameListener Game;
 		public readonly WebServer Web;
 
-		public StandInServer(string dataDir, int port, int webPort)
+		public StandInServer(string dataDir, int port, int webPort, string accountsFile = null)
 		{
 			DataDir = Path.GetFullPath(dataDir);
 			TableData.DataDir = DataDir;
 			ServerAccount start = ServerAccount.Load(Path.Combine(DataDir, "GameServer", "account.txt"));
-			Game = new GameListener(port, new AccountStore(start));
+			Game = new GameListener(port, new AccountStore(start, accountsFile));
 			Web = new WebServer(webPort, Path.Combine(DataDir, "AssetBundle"), Path.Combine(DataDir, "GameServer", "web"), () => Game.Port);
 		}
 
@@ -52,7 +53,7 @@ namespace GameServer
 		public static int Main(string[] args)
 		{
 			int port = 7777, webPort = 7780, ping = 30;
-			string data = null;
+			string data = null, accounts = null;
 			for (int i = 0; i < args.Length; ++i)
 			{
 				string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -62,10 +63,11 @@ namespace GameServer
 				case "--web-port":	webPort = int.Parse(value); ++i; break;
 				case "--data":		data = value; ++i; break;
 				case "--ping":		ping = int.Parse(value); ++i; break;
+				case "--accounts":	accounts = value; ++i; break;
 				default:
 					if (int.TryParse(args[i], out port))
 						break;
-					Console.Error.WriteLine("usage: GameServer.exe [--port 7777] [--web-port 7780] [--data DIR] [--ping SECONDS]");
+					Console.Error.WriteLine("usage: GameServer.exe [--port 7777] [--web-port 7780] [--data DIR] [--ping SECONDS] [--accounts FILE]");
 					return 2;
 				}
 			}
@@ -73,7 +75,7 @@ namespace GameServer
 			StandInServer server;
 			try
 			{
-				server = new StandInServer(StandInServer.FindData(data), port, webPort);
+				server = new StandInServer(StandInServer.FindData(data), port, webPort, accounts);
 				server.Game.PingSeconds = ping;
 				server.Start();
 			}

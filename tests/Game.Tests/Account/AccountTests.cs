@@ -111,4 +111,39 @@ public class AccountTests : IDisposable
 		Assert.True(keys > 5 && keys == a.Mandolin, run.Shown[2]);	// a key each 2 s since the login
 		Assert.Contains("<- SEND_UPDATE_MANDOLIN", serverLog.ToString());
 	}
+
+	[Fact]
+	public void AReconnectAfterAServerRestartFindsTheAccount()
+	{
+		string file = Path.Combine(home, "accounts.bin");
+		Directory.CreateDirectory(home);
+		StandInServer kept = new StandInServer(data, 0, 0, file);
+		kept.Start();
+		int port = kept.Game.Port, webPort = kept.Web.Port;
+		StartRun.Settings settings = Settings(590009, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
+		settings.Server = "127.0.0.1:" + port;
+		settings.Web = "127.0.0.1:" + webPort;
+		System.Threading.Tasks.Task restart = System.Threading.Tasks.Task.Run(() =>
+		{
+			while (!serverLog.ToString().Contains("-> FUNCTION.LOBBY_ENTER"))
+				System.Threading.Thread.Sleep(100);
+			kept.Stop();
+			kept = new StandInServer(data, port, webPort, file);
+			kept.Start();
+		});
+
+		StartRun.Result run = StartRun.Go(settings);
+		restart.Wait();
+		kept.Stop();
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(2, run.Shown.Count);
+		Assert.Equal(run.RetryText, run.Shown[0]);	// the disconnect popup, whose second button reconnects
+		Assert.StartsWith("LobbyPage (shown", run.Shown[1]);
+		string log = serverLog.ToString();
+		string after = log.Substring(log.IndexOf("accounts " + file + ": 1 kept"));
+		Assert.Contains("<- LOGIN vid=590009 guest=1 device=Stand-in device\n", after.Replace("\r", ""));
+		Assert.Contains("-> ACK.LOGIN ok Newcomer", after);
+		Assert.Contains("<- LOAD_INFO_DONE", after);
+	}
 }
