@@ -101,6 +101,7 @@ namespace GameServer
 			try
 			{
 				handler(session, packet);
+				Accounts.Save();
 			}
 			catch (Exception e)
 			{

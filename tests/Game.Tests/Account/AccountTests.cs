@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using GameServer;
 using Xunit;
@@ -60,6 +61,21 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
+	public void TheLanguageChosenInTheOptionsChangesTheTexts()
+	{
+		Account(580008, "Polyglot");
+		StartRun.Result run = StartRun.Go(Settings(580008, "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
+			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "show AccountLanguageItemController[0].LanguageText",
+			"AccountLanguageItemController[0].OnClick_Button", "SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language",
+			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.StartsWith("Weekly reward ", run.Shown[0]);	// the attendance popup of the login, then again after the change
+		Assert.Equal(new[] { "한국어", "KOR" }, run.Shown.Skip(1).Take(2));
+		Assert.StartsWith("주간 보상 ", run.Shown[3]);
+	}
+
+	[Fact]
 	public void TheChangeToAPlatformAccountThatPlaysLogsInAsIt()
 	{
 		ServerAccount platform = Account(560006, "Plato");
@@ -94,5 +110,40 @@ public class AccountTests : IDisposable
 		int keys = int.Parse(run.Shown[2].Substring(0, run.Shown[2].IndexOf('/')));
 		Assert.True(keys > 5 && keys == a.Mandolin, run.Shown[2]);	// a key each 2 s since the login
 		Assert.Contains("<- SEND_UPDATE_MANDOLIN", serverLog.ToString());
+	}
+
+	[Fact]
+	public void AReconnectAfterAServerRestartFindsTheAccount()
+	{
+		string file = Path.Combine(home, "accounts.bin");
+		Directory.CreateDirectory(home);
+		StandInServer kept = new StandInServer(data, 0, 0, file);
+		kept.Start();
+		int port = kept.Game.Port, webPort = kept.Web.Port;
+		StartRun.Settings settings = Settings(590009, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
+		settings.Server = "127.0.0.1:" + port;
+		settings.Web = "127.0.0.1:" + webPort;
+		System.Threading.Tasks.Task restart = System.Threading.Tasks.Task.Run(() =>
+		{
+			while (!serverLog.ToString().Contains("-> FUNCTION.LOBBY_ENTER"))
+				System.Threading.Thread.Sleep(100);
+			kept.Stop();
+			kept = new StandInServer(data, port, webPort, file);
+			kept.Start();
+		});
+
+		StartRun.Result run = StartRun.Go(settings);
+		restart.Wait();
+		kept.Stop();
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(2, run.Shown.Count);
+		Assert.Equal(run.RetryText, run.Shown[0]);	// the disconnect popup, whose second button reconnects
+		Assert.StartsWith("LobbyPage (shown", run.Shown[1]);
+		string log = serverLog.ToString();
+		string after = log.Substring(log.IndexOf("accounts " + file + ": 1 kept"));
+		Assert.Contains("<- LOGIN vid=590009 guest=1 device=Stand-in device\n", after.Replace("\r", ""));
+		Assert.Contains("-> ACK.LOGIN ok Newcomer", after);
+		Assert.Contains("<- LOAD_INFO_DONE", after);
 	}
 }
