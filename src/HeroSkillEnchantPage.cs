@@ -304,6 +304,12 @@ public class HeroSkillEnchantPage : RevertiblePage
 			_heroUniqueKey = ISingletonDontDestroy<AcquiredUnitList>.Instance.GetFirstUnitUniqueKey();
 			_heroUniqueID = ISingletonDontDestroy<AcquiredUnitList>.Instance.GetUnitUniqueID( _heroUniqueKey);			
 		}
+
+		// Opened behind its blur (OpenPageWithBlur) the page shows, as the other pages do; its own
+		// OnEnable calls this again without a texture.
+		if (blurTexture != null)
+			blurTexture_.mainTexture = blurTexture;
+		gameObject.SetActive(true);
 	}
 	
 	public void Init()
