@@ -56,6 +56,16 @@ public class EquipTests : IDisposable
 		return run;
 	}
 
+	public string ServerLog { get { return serverLog.ToString(); } }
+	public StartRun.Result RunLoose(long vid, params string[] lines)
+	{
+		return StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
+			Seconds = 60, LobbyLines = lines,
+		});
+	}
+
 	[Fact]
 	public void EnchantTakesTwoWeaponsAsMaterial()
 	{
@@ -76,5 +86,25 @@ public class EquipTests : IDisposable
 		string log = serverLog.ToString();
 		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_ITEM_ENCHANT_LV_UP")));
 		Assert.Contains("<- C2S_ITEM_ENCHANT_LV_UP item 4 materials 6,5", log);
+	}
+
+	[Fact]
+	public void PromotionTakesAWeaponOfItsGradeAndGivesTheNextRank()
+	{
+		StartRun.Result run = Run(170002, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[1].itemButton", "wait 1",
+			"EquipManagerPage.OnClickPromotionPage EquipPromotionPage", "wait 1",
+			"tap MainEquipmentSlot[8].itemButton",	// 2003 is of another grade: refused
+			"show EquipPromotionPage.materialCountLabel",
+			"tap MainEquipmentSlot[6].itemButton",
+			"show EquipPromotionPage.materialCountLabel",
+			"EquipPromotionPage.OnClickPromotion", "wait 1",
+			"EquipmentPromotionPopup.OnConfirm", "wait 2",
+			"show EquipPromotionPage.selectItemNameLabel",
+		}).ToArray());
+
+		Assert.Equal(new[] { "0 / 1", "1 / 1", "EQUIP_NAME_2003" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
 }
