@@ -107,4 +107,25 @@ public class EquipTests : IDisposable
 		Assert.Equal(new[] { "0 / 1", "1 / 1", "EQUIP_NAME_2003" }, run.Shown);
 		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
+
+	[Fact]
+	public void CraftingTakesASecondWeaponAndPlaysTheForgeScene()
+	{
+		StartRun.Result run = Run(170003, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[2].itemButton", "wait 1",
+			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
+			"show EquipCraftingPage.craftingValueLabel",
+			"tap MainEquipmentSlot[7].itemButton",
+			"EquipCraftingPage.OnClickCraft", "wait 1",
+			"show EquipCraftingPopup.costLabel",
+			"EquipCraftingPopup.OnClickConfirm", "wait 3",
+			"show EquipCraftingPage.eventScene",
+			"show AccountDataManager.gold",
+		}).ToArray());
+
+		Assert.Equal(new[] { "30 + 4", "1000", "Forage_2D (shown, 1 children)", "29000" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 5 material 6", serverLog.ToString());
+		Assert.Contains("-> S2C_ITEM_MAX_ENCHANT_LV_UP limit 34", serverLog.ToString());
+	}
 }
