@@ -128,4 +128,23 @@ public class EquipTests : IDisposable
 		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 5 material 6", serverLog.ToString());
 		Assert.Contains("-> S2C_ITEM_MAX_ENCHANT_LV_UP limit 34", serverLog.ToString());
 	}
+
+	[Fact]
+	public void SaleOfTwoWeaponsPaysTheirPrices()
+	{
+		StartRun.Result run = Run(170004,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickEquipSaleButton EquipSalePage", "wait 2",
+			"EquipSalePage.OnClickSellButton",	// nothing chosen: no popup
+			"show ItemSalePopup",
+			"tap MainEquipmentSlot[2].itemButton", "tap MainEquipmentSlot[3].itemButton",
+			"EquipSalePage.OnClickSellButton", "wait 1",
+			"show ItemSalePopup.goldLabel",
+			"ItemSalePopup.ClickConfirm", "wait 2",
+			"show EquipSalePage.mainHandler_.itemSortList_.Count",
+			"show AccountDataManager.gold");
+
+		Assert.Equal(new[] { "ItemSalePopup (hidden, 20 children) ItemSalePopup", "600", "2", "30600" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_SELL items 6,4", serverLog.ToString());
+	}
 }
