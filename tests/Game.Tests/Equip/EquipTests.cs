@@ -136,7 +136,7 @@ public class EquipTests : IDisposable
 			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
 			"EquipmentPage.OnClickEquipSaleButton EquipSalePage", "wait 2",
 			"EquipSalePage.OnClickSellButton",	// nothing chosen: no popup
-			"show ItemSalePopup",
+			"show ItemSalePopup.gameObject.activeSelf",
 			"tap MainEquipmentSlot[2].itemButton", "tap MainEquipmentSlot[3].itemButton",
 			"EquipSalePage.OnClickSellButton", "wait 1",
 			"show ItemSalePopup.goldLabel",
@@ -144,7 +144,42 @@ public class EquipTests : IDisposable
 			"show EquipSalePage.mainHandler_.itemSortList_.Count",
 			"show AccountDataManager.gold");
 
-		Assert.Equal(new[] { "ItemSalePopup (hidden, 20 children) ItemSalePopup", "600", "2", "30600" }, run.Shown);
+		Assert.Equal(new[] { "False", "600", "2", "30600" }, run.Shown);
 		Assert.Contains("<- C2S_ITEM_SELL items 6,4", serverLog.ToString());
+	}
+
+	[Fact]
+	public void MaterialPageListsGrowthAndEquipmentMaterials()
+	{
+		StartRun.Result run = Run(170005,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickMaterialManagerButton MaterialManagerPage", "wait 2",
+			"show MaterialManagerPage.growHandler_.itemSortList_.Count",
+			"show MaterialManagerPage.mtlHandler_.itemSortList_.Count",
+			"tap MaterialSlot[2].itemButton",
+			"show MaterialManagerPage.itemName_");
+
+		Assert.Equal(new[] { "2", "1", "MATERIAL_NAME_3001" }, run.Shown);
+	}
+
+	[Fact]
+	public void MaterialSaleSellsTwoMaterials()
+	{
+		StartRun.Result run = Run(170006,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickMaterialSaleButton MaterialSalePage", "wait 2",
+			"MaterialSalePage.OnClickSellButton",	// nothing chosen: no popup
+			"show MaterialSalePopup.gameObject.activeSelf",
+			"tap MaterialSlot[0].itemButton", "wait 1",
+			"MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnConfirm",
+			"tap MaterialSlot[2].itemButton", "wait 1",
+			"MaterialSliderPopup.OnConfirm",
+			"MaterialSalePage.OnClickSellButton", "wait 1",
+			"show MaterialSalePopup.goldLabel",
+			"MaterialSalePopup.ClickConfirm", "wait 2",
+			"show AccountDataManager.gold");
+
+		Assert.Equal(new[] { "False", "650", "30650" }, run.Shown);
+		Assert.Contains("<- C2S_MATERIAL_SELL 3004 x3, 3001 x1", serverLog.ToString());
 	}
 }
