@@ -579,15 +579,17 @@ namespace TypeINVENEXPANSION
 		UNIT = CHARACTER,
 		IE_HERO = CHARACTER,
 
+		// StoreItemController names the three expandable inventories CHARACTER, STORAGE and KEEP and hands that
+		// value to StoreExpansionPopupController, which takes IE_HERO, IE_EQUIPMENT and IE_MATERIAL.
 		EQUIPMENT = 2,
 		RELIC = EQUIPMENT,
 		IE_EQUIPMENT = EQUIPMENT,
+		STORAGE = EQUIPMENT,
 
 		MATERIAL = 3,
 		IE_MATERIAL = MATERIAL,
+		KEEP = MATERIAL,
 
-		KEEP = 4,
-		STORAGE = 5,
 		MAX = 6,
 	}
 }

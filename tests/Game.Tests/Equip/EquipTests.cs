@@ -182,4 +182,23 @@ public class EquipTests : IDisposable
 		Assert.Equal(new[] { "False", "650", "30650" }, run.Shown);
 		Assert.Contains("<- C2S_MATERIAL_SELL 3004 x3, 3001 x1", serverLog.ToString());
 	}
+
+	[Fact]
+	public void ExpansionFromTheEquipmentCountBuysTenSlotsInTheStore()
+	{
+		StartRun.Result run = Run(170007,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"show InvenCounter._currentCountLabel",
+			"InvenCounter.OnClickExtensionBtn", "wait 1",
+			"PopupDialog.OnClick2ndButton", "wait 2",
+			"StorePageManager.OnEtcTab False", "wait 2",
+			"StoreItemController[1].OnClick", "wait 1",
+			"show StoreExpansionPopupController.CostGarnetText",
+			"StoreExpansionPopupController.OnClick_ConfirmButton", "wait 2",
+			"ResourceMenu.OnClickBackButton", "wait 1",
+			"show InvenCounter._currentCountLabel");
+
+		Assert.Equal(new[] { "6/50", "100", "6/60" }, run.Shown);
+		Assert.Contains("<- C2S_STORE_ITEM_BUY store item 8", serverLog.ToString());
+	}
 }
