@@ -612,19 +612,21 @@ namespace TypeITEMRANK
 		F = NORMAL,
 
 		MEET = 2,
-		ELITE = MEET,
 
 		RARE = 3,
 		rare = RARE,
 
+		// ForgeEquipRemodelingTabPage gives the remodelable ranks 4, 5 and 6 one, two and three option slots,
+		// and MYSTERY, ELITE and HEROIC one, two and three lockable slots.
 		HERO = 4,
-		HEROIC = HERO,
 		EPIC = HERO,
+		MYSTERY = HERO,
 
 		LEGEND = 5,
+		ELITE = LEGEND,
 
 		MYTH = 6,
-		MYSTERY = MYTH,
+		HEROIC = MYTH,
 
 		ATTER = 7,
 	}

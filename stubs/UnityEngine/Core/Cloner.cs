@@ -134,6 +134,12 @@ namespace UnityEngine
 				}
 				return copy;
 			}
+			if (!t.IsValueType && !(serialized && t.IsSerializable) && (t.Namespace == null || !t.Namespace.StartsWith("System")))
+			{
+				// a plain object that Unity does not serialize: a copy holds one of its own, as its constructor makes it
+				ConstructorInfo ci = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				if (ci != null) return ci.Invoke(null);
+			}
 			if (t.IsValueType && !t.IsPrimitive && t.IsGenericType == false)
 			{
 				// a struct holding references (e.g. a serializable struct): remap its fields
@@ -147,12 +153,6 @@ namespace UnityEngine
 					if (!ReferenceEquals(fv, nfv)) { f.SetValue(copy, nfv); changed = true; }
 				}
 				return changed ? copy : v;
-			}
-			if (!t.IsValueType && (t.Namespace == null || !t.Namespace.StartsWith("System")))
-			{
-				// a plain object that Unity does not serialize: the copy gets a new one, as its field initializer gives
-				ConstructorInfo ci = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				if (ci != null) return ci.Invoke(null);
 			}
 			return v;
 		}

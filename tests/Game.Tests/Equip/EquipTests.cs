@@ -201,4 +201,42 @@ public class EquipTests : IDisposable
 		Assert.Equal(new[] { "6/50", "100", "6/60" }, run.Shown);
 		Assert.Contains("<- C2S_STORE_ITEM_BUY store item 8", serverLog.ToString());
 	}
+
+	[Fact]
+	public void ProductionFromTheForgeReachesTheServer()
+	{
+		// The first-commit production list is empty (DisplayProductionList), so the request names no material
+		// and the server's refusal comes back as the page's dialog.
+		StartRun.Result run = Run(170008,
+			"ForgePage.OnClickOpenPage", "wait 1",
+			"show ProductionTabPage",
+			"ProductionTabPage.OnMeltingTab",
+			"ProductionTabPage.OnClickProduction", "wait 2",
+			"show PopupDialog.defaultLayout.description");
+
+		Assert.Equal(new[] { "Production (shown, 8 children) ProductionTabPage", "msg_Invalid_Value" }, run.Shown);
+		Assert.Contains("<- CM_QRY_ADVENTURE_MELTING value 0 manufacture 0", serverLog.ToString());
+	}
+
+	[Fact]
+	public void RemodelingFromTheForgeTabRerollsTheOptions()
+	{
+		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two).
+		StartRun.Result run = Run(170009,
+			"ForgePage.OnClickOpenPage", "wait 1",
+			"tap UIToggle[1]", "wait 1",
+			"show ForgeEquipRemodelingTabPage.itemList.Count",
+			"tap EquipmentSlot[2].itemButton",
+			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
+			"ForgeEquipRemodelingTabPage.OnClickRemodeling", "wait 2",
+			"tap EquipmentSlot[2].itemButton", "tap EquipmentSlot[2].itemButton",
+			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
+			"show AccountDataManager.gold");
+
+		Assert.Equal("1", run.Shown[0]);
+		Assert.Equal("0", run.Shown[1]);
+		Assert.Contains(run.Shown[2], new[] { "3", "5" });
+		Assert.Equal("29000", run.Shown[3]);
+		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
+	}
 }
