@@ -580,15 +580,17 @@ namespace TypeINVENEXPANSION
 		UNIT = CHARACTER,
 		IE_HERO = CHARACTER,
 
+		// StoreItemController names the three expandable inventories CHARACTER, STORAGE and KEEP and hands that
+		// value to StoreExpansionPopupController, which takes IE_HERO, IE_EQUIPMENT and IE_MATERIAL.
 		EQUIPMENT = 2,
 		RELIC = EQUIPMENT,
 		IE_EQUIPMENT = EQUIPMENT,
+		STORAGE = EQUIPMENT,
 
 		MATERIAL = 3,
 		IE_MATERIAL = MATERIAL,
+		KEEP = MATERIAL,
 
-		KEEP = 4,
-		STORAGE = 5,
 		MAX = 6,
 	}
 }
@@ -611,19 +613,21 @@ namespace TypeITEMRANK
 		F = NORMAL,
 
 		MEET = 2,
-		ELITE = MEET,
 
 		RARE = 3,
 		rare = RARE,
 
+		// ForgeEquipRemodelingTabPage gives the remodelable ranks 4, 5 and 6 one, two and three option slots,
+		// and MYSTERY, ELITE and HEROIC one, two and three lockable slots.
 		HERO = 4,
-		HEROIC = HERO,
 		EPIC = HERO,
+		MYSTERY = HERO,
 
 		LEGEND = 5,
+		ELITE = LEGEND,
 
 		MYTH = 6,
-		MYSTERY = MYTH,
+		HEROIC = MYTH,
 
 		ATTER = 7,
 	}

@@ -56,6 +56,16 @@ public class EquipTests : IDisposable
 		return run;
 	}
 
+	public string ServerLog { get { return serverLog.ToString(); } }
+	public StartRun.Result RunLoose(long vid, params string[] lines)
+	{
+		return StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
+			Seconds = 60, LobbyLines = lines,
+		});
+	}
+
 	[Fact]
 	public void EnchantTakesTwoWeaponsAsMaterial()
 	{
@@ -76,5 +86,157 @@ public class EquipTests : IDisposable
 		string log = serverLog.ToString();
 		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_ITEM_ENCHANT_LV_UP")));
 		Assert.Contains("<- C2S_ITEM_ENCHANT_LV_UP item 4 materials 6,5", log);
+	}
+
+	[Fact]
+	public void PromotionTakesAWeaponOfItsGradeAndGivesTheNextRank()
+	{
+		StartRun.Result run = Run(170002, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[1].itemButton", "wait 1",
+			"EquipManagerPage.OnClickPromotionPage EquipPromotionPage", "wait 1",
+			"tap MainEquipmentSlot[8].itemButton",	// 2003 is of another grade: refused
+			"show EquipPromotionPage.materialCountLabel",
+			"tap MainEquipmentSlot[6].itemButton",
+			"show EquipPromotionPage.materialCountLabel",
+			"EquipPromotionPage.OnClickPromotion", "wait 1",
+			"EquipmentPromotionPopup.OnConfirm", "wait 2",
+			"show EquipPromotionPage.selectItemNameLabel",
+		}).ToArray());
+
+		Assert.Equal(new[] { "0 / 1", "1 / 1", "EQUIP_NAME_2003" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
+	}
+
+	[Fact]
+	public void CraftingTakesASecondWeaponAndPlaysTheForgeScene()
+	{
+		StartRun.Result run = Run(170003, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[2].itemButton", "wait 1",
+			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
+			"show EquipCraftingPage.craftingValueLabel",
+			"tap MainEquipmentSlot[7].itemButton",
+			"EquipCraftingPage.OnClickCraft", "wait 1",
+			"show EquipCraftingPopup.costLabel",
+			"EquipCraftingPopup.OnClickConfirm", "wait 3",
+			"show EquipCraftingPage.eventScene",
+			"show AccountDataManager.gold",
+		}).ToArray());
+
+		Assert.Equal(new[] { "30 + 4", "1000", "Forage_2D (shown, 1 children)", "29000" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 5 material 6", serverLog.ToString());
+		Assert.Contains("-> S2C_ITEM_MAX_ENCHANT_LV_UP limit 34", serverLog.ToString());
+	}
+
+	[Fact]
+	public void SaleOfTwoWeaponsPaysTheirPrices()
+	{
+		StartRun.Result run = Run(170004,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickEquipSaleButton EquipSalePage", "wait 2",
+			"EquipSalePage.OnClickSellButton",	// nothing chosen: no popup
+			"show ItemSalePopup.gameObject.activeSelf",
+			"tap MainEquipmentSlot[2].itemButton", "tap MainEquipmentSlot[3].itemButton",
+			"EquipSalePage.OnClickSellButton", "wait 1",
+			"show ItemSalePopup.goldLabel",
+			"ItemSalePopup.ClickConfirm", "wait 2",
+			"show EquipSalePage.mainHandler_.itemSortList_.Count",
+			"show AccountDataManager.gold");
+
+		Assert.Equal(new[] { "False", "600", "2", "30600" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_SELL items 6,4", serverLog.ToString());
+	}
+
+	[Fact]
+	public void MaterialPageListsGrowthAndEquipmentMaterials()
+	{
+		StartRun.Result run = Run(170005,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickMaterialManagerButton MaterialManagerPage", "wait 2",
+			"show MaterialManagerPage.growHandler_.itemSortList_.Count",
+			"show MaterialManagerPage.mtlHandler_.itemSortList_.Count",
+			"tap MaterialSlot[2].itemButton",
+			"show MaterialManagerPage.itemName_");
+
+		Assert.Equal(new[] { "2", "1", "MATERIAL_NAME_3001" }, run.Shown);
+	}
+
+	[Fact]
+	public void MaterialSaleSellsTwoMaterials()
+	{
+		StartRun.Result run = Run(170006,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickMaterialSaleButton MaterialSalePage", "wait 2",
+			"MaterialSalePage.OnClickSellButton",	// nothing chosen: no popup
+			"show MaterialSalePopup.gameObject.activeSelf",
+			"tap MaterialSlot[0].itemButton", "wait 1",
+			"MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnConfirm",
+			"tap MaterialSlot[2].itemButton", "wait 1",
+			"MaterialSliderPopup.OnConfirm",
+			"MaterialSalePage.OnClickSellButton", "wait 1",
+			"show MaterialSalePopup.goldLabel",
+			"MaterialSalePopup.ClickConfirm", "wait 2",
+			"show AccountDataManager.gold");
+
+		Assert.Equal(new[] { "False", "650", "30650" }, run.Shown);
+		Assert.Contains("<- C2S_MATERIAL_SELL 3004 x3, 3001 x1", serverLog.ToString());
+	}
+
+	[Fact]
+	public void ExpansionFromTheEquipmentCountBuysTenSlotsInTheStore()
+	{
+		StartRun.Result run = Run(170007,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"show InvenCounter._currentCountLabel",
+			"InvenCounter.OnClickExtensionBtn", "wait 1",
+			"PopupDialog.OnClick2ndButton", "wait 2",
+			"StorePageManager.OnEtcTab False", "wait 2",
+			"StoreItemController[1].OnClick", "wait 1",
+			"show StoreExpansionPopupController.CostGarnetText",
+			"StoreExpansionPopupController.OnClick_ConfirmButton", "wait 2",
+			"ResourceMenu.OnClickBackButton", "wait 1",
+			"show InvenCounter._currentCountLabel");
+
+		Assert.Equal(new[] { "6/50", "100", "6/60" }, run.Shown);
+		Assert.Contains("<- C2S_STORE_ITEM_BUY store item 8", serverLog.ToString());
+	}
+
+	[Fact]
+	public void ProductionFromTheForgeReachesTheServer()
+	{
+		// The first-commit production list is empty (DisplayProductionList), so the request names no material
+		// and the server's refusal comes back as the page's dialog.
+		StartRun.Result run = Run(170008,
+			"ForgePage.OnClickOpenPage", "wait 1",
+			"show ProductionTabPage",
+			"ProductionTabPage.OnMeltingTab",
+			"ProductionTabPage.OnClickProduction", "wait 2",
+			"show PopupDialog.defaultLayout.description");
+
+		Assert.Equal(new[] { "Production (shown, 8 children) ProductionTabPage", "msg_Invalid_Value" }, run.Shown);
+		Assert.Contains("<- CM_QRY_ADVENTURE_MELTING value 0 manufacture 0", serverLog.ToString());
+	}
+
+	[Fact]
+	public void RemodelingFromTheForgeTabRerollsTheOptions()
+	{
+		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two).
+		StartRun.Result run = Run(170009,
+			"ForgePage.OnClickOpenPage", "wait 1",
+			"tap UIToggle[1]", "wait 1",
+			"show ForgeEquipRemodelingTabPage.itemList.Count",
+			"tap EquipmentSlot[2].itemButton",
+			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
+			"ForgeEquipRemodelingTabPage.OnClickRemodeling", "wait 2",
+			"tap EquipmentSlot[2].itemButton", "tap EquipmentSlot[2].itemButton",
+			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
+			"show AccountDataManager.gold");
+
+		Assert.Equal("1", run.Shown[0]);
+		Assert.Equal("0", run.Shown[1]);
+		Assert.Contains(run.Shown[2], new[] { "3", "5" });
+		Assert.Equal("29000", run.Shown[3]);
+		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
 	}
 }
