@@ -90,6 +90,8 @@ namespace GameServer
 		/// <summary>Rewards the client keeps no counter for (tickets, points), by REWARD_TYPE.</summary>
 		public SortedDictionary<byte, long> OtherCurrencies = new SortedDictionary<byte, long>();
 		public uint ChatChannel = 1;
+		/// <summary>Friends and received requests from other accounts here, not yet sent in a friend refresh.</summary>
+		public List<FriendEntry> NewFriends = new List<FriendEntry>(), NewRequests = new List<FriendEntry>();
 
 		public SocialState(ServerAccount owner)
 		{

@@ -746,6 +746,50 @@ namespace GameServer
 			return null;
 		}
 
+		/// <summary>Another account logged in here that matches, or null.</summary>
+		static ServerAccount OnlineAccount(ServerAccount a, Func<ServerAccount, bool> match)
+		{
+			return Online().Select(o => o.Account).FirstOrDefault(o => o != null && o != a && match(o));
+		}
+
+		/// <summary>An account as the other players' lists show it.</summary>
+		static FriendEntry Entry(ServerAccount o)
+		{
+			if (o == null)
+				return null;
+			lock (o)
+			{
+				OwnedHero leader = o.Heroes.FirstOrDefault(h => h.Key == o.LeaderKey);
+				return new FriendEntry
+				{
+					Uid = o.Uid, Vid = o.Vid, Level = (ushort)o.Level, Nickname = o.Nickname, PvpScore = o.Social.ArenaScore, Online = 1,
+					Channel = (int)o.Social.ChatChannel, LastLogin = Wire.Now(), LeaderHero = leader == null ? (ushort)0 : (ushort)leader.TableId,
+					LeaderStar = leader == null ? (byte)1 : leader.Star, LeaderLevel = leader == null ? (byte)1 : leader.Level,
+				};
+			}
+		}
+
+		/// <summary>
+		/// When the account uid is logged in here: where the check passes, the account a goes into its
+		/// list and its refresh's new entries, and the friend mark is pushed to it.
+		/// </summary>
+		static void Deliver(ServerAccount a, long uid, Func<SocialState, bool> check, Func<SocialState, List<FriendEntry>> list, Func<SocialState, List<FriendEntry>> added)
+		{
+			Session other = Online().FirstOrDefault(o => o.Account != null && o.Account != a && o.Account.Uid == uid);
+			if (other == null)
+				return;
+			FriendEntry entry = Entry(a);
+			lock (other.Account)
+			{
+				SocialState st = other.Account.Social;
+				if (!check(st))
+					return;
+				list(st).Add(entry);
+				added(st).Add(entry);
+			}
+			other.Send(Wire.Packet((int)PROTOCOL.COMMUNITY_SC_NOT_NEW_COMMUNITY_INFO).W((byte)1), "news from " + a.Nickname);
+		}
+
 		/// <summary>ushort result, then uid, vid, level, nickname, score, leader hero, its stars and level, relation.</summary>
 		static void SendUserInfo(Session s, ServerAccount a, int id, FriendEntry f, byte relation, string what)
 		{
@@ -768,7 +812,8 @@ namespace GameServer
 			lock (a)
 			{
 				byte relation;
-				FriendEntry f = FindPlayer(a, x => string.Equals(x.Nickname, name, StringComparison.OrdinalIgnoreCase), out relation);
+				FriendEntry f = FindPlayer(a, x => string.Equals(x.Nickname, name, StringComparison.OrdinalIgnoreCase), out relation)
+					?? Entry(OnlineAccount(a, o => string.Equals(o.Nickname, name, StringComparison.OrdinalIgnoreCase)));
 				SendUserInfo(s, a, PROTOCOL.COMMUNITY_CM_QRY_USER_SEARCH_ANSWER, f, relation, name);
 			}
 		}
@@ -783,7 +828,7 @@ namespace GameServer
 			lock (a)
 			{
 				byte relation;
-				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation);
+				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation) ?? Entry(OnlineAccount(a, o => o.Uid == uid));
 				SendUserInfo(s, a, PROTOCOL.COMMUNITY_GET_SIMPLE_INFO_ACK, f, relation, "uid " + uid);
 			}
 		}
@@ -849,6 +894,7 @@ namespace GameServer
 					return;
 				}
 				a.Friends.Add(f);
+				Deliver(a, uid, st => st.Owner.SentRequests.RemoveAll(x => x.Uid == a.Uid) >= 0 && !st.Owner.Friends.Any(x => x.Uid == a.Uid), st => st.Owner.Friends, st => st.NewFriends);
 				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ACCEPT_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore)
 					.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel).W(f.Online).W(f.Channel).W(f.LastLogin).W(f.Accompanied), f.Nickname + " is a friend");
 			}
@@ -865,7 +911,7 @@ namespace GameServer
 			lock (a)
 			{
 				byte relation;
-				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation);
+				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation) ?? Entry(OnlineAccount(a, o => o.Uid == uid));
 				EN_MESSAGE_FLAG.FLAG flag = f == null ? EN_MESSAGE_FLAG.FLAG.MSG_NOT_FIND
 					: relation == 1 ? EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_EXISTS_FRIEND
 					: relation == 2 ? EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_EXISTS_FRIEND_RECEIVED_REQUEST
@@ -878,6 +924,7 @@ namespace GameServer
 					return;
 				}
 				a.SentRequests.Add(f);
+				Deliver(a, uid, st => !st.Owner.ReceivedRequests.Any(x => x.Uid == a.Uid), st => st.Owner.ReceivedRequests, st => st.NewRequests);
 				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ADD_FRIEND_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname), "request to " + f.Nickname);
 			}
 		}
@@ -895,16 +942,30 @@ namespace GameServer
 				return;
 			lock (a)
 			{
+				SocialState st = a.Social;
 				PacketSend reply = Wire.Packet(PROTOCOL.COMMUNITY_REFRESH_COMMON_INFO_ACK).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(Wire.Now());
 				foreach (List<FriendEntry> list in new[] { a.Friends, a.ReceivedRequests })
 				{
-					reply.W((ushort)list.Count);
-					foreach (FriendEntry f in list)
+					List<FriendEntry> added = list == a.Friends ? st.NewFriends : st.NewRequests;
+					List<FriendEntry> known = list.Where(f => !added.Contains(f)).ToList();
+					reply.W((ushort)known.Count);
+					foreach (FriendEntry f in known)
 						reply.W(f.Uid).W(f.PvpScore).W(f.Online).W(f.Channel).W(f.LastLogin);
-					reply.W((ushort)0).W((ushort)0);
+					reply.W((ushort)0).W((ushort)added.Count);
+					foreach (FriendEntry f in added)
+					{
+						reply.W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore);
+						if (list == a.Friends)
+							reply.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel);
+						reply.W(f.Online).W(f.Channel).W(f.LastLogin);
+						if (list == a.Friends)
+							reply.W(f.Accompanied);
+					}
 				}
 				reply.W((ushort)0);
-				s.Send(reply, a.Friends.Count + " friends, " + a.ReceivedRequests.Count + " requests");
+				s.Send(reply, a.Friends.Count + " friends (" + st.NewFriends.Count + " new), " + a.ReceivedRequests.Count + " requests (" + st.NewRequests.Count + " new)");
+				st.NewFriends.Clear();
+				st.NewRequests.Clear();
 			}
 		}
 

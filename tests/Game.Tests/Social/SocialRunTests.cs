@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using GameServer;
+using Xunit;
+
+// The store, gacha, mail, friends and chat jobs from Player's own start (see StartRun): the user's input
+// lines in the lobby, the stand-in server in this process, the results read back with `show` lines. Two
+// users are two runs at once, each with its own vid and device.
+[Collection("Engine")]
+public class SocialRunTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N"));
+
+	public SocialRunTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Result Run(long vid, string nickname, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
+			Home = Path.Combine(home, vid.ToString()), Vid = vid, Nickname = nickname, Seconds = 90, LobbyLines = lines,
+		});
+		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
+		return run;
+	}
+
+	/// <summary>Two users at once.</summary>
+	StartRun.Result[] RunTwo(long vid1, string name1, string[] lines1, long vid2, string name2, string[] lines2)
+	{
+		Task<StartRun.Result> first = Task.Run(() => Run(vid1, name1, lines1));
+		Task<StartRun.Result> second = Task.Run(() => Run(vid2, name2, lines2));
+		return new[] { first.Result, second.Result };
+	}
+
+	[Fact]
+	public void TheTenSummonShowsElevenBooksThatOpenToTheNewHeroes()
+	{
+		StartRun.Result run = Run(610001, "Summoner",
+			"GachaPage.OnClickOpenPageGarnet",
+			"wait 2",
+			"GachaPage.OnClickBuyTenGarnetButton",
+			"wait 1",
+			"HeroGachaBuyPage.OnClickConfirm",
+			"wait 8",
+			"show HeroGachaConfirm._heroMiniInfo",
+			"HeroGachaConfirm.OnAutoOpen",
+			"wait 4",
+			"show HeroGachaConfirm._buttonGroup");
+
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610001, out created);
+		Assert.Equal(6 + 11, account.Heroes.Count);
+		// The eleven books of the summon shown, and once they have opened, the confirm's buttons.
+		Assert.StartsWith("11: ", run.Shown[0]);
+		Assert.Equal(11, run.Shown[0].Split(';').Count(b => b.Contains("(shown")));
+		Assert.StartsWith("_buttonGroup (shown", run.Shown[1]);
+	}
+
+	[Fact]
+	public void ReceiveAllTakesTheCurrencyMailsAndShowsTheirSums()
+	{
+		StartRun.Result run = Run(610002, "Postman",
+			"MailPage.OnClickOpenPage",
+			"wait 2",
+			"show MailManager._receivedMailCountText",
+			"MailManager.AllReceive_MailItem_Click",
+			"wait 2",
+			"show MailManager._receivedMailCountText",
+			"show MailPopupItemController[0]._MyItemText",
+			"show MailPopupItemController[1]._MyItemText",
+			"show AccountDataManager.gold");
+
+		// The starting account's gold and garnet mails and the day's attendance gold.
+		Assert.Equal(new[] { "3", "0" }, run.Shown.Take(2));
+		// One card a currency, with the sum of its mails.
+		Assert.Contains("2,000", run.Shown[2]);
+		Assert.Contains("100", run.Shown[3]);
+		Assert.Equal("32000", run.Shown[4]);
+	}
+
+	[Fact]
+	public void AFriendRequestSentByOneUserIsAcceptedByTheOther()
+	{
+		StartRun.Result[] runs = RunTwo(
+			610003, "Ann", new[]
+			{
+				"LobbyPage.OnOpenFriendPage FriendPage",
+				"wait 3",
+				"FriendsManager.OnClick_FriendAdd",
+				"wait 1",
+				"FriendsManager.AddFriend_InputField = Ben",
+				"FriendsManager.InputSend",
+				"wait 3",
+				"show FriendsUserInfoPopupManager.InfoNameText",
+				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
+				"wait 60",
+				"FriendsManager.RefreshCall",
+				"wait 3",
+				"show FriendManager.List_MyFriendList",
+				"show FriendManager.List_MyFriendList.1.strUserNickName",
+			},
+			610004, "Ben", new[]
+			{
+				"wait 30",
+				"LobbyPage.OnOpenFriendPage FriendPage",
+				"wait 3",
+				"FriendsManager.OnClick_ReceiveRequestList",
+				"wait 2",
+				"show FriendListItemController[2].NickName_Label",
+				"FriendListItemController[2].OnClick_Accept",
+				"wait 2",
+				"show FriendsUserInfoPopupManager.InfoNameText",
+				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
+				"wait 3",
+				"show FriendManager.List_MyFriendList",
+				"show FriendManager.List_MyFriendList.1.strUserNickName",
+			});
+		// Ann found Ben and sent the request; Ben's received requests showed it, his popup accepted it, and
+		// Ann's next refresh has Ben beside the starting account's friend.
+		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown);
+		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann" }, runs[1].Shown);
+		bool created;
+		ServerAccount ann = server.Game.Accounts.Get(610003, out created), ben = server.Game.Accounts.Get(610004, out created);
+		Assert.Contains(ann.Friends, f => f.Uid == ben.Uid);
+		Assert.Contains(ben.Friends, f => f.Uid == ann.Uid);
+		Assert.DoesNotContain(ann.SentRequests, f => f.Uid == ben.Uid);
+		Assert.DoesNotContain(ben.ReceivedRequests, f => f.Uid == ann.Uid);
+	}
+}
