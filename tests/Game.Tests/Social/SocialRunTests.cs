@@ -147,4 +147,36 @@ public class SocialRunTests : IDisposable
 		Assert.DoesNotContain(ann.SentRequests, f => f.Uid == ben.Uid);
 		Assert.DoesNotContain(ben.ReceivedRequests, f => f.Uid == ann.Uid);
 	}
+
+	[Fact]
+	public void AChannelMessageAndAWhisperReachTheOtherUser()
+	{
+		StartRun.Result[] runs = RunTwo(
+			610005, "Cleo", new[]
+			{
+				"ChatManager.Show",
+				"wait 2",
+				"ChatManager.TextInput hello",
+				"wait 40",
+				"ChatManager.OnWhisperTab",
+				"wait 1",
+				"show ChatManager._ChattingList1.textLabel",
+			},
+			610006, "Dan", new[]
+			{
+				"wait 20",
+				"ChatManager.Show",
+				"wait 2",
+				"show ChatManager._ChattingList1.textLabel",
+				"ChatManager.OnWhisperTab",
+				"ChatManager._UIWhisperTargetInput = Cleo",
+				"ChatManager.TextInput psst",
+				"wait 2",
+				"show ChatManager._ChattingList1.textLabel",
+			});
+		// Cleo's message on channel 1 is in Dan's channel list; Dan's whisper to Cleo is in her whisper list.
+		Assert.Contains("Cleo[/url]: hello", runs[1].Shown[0]);
+		Assert.Contains("Cleo[/url] : psst", runs[1].Shown[1]);
+		Assert.Contains("Dan[/url] : psst", runs[0].Shown[0]);
+	}
 }
