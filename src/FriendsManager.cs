@@ -423,12 +423,22 @@ public class FriendsManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Shows the wait indicator but sends nothing and never hides it.
+    /// Sends the single request delete for each received request, as a row's reject does; each
+    /// reply takes its request off the list.
     /// </summary>
     public void Comfirm_FriendRequest_AllDelete()
     {
         Main.Instance.ShowWait();
         Debug.Log("받은요청 전부삭제 컨펌남");
+        Net.Instance.AddNetworkFunction((ushort)PROTOCOL.FR_REQ_DELETE_ACK, FriendManager.Instance.RecvRequestList_Delete);
+        foreach (FriendManager.FriendStruct request in FriendManager.List_FriendReceiveRequestList)
+        {
+            long uid = request.n64UID;
+            PacketSend ps = Net.Instance.GetPacketSend((ushort)PROTOCOL.FR_REQ_DELETE_REQ);
+            ps.Add(ref uid);
+            Net.Instance.SendPacket(ps);
+        }
+        Main.Instance.HideWait();
     }
 
     /// <summary>

@@ -92,9 +92,10 @@ public class SocialTests : ServerClientTest
 		Assert.Equal(goldBefore + (int)gold.Count, AccountDataManager.gold);
 		Assert.DoesNotContain(account.Mails, m => m.Key == gold.Key);
 
-		// The all-receive button takes the page's currency mails: the rest, garnets, the day's gold and the two content-point mails.
+		// The all-receive button takes the page's currency mails (garnets, the day's gold and the two content-point
+		// mails), not the hero mail.
 		page.AllReceive_MailItem_Click();
-		Pump(() => page._receivedMailCountText.text == "0");
+		Pump(() => page._receivedMailCountText.text == "1");
 		Assert.Equal(50, account.Social.OtherCurrencies[(byte)TypeREWARDTYPE.REWARD_TYPE.CONTENT_POINT]);
 		Assert.Equal(account.Mails.Select(m => m.Key), Mails().Select(m => m.mail_UID));
 	}

@@ -91,8 +91,8 @@ public class SocialRunTests : IDisposable
 			"show MailPopupItemController[1]._MyItemText",
 			"show AccountDataManager.gold");
 
-		// The starting account's gold and garnet mails and the day's attendance gold.
-		Assert.Equal(new[] { "3", "0" }, run.Shown.Take(2));
+		// The starting account's gold and garnet mails and the day's attendance gold; its hero mail stays.
+		Assert.Equal(new[] { "4", "1" }, run.Shown.Take(2));
 		// One card a currency, with the sum of its mails.
 		Assert.Contains("2,000", run.Shown[2]);
 		Assert.Contains("100", run.Shown[3]);
@@ -127,8 +127,8 @@ public class SocialRunTests : IDisposable
 				"wait 3",
 				"FriendsManager.OnClick_ReceiveRequestList",
 				"wait 2",
-				"show FriendListItemController[2].NickName_Label",
-				"FriendListItemController[2].OnClick_Accept",
+				"show FriendListItemController[3].NickName_Label",
+				"FriendListItemController[3].OnClick_Accept",
 				"wait 2",
 				"show FriendsUserInfoPopupManager.InfoNameText",
 				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
