@@ -921,13 +921,20 @@ namespace GameServer
 					s.Send(reply.W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_STORE_IMPOSSIBLE_BUY), "MSG_STORE_IMPOSSIBLE_BUY (bought " + entry.BuyCount + "/" + limit + ")");
 					return;
 				}
+				// Stage keys are sold up to the maximum (the client refuses the buy once it is reached).
+				List<StoreProduct> products = TableData.Products(index);
+				bool keys = products.Any(pr => pr.Type == TypeREWARDTYPE.REWARD_TYPE.STAGEKEY);
+				if (keys && a.Mandolin >= a.MaxMandolin)
+				{
+					s.Send(reply.W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_MANDOLIN_MAX), "MSG_MANDOLIN_MAX (" + a.Mandolin + "/" + a.MaxMandolin + ")");
+					return;
+				}
 				if (!Pay(s, a, (TypeCOSTTYPE.COST_TYPE)TableData.Int(Store, index, FieldStore.FIELD.COST_TYPE1), TableData.Int(Store, index, FieldStore.FIELD.COST1_VALUE1), out flag))
 				{
 					s.Send(reply.W((ushort)flag), flag.ToString());
 					return;
 				}
 
-				List<StoreProduct> products = TableData.Products(index);
 				if (TableData.Int(Store, index, FieldStore.FIELD.enTarget) == (int)TableDBDefine.eItemTarget.eItemTarget_DEPOT)
 				{
 					foreach (StoreProduct product in products)
@@ -936,7 +943,7 @@ namespace GameServer
 				else
 				{
 					foreach (StoreProduct product in products)
-						Grant(s, a, product.Type, product.Id, product.Count);
+						Grant(s, a, product.Type, product.Id, product.Type == TypeREWARDTYPE.REWARD_TYPE.STAGEKEY ? Math.Min(product.Count, a.MaxMandolin - a.Mandolin) : product.Count);
 				}
 
 				if (limit > 0)

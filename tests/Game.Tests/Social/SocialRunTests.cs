@@ -179,4 +179,37 @@ public class SocialRunTests : IDisposable
 		Assert.Contains("Cleo[/url] : psst", runs[1].Shown[1]);
 		Assert.Contains("Dan[/url] : psst", runs[0].Shown[0]);
 	}
+
+	[Fact]
+	public void ALimitedProductLocksAtItsLimitAndStageKeysStopAtTheMaximum()
+	{
+		StartRun.Result run = Run(610007, "Shopper",
+			"LobbyPage.OnClickStoreButton NewStorePage",
+			"wait 2",
+			"show StoreItemController[2].ItemDescText",
+			"StoreItemController[2].OnClick",
+			"wait 1",
+			"StorePopupController.OnClick_ConfirmButton",
+			"wait 2",
+			"StoreItemController[2].OnClick",
+			"wait 1",
+			"StorePopupController.OnClick_ConfirmButton",
+			"wait 2",
+			"show StoreItemController[2].ItemDescText",
+			"show StoreItemController[2].MyLockState",
+			"StorePageManager.OnTimePowderTab false",
+			"wait 2",
+			"StoreItemController[0].OnClick",
+			"wait 1",
+			"StorePopupController.OnClick_ConfirmButton",
+			"wait 2",
+			"show AccountDataManager.mandolin");
+
+		// The gold tab's daily pack (Store row 8) sells twice a day; the time powder's ten keys fill the 35.
+		Assert.Equal(new[] { "0/2", "2/2", "True", "35" }, run.Shown);
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610007, out created);
+		Assert.Equal(2, account.Store.Single(e => e.Index == 8).BuyCount);
+		Assert.Equal(35, account.Mandolin);
+	}
 }
