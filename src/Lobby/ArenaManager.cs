@@ -766,9 +766,12 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 			RaidManager.AddMail(friendName, friendUID, raidUID, roomNumber);
 			break;
 		case _CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG.REQUEST_PVP:
-			if (FriendPvPPopup.Instance != null)
+			// The popup sets Instance when it first wakes; until it has been shown it is the lobby's hidden one.
+			GameObject hidden = FriendPvPPopup.Instance != null ? null : UIPageManager.GetPage("FriendPvPPopup", "UI_Popup");
+			FriendPvPPopup popup = hidden != null ? hidden.GetComponent<FriendPvPPopup>() : FriendPvPPopup.Instance;
+			if (popup != null)
 			{
-				FriendPvPPopup.Instance.Init(Localization.Get("결투신청"), string.Format(Localization.Get("{0}님으로부터\n친선결투 신청이 왔습니다."), friendName), 30, friendName, false);
+				popup.Init(Localization.Get("결투신청"), string.Format(Localization.Get("{0}님으로부터\n친선결투 신청이 왔습니다."), friendName), 30, friendName, false);
 			}
 			break;
 		case _CM_QRY_INVITE_FRIEND_BATTLE_FLAG.FLAG.CANCEL:

@@ -894,13 +894,18 @@ namespace GameServer
 					return;
 				}
 				a.Friends.Add(f);
-				Deliver(a, uid, st => st.Owner.SentRequests.RemoveAll(x => x.Uid == a.Uid) >= 0 && !st.Owner.Friends.Any(x => x.Uid == a.Uid), st => st.Owner.Friends, st => st.NewFriends);
+				// The requester (when logged in here) has its request answered: a friend instead of a sent request.
+				Deliver(a, uid, st =>
+				{
+					st.Owner.SentRequests.RemoveAll(x => x.Uid == a.Uid);
+					return !st.Owner.Friends.Any(x => x.Uid == a.Uid);
+				}, st => st.Owner.Friends, st => st.NewFriends);
 				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ACCEPT_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore)
 					.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel).W(f.Online).W(f.Channel).W(f.LastLogin).W(f.Accompanied), f.Nickname + " is a friend");
 			}
 		}
 
-		/// <summary>A friend request to a recommended player: ushort result, uid, vid, level, nickname.</summary>
+		/// <summary>A friend request to a known player or one logged in here (who gets it as a received request): ushort result, uid, vid, level, nickname.</summary>
 		static void FriendRequest(Session s, PacketRecv p)
 		{
 			long uid = p.parse<long>();
@@ -931,8 +936,9 @@ namespace GameServer
 
 		/// <summary>
 		/// ushort result, server time, then the changes since the lists were sent: the live fields
-		/// of every friend and received request (score, online, channel, last login), and no
-		/// deletions or additions — the lists change only through the client's own requests.
+		/// of every friend and received request (score, online, channel, last login), no deletions,
+		/// and as additions the friends and requests that other accounts logged in here have made
+		/// since the last refresh (their acceptances and requests).
 		/// </summary>
 		static void FriendRefresh(Session s, PacketRecv p)
 		{

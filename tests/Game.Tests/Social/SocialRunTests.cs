@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -78,7 +79,7 @@ public class SocialRunTests : IDisposable
 	}
 
 	[Fact]
-	public void ReceiveAllTakesTheCurrencyMailsAndShowsTheirSums()
+	public void ReceiveAllTakesTheCurrencyMailsAndTheHeroMailShowsItsHero()
 	{
 		StartRun.Result run = Run(610002, "Postman",
 			"MailPage.OnClickOpenPage",
@@ -89,7 +90,14 @@ public class SocialRunTests : IDisposable
 			"show MailManager._receivedMailCountText",
 			"show MailPopupItemController[0]._MyItemText",
 			"show MailPopupItemController[1]._MyItemText",
-			"show AccountDataManager.gold");
+			"show AccountDataManager.gold",
+			"MailReceivedPopup.OnClickConfirm",
+			"MailItemController[0].OnClick_ReceiveThisItem",
+			"wait 2",
+			"show MailUnitModelManager.MyHeroName",
+			"MailUnitModelManager.OnClick_Detail",
+			"wait 1",
+			"show HeroDetailPopup");
 
 		// The starting account's gold and garnet mails and the day's attendance gold; its hero mail stays.
 		Assert.Equal(new[] { "4", "1" }, run.Shown.Take(2));
@@ -97,6 +105,9 @@ public class SocialRunTests : IDisposable
 		Assert.Contains("2,000", run.Shown[2]);
 		Assert.Contains("100", run.Shown[3]);
 		Assert.Equal("32000", run.Shown[4]);
+		// The hero mail left: its receipt shows the hero in the mail's viewer, whose detail button opens the hero's page.
+		Assert.Equal("HERO_NAME_105", run.Shown[5]);
+		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[6]);
 	}
 
 	[Fact]
@@ -211,5 +222,45 @@ public class SocialRunTests : IDisposable
 		ServerAccount account = server.Game.Accounts.Get(610007, out created);
 		Assert.Equal(2, account.Store.Single(e => e.Index == 8).BuyCount);
 		Assert.Equal(35, account.Mandolin);
+	}
+
+	[Fact]
+	public void AFriendlyDuelInvitationReachesTheFriendAndItsCancelClosesBothPopups()
+	{
+		bool created;
+		ServerAccount eve = server.Game.Accounts.Get(610008, out created), finn = server.Game.Accounts.Get(610009, out created);
+		eve.Nickname = "Eve";
+		finn.Nickname = "Finn";
+		eve.Friends = new List<FriendEntry> { new FriendEntry { Uid = finn.Uid, Vid = finn.Vid, Nickname = "Finn", Online = 1 } };
+		finn.Friends = new List<FriendEntry> { new FriendEntry { Uid = eve.Uid, Vid = eve.Vid, Nickname = "Eve", Online = 1 } };
+
+		StartRun.Result[] runs = RunTwo(
+			610008, "Eve", new[]
+			{
+				"LobbyPage.OnOpenFriendPage FriendPage",
+				"wait 3",
+				"show FriendListItemController[0].NickName_Label",
+				"FriendListItemController[0].OnClick_PvP",
+				"wait 30",
+				"show FriendPvPPopup",
+				"FriendPvPPopup.Click_CloseButton",
+				"wait 2",
+				"show FriendPvPPopup",
+			},
+			610009, "Finn", new[]
+			{
+				"wait 20",
+				"show FriendPvPPopup",
+				"show FriendPvPPopup.DescriptionText",
+				"wait 30",
+				"show FriendPvPPopup",
+			});
+		// Eve's own popup waits while Finn's shows her invitation; her cancel closes both.
+		Assert.Equal("Finn", runs[0].Shown[0]);
+		Assert.StartsWith("FriendPvPPopup (shown", runs[0].Shown[1]);
+		Assert.StartsWith("FriendPvPPopup (hidden", runs[0].Shown[2]);
+		Assert.StartsWith("FriendPvPPopup (shown", runs[1].Shown[0]);
+		Assert.Contains("Eve", runs[1].Shown[1]);
+		Assert.StartsWith("FriendPvPPopup (hidden", runs[1].Shown[2]);
 	}
 }
