@@ -111,7 +111,7 @@ public class SocialRunTests : IDisposable
 	}
 
 	[Fact]
-	public void AFriendRequestSentByOneUserIsAcceptedByTheOther()
+	public void AFriendRequestIsAcceptedBetweenTwoUsersAndDeleteAllRefusesTheRest()
 	{
 		StartRun.Result[] runs = RunTwo(
 			610003, "Ann", new[]
@@ -146,17 +146,24 @@ public class SocialRunTests : IDisposable
 				"wait 3",
 				"show FriendManager.List_MyFriendList",
 				"show FriendManager.List_MyFriendList.1.strUserNickName",
+				"FriendsManager.OnClick_ReceiveRequestList",
+				"wait 1",
+				"FriendsManager.OnClick_FriendRequest_AllDelete",
+				"PopupDialog.OnClick2ndButton",
+				"wait 2",
+				"show FriendManager.List_FriendReceiveRequestList",
 			});
 		// Ann found Ben and sent the request; Ben's received requests showed it, his popup accepted it, and
 		// Ann's next refresh has Ben beside the starting account's friend.
 		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown);
-		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann" }, runs[1].Shown);
+		// Ben's delete-all button then refuses the starting account's two requests.
+		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann", "0" }, runs[1].Shown);
 		bool created;
 		ServerAccount ann = server.Game.Accounts.Get(610003, out created), ben = server.Game.Accounts.Get(610004, out created);
 		Assert.Contains(ann.Friends, f => f.Uid == ben.Uid);
 		Assert.Contains(ben.Friends, f => f.Uid == ann.Uid);
 		Assert.DoesNotContain(ann.SentRequests, f => f.Uid == ben.Uid);
-		Assert.DoesNotContain(ben.ReceivedRequests, f => f.Uid == ann.Uid);
+		Assert.Empty(ben.ReceivedRequests);
 	}
 
 	[Fact]
