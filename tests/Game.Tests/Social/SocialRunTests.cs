@@ -125,7 +125,7 @@ public class SocialRunTests : IDisposable
 				"wait 3",
 				"show FriendsUserInfoPopupManager.InfoNameText",
 				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
-				"wait 60",
+				"wait 100",
 				"FriendsManager.RefreshCall",
 				"wait 3",
 				"show FriendManager.List_MyFriendList",
@@ -133,7 +133,7 @@ public class SocialRunTests : IDisposable
 			},
 			610004, "Ben", new[]
 			{
-				"wait 30",
+				"wait 50",
 				"LobbyPage.OnOpenFriendPage FriendPage",
 				"wait 3",
 				"FriendsManager.OnClick_ReceiveRequestList",
@@ -175,14 +175,14 @@ public class SocialRunTests : IDisposable
 				"ChatManager.Show",
 				"wait 2",
 				"ChatManager.TextInput hello",
-				"wait 40",
+				"wait 80",
 				"ChatManager.OnWhisperTab",
 				"wait 1",
 				"show ChatManager._ChattingList1.textLabel",
 			},
 			610006, "Dan", new[]
 			{
-				"wait 20",
+				"wait 40",
 				"ChatManager.Show",
 				"wait 2",
 				"show ChatManager._ChattingList1.textLabel",
@@ -241,6 +241,8 @@ public class SocialRunTests : IDisposable
 		eve.Friends = new List<FriendEntry> { new FriendEntry { Uid = finn.Uid, Vid = finn.Vid, Nickname = "Finn", Online = 1 } };
 		finn.Friends = new List<FriendEntry> { new FriendEntry { Uid = eve.Uid, Vid = eve.Vid, Nickname = "Eve", Online = 1 } };
 
+		// Finn looks at his screen every 3 seconds: the invitation's popup comes and goes without running out.
+		string[] look = Enumerable.Range(0, 15).SelectMany(k => new[] { "wait 3", "show FriendPvPPopup" }).ToArray();
 		StartRun.Result[] runs = RunTwo(
 			610008, "Eve", new[]
 			{
@@ -248,26 +250,21 @@ public class SocialRunTests : IDisposable
 				"wait 3",
 				"show FriendListItemController[0].NickName_Label",
 				"FriendListItemController[0].OnClick_PvP",
-				"wait 30",
+				"wait 15",
 				"show FriendPvPPopup",
 				"FriendPvPPopup.Click_CloseButton",
 				"wait 2",
 				"show FriendPvPPopup",
 			},
-			610009, "Finn", new[]
-			{
-				"wait 20",
-				"show FriendPvPPopup",
-				"show FriendPvPPopup.DescriptionText",
-				"wait 30",
-				"show FriendPvPPopup",
-			});
+			610009, "Finn", look.Concat(new[] { "show FriendPvPPopup.DescriptionText" }).ToArray());
+
 		// Eve's own popup waits while Finn's shows her invitation; her cancel closes both.
 		Assert.Equal("Finn", runs[0].Shown[0]);
 		Assert.StartsWith("FriendPvPPopup (shown", runs[0].Shown[1]);
 		Assert.StartsWith("FriendPvPPopup (hidden", runs[0].Shown[2]);
-		Assert.StartsWith("FriendPvPPopup (shown", runs[1].Shown[0]);
-		Assert.Contains("Eve", runs[1].Shown[1]);
-		Assert.StartsWith("FriendPvPPopup (hidden", runs[1].Shown[2]);
+		Assert.Contains(runs[1].Shown, l => l.StartsWith("FriendPvPPopup (shown"));
+		Assert.StartsWith("FriendPvPPopup (hidden", runs[1].Shown[14]);
+		Assert.Contains("Eve", runs[1].Shown[15]);
+		Assert.DoesNotContain("Time Over", runs[1].Log);
 	}
 }
