@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using GameServer;
+using Xunit;
+
+// The store, gacha, mail, friends and chat jobs from Player's own start (see StartRun): the user's input
+// lines in the lobby, the stand-in server in this process, the results read back with `show` lines. Two
+// users are two runs at once, each with its own vid and device.
+[Collection("Engine")]
+public class SocialRunTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N"));
+
+	public SocialRunTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Result Run(long vid, string nickname, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(new StartRun.Settings
+		{
+			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
+			Home = Path.Combine(home, vid.ToString()), Vid = vid, Nickname = nickname, Seconds = 90, LobbyLines = lines,
+		});
+		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
+		return run;
+	}
+
+	/// <summary>Two users at once.</summary>
+	StartRun.Result[] RunTwo(long vid1, string name1, string[] lines1, long vid2, string name2, string[] lines2)
+	{
+		Task<StartRun.Result> first = Task.Run(() => Run(vid1, name1, lines1));
+		Task<StartRun.Result> second = Task.Run(() => Run(vid2, name2, lines2));
+		return new[] { first.Result, second.Result };
+	}
+
+	[Fact]
+	public void TheTenSummonShowsElevenBooksThatOpenToTheNewHeroes()
+	{
+		StartRun.Result run = Run(610001, "Summoner",
+			"GachaPage.OnClickOpenPageGarnet",
+			"wait 2",
+			"GachaPage.OnClickBuyTenGarnetButton",
+			"wait 1",
+			"HeroGachaBuyPage.OnClickConfirm",
+			"wait 8",
+			"show HeroGachaConfirm._heroMiniInfo",
+			"HeroGachaConfirm.OnAutoOpen",
+			"wait 4",
+			"show HeroGachaConfirm._buttonGroup");
+
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610001, out created);
+		Assert.Equal(6 + 11, account.Heroes.Count);
+		// The eleven books of the summon shown, and once they have opened, the confirm's buttons.
+		Assert.StartsWith("11: ", run.Shown[0]);
+		Assert.Equal(11, run.Shown[0].Split(';').Count(b => b.Contains("(shown")));
+		Assert.StartsWith("_buttonGroup (shown", run.Shown[1]);
+	}
+
+	[Fact]
+	public void ReceiveAllTakesTheCurrencyMailsAndTheHeroMailShowsItsHero()
+	{
+		StartRun.Result run = Run(610002, "Postman",
+			"MailPage.OnClickOpenPage",
+			"wait 2",
+			"show MailManager._receivedMailCountText",
+			"MailManager.AllReceive_MailItem_Click",
+			"wait 2",
+			"show MailManager._receivedMailCountText",
+			"show MailPopupItemController[0]._MyItemText",
+			"show MailPopupItemController[1]._MyItemText",
+			"show AccountDataManager.gold",
+			"MailReceivedPopup.OnClickConfirm",
+			"MailItemController[0].OnClick_ReceiveThisItem",
+			"wait 2",
+			"show MailUnitModelManager.MyHeroName",
+			"MailUnitModelManager.OnClick_Detail",
+			"wait 1",
+			"show HeroDetailPopup");
+
+		// The starting account's gold and garnet mails and the day's attendance gold; its hero mail stays.
+		Assert.Equal(new[] { "4", "1" }, run.Shown.Take(2));
+		// One card a currency, with the sum of its mails.
+		Assert.Contains("2,000", run.Shown[2]);
+		Assert.Contains("100", run.Shown[3]);
+		Assert.Equal("32000", run.Shown[4]);
+		// The hero mail left: its receipt shows the hero in the mail's viewer, whose detail button opens the hero's page.
+		Assert.Equal("HERO_NAME_105", run.Shown[5]);
+		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[6]);
+	}
+
+	[Fact]
+	public void AFriendRequestIsAcceptedBetweenTwoUsersAndDeleteAllRefusesTheRest()
+	{
+		StartRun.Result[] runs = RunTwo(
+			610003, "Ann", new[]
+			{
+				"LobbyPage.OnOpenFriendPage FriendPage",
+				"wait 3",
+				"FriendsManager.OnClick_FriendAdd",
+				"wait 1",
+				"FriendsManager.AddFriend_InputField = Ben",
+				"FriendsManager.InputSend",
+				"wait 3",
+				"show FriendsUserInfoPopupManager.InfoNameText",
+				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
+				"wait 100",
+				"FriendsManager.RefreshCall",
+				"wait 3",
+				"show FriendManager.List_MyFriendList",
+				"show FriendManager.List_MyFriendList.1.strUserNickName",
+			},
+			610004, "Ben", new[]
+			{
+				"wait 50",
+				"LobbyPage.OnOpenFriendPage FriendPage",
+				"wait 3",
+				"FriendsManager.OnClick_ReceiveRequestList",
+				"wait 2",
+				"show FriendListItemController[3].NickName_Label",
+				"FriendListItemController[3].OnClick_Accept",
+				"wait 2",
+				"show FriendsUserInfoPopupManager.InfoNameText",
+				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
+				"wait 3",
+				"show FriendManager.List_MyFriendList",
+				"show FriendManager.List_MyFriendList.1.strUserNickName",
+				"FriendsManager.OnClick_ReceiveRequestList",
+				"wait 1",
+				"FriendsManager.OnClick_FriendRequest_AllDelete",
+				"PopupDialog.OnClick2ndButton",
+				"wait 2",
+				"show FriendManager.List_FriendReceiveRequestList",
+			});
+		// Ann found Ben and sent the request; Ben's received requests showed it, his popup accepted it, and
+		// Ann's next refresh has Ben beside the starting account's friend.
+		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown);
+		// Ben's delete-all button then refuses the starting account's two requests.
+		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann", "0" }, runs[1].Shown);
+		bool created;
+		ServerAccount ann = server.Game.Accounts.Get(610003, out created), ben = server.Game.Accounts.Get(610004, out created);
+		Assert.Contains(ann.Friends, f => f.Uid == ben.Uid);
+		Assert.Contains(ben.Friends, f => f.Uid == ann.Uid);
+		Assert.DoesNotContain(ann.SentRequests, f => f.Uid == ben.Uid);
+		Assert.Empty(ben.ReceivedRequests);
+	}
+
+	[Fact]
+	public void AChannelMessageAndAWhisperReachTheOtherUser()
+	{
+		StartRun.Result[] runs = RunTwo(
+			610005, "Cleo", new[]
+			{
+				"ChatManager.Show",
+				"wait 2",
+				"ChatManager.TextInput hello",
+				"wait 80",
+				"ChatManager.OnWhisperTab",
+				"wait 1",
+				"show ChatManager._ChattingList1.textLabel",
+			},
+			610006, "Dan", new[]
+			{
+				"wait 40",
+				"ChatManager.Show",
+				"wait 2",
+				"show ChatManager._ChattingList1.textLabel",
+				"ChatManager.OnWhisperTab",
+				"ChatManager._UIWhisperTargetInput = Cleo",
+				"ChatManager.TextInput psst",
+				"wait 2",
+				"show ChatManager._ChattingList1.textLabel",
+			});
+		// Cleo's message on channel 1 is in Dan's channel list; Dan's whisper to Cleo is in her whisper list.
+		Assert.Contains("Cleo[/url]: hello", runs[1].Shown[0]);
+		Assert.Contains("Cleo[/url] : psst", runs[1].Shown[1]);
+		Assert.Contains("Dan[/url] : psst", runs[0].Shown[0]);
+	}
+
+	[Fact]
+	public void ALimitedProductLocksAtItsLimitAndStageKeysStopAtTheMaximum()
+	{
+		StartRun.Result run = Run(610007, "Shopper",
+			"LobbyPage.OnClickStoreButton NewStorePage",
+			"wait 2",
+			"show StoreItemController[2].ItemDescText",
+			"StoreItemController[2].OnClick",
+			"wait 1",
+			"StorePopupController.OnClick_ConfirmButton",
+			"wait 2",
+			"StoreItemController[2].OnClick",
+			"wait 1",
+			"StorePopupController.OnClick_ConfirmButton",
+			"wait 2",
+			"show StoreItemController[2].ItemDescText",
+			"show StoreItemController[2].MyLockState",
+			"StorePageManager.OnTimePowderTab false",
+			"wait 2",
+			"StoreItemController[0].OnClick",
+			"wait 1",
+			"StorePopupController.OnClick_ConfirmButton",
+			"wait 2",
+			"show AccountDataManager.mandolin");
+
+		// The gold tab's daily pack (Store row 9) sells twice a day; the time powder's ten keys fill the 35.
+		Assert.Equal(new[] { "0/2", "2/2", "True", "35" }, run.Shown);
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610007, out created);
+		Assert.Equal(2, account.Store.Single(e => e.Index == 9).BuyCount);
+		Assert.Equal(35, account.Mandolin);
+	}
+
+	[Fact]
+	public void AFriendlyDuelInvitationReachesTheFriendAndItsCancelClosesBothPopups()
+	{
+		bool created;
+		ServerAccount eve = server.Game.Accounts.Get(610008, out created), finn = server.Game.Accounts.Get(610009, out created);
+		eve.Nickname = "Eve";
+		finn.Nickname = "Finn";
+		eve.Friends = new List<FriendEntry> { new FriendEntry { Uid = finn.Uid, Vid = finn.Vid, Nickname = "Finn", Online = 1 } };
+		finn.Friends = new List<FriendEntry> { new FriendEntry { Uid = eve.Uid, Vid = eve.Vid, Nickname = "Eve", Online = 1 } };
+
+		// Finn looks at his screen every 3 seconds: the invitation's popup comes and goes without running out.
+		string[] look = Enumerable.Range(0, 15).SelectMany(k => new[] { "wait 3", "show FriendPvPPopup" }).ToArray();
+		StartRun.Result[] runs = RunTwo(
+			610008, "Eve", new[]
+			{
+				"LobbyPage.OnOpenFriendPage FriendPage",
+				"wait 3",
+				"show FriendListItemController[0].NickName_Label",
+				"FriendListItemController[0].OnClick_PvP",
+				"wait 15",
+				"show FriendPvPPopup",
+				"FriendPvPPopup.Click_CloseButton",
+				"wait 2",
+				"show FriendPvPPopup",
+			},
+			610009, "Finn", look.Concat(new[] { "show FriendPvPPopup.DescriptionText" }).ToArray());
+
+		// Eve's own popup waits while Finn's shows her invitation; her cancel closes both.
+		Assert.Equal("Finn", runs[0].Shown[0]);
+		Assert.StartsWith("FriendPvPPopup (shown", runs[0].Shown[1]);
+		Assert.StartsWith("FriendPvPPopup (hidden", runs[0].Shown[2]);
+		Assert.Contains(runs[1].Shown, l => l.StartsWith("FriendPvPPopup (shown"));
+		Assert.StartsWith("FriendPvPPopup (hidden", runs[1].Shown[14]);
+		Assert.Contains("Eve", runs[1].Shown[15]);
+		Assert.DoesNotContain("Time Over", runs[1].Log);
+	}
+}
