@@ -504,8 +504,9 @@ public class TestBattleController : BattleController
 
     protected override void UpdateBattle()
     {
-        // Win and loss are checked, and a new turn is picked, only while a unit's turn is active.
-        if (battleTurnState != BattleTurnState.TurnOn)
+        // Win and loss are checked, and a new turn is picked, once the last turn has ended (TurnWait),
+        // as the PVE controller does; nothing else starts the first turn.
+        if (battleTurnState != BattleTurnState.TurnWait)
             return;
 
         if (playerTeamUnits.Count == 0 )

@@ -86,6 +86,7 @@ public class AdventureRunTests : IDisposable
 		ServerAccount account = server.Game.Accounts.Get(540004, out created);
 		account.Nickname = "Alice";
 		account.Stages.Remove(10101);
+		account.Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		int garnet = account.Garnet, mandolin = account.Mandolin, items = account.Items.Count(i => i.TableId == 2001);
 		uint material;
 		account.Materials.TryGetValue(3001, out material);

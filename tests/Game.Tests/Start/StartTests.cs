@@ -33,8 +33,11 @@ public class StartTests : IDisposable
 		try { Directory.Delete(home, true); } catch (IOException) { }
 	}
 
+	// A cleared stage, so that the login goes past a new account's tutorial (StoryTests takes the tutorial).
 	StartRun.Settings Settings(long vid, int gamePort)
 	{
+		bool created;
+		server.Game.Accounts.Get(vid, out created).Stages[10102] = 2;
 		return new StartRun.Settings { Server = "127.0.0.1:" + gamePort, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid };
 	}
 

@@ -30,13 +30,21 @@ public class StoryTests : IDisposable
 		try { Directory.Delete(home, true); } catch (IOException) { }
 	}
 
-	StartRun.Result Run(long vid, params string[] lines)
+	StartRun.Settings Settings(long vid, params string[] lines)
 	{
-		return StartRun.Go(new StartRun.Settings
+		return new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
 			Vid = vid, Seconds = 60, LobbyLines = lines,
-		});
+		};
+	}
+
+	// A run into the lobby: the account has cleared a stage, so that its login goes past the tutorial.
+	StartRun.Result Run(long vid, params string[] lines)
+	{
+		bool created;
+		server.Game.Accounts.Get(vid, out created).Stages[10101] = 3;
+		return StartRun.Go(Settings(vid, lines));
 	}
 
 	[Fact]
@@ -70,6 +78,27 @@ public class StoryTests : IDisposable
 		ServerAccount account = server.Game.Accounts.Get(560002, out created);
 		Assert.Equal(550, account.Garnet);
 		Assert.Contains("-> S2C_ACHIEVEMENT_COMPLETE MSG_ACHIEVEMENT_ALREADY_COMPLETED", serverLog.ToString());
+	}
+
+	[Fact]
+	public void ANewAccountsTutorialIsSkippedToTheLobby()
+	{
+		StartRun.Result run = StartRun.Script(Settings(560003), "Login",
+			"wait 8",
+			// the first cinematic, skipped; the battle tutorial asks at the battle's start, and its skip is confirmed
+			"CinematicUI.OnClickSkipButton", "wait 15",
+			"PopupDialog.OnClick2ndButton", "wait 3",
+			"show TutorialBattle.gameObject",
+			"TutorialBattle.OnClickSkip", "wait 1", "PopupDialog.OnClick2ndButton", "wait 8",
+			// the second cinematic, skipped, and the lobby
+			"CinematicUI.OnClickSkipButton", "wait 12",
+			"show LobbyPage.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "BattleTutorial(Clone) (shown, 3 children)", "LobbyPage (shown, 25 children)" }, run.Shown.ToArray());
+		foreach (string scene in new[] { "Tutorial_Battle_01", "BattleTutorial", "Tutorial_Battle_02", "Lobby" })
+			Assert.Contains("Loading scene " + scene, run.Log);
+		Assert.True(run.InLobby, run.Log);
 	}
 
 	[Fact]
