@@ -399,7 +399,9 @@ public class LaboratoryManager : ISingletonDontDestroy<LaboratoryManager>
             LaboratoryManager.SetSlot(researchInfo.m_wSlotNumber, researchInfo);
         }
 
-        LaboratoryTabPage.Instance.RefreshAll();
+        // The slots come at login too, before the laboratory's tab page has woken.
+        if (LaboratoryTabPage.Instance != null)
+            LaboratoryTabPage.Instance.RefreshAll();
         return true;
     }
 

@@ -35,6 +35,7 @@ namespace GameServer
 			SocialHandlers.Register(handlers);
 			ItemHandlers.Register(handlers);
 			HeroStageHandlers.Register(handlers);
+			RaidHandlers.Register(handlers);
 		}
 
 		public void Start()

@@ -20,7 +20,7 @@ namespace GameServer
 		const DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG Store = DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Store_Store;
 
 		/// <summary>The research time of a laboratory slot; no table the client loads gives one.</summary>
-		public static readonly TimeSpan ResearchTime = TimeSpan.FromHours(1);
+		public static TimeSpan ResearchTime = TimeSpan.FromHours(1);
 
 		/// <summary>The wait before a free summon is free again.</summary>
 		public const uint FreeGachaCoolSeconds = 24 * 3600;

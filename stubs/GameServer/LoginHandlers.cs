@@ -128,9 +128,7 @@ namespace GameServer
 				.W(f.PvpScore).W(f.Online).W(f.Channel).W(f.LastLogin));
 			SendFriends(s, (int)EN_NETWORK.ACK.GET_REQUESTED_LIST, a.SentRequests, (p, f) => p.W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname));
 
-			// Laboratory: the recipe bits now; the slots go with the laboratory's enter reply
-			// (LobbyHandlers), as the slot-info handler refreshes the laboratory page, which only
-			// exists once it is open.
+			// Laboratory: the recipe bits now; the slots follow the load-info-done reply (RaidHandlers).
 			PacketSend recipes = Wire.Packet((int)Client_Header.CLIENT_PROTOCOL.SM_CMD_RECIPE_INFO).W((ushort)a.Recipes.Length);
 			foreach (uint bits in a.Recipes)
 				recipes.W(bits);

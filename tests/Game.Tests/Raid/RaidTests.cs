@@ -70,4 +70,36 @@ public class RaidTests : IDisposable
 		Assert.Equal(items - 2, account.Items.Count);
 		Assert.True(account.Crystal > crystal);
 	}
+
+	[Fact]
+	public void AResearchIsRefusedWithoutAHeroStartedWithOneAndCompleted()
+	{
+		ServerAccount account = Account(220002, "Alice");
+		ItemHandlers.ResearchTime = TimeSpan.FromSeconds(1);
+		StartRun.Result run;
+		try
+		{
+			run = Run(220002, 90,
+				"AdventurerLobbyPage.OnClickOpenPage", "wait 3",
+				"tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
+				"ResearchListItem[0].OnReadyClick", "wait 1",
+				"LaboratorySelectPage.OnClickStart", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton",
+				"LaboratorySelectPage.OnClickHeroSlot", "wait 1",
+				"tap HeroSlot[6].eventButton", "LaboratorySelectHeroPopup.OnClickSelect",
+				"LaboratorySelectPage.OnClickStart", "wait 20",
+				"show LaboratoryManager.researchList.0.m_bySlotState",
+				"ResourceMenu.OnClickBackButton", "wait 1",
+				"ResearchListItem[0].OnCompleteClick", "wait 2",
+				"show ResearchCompletePopup.gameObject", "show ResearchListItem[0].state");
+		}
+		finally
+		{
+			ItemHandlers.ResearchTime = TimeSpan.FromHours(1);
+		}
+
+		Assert.Equal(new[] { "msg_RESEARCH_EMPTY_HERO_SLOT", "4" }, run.Shown.Take(2).ToArray());
+		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[2]);
+		Assert.Equal("SLOT_USABLE", run.Shown[3]);
+		Assert.Contains("-> SM_REP_ADVENTURE_LABORATORY_COMPLETE learnt", serverLog.ToString());
+	}
 }
