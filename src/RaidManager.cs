@@ -13,6 +13,17 @@ using _SM_REP_RAID_CHAGE_MODE_FLAG;
 public class RaidManager : ISingletonDontDestroy<RaidManager>
 {
     /// <summary>
+    /// The raid room's requests and its ready reply. The protocol table has only the room's other
+    /// replies (328..331), so these take the ids after the table, after ArenaManager's friend
+    /// battle invitation (MAX + 1).
+    /// </summary>
+    public const ushort CM_QRY_RAID_PICK_HERO = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 2;
+    public const ushort CM_QRY_READY_RAID_START = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 3;
+    public const ushort SM_REP_READY_RAID_START = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 4;
+    public const ushort CM_QRY_RAID_CHAGE_MODE = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 5;
+    public const ushort CM_QRY_RAID_EXIT = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 6;
+
+    /// <summary>
     /// One unit entry from the battle-start message. Player heroes and monsters share this layout,
     /// but monsters only fill the first five fields.
     /// </summary>
@@ -428,6 +439,7 @@ public class RaidManager : ISingletonDontDestroy<RaidManager>
         Net.Instance.AddNetworkFunction(329, new _NetworkFunction(RecvSelectHero));
         Net.Instance.AddNetworkFunction(331, new _NetworkFunction(RecvInitRaidBattle));
         Net.Instance.AddNetworkFunction(330, new _NetworkFunction(RecvModeChange));
+        Net.Instance.AddNetworkFunction(SM_REP_READY_RAID_START, new _NetworkFunction(RecvReady));
     }
 
     static bool RecvRaidServerConnected(ClientNetwork.PacketRecv recv)

@@ -1044,30 +1044,68 @@ public class RaidReadyPage : RevertiblePage
     }
 
     /// <summary>
-    /// Shows the wait indicator. The reply is expected to trigger the refresh.
+    /// Shows the wait indicator. The reply is expected to trigger the refresh. Request layout: sbyte
+    /// flag, sbyte slot, long hero key, sbyte star rank, ushort level.
     /// </summary>
     void SendSelectHero( _SM_REP_RAID_PICK_HERO_FLAG.SM_REP_RAID_PICK_HERO_FLAG _flag, sbyte _slotIndex, long _heroUniqueKey, sbyte _starRank = 0, ushort _level = 0)
     {
         ISingletonDontDestroy<Main>.Instance.ShowWait();
+
+        sbyte flag = (sbyte)_flag;
+        ClientNetwork.PacketSend packet = Net.Instance.GetPacketSend(RaidManager.CM_QRY_RAID_PICK_HERO);
+        packet.Add<sbyte>(ref flag);
+        packet.Add<sbyte>(ref _slotIndex);
+        packet.Add<long>(ref _heroUniqueKey);
+        packet.Add<sbyte>(ref _starRank);
+        packet.Add<ushort>(ref _level);
+        Net.Instance.SendPacket(packet);
     }
 
+    /// <summary>
+    /// Ready, ready cancel and the leader's start: sbyte flag.
+    /// </summary>
     void SendReady( _SM_REP_READY_RAID_START_FLAG.SM_REP_READY_RAID_START_FLAG _flag)
     {
         ISingletonDontDestroy<Main>.Instance.ShowWait();
+
+        sbyte flag = (sbyte)_flag;
+        ClientNetwork.PacketSend packet = Net.Instance.GetPacketSend(RaidManager.CM_QRY_READY_RAID_START);
+        packet.Add<sbyte>(ref flag);
+        Net.Instance.SendPacket(packet);
     }
 
+    /// <summary>
+    /// The room's mode change that the reply (330) names: the member forced out.
+    /// </summary>
     void SendBan()
     {
         ISingletonDontDestroy<Main>.Instance.ShowWait();
+        SendChangeMode(_SM_REP_RAID_CHAGE_MODE_FLAG.FLAG.MEMBER_FORCE_OUT);
     }
 
+    /// <summary>
+    /// The room's mode change that the reply (330) names: the room made public.
+    /// </summary>
     void SendChangePublic()
     {
         ISingletonDontDestroy<Main>.Instance.ShowWait();
+        SendChangeMode(_SM_REP_RAID_CHAGE_MODE_FLAG.FLAG.CHAGED_PUBLIC_ROOM);
     }
 
+    void SendChangeMode(_SM_REP_RAID_CHAGE_MODE_FLAG.FLAG _flag)
+    {
+        sbyte flag = (sbyte)_flag;
+        ClientNetwork.PacketSend packet = Net.Instance.GetPacketSend(RaidManager.CM_QRY_RAID_CHAGE_MODE);
+        packet.Add<sbyte>(ref flag);
+        Net.Instance.SendPacket(packet);
+    }
+
+    /// <summary>
+    /// Leaves the room; the other player hears of it (329, OPPONENT_OUT).
+    /// </summary>
     void SendExit()
     {
+        Net.Instance.SendPacket(Net.Instance.GetPacketSend(RaidManager.CM_QRY_RAID_EXIT));
     }
     #endregion network
 }

@@ -1,5 +1,5 @@
-// Stand-in game server: the account state of the heroes, decks, stages, daily dungeon, bard scenario,
-// raid and adventurer quests (a part of ServerAccount), the design tables it reads them from
+// Stand-in game server: the account state of the heroes, decks, stages, daily dungeon, bard scenario
+// and adventurer quests (a part of ServerAccount), the design tables it reads them from
 // (data/tdb/<Path>/<Table>.txt, the same files the client's TDB bundle packs) and the state of a
 // battle in progress (StageBattle).
 using System;
@@ -21,9 +21,6 @@ namespace GameServer
 
 		/// <summary>The battle the account is playing, or null.</summary>
 		public StageBattle Battle;
-		/// <summary>The raid room this account made (0: none).</summary>
-		public uint RaidRoom;
-		public uint RaidUid;
 
 		/// <summary>
 		/// The hero keys of one deck, one per slot (0 = empty): 5 slots for the arena deck, 4 for

@@ -1,4 +1,4 @@
-// Stand-in game server: the requests of heroes, decks, stages, daily dungeon, scenario, raid and adventurer association.
+// Stand-in game server: the requests of heroes, decks, stages, daily dungeon, scenario and adventurer association (the raid: RaidHandlers).
 // Each reply is written field by field in the order the client's handler reads it (AcquiredUnitList,
 // UnitDeckManager, HeroSettingPage, BattleController, DailyDungeonPage/Popup, ScenarioManager,
 // RaidManager, AdventurerAssociationManager); costs, rewards and stats come from the tables the client
@@ -57,9 +57,6 @@ namespace GameServer
 			// Bard scenario
 			h[(ushort)CLIENT_PROTOCOL.C2S_BARD_SCENARIO_INFO] = ScenarioInfo;
 			h[(ushort)CLIENT_PROTOCOL.C2S_BARD_SCENARIO_SCENE_REWARD] = ScenarioSceneReward;
-
-			// Raid (one client only: the player is alone in the room it makes or finds)
-			h[(ushort)CLIENT_PROTOCOL.CM_QRY_RAID_MATCH] = RaidMatch;
 
 			// Adventurer association
 			h[(ushort)CLIENT_PROTOCOL.CM_QRY_START_STAGE_ADVENTURE_INFO] = QuestStageStart;
@@ -1362,68 +1359,6 @@ namespace GameServer
 
 		#endregion
 
-		#region Raid
-
-		/// <summary>
-		/// Type (make room, random search, room number, stop), raid, room number, public. With one
-		/// client there is no one to meet: making a room or a random search gives the player a room
-		/// of its own (reply 1 with the raid's reward item and the room, then the room's members: the
-		/// player as leader, no heroes picked); a room number finds only that room; stop ends the
-		/// search (0).
-		/// </summary>
-		static void RaidMatch(Session s, PacketRecv p)
-		{
-			sbyte type = 0, isPublic = 0;
-			uint raid = 0, room = 0;
-			p.parse(ref type);
-			p.parse(ref raid);
-			p.parse(ref room);
-			p.parse(ref isPublic);
-			_CM_QRY_RAID_MATCH_FLAG.FLAG match = (_CM_QRY_RAID_MATCH_FLAG.FLAG)type;
-			s.Received((ushort)CLIENT_PROTOCOL.CM_QRY_RAID_MATCH, match + " raid=" + raid + " room=" + room + " public=" + isPublic);
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-
-			lock (a)
-			{
-				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_MATCH);
-				StageTables.Table raids = T("Raid/Raid_Info");
-				if (match == _CM_QRY_RAID_MATCH_FLAG.FLAG.STOP_SEARCH)
-				{
-					s.Send(reply.W((sbyte)0), "search stopped");
-					return;
-				}
-				if (match == _CM_QRY_RAID_MATCH_FLAG.FLAG.ROOM_NUMBER_ENTER)
-				{
-					if (a.RaidRoom == 0 || room != a.RaidRoom)
-					{
-						s.Send(reply.W((sbyte)2), "no room " + room);
-						return;
-					}
-					raid = a.RaidUid;
-				}
-				else if (!raids.Has((int)raid))
-				{
-					s.Send(reply.W((sbyte)5), "no raid " + raid);
-					return;
-				}
-				else
-				{
-					a.RaidRoom = (uint)(1000 + a.Uid % 9000);
-					a.RaidUid = raid;
-				}
-
-				RaidInfo info = new RaidInfo { m_dwRaidUID = raid, m_dwRoomNumber = a.RaidRoom, m_byIsPublic = (byte)(isPublic != 0 ? 1 : 0) };
-				reply.W((sbyte)1).W(a.RaidRoom).W(raids.Str((int)raid, "RewardItemName")).W((ushort)1).W(info);
-				s.Send(reply, "room " + a.RaidRoom + " of raid " + raid);
-
-				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_USER_SET).W((sbyte)0).W(info).W((sbyte)0).W((sbyte)1)
-					.W((sbyte)0).W((sbyte)TeamMember.FLAG.LEADER).W((int)a.Level).W(a.Nickname), "1 member");
-			}
-		}
-
-		#endregion
 
 		#region Adventurer association
 
