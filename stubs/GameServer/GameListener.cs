@@ -37,6 +37,7 @@ namespace GameServer
 			ItemHandlers.Register(handlers);
 			HeroStageHandlers.Register(handlers);
 			AccountHandlers.Register(handlers);
+			RaidHandlers.Register(handlers);
 		}
 
 		public void Start()
