@@ -3,8 +3,9 @@ using System.IO;
 using GameServer;
 using Xunit;
 
-// Achievements' go-to and mission all-clear, the new account's tutorial and the cinematic replay, each from
-// Player's own start through the lobby's input lines (see StartRun), against the stand-in server in-process.
+// Achievements' go-to and mission all-clear, the new account's tutorial, the cinematic replay, the guide quest and
+// the video tutorials, each from Player's own start through its input lines (see StartRun), against the stand-in
+// server in-process.
 [Collection("Engine")]
 public class StoryTests : IDisposable
 {
@@ -116,5 +117,36 @@ public class StoryTests : IDisposable
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Equal(new[] { "CinematicUI(Clone) (shown, 18 children)", "True", "CinematicPage (shown, 1 children)" }, run.Shown.ToArray());
 		Assert.Contains("Loading scene Story_001", run.Log);
+	}
+
+	[Fact]
+	public void AGuideQuestsRewardImageLoadsAndItsCompletePopupMovesToTheMailbox()
+	{
+		StartRun.Result run = Run(560005,
+			"LobbyPage.OnOpenGuideQuestPage GuideQuestPage", "wait 1",
+			"GuideQuestPage.Veteran_Reward_Click", "wait 2",
+			"show GuideQuestPage.RewardItemTexture",
+			"GuideQuestCompletePopupManager.OnClick_MoveMailPage MailPage", "wait 2",
+			"show MailPage.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown, 24 children)" }, run.Shown.ToArray());
+	}
+
+	[Fact]
+	public void AVideoTutorialPlaysItsMovieToItsEnd()
+	{
+		StartRun.Result run = Run(560006,
+			"TutorialPopup.Show", "wait 1",
+			"TutorialPopup.OnClickPlay", "wait 1",
+			"show TutorialPopup._playSliderImage",
+			"wait 3",
+			"show MediaPlayerCtrl.state",
+			"TutorialPopup.OnClickTutorialSlot TutorialPopupType[1] TutorialCaption[1]", "wait 1",
+			"show MediaPlayerCtrl.durationMs");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		// the first movie is 3 s long: a third of it after a second; at its end the slot is loaded again, ready
+		Assert.Equal(new[] { "0.3333333", "READY", "4000" }, run.Shown.ToArray());
 	}
 }
