@@ -5,6 +5,12 @@ using UnityEngine;
 /// </summary>
 public class AchievementMainPage : RevertiblePage
 {
+	// The lobby's button opens this page through OnOpenPage, which BasePage leaves empty.
+	public override void OnOpenPage(Texture blurTexture)
+	{
+		gameObject.SetActive(true);
+	}
+
     public void OnClickAchievementButton(GameObject openPage)
     {
         AchievementPage achievementPage = openPage.GetComponent<AchievementPage>();

@@ -113,6 +113,19 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
+	public void TheLobbysInventoryButtonListsTheHeroes()
+	{
+		ServerAccount a = Account(600010, "Keeper");
+		StartRun.Result run = StartRun.Go(Settings(600010, "AttendManager.OnClickExitButton", "LobbyPage.OnClickInventoryButton HeroListPage", "wait 5",
+			"show LobbyPage", "show HeroSlot[0].uniqueKey", "show HeroSlot[1].uniqueKey", "ResourceMenu.OnClickHomeButton", "wait 5", "show HeroListPage"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.StartsWith("LobbyPage (hidden", run.Shown[0]);
+		Assert.Equal(a.Heroes.OrderBy(h => h.TableId).Take(2).Select(h => h.Key.ToString()), run.Shown.Skip(1).Take(2));
+		Assert.StartsWith("HeroListPage (hidden", run.Shown[3]);
+	}
+
+	[Fact]
 	public void AReconnectAfterAServerRestartFindsTheAccount()
 	{
 		string file = Path.Combine(home, "accounts.bin");
