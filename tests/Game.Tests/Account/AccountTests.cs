@@ -95,6 +95,20 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
+	public void AChangeToAPlatformAccountTheServerDoesNotKeepIsRefused()
+	{
+		StartRun.Settings settings = Settings(610011, "AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 10",
+			"show PopupDialog.defaultLayout.description", "show HiveData._vid", "show HiveData._state");
+		settings.PlatformVid = 620012;	// the Hive stand-in's platform account, which never logged in to the game
+
+		StartRun.Result run = StartRun.Go(settings);
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Contains("-> S2C_PLATFORM_ACCOUNT_EXCHANGE no account for vid 620012", serverLog.ToString());
+		Assert.Equal(new[] { "MSG_INVALID_ACCOUNT", "610011", "Play_GuestState" }, run.Shown);
+	}
+
+	[Fact]
 	public void AStageKeyIsRechargedWhenItsSecondsAreOver()
 	{
 		ServerAccount a = Account(570007, "Keys");
