@@ -84,9 +84,10 @@ public class StartTests : IDisposable
 
 		StartRun.Result run = StartRun.Go(settings);
 
-		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
+		Assert.True(Array.IndexOf(run.PagesBefore, "LobbyPage") >= 0, "the lobby did not come up:\n" + run.Log);
 		Assert.DoesNotContain("HeroPage", run.PagesBefore);
 		Assert.Contains("HeroPage", run.PagesAfter);
+		Assert.DoesNotContain("LobbyPage", run.PagesAfter);	// the page takes the lobby's place (its prevPage) until it goes back
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 	}
 
