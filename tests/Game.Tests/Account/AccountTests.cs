@@ -95,6 +95,20 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
+	public void AChangeToAPlatformAccountTheServerDoesNotKeepIsRefused()
+	{
+		StartRun.Settings settings = Settings(610011, "AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 10",
+			"show PopupDialog.defaultLayout.description", "show HiveData._vid", "show HiveData._state");
+		settings.PlatformVid = 620012;	// the Hive stand-in's platform account, which never logged in to the game
+
+		StartRun.Result run = StartRun.Go(settings);
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Contains("-> S2C_PLATFORM_ACCOUNT_EXCHANGE no account for vid 620012", serverLog.ToString());
+		Assert.Equal(new[] { "MSG_INVALID_ACCOUNT", "610011", "Play_GuestState" }, run.Shown);
+	}
+
+	[Fact]
 	public void AStageKeyIsRechargedWhenItsSecondsAreOver()
 	{
 		ServerAccount a = Account(570007, "Keys");
@@ -110,6 +124,19 @@ public class AccountTests : IDisposable
 		int keys = int.Parse(run.Shown[2].Substring(0, run.Shown[2].IndexOf('/')));
 		Assert.True(keys > 5 && keys == a.Mandolin, run.Shown[2]);	// a key each 2 s since the login
 		Assert.Contains("<- SEND_UPDATE_MANDOLIN", serverLog.ToString());
+	}
+
+	[Fact]
+	public void TheLobbysInventoryButtonListsTheHeroes()
+	{
+		ServerAccount a = Account(600010, "Keeper");
+		StartRun.Result run = StartRun.Go(Settings(600010, "AttendManager.OnClickExitButton", "LobbyPage.OnClickInventoryButton HeroListPage", "wait 5",
+			"show LobbyPage", "show HeroSlot[0].uniqueKey", "show HeroSlot[1].uniqueKey", "ResourceMenu.OnClickHomeButton", "wait 5", "show HeroListPage"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.StartsWith("LobbyPage (hidden", run.Shown[0]);
+		Assert.Equal(a.Heroes.OrderBy(h => h.TableId).Take(2).Select(h => h.Key.ToString()), run.Shown.Skip(1).Take(2));
+		Assert.StartsWith("HeroListPage (hidden", run.Shown[3]);
 	}
 
 	[Fact]
