@@ -36,6 +36,8 @@ public class SocialRunTests : IDisposable
 
 	StartRun.Result Run(long vid, string nickname, params string[] lines)
 	{
+		bool created;
+		server.Game.Accounts.Get(vid, out created).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		StartRun.Result run = StartRun.Go(new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,

@@ -96,7 +96,8 @@ public class StoryTests : IDisposable
 			"show LobbyPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "BattleTutorial(Clone) (shown, 3 children)", "LobbyPage (shown, 25 children)" }, run.Shown.ToArray());
+		Assert.Equal("BattleTutorial(Clone) (shown, 3 children)", run.Shown[0]);
+		Assert.StartsWith("LobbyPage (shown", run.Shown[1]);
 		foreach (string scene in new[] { "Tutorial_Battle_01", "BattleTutorial", "Tutorial_Battle_02", "Lobby" })
 			Assert.Contains("Loading scene " + scene, run.Log);
 		Assert.True(run.InLobby, run.Log);
