@@ -26,6 +26,12 @@ namespace GameServer
 	{
 		public Timer Search;
 		public readonly List<ArenaMatchRecord> Records = new List<ArenaMatchRecord>();
+		/// <summary>Hero table id to its wins and losses in the account's matches.</summary>
+		public readonly SortedDictionary<short, int[]> HeroResults = new SortedDictionary<short, int[]>();
+		public StageBattle Pvp;
+		/// <summary>The PvP turn in progress: the opponent's action, or the player's time running out.</summary>
+		public Timer Turn;
+		public byte TimeOvers;
 		public bool SeasonRewarded;
 	}
 
@@ -60,6 +66,30 @@ namespace GameServer
 			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_TOTAL_TOP_RANK_USER_INFO] = (s, p) => ArenaRanking(s, p, false);
 			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MATCH_HISTORY_INFO] = ArenaRecords;
 			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_INFO_SEASON_REWARD_RECEIVE] = ArenaSeasonReward;
+			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PLAY_READY] = PvpPlayReady;
+
+			// The PvP battle's moves and actions are the battle handlers' (HeroStageHandlers, registered
+			// before); its turns, its end and its give-up are the arena's.
+			RequestHandler turn = h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_TURN], exit = h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_EXIT];
+			h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_TURN] = (s, p) =>
+			{
+				if (!PvpTurn(s))
+					turn(s, p);
+			};
+			h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_EXIT] = (s, p) =>
+			{
+				exit(s, p);
+				PvpGivenUp(s);
+			};
+			foreach (ushort id in new[] { (ushort)CLIENT_PROTOCOL.C2S_BATTLE_MOVE, (ushort)CLIENT_PROTOCOL.C2S_BATTLE_ACTION })
+			{
+				RequestHandler inner = h[id];
+				h[id] = (s, p) =>
+				{
+					PlayerActs(s);
+					inner(s, p);
+				};
+			}
 		}
 
 		/// <summary>Tier and tier level of a score, from the PVP_TIER_INFO score ranges.</summary>
@@ -281,9 +311,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Both teams are full: S2C_PVP_READY, the picks counted in the account's statistics. There
-		/// is no PvP battle here, so when the last change is over the player is taken out of the
-		/// match with the battle-exit reply, which sends the hero selection page back to the ranking page.
+		/// Both teams are full: S2C_PVP_READY, the picks counted in the account's statistics; when the
+		/// last change is over the battle starts (185).
 		/// </summary>
 		static void DraftReady(Session s, ServerAccount a, ArenaDraft d)
 		{
@@ -301,11 +330,9 @@ namespace GameServer
 			{
 				lock (a)
 				{
-					if (a.Social.Draft != d)
-						return;
-					EndDraft(a);
+					if (a.Social.Draft == d)
+						PvpInfo(s, a, d);
 				}
-				s.Send(Wire.Packet((int)EN_NETWORK.ACK.BATTLE_EXIT).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(a.Uid), "draft over, no battle on this server");
 			}, null, LastChangeMs, Timeout.Infinite);
 		}
 
@@ -375,12 +402,21 @@ namespace GameServer
 				for (int i = 0; i < 5; ++i)
 				{
 					if (i < most.Count)
-						reply.W((int)most[i].Key).W(0u).W((uint)most[i].Value).W(st.ArenaMatches == 0 ? 0f : (float)most[i].Value / st.ArenaMatches);
+						reply.W((int)most[i].Key).W((uint)Results(a, most[i].Key)[0]).W((uint)most[i].Value).W(st.ArenaMatches == 0 ? 0f : (float)most[i].Value / st.ArenaMatches);
 					else
 						reply.W(0).W(0u).W(0u).W(0f);
 				}
 				s.Send(reply, "score=" + st.ArenaScore + " tier=" + tier + "-" + level + " rank " + rank + "/" + league.Count);
 			}
+		}
+
+		/// <summary>A hero's wins and losses in the account's matches.</summary>
+		static int[] Results(ServerAccount a, short hero)
+		{
+			int[] results;
+			if (!State(a).HeroResults.TryGetValue(hero, out results))
+				State(a).HeroResults[hero] = results = new int[2];
+			return results;
 		}
 
 		/// <summary>short result, byte count, per drafted hero: int id, ushort drafts, wins, losses.</summary>
@@ -395,7 +431,7 @@ namespace GameServer
 				List<KeyValuePair<short, int>> picks = a.Social.ArenaPicks.Take(byte.MaxValue).ToList();
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_HERO_PICK_STASTICS_INFO).W(Wire.OK).W((byte)picks.Count);
 				foreach (KeyValuePair<short, int> x in picks)
-					reply.W((int)x.Key).W((ushort)Math.Min(x.Value, ushort.MaxValue)).W((ushort)0).W((ushort)0);
+					reply.W((int)x.Key).W((ushort)Math.Min(x.Value, ushort.MaxValue)).W((ushort)Results(a, x.Key)[0]).W((ushort)Results(a, x.Key)[1]);
 				s.Send(reply, picks.Count + " heroes");
 			}
 		}
@@ -496,5 +532,233 @@ namespace GameServer
 					ItemHandlers.Grant(s, a, r.Type, 0, r.Count);
 			}
 		}
+
+		#region PvP battle
+
+		/// <summary>The arena's battle map: the first adventure stage's field, the battle map laid here.</summary>
+		const ushort PvpStage = 10101;
+		const int WinScore = 20, LossScore = 10;
+		/// <summary>How long the opponent takes to act, and the player's time for a turn (the client counts 30 seconds).</summary>
+		public static int OpponentTurnMs = 2000, PvpTurnMs = 30000;
+
+		/// <summary>
+		/// The battle of the drafted teams, played by the stand-in's plain loop: the player's heroes on
+		/// tiles 0.., the opponent's (its base skill and active skills from the Hero table, played by the server as monsters are) on
+		/// tiles 20... 185: short
+		/// result, blue account, name, score, red account, name, score, ushort stage, byte count, per
+		/// unit its key and the unit.
+		/// </summary>
+		static void PvpInfo(Session s, ServerAccount a, ArenaDraft d)
+		{
+			byte theirs = (byte)(d.PlayerTeam == (byte)TeamColor.Blue ? TeamColor.Red : TeamColor.Blue);
+			StageBattle b = new StageBattle { StageId = PvpStage, DeckType = (int)EN_SERVER_COMMON.__DECK__.DECK_ARENA_PLAYER };
+			foreach (OwnedHero h in d.PlayerKeys.Select(a.Hero).Where(h => h != null))
+			{
+				BattleUnit u = StageBattle.HeroUnit(b.Units.Count + 1, h.Key, (ushort)h.TableId, h.Level, h.Skills);
+				u.Team = d.PlayerTeam;
+				u.Tile = (ushort)b.Units.Count;
+				b.Units.Add(u);
+			}
+			for (int slot = 0; slot < DraftSize; ++slot)
+			{
+				ushort[] skills = new[] { "BASE_SKILL", "ACTIVE_SKILL1", "ACTIVE_SKILL2", "ACTIVE_SKILL3" }
+					.Select(c => (ushort)StageTables.Get("Hero/Hero").Int(d.OpponentHeroes[slot], c)).ToArray();
+				BattleUnit u = StageBattle.HeroUnit(b.Units.Count + 1, d.OpponentKey(slot), (ushort)d.OpponentHeroes[slot], 1, skills);
+				u.Team = theirs;
+				u.IsHero = false;
+				u.Tile = (ushort)(20 + slot);
+				u.Direction = 180;
+				b.Units.Add(u);
+			}
+			a.Battle = b;
+			State(a).Pvp = b;
+
+			bool blue = d.PlayerTeam == (byte)TeamColor.Blue;
+			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_INFO).W(Wire.OK);
+			if (blue)
+				p.W(a.Uid).W(a.Nickname).W((uint)a.Social.ArenaScore).W(d.OpponentUid).W(d.OpponentName).W((uint)d.OpponentScore);
+			else
+				p.W(d.OpponentUid).W(d.OpponentName).W((uint)d.OpponentScore).W(a.Uid).W(a.Nickname).W((uint)a.Social.ArenaScore);
+			p.W(PvpStage).W((byte)b.Units.Count);
+			foreach (BattleUnit u in b.Units)
+			{
+				p.W(u.HeroKey);
+				HeroStageHandlers.WriteUnit(p, u);
+			}
+			s.Send(p, "battle vs " + d.OpponentName + ", " + b.Units.Count + " units on stage " + PvpStage);
+		}
+
+		/// <summary>Both sides have loaded: ushort result, the account; then the first turn.</summary>
+		static void PvpPlayReady(Session s, PacketRecv p)
+		{
+			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_PLAY_READY, "");
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				StageBattle b = State(a).Pvp;
+				if (b == null || b != a.Battle || b.Started)
+				{
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PLAY_READY).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_STATE_WRONG), "no battle to start");
+					return;
+				}
+				b.Started = true;
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PLAY_READY).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(a.Uid), "ok");
+				NextTurn(s, a, b);
+			}
+		}
+
+		/// <summary>The client has played a turn of the PvP battle: the next one, or the end.</summary>
+		static bool PvpTurn(Session s)
+		{
+			ServerAccount a = s.Account;
+			if (a == null)
+				return false;
+			lock (a)
+			{
+				StageBattle b = State(a).Pvp;
+				if (b == null || b != a.Battle)
+					return false;
+				s.Received((ushort)CLIENT_PROTOCOL.C2S_BATTLE_TURN, "");
+				NextTurn(s, a, b);
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// The turn table with the next unit first. The opponent acts OpponentTurnMs later, as its
+		/// player would; a unit of the player that has not acted within PvpTurnMs is played by the
+		/// server after S2C_PVP_TURN_TIME_OVER (ushort result, the account, byte time-overs so far).
+		/// A unit played here stays where it is (no move is sent, as none is made) and uses its basic
+		/// skill (its first skill, as the client takes it) on the first unit of the other side. A lost
+		/// side ends the battle.
+		/// </summary>
+		static void NextTurn(Session s, ServerAccount a, StageBattle b)
+		{
+			ArenaState arena = State(a);
+			if (arena.Turn != null)
+				arena.Turn.Dispose();
+			arena.Turn = null;
+			if (b.Won || b.Lost)
+			{
+				EndPvp(s, a, b, b.Won, EN_SERVER_COMMON.__PVP_RESULT__.PVP_RESULT_CLEAR);
+				return;
+			}
+			BattleUnit u = b.NextTurn();
+			HeroStageHandlers.SendTurnTable(s, b);
+			arena.Turn = new Timer(_ =>
+			{
+				lock (a)
+				{
+					if (arena.Pvp != b || b.Active != u || arena.Turn == null)
+						return;
+					arena.Turn.Dispose();
+					arena.Turn = null;
+					if (u.IsHero)
+						s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_TURN_TIME_OVER).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(a.Uid).W(++arena.TimeOvers),
+							"unit " + u.Id + " out of time");
+					HeroStageHandlers.Act(s, b, u, u.Skills[0] != 0 ? u.Skills[0] : u.BaseSkill, b.FirstFoe(u).Tile);
+					// the opponent's client ends its unit's turn once the action has played
+					if (!u.IsHero)
+						arena.Turn = new Timer(__ =>
+						{
+							lock (a)
+							{
+								if (arena.Pvp == b && b.Active == u)
+									NextTurn(s, a, b);
+							}
+						}, null, OpponentTurnMs, Timeout.Infinite);
+				}
+			}, null, u.IsHero ? PvpTurnMs : OpponentTurnMs, Timeout.Infinite);
+		}
+
+		/// <summary>The player moves or acts in its turn: the server does not play the unit.</summary>
+		static void PlayerActs(Session s)
+		{
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				ArenaState arena = State(a);
+				if (arena.Pvp != null && arena.Turn != null && arena.Pvp.Active != null && arena.Pvp.Active.IsHero)
+				{
+					arena.Turn.Dispose();
+					arena.Turn = null;
+				}
+			}
+		}
+
+		/// <summary>The player left the PvP battle (the battle exit has answered): a loss by giving up.</summary>
+		static void PvpGivenUp(Session s)
+		{
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			lock (a)
+			{
+				StageBattle b = State(a).Pvp;
+				if (b != null)
+					EndPvp(s, a, b, false, EN_SERVER_COMMON.__PVP_RESULT__.PVP_RESULT_GIVE_UP);
+			}
+		}
+
+		/// <summary>
+		/// The match counts in the season record (score, wins or losses), the recent matches and the
+		/// drafted heroes' results, and pays the tier's arena coins (REWARD_COIN_COUNT_1 for a win, _2
+		/// for a loss). 189: ushort result, byte winning team, byte reason, blue's score before and
+		/// after, red's, byte arena coins, byte first win of the tier, two reward slots (none).
+		/// </summary>
+		static void EndPvp(Session s, ServerAccount a, StageBattle b, bool won, EN_SERVER_COMMON.__PVP_RESULT__ reason)
+		{
+			ArenaState arena = State(a);
+			SocialState st = a.Social;
+			ArenaDraft d = st.Draft;
+			b.Ended = true;
+			arena.Pvp = null;
+			arena.TimeOvers = 0;
+			if (arena.Turn != null)
+				arena.Turn.Dispose();
+			arena.Turn = null;
+			if (a.Battle == b)
+				a.Battle = null;
+			EndDraft(a);
+
+			Dictionary<string, string> tier = SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
+				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= st.ArenaScore && st.ArenaScore <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
+			int coins = tier == null ? 0 : SocialTables.Int(tier, won ? "REWARD_COIN_COUNT_1" : "REWARD_COIN_COUNT_2");
+			int delta = won ? WinScore : -Math.Min(LossScore, st.ArenaScore);
+			st.ArenaScore += delta;
+			st.ArenaTopScore = Math.Max(st.ArenaTopScore, st.ArenaScore);
+			if (won)
+				++st.ArenaWins;
+			else
+				++st.ArenaLosses;
+			arena.Records.Add(new ArenaMatchRecord
+			{
+				Won = won, Score = st.ArenaScore, Delta = delta,
+				OpponentUid = d == null ? 0 : d.OpponentUid, OpponentName = d == null ? "" : d.OpponentName, OpponentScore = d == null ? 0 : d.OpponentScore,
+			});
+			foreach (BattleUnit u in b.Heroes)
+				++Results(a, (short)u.TableId)[won ? 0 : 1];
+
+			// each side's score before and after the match, as the result popup shows them (its own side's)
+			int other = d == null ? 0 : d.OpponentScore, otherAfter = Math.Max(0, other - delta);
+			uint[] mine = { (uint)(st.ArenaScore - delta), (uint)st.ArenaScore }, theirs = { (uint)other, (uint)otherAfter };
+			bool blue = b.Heroes.Select(u => u.Team).FirstOrDefault() == (byte)TeamColor.Blue;
+			uint[] bluePair = blue ? mine : theirs, redPair = blue ? theirs : mine;
+			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_END).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK)
+				.W((byte)(blue == won ? TeamColor.Blue : TeamColor.Red)).W((byte)reason)
+				.W(bluePair[0]).W(bluePair[1]).W(redPair[0]).W(redPair[1]).W((byte)coins).W((byte)0);
+			for (int i = 0; i < 2; ++i)
+				p.W((byte)0).W((ushort)0).W(0u);
+			s.Send(p, (won ? "won" : "lost") + " (" + reason + "), score " + st.ArenaScore + " (" + delta + "), " + coins + " arena coins");
+			if (coins > 0)
+				ItemHandlers.Grant(s, a, TypeREWARDTYPE.REWARD_TYPE.PVP_COIN, 0, coins);
+		}
+
+		#endregion
+
 	}
 }

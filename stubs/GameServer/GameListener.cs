@@ -33,9 +33,9 @@ namespace GameServer
 			LoginHandlers.Register(handlers);
 			LobbyHandlers.Register(handlers);
 			SocialHandlers.Register(handlers);
-			ArenaHandlers.Register(handlers);
 			ItemHandlers.Register(handlers);
 			HeroStageHandlers.Register(handlers);
+			ArenaHandlers.Register(handlers);
 		}
 
 		public void Start()

@@ -346,7 +346,7 @@ namespace GameServer
 			next = 0;
 		}
 
-		static BattleUnit HeroUnit(int id, long key, ushort tableId, byte level, ushort[] skills)
+		internal static BattleUnit HeroUnit(int id, long key, ushort tableId, byte level, ushort[] skills)
 		{
 			StageTables.Table hero = StageTables.Get("Hero/Hero");
 			BattleUnit u = new BattleUnit { Id = id, HeroKey = key, TableId = tableId, Level = level, Team = HeroTeam, IsHero = true };

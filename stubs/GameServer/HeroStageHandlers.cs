@@ -752,7 +752,7 @@ namespace GameServer
 		/// dying, condition, tile, direction, base and total status (level and 18 stats each), four
 		/// skills (index, use count, cool turn), no buffs, no crowd control.
 		/// </summary>
-		static void WriteUnit(PacketSend p, BattleUnit u)
+		internal static void WriteUnit(PacketSend p, BattleUnit u)
 		{
 			p.W(u.Id).W(u.Team).W(u.TableId).W(u.Level).W(0u).W(0u).W((uint)u.Hp).W((byte)0).W((short)0).W(u.Tile).W(u.Direction);
 			for (int i = 0; i < 2; ++i)
@@ -852,7 +852,7 @@ namespace GameServer
 		}
 
 		/// <summary>Code, limit turn (-1: none), action count and max, then each living unit: id, 1-based order, speed.</summary>
-		static void SendTurnTable(Session s, StageBattle b)
+		internal static void SendTurnTable(Session s, StageBattle b)
 		{
 			List<BattleUnit> order = b.TurnTable();
 			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)-1).W((byte)0).W((byte)0).W((byte)order.Count);
@@ -862,7 +862,7 @@ namespace GameServer
 		}
 
 		/// <summary>The unit stays on its tile (move reply) and uses its basic skill on the first unit of the other side.</summary>
-		static void AutoAct(Session s, StageBattle b, BattleUnit u)
+		internal static void AutoAct(Session s, StageBattle b, BattleUnit u)
 		{
 			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_MOVE).W(MsgOk).W(u.Id).W(u.Tile).W((ushort)u.Speed), "unit " + u.Id + " stays on tile " + u.Tile);
 			BattleUnit foe = b.FirstFoe(u);
@@ -873,7 +873,7 @@ namespace GameServer
 		}
 
 		/// <summary>Skill (93), the damage to the unit of the other side on the target tile (94), then the action (108).</summary>
-		static void Act(Session s, StageBattle b, BattleUnit u, ushort skill, ushort tile)
+		internal static void Act(Session s, StageBattle b, BattleUnit u, ushort skill, ushort tile)
 		{
 			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_SKILL).W(MsgOk).W(u.Id).W(skill).W(tile), "unit " + u.Id + " skill " + skill + " on tile " + tile);
 			BattleUnit target = b.OnTile(tile);

@@ -125,7 +125,8 @@ namespace UnityEngine
 		// - "inactive PATH" saves the object at PATH (made if missing) inactive, as a hidden window is saved;
 		// - "Class.field = value" adds that component (once) and sets the field (or, where the class has no field
 		//   of that name, the property, e.g. Transform.localPosition); "PATH/Class.field = value" does so on the
-		//   object at PATH; "[PATH/]Class" alone adds the component;
+		//   object at PATH; "Class.field.field = value" sets a field of a struct that the component holds;
+		//   "[PATH/]Class" alone adds the component;
 		// - "described components only": the prefab holds no component that the file does not name (a blank
 		//   prefab otherwise gives whatever component is asked of it).
 		// A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array, None for
@@ -167,6 +168,19 @@ namespace UnityEngine
 				}
 				Type type = dot > 0 ? Engine.FindType(left.Substring(0, dot)) : null;
 				const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				int inner = left.IndexOf('.', dot + 1);
+				if (type != null && inner > 0)
+				{
+					// "Class.struct.field = value": a field of a [Serializable] struct that the component holds
+					System.Reflection.FieldInfo outer = type.GetField(left.Substring(dot + 1, inner - dot - 1), all);
+					System.Reflection.FieldInfo sub = outer == null ? null : outer.FieldType.GetField(left.Substring(inner + 1), all);
+					if (sub == null) { Debug.LogWarning("prefab " + prefab.name + ": not a component field: " + line); continue; }
+					Component owner = at.GetComponent(type) ?? at.AddComponent(type);
+					object boxed = outer.GetValue(owner);
+					sub.SetValue(boxed, ToValue(prefab, sub.FieldType, line.Substring(eq + 1).Trim()));
+					outer.SetValue(owner, boxed);
+					continue;
+				}
 				System.Reflection.FieldInfo f = type == null ? null : type.GetField(left.Substring(dot + 1), all);
 				System.Reflection.PropertyInfo p = type == null || f != null ? null : type.GetProperty(left.Substring(dot + 1), all);
 				if (f == null && (p == null || !p.CanWrite)) { Debug.LogWarning("prefab " + prefab.name + ": not a component field: " + line); continue; }

@@ -14,7 +14,7 @@ public class ArenaTests : IDisposable
 	readonly TextWriter console = Console.Out;
 	readonly string data = StandInServer.FindData(null);
 	readonly string home = Path.Combine(Path.GetTempPath(), "arena-tests-" + Guid.NewGuid().ToString("N"));
-	readonly int searchMs = ArenaHandlers.SearchMs;
+	readonly int searchMs = ArenaHandlers.SearchMs, lastChangeMs = ArenaHandlers.LastChangeMs, opponentMs = ArenaHandlers.OpponentTurnMs;
 
 	static readonly string[] ToRankingBattle = { "ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2" };
 
@@ -22,7 +22,10 @@ public class ArenaTests : IDisposable
 	{
 		Console.SetOut(TextWriter.Synchronized(serverLog));
 		Wire.Logging = true;
+		// the server's waits in real time, the game's ten times as fast (StartRun)
 		ArenaHandlers.SearchMs = 300;
+		ArenaHandlers.LastChangeMs = 1100;
+		ArenaHandlers.OpponentTurnMs = 300;
 		server = new StandInServer(data, 0, 0);
 		server.Start();
 	}
@@ -31,6 +34,8 @@ public class ArenaTests : IDisposable
 	{
 		server.Stop();
 		ArenaHandlers.SearchMs = searchMs;
+		ArenaHandlers.LastChangeMs = lastChangeMs;
+		ArenaHandlers.OpponentTurnMs = opponentMs;
 		Wire.Logging = false;
 		Console.SetOut(console);
 		try { Directory.Delete(home, true); } catch (IOException) { }
@@ -106,5 +111,35 @@ public class ArenaTests : IDisposable
 		Assert.Equal(new[] { "Weekly reward 20, 1", "MSG_ALREADY_RECEIVED" }, run.Shown);
 		Assert.Equal(gold + 20, account.Gold);
 		Assert.Equal(free + 1, account.FreeGarnet);
+	}
+
+	[Fact]
+	public void AMatchFromThePickToItsGiveUpCountsInTheRecordAndTheStatistics()
+	{
+		ServerAccount account = Account(710004);
+		int coins = account.ArenaCoin;
+		StartRun.Result run = Run(710004,
+			"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
+			// first two picks, the opponent's three, the last three (HeroSlot 11.. are the list's rows: 101..106)
+			"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"tap HeroSlot[12].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 3",
+			"tap HeroSlot[14].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"tap HeroSlot[15].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"tap HeroSlot[16].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 25",
+			"show BattleController.Phase",
+			"BattleUI.OnClickPauseButton", "wait 1", "UIPvpGiveUpWindow.ClickRightButton", "wait 8",
+			"show UIBattleResultPVP.score", "show UIBattleResultPVP.addScore",
+			"BattleUI.OnClickArenaMain", "wait 10",
+			"show ArenaRankingBattlePage.winLoseLabel",
+			"ArenaRankingBattlePage.OnClickRanking", "wait 2", "ArenaRankingPopup.OnClickArenaRecordTab", "wait 2",
+			"show ArenaRecordListItem[0].nameLabel", "show ArenaRecordListItem[0].deltaScoreLabel", "ArenaRankingPopup.Hide",
+			"ArenaRankingBattlePage.OnClickHeroStastics", "wait 2",
+			"show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4");
+
+		// The battle, given up: a loss of 10 points, in the season record, the records and the five heroes' results.
+		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "0 W 1 L", "0 W 1 L" }, run.Shown);
+		Assert.Contains("-> S2C_PVP_PLAY_READY ok", serverLog.ToString());
+		Assert.Contains("-> ACK.PVP_END lost (PVP_RESULT_GIVE_UP)", serverLog.ToString());
+		Assert.Equal(coins + 5, account.ArenaCoin);
 	}
 }
