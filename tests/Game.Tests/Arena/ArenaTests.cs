@@ -114,6 +114,22 @@ public class ArenaTests : IDisposable
 	}
 
 	[Fact]
+	public void MyInfoAndBattleHistoryOpenTheInfoPageOnTheirTabs()
+	{
+		Account(710005);
+		StartRun.Result run = Run(710005,
+			"ArenaRankingBattlePage.OnClickClosePage", "ArenaModeSelectPage.OnClickMyInfo", "wait 1",
+			"show ArenaMyInfoTabPage.winLoseLabel", "show ArenaInfoPage.ArenaRecordTabPage.gameObject",
+			"ArenaInfoPage.OnClickClosePage", "ArenaModeSelectPage.OnClickBattleHistory", "wait 1",
+			"show ArenaInfoPage.ArenaMyInfoTabPage.gameObject", "show ArenaInfoPage.ArenaRecordTabPage.gameObject");
+
+		Assert.Equal("4 W 3 L", run.Shown[0]);
+		Assert.StartsWith("ArenaRecordTabPage (hidden", run.Shown[1]);
+		Assert.StartsWith("ArenaMyInfoTabPage (hidden", run.Shown[2]);
+		Assert.StartsWith("ArenaRecordTabPage (shown", run.Shown[3]);
+	}
+
+	[Fact]
 	public void AMatchFromThePickToItsGiveUpCountsInTheRecordAndTheStatistics()
 	{
 		ServerAccount account = Account(710004);
