@@ -83,6 +83,20 @@ public class ArenaTests : IDisposable
 	}
 
 	[Fact]
+	public void MatchingWithFewerHeroesThanADraftIsRefusedWithoutASearch()
+	{
+		ServerAccount account = Account(710006);
+		account.Heroes.RemoveRange(4, account.Heroes.Count - 4);
+		StartRun.Result run = Run(710006, "ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
+			"show PopupDialog.defaultLayout.description", "show ArenaHeroSelectPage.gameObject");
+
+		Assert.Equal("notenough_hero", run.Shown[0]);
+		Assert.StartsWith("ArenaHeroSelectPage (hidden", run.Shown[1]);
+		Assert.Contains("-> S2C_PVP_MACTHING 4 heroes: MSG_PVP_MATCHING_HERO_LACK", serverLog.ToString());
+		Assert.DoesNotContain("searching", serverLog.ToString());
+	}
+
+	[Fact]
 	public void TheRankingPopupListsTheLeagueInScoreOrder()
 	{
 		ServerAccount account = Account(710002);
