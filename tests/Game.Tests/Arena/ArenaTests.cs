@@ -14,9 +14,21 @@ public class ArenaTests : IDisposable
 	readonly TextWriter console = Console.Out;
 	readonly string data = StandInServer.FindData(null);
 	readonly string home = Path.Combine(Path.GetTempPath(), "arena-tests-" + Guid.NewGuid().ToString("N"));
-	readonly int searchMs = ArenaHandlers.SearchMs, lastChangeMs = ArenaHandlers.LastChangeMs, opponentMs = ArenaHandlers.OpponentTurnMs;
+	readonly int searchMs = ArenaHandlers.SearchMs, lastChangeMs = ArenaHandlers.LastChangeMs, opponentMs = ArenaHandlers.OpponentTurnMs, turnMs = ArenaHandlers.PvpTurnMs;
 
 	static readonly string[] ToRankingBattle = { "ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2" };
+	// A match found and drafted: the first two picks, the opponent's three, the last three (HeroSlot 11.. are the
+	// list's rows, heroes 101..106), the opponent's two and the last change; then the battle.
+	static readonly string[] Drafted =
+	{
+		"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
+		"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+		"tap HeroSlot[12].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 3",
+		"tap HeroSlot[14].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+		"tap HeroSlot[15].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+		"tap HeroSlot[16].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 25",
+		"show BattleController.Phase",
+	};
 
 	public ArenaTests()
 	{
@@ -26,6 +38,7 @@ public class ArenaTests : IDisposable
 		ArenaHandlers.SearchMs = 300;
 		ArenaHandlers.LastChangeMs = 1100;
 		ArenaHandlers.OpponentTurnMs = 300;
+		ArenaHandlers.PvpTurnMs = 200;
 		server = new StandInServer(data, 0, 0);
 		server.Start();
 	}
@@ -36,6 +49,7 @@ public class ArenaTests : IDisposable
 		ArenaHandlers.SearchMs = searchMs;
 		ArenaHandlers.LastChangeMs = lastChangeMs;
 		ArenaHandlers.OpponentTurnMs = opponentMs;
+		ArenaHandlers.PvpTurnMs = turnMs;
 		Wire.Logging = false;
 		Console.SetOut(console);
 		try { Directory.Delete(home, true); } catch (IOException) { }
@@ -148,15 +162,7 @@ public class ArenaTests : IDisposable
 	{
 		ServerAccount account = Account(710004);
 		int coins = account.ArenaCoin;
-		StartRun.Result run = Run(710004,
-			"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
-			// first two picks, the opponent's three, the last three (HeroSlot 11.. are the list's rows: 101..106)
-			"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
-			"tap HeroSlot[12].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 3",
-			"tap HeroSlot[14].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
-			"tap HeroSlot[15].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
-			"tap HeroSlot[16].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 25",
-			"show BattleController.Phase",
+		StartRun.Result run = Run(710004, Drafted.Concat(new[] {
 			"BattleUI.OnClickPauseButton", "wait 1", "UIPvpGiveUpWindow.ClickRightButton", "wait 8",
 			"show UIBattleResultPVP.score", "show UIBattleResultPVP.addScore",
 			"BattleUI.OnClickArenaMain", "wait 10",
@@ -164,12 +170,27 @@ public class ArenaTests : IDisposable
 			"ArenaRankingBattlePage.OnClickRanking", "wait 2", "ArenaRankingPopup.OnClickArenaRecordTab", "wait 2",
 			"show ArenaRecordListItem[0].nameLabel", "show ArenaRecordListItem[0].deltaScoreLabel", "ArenaRankingPopup.Hide",
 			"ArenaRankingBattlePage.OnClickHeroStastics", "wait 2",
-			"show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4");
+			"show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4" }).ToArray());
 
 		// The battle, given up: a loss of 10 points, in the season record, the records and the five heroes' results.
 		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "0 W 1 L", "0 W 1 L" }, run.Shown);
 		Assert.Contains("-> S2C_PVP_PLAY_READY ok", serverLog.ToString());
 		Assert.Contains("-> ACK.PVP_END lost (PVP_RESULT_GIVE_UP)", serverLog.ToString());
 		Assert.Equal(coins + 5, account.ArenaCoin);
+	}
+
+	[Fact]
+	public void ABattlePlayedToItsEndByTheServersLoopIsWonAndScored()
+	{
+		ServerAccount account = Account(710007);
+		foreach (OwnedHero hero in account.Heroes)
+			hero.Level = 100;	// each hit takes an opponent's hero
+		StartRun.Result run = Run(710007, Drafted.Concat(new[] { "wait 100", "show UIBattleResultPVP.addScore",
+			"BattleUI.OnClickArenaMain", "wait 10", "show ArenaRankingBattlePage.winLoseLabel" }).ToArray());
+
+		// The player's units, out of time, are played by the server; the opponent's act as its player would.
+		Assert.Equal(new[] { "Battle", "+ 20", "5 W 3 L" }, run.Shown);
+		Assert.Contains("-> S2C_PVP_TURN_TIME_OVER", serverLog.ToString());
+		Assert.Contains("-> ACK.PVP_END won (PVP_RESULT_CLEAR), score 170 (20), 10 arena coins", serverLog.ToString());
 	}
 }
