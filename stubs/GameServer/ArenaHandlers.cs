@@ -1,7 +1,8 @@
 // Stand-in game server: the arena (PvP) requests. Each reply is written in the order the client's
-// handler parses it (ArenaManager, ArenaHeroSelectPage). A match is searched for a moment (the
-// search can be cancelled), then drafted against an opponent the account knows, with a team from the
-// Hero table; the season record, the recent matches and the tier's season reward are the account's.
+// handler parses it (ArenaManager, ArenaHeroSelectPage, BattleController). A match is searched for a
+// moment (the search can be cancelled), drafted against an opponent the account knows, with a team from
+// the Hero table, and fought in the stand-in's plain battle loop (HeroStageHandlers); the season record,
+// the recent matches, the heroes' results and the tier's season reward are the account's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -92,11 +93,17 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>The PVP_TIER_INFO row whose score range holds the score (null if none does).</summary>
+		static Dictionary<string, string> TierRow(ServerAccount a, int score)
+		{
+			return SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
+				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= score && score <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
+		}
+
 		/// <summary>Tier and tier level of a score, from the PVP_TIER_INFO score ranges.</summary>
 		static void Tier(ServerAccount a, int score, out byte tier, out byte level)
 		{
-			Dictionary<string, string> row = SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
-				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= score && score <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
+			Dictionary<string, string> row = TierRow(a, score);
 			tier = (byte)(row == null ? 1 : Math.Max(1, SocialTables.Int(row, "TierType")));
 			level = (byte)(row == null ? 1 : Math.Max(1, SocialTables.Int(row, "TierLevel")));
 		}
@@ -516,9 +523,7 @@ namespace GameServer
 					return;
 				}
 				arena.SeasonRewarded = true;
-				int score = a.Social.ArenaScore;
-				Dictionary<string, string> row = SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
-					SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= score && score <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
+				Dictionary<string, string> row = TierRow(a, a.Social.ArenaScore);
 				var rewards = new[]
 				{
 					new { Type = TypeREWARDTYPE.REWARD_TYPE.GOLD, Count = row == null ? 0 : SocialTables.Int(row, "NormalReward1") },
@@ -543,10 +548,9 @@ namespace GameServer
 
 		/// <summary>
 		/// The battle of the drafted teams, played by the stand-in's plain loop: the player's heroes on
-		/// tiles 0.., the opponent's (its base skill and active skills from the Hero table, played by the server as monsters are) on
-		/// tiles 20... 185: short
-		/// result, blue account, name, score, red account, name, score, ushort stage, byte count, per
-		/// unit its key and the unit.
+		/// tiles 0.., the opponent's (with the Hero table's base and active skills, played by the server
+		/// as monsters are) on tiles 20... 185: short result, blue account, name, score, red account,
+		/// name, score, ushort stage, byte count, per unit its key and the unit.
 		/// </summary>
 		static void PvpInfo(Session s, ServerAccount a, ArenaDraft d)
 		{
@@ -725,8 +729,7 @@ namespace GameServer
 				a.Battle = null;
 			EndDraft(a);
 
-			Dictionary<string, string> tier = SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
-				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= st.ArenaScore && st.ArenaScore <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
+			Dictionary<string, string> tier = TierRow(a, st.ArenaScore);
 			int coins = tier == null ? 0 : SocialTables.Int(tier, won ? "REWARD_COIN_COUNT_1" : "REWARD_COIN_COUNT_2");
 			int delta = won ? WinScore : -Math.Min(LossScore, st.ArenaScore);
 			st.ArenaScore += delta;
@@ -759,6 +762,5 @@ namespace GameServer
 		}
 
 		#endregion
-
 	}
 }
