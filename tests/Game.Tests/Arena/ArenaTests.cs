@@ -14,15 +14,31 @@ public class ArenaTests : IDisposable
 	readonly TextWriter console = Console.Out;
 	readonly string data = StandInServer.FindData(null);
 	readonly string home = Path.Combine(Path.GetTempPath(), "arena-tests-" + Guid.NewGuid().ToString("N"));
-	readonly int searchMs = ArenaHandlers.SearchMs;
+	readonly int searchMs = ArenaHandlers.SearchMs, lastChangeMs = ArenaHandlers.LastChangeMs, opponentMs = ArenaHandlers.OpponentTurnMs, turnMs = ArenaHandlers.PvpTurnMs;
 
 	static readonly string[] ToRankingBattle = { "ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2" };
+	// A match found and drafted: the first two picks, the opponent's three, the last three (HeroSlot 11.. are the
+	// list's rows, heroes 101..106), the opponent's two and the last change; then the battle.
+	static readonly string[] Drafted =
+	{
+		"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
+		"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+		"tap HeroSlot[12].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 3",
+		"tap HeroSlot[14].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+		"tap HeroSlot[15].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+		"tap HeroSlot[16].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 25",
+		"show BattleController.Phase",
+	};
 
 	public ArenaTests()
 	{
 		Console.SetOut(TextWriter.Synchronized(serverLog));
 		Wire.Logging = true;
+		// the server's waits in real time, the game's ten times as fast (StartRun)
 		ArenaHandlers.SearchMs = 300;
+		ArenaHandlers.LastChangeMs = 1100;
+		ArenaHandlers.OpponentTurnMs = 300;
+		ArenaHandlers.PvpTurnMs = 200;
 		server = new StandInServer(data, 0, 0);
 		server.Start();
 	}
@@ -31,6 +47,9 @@ public class ArenaTests : IDisposable
 	{
 		server.Stop();
 		ArenaHandlers.SearchMs = searchMs;
+		ArenaHandlers.LastChangeMs = lastChangeMs;
+		ArenaHandlers.OpponentTurnMs = opponentMs;
+		ArenaHandlers.PvpTurnMs = turnMs;
 		Wire.Logging = false;
 		Console.SetOut(console);
 		try { Directory.Delete(home, true); } catch (IOException) { }
@@ -78,6 +97,20 @@ public class ArenaTests : IDisposable
 	}
 
 	[Fact]
+	public void MatchingWithFewerHeroesThanADraftIsRefusedWithoutASearch()
+	{
+		ServerAccount account = Account(710006);
+		account.Heroes.RemoveRange(4, account.Heroes.Count - 4);
+		StartRun.Result run = Run(710006, "ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
+			"show PopupDialog.defaultLayout.description", "show ArenaHeroSelectPage.gameObject");
+
+		Assert.Equal("notenough_hero", run.Shown[0]);
+		Assert.StartsWith("ArenaHeroSelectPage (hidden", run.Shown[1]);
+		Assert.Contains("-> S2C_PVP_MACTHING 4 heroes: MSG_PVP_MATCHING_HERO_LACK", serverLog.ToString());
+		Assert.DoesNotContain("searching", serverLog.ToString());
+	}
+
+	[Fact]
 	public void TheRankingPopupListsTheLeagueInScoreOrder()
 	{
 		ServerAccount account = Account(710002);
@@ -106,5 +139,58 @@ public class ArenaTests : IDisposable
 		Assert.Equal(new[] { "Weekly reward 20, 1", "MSG_ALREADY_RECEIVED" }, run.Shown);
 		Assert.Equal(gold + 20, account.Gold);
 		Assert.Equal(free + 1, account.FreeGarnet);
+	}
+
+	[Fact]
+	public void MyInfoAndBattleHistoryOpenTheInfoPageOnTheirTabs()
+	{
+		Account(710005);
+		StartRun.Result run = Run(710005,
+			"ArenaRankingBattlePage.OnClickClosePage", "ArenaModeSelectPage.OnClickMyInfo", "wait 1",
+			"show ArenaMyInfoTabPage.winLoseLabel", "show ArenaInfoPage.ArenaRecordTabPage.gameObject",
+			"ArenaInfoPage.OnClickClosePage", "ArenaModeSelectPage.OnClickBattleHistory", "wait 1",
+			"show ArenaInfoPage.ArenaMyInfoTabPage.gameObject", "show ArenaInfoPage.ArenaRecordTabPage.gameObject");
+
+		Assert.Equal("4 W 3 L", run.Shown[0]);
+		Assert.StartsWith("ArenaRecordTabPage (hidden", run.Shown[1]);
+		Assert.StartsWith("ArenaMyInfoTabPage (hidden", run.Shown[2]);
+		Assert.StartsWith("ArenaRecordTabPage (shown", run.Shown[3]);
+	}
+
+	[Fact]
+	public void AMatchFromThePickToItsGiveUpCountsInTheRecordAndTheStatistics()
+	{
+		ServerAccount account = Account(710004);
+		int coins = account.ArenaCoin;
+		StartRun.Result run = Run(710004, Drafted.Concat(new[] {
+			"BattleUI.OnClickPauseButton", "wait 1", "UIPvpGiveUpWindow.ClickRightButton", "wait 8",
+			"show UIBattleResultPVP.score", "show UIBattleResultPVP.addScore",
+			"BattleUI.OnClickArenaMain", "wait 10",
+			"show ArenaRankingBattlePage.winLoseLabel",
+			"ArenaRankingBattlePage.OnClickRanking", "wait 2", "ArenaRankingPopup.OnClickArenaRecordTab", "wait 2",
+			"show ArenaRecordListItem[0].nameLabel", "show ArenaRecordListItem[0].deltaScoreLabel", "ArenaRankingPopup.Hide",
+			"ArenaRankingBattlePage.OnClickHeroStastics", "wait 2",
+			"show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4" }).ToArray());
+
+		// The battle, given up: a loss of 10 points, in the season record, the records and the five heroes' results.
+		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "0 W 1 L", "0 W 1 L" }, run.Shown);
+		Assert.Contains("-> S2C_PVP_PLAY_READY ok", serverLog.ToString());
+		Assert.Contains("-> ACK.PVP_END lost (PVP_RESULT_GIVE_UP)", serverLog.ToString());
+		Assert.Equal(coins + 5, account.ArenaCoin);
+	}
+
+	[Fact]
+	public void ABattlePlayedToItsEndByTheServersLoopIsWonAndScored()
+	{
+		ServerAccount account = Account(710007);
+		foreach (OwnedHero hero in account.Heroes)
+			hero.Level = 100;	// each hit takes an opponent's hero
+		StartRun.Result run = Run(710007, Drafted.Concat(new[] { "wait 100", "show UIBattleResultPVP.addScore",
+			"BattleUI.OnClickArenaMain", "wait 10", "show ArenaRankingBattlePage.winLoseLabel" }).ToArray());
+
+		// The player's units, out of time, are played by the server; the opponent's act as its player would.
+		Assert.Equal(new[] { "Battle", "+ 20", "5 W 3 L" }, run.Shown);
+		Assert.Contains("-> S2C_PVP_TURN_TIME_OVER", serverLog.ToString());
+		Assert.Contains("-> ACK.PVP_END won (PVP_RESULT_CLEAR), score 170 (20), 10 arena coins", serverLog.ToString());
 	}
 }
