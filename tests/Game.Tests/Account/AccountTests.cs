@@ -49,6 +49,8 @@ public class AccountTests : IDisposable
 
 	StartRun.Settings Settings(long vid, params string[] lines)
 	{
+		bool cleared;
+		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		return new StartRun.Settings { Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid, Seconds = 60, LobbyLines = lines };
 	}
 

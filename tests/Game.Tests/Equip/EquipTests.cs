@@ -44,6 +44,8 @@ public class EquipTests : IDisposable
 
 	StartRun.Result Run(long vid, params string[] lines)
 	{
+		bool cleared;
+		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		StartRun.Result run = StartRun.Go(new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
@@ -59,6 +61,8 @@ public class EquipTests : IDisposable
 	public string ServerLog { get { return serverLog.ToString(); } }
 	public StartRun.Result RunLoose(long vid, params string[] lines)
 	{
+		bool cleared;
+		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		return StartRun.Go(new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,

@@ -43,6 +43,8 @@ public class HeroesTests : IDisposable
 
 	StartRun.Result Run(long vid, params string[] lines)
 	{
+		bool cleared;
+		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		StartRun.Result run = StartRun.Go(new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,

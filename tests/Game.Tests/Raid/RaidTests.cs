@@ -41,6 +41,8 @@ public class RaidTests : IDisposable
 
 	StartRun.Result Run(long vid, int seconds, params string[] lines)
 	{
+		bool cleared;
+		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
 		StartRun.Result run = StartRun.Go(new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
