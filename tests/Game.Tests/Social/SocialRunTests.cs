@@ -59,6 +59,9 @@ public class SocialRunTests : IDisposable
 	[Fact]
 	public void TheTenSummonShowsElevenBooksThatOpenToTheNewHeroes()
 	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610001, out created);
+		int heroes = account.Heroes.Count;
 		StartRun.Result run = Run(610001, "Summoner",
 			"GachaPage.OnClickOpenPageGarnet",
 			"wait 2",
@@ -71,9 +74,7 @@ public class SocialRunTests : IDisposable
 			"wait 4",
 			"show HeroGachaConfirm._buttonGroup");
 
-		bool created;
-		ServerAccount account = server.Game.Accounts.Get(610001, out created);
-		Assert.Equal(6 + 11, account.Heroes.Count);
+		Assert.Equal(heroes + 11, account.Heroes.Count);
 		// The eleven books of the summon shown, and once they have opened, the confirm's buttons.
 		Assert.StartsWith("11: ", run.Shown[0]);
 		Assert.Equal(11, run.Shown[0].Split(';').Count(b => b.Contains("(shown")));

@@ -28,7 +28,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		public List<string> Lines = new List<string>();		// the input lines given, in order
 		public List<string> Exceptions = new List<string>();	// what the game logged as exceptions
 		public string Log;									// the run's log
-		public bool InLobby, Quit;
+		public bool InLobby, Quit;	// InLobby: the lobby came up (the lobby lines may then open pages that hide it)
 		public string UserName, PopupText, PopupSecondButton, RetryText;
 		public string[] Goods = new string[0];		// the texts of ResourceMenu's lobby currencies
 		public int DeckHeroes;						// spawn points of the lobby showing a deck hero
@@ -102,7 +102,8 @@ public sealed partial class StartRun : MarshalByRefObject
 		}
 		for (int i = 0; i < 10; i++)
 			Engine.Step();
-		if (InLobby())
+		result.InLobby = InLobby();
+		if (result.InLobby)
 		{
 			result.PagesBefore = ShownPages();
 			result.Lines.AddRange(s.LobbyLines);
@@ -120,7 +121,6 @@ public sealed partial class StartRun : MarshalByRefObject
 		}
 
 		result.Quit = Engine.QuitRequested;
-		result.InLobby = InLobby();
 		result.UserName = AccountDataManager.UserName;
 		result.RetryText = Localization.Get("msg_RetryConnectServer");
 		if (ResourceMenu.Instance != null)
@@ -146,7 +146,10 @@ public sealed partial class StartRun : MarshalByRefObject
 
 	static string[] ShownPages()
 	{
-		Transform pages = GameObject.Find("UI_Page").transform;
+		GameObject root = GameObject.Find("UI_Page");
+		if (root == null)
+			return new string[0];	// the lines ended outside the lobby
+		Transform pages = root.transform;
 		return Enumerable.Range(0, pages.childCount).Select(pages.GetChild).Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
 	}
 
