@@ -595,7 +595,8 @@ namespace GameServer
 		/// <summary>
 		/// Result item id, ushort count, (ushort id, long key) pairs: the Accessary_Combine recipe that
 		/// the result's ACCESSARY_COMBINE_ID names takes its PRICE in gold and its ingredients
-		/// (materials by count, equipment by the keys sent) and gives RESULT_NUMBER of the item.
+		/// (materials by count, equipment by the keys sent) and gives one of the item (RESULT_NUMBER, as
+		/// the client's list reads it, names the item too).
 		/// </summary>
 		static void Combine(Session s, PacketRecv p)
 		{
@@ -669,7 +670,7 @@ namespace GameServer
 					SendMaterial(s, a, m.Key);
 				}
 				DeleteItems(s, a, items);
-				Grant(s, a, TypeREWARDTYPE.REWARD_TYPE.EQUIPMENT, resultId, Math.Max(1, TableData.Int(combine, recipe, FieldAccessaryCombine.FIELD.RESULT_NUMBER)));
+				Grant(s, a, TypeREWARDTYPE.REWARD_TYPE.EQUIPMENT, resultId, 1);
 				s.Send(reply.W((sbyte)0), "made item " + resultId + " for " + price + " gold");
 			}
 		}

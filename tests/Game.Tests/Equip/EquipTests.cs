@@ -239,4 +239,24 @@ public class EquipTests : IDisposable
 		Assert.Equal("29000", run.Shown[3]);
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
 	}
+
+	[Fact]
+	public void CombineTakesAnItemAndAMaterialAndItsObtainPlaceLeadsToTheIngredientsRecipe()
+	{
+		// The recipe list: 2004 (row 0) and 2002 (row 1); then the result slot and the ingredient slots (2002 at 3).
+		StartRun.Result run = Run(170010,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickItemCombineButton ItemCombineListPage", "wait 2",
+			"tap EquipmentSlot[0].itemButton",
+			"show ItemCombineListPage.combineCost_",
+			"tap EquipmentSlot[3].itemButton", "wait 1",
+			"tap ObtainPlaceListItem[0].eventButton", "wait 1",
+			"show ItemCombineListPage.resultSlot_.info_.uniqueID",
+			"tap EquipmentSlot[0].itemButton",
+			"ItemCombineListPage.OnClikItemCombine", "wait 2",
+			"show ItemCombineListPage.acquiredItemPopup_.popupMSG_");
+
+		Assert.Equal(new[] { "1,000", "2002", "Got EQUIP_NAME_2004." }, run.Shown);
+		Assert.Contains("<- CM_QRY_ITEM_COMBINE result 2004 keys 2,0", serverLog.ToString());
+	}
 }
