@@ -56,16 +56,6 @@ public class EquipTests : IDisposable
 		return run;
 	}
 
-	public string ServerLog { get { return serverLog.ToString(); } }
-	public StartRun.Result RunLoose(long vid, params string[] lines)
-	{
-		return StartRun.Go(new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
-			Seconds = 60, LobbyLines = lines,
-		});
-	}
-
 	[Fact]
 	public void EnchantTakesTwoWeaponsAsMaterial()
 	{
@@ -258,5 +248,25 @@ public class EquipTests : IDisposable
 
 		Assert.Equal(new[] { "1,000", "2002", "Got EQUIP_NAME_2004." }, run.Shown);
 		Assert.Contains("<- CM_QRY_ITEM_COMBINE result 2004 keys 2,0", serverLog.ToString());
+	}
+
+	[Fact]
+	public void CraftingWithTooLittleGoldAsksToBuyAndSendsNothing()
+	{
+		bool created;
+		server.Game.Accounts.Get(170011, out created).Gold = 900;	// the limit 30's crafting costs 1000
+
+		StartRun.Result run = Run(170011, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[2].itemButton", "wait 1",
+			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
+			"tap MainEquipmentSlot[7].itemButton",
+			"EquipCraftingPage.OnClickCraft", "wait 1",
+			"show PopupDialog.defaultLayout.description",
+			"show EquipCraftingPopup.gameObject.activeSelf",
+		}).ToArray());
+
+		Assert.Equal(new[] { "msg_NotEnough_Gold_And_Buy", "False" }, run.Shown);
+		Assert.DoesNotContain("C2S_ITEM_MAX_ENCHANT_LV_UP", serverLog.ToString());
 	}
 }
