@@ -33,8 +33,11 @@ namespace GameServer
 			LoginHandlers.Register(handlers);
 			LobbyHandlers.Register(handlers);
 			SocialHandlers.Register(handlers);
+			ArenaHandlers.Register(handlers);
 			ItemHandlers.Register(handlers);
 			HeroStageHandlers.Register(handlers);
+			AccountHandlers.Register(handlers);
+			RaidHandlers.Register(handlers);
 		}
 
 		public void Start()
@@ -99,6 +102,7 @@ namespace GameServer
 			try
 			{
 				handler(session, packet);
+				Accounts.Save();
 			}
 			catch (Exception e)
 			{

@@ -95,6 +95,7 @@ namespace GameServer
 		/// <summary>What the client waits for after the login, unrequested.</summary>
 		static void PushAccount(Session s, ServerAccount a)
 		{
+			a.RechargeKeys();
 			PacketSend info = Wire.Packet((int)EN_NETWORK.ACK.GET_ACCOUNT_INFO).W(Wire.OK)
 				.W(a.Uid).W(a.Level).W(a.Exp).W(a.HeroSlots).W(a.ItemSlots).W(a.MaterialSlots)
 				.W(a.Crystal).W(a.Garnet).W(a.FreeGarnet).W(a.Gold).W(a.FriendshipPoint).W(a.ArenaCoin)
@@ -128,9 +129,7 @@ namespace GameServer
 				.W(f.PvpScore).W(f.Online).W(f.Channel).W(f.LastLogin));
 			SendFriends(s, (int)EN_NETWORK.ACK.GET_REQUESTED_LIST, a.SentRequests, (p, f) => p.W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname));
 
-			// Laboratory: the recipe bits now; the slots go with the laboratory's enter reply
-			// (LobbyHandlers), as the slot-info handler refreshes the laboratory page, which only
-			// exists once it is open.
+			// Laboratory: the recipe bits now; the slots follow the load-info-done reply (RaidHandlers).
 			PacketSend recipes = Wire.Packet((int)Client_Header.CLIENT_PROTOCOL.SM_CMD_RECIPE_INFO).W((ushort)a.Recipes.Length);
 			foreach (uint bits in a.Recipes)
 				recipes.W(bits);
@@ -240,8 +239,11 @@ namespace GameServer
 			if (a == null)
 				return;
 			lock (a)
+			{
+				a.RechargeKeys();
 				s.Send(Wire.Packet((int)EN_NETWORK.ACK.SEND_UPDATE_MANDOLIN).W(Wire.OK).W(a.Mandolin).W(a.MaxMandolin).W(a.KeyChargeSeconds),
-					a.Mandolin + "/" + a.MaxMandolin);
+					a.Mandolin + "/" + a.MaxMandolin + ", next in " + a.KeyChargeSeconds + " s");
+			}
 		}
 	}
 }

@@ -1,10 +1,9 @@
-// Stand-in game server: the requests of mail receipts, arena (PvP), friends, chat, achievements and
-// attendance. Each reply is written in the order the client's handler parses it (MailSystemManager,
-// ArenaManager, ArenaHeroSelectPage, FriendManager, FriendsUserInfoPopupManager,
+// Stand-in game server: the requests of mail receipts, friend battle invitations, friends, chat,
+// achievements and attendance (the arena's: ArenaHandlers.cs). Each reply is written in the order the
+// client's handler parses it (MailSystemManager, ArenaManager, FriendManager, FriendsUserInfoPopupManager,
 // FriendRequestItemController, GlobalChattingManager, AchievementPopupManager, AccountDataManager).
 // The other players are the ones the account file names (friend, recommend, request, requested)
-// and the other accounts logged in to this server; the arena has no battle: a match is a draft
-// against an opponent the account knows, with a team from the Hero table.
+// and the other accounts logged in to this server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,11 +15,9 @@ namespace GameServer
 {
 	public static class SocialHandlers
 	{
-		const int MaxFriends = 50, MaxSentRequests = 50, DraftSize = 5;
-		/// <summary>The client's last-change phase lasts 10 seconds; the draft ends a second later.</summary>
-		public static int LastChangeMs = 11000;
+		const int MaxFriends = 50, MaxSentRequests = 50;
 		const string AchievementTable = "Achievement/Achievement.txt", AttendanceTable = "Account/Attendance_Check.txt",
-			HeroTable = "Hero/Hero.txt", TierTable = "Battle/PVP_TIER_INFO.txt";
+			HeroTable = "Hero/Hero.txt";
 
 		/// <summary>Logged-in accounts by uid, for chat and invitations between them.</summary>
 		static readonly Dictionary<long, Session> online = new Dictionary<long, Session>();
@@ -30,18 +27,6 @@ namespace GameServer
 			h[(ushort)CLIENT_PROTOCOL.C2S_MAIL_SINGLE_RECEIPT] = MailSingleReceipt;
 			h[(ushort)CLIENT_PROTOCOL.C2S_MAIL_MULTI_RECEIPT] = MailMultiReceipt;
 
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING] = ArenaMatching;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING_CANCEL] = ArenaMatchingCancel;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_LOBBY_LOADCOMPLETED] = ArenaPickLobbyLoaded;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK] = (s, p) => ArenaPick(s, p, false);
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_COMPLETED] = (s, p) => ArenaPick(s, p, true);
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_SWAP] = ArenaPickSwap;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_LOADING] = ArenaLoading;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_SEASON_INFO] = ArenaSeasonInfo;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_HERO_PICK_STASTICS_INFO] = ArenaPickStatistics;
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_LEAGUE_RANK_USER_INFO] = (s, p) => ArenaRanking(s, p, true);
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_TOTAL_TOP_RANK_USER_INFO] = (s, p) => ArenaRanking(s, p, false);
-			h[(ushort)CLIENT_PROTOCOL.C2S_PVP_MATCH_HISTORY_INFO] = ArenaRecords;
 			h[ArenaManager.CM_QRY_INVITE_FRIEND_BATTLE] = InviteFriendBattle;
 
 			h[(ushort)PROTOCOL.FRIEND_DELETE_REQ] = FriendDelete;
@@ -320,368 +305,7 @@ namespace GameServer
 
 		#endregion
 
-		#region Arena
-
-		/// <summary>Tier and tier level of a score, from the PVP_TIER_INFO score ranges.</summary>
-		static void Tier(ServerAccount a, int score, out byte tier, out byte level)
-		{
-			Dictionary<string, string> row = SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
-				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= score && score <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
-			tier = (byte)(row == null ? 1 : Math.Max(1, SocialTables.Int(row, "TierType")));
-			level = (byte)(row == null ? 1 : Math.Max(1, SocialTables.Int(row, "TierLevel")));
-		}
-
-		static byte TierOf(ServerAccount a, int score)
-		{
-			byte tier, level;
-			Tier(a, score, out tier, out level);
-			return tier;
-		}
-
-		/// <summary>The players the account knows, without repeats: friends, recommendations, requests.</summary>
-		static List<FriendEntry> KnownPlayers(ServerAccount a)
-		{
-			return a.Friends.Concat(a.ReceivedRequests).Concat(a.SentRequests).Concat(a.Recommended)
-				.GroupBy(f => f.Uid).Select(g => g.First()).ToList();
-		}
-
-		/// <summary>
-		/// No payload. With fewer heroes than a draft takes the match is refused; otherwise the
-		/// opponent is the known player whose score is nearest, its team the first Hero table rows.
-		/// The player takes blue and picks first in every other match. 176 (found) and 177 follow.
-		/// </summary>
-		static void ArenaMatching(Session s, PacketRecv p)
-		{
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING, "");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-
-			lock (a)
-			{
-				SocialState st = a.Social;
-				if (a.Heroes.Count < DraftSize)
-				{
-					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MACTHING).W((short)EN_MESSAGE_FLAG.FLAG.MSG_PVP_MATCHING_HERO_LACK),
-						a.Heroes.Count + " heroes: " + EN_MESSAGE_FLAG.FLAG.MSG_PVP_MATCHING_HERO_LACK);
-					return;
-				}
-
-				EndDraft(st);
-				FriendEntry rival = KnownPlayers(a).OrderBy(f => Math.Abs(f.PvpScore - st.ArenaScore)).FirstOrDefault();
-				ArenaDraft d = new ArenaDraft
-				{
-					OpponentUid = rival != null ? rival.Uid : 990001,
-					OpponentName = rival != null ? rival.Nickname : "Rival",
-					OpponentScore = rival != null ? rival.PvpScore : st.ArenaScore,
-					PlayerFirst = st.ArenaMatches % 2 == 0,
-				};
-				d.PlayerTeam = (byte)(d.PlayerFirst ? TeamColor.Blue : TeamColor.Red);
-				short[] team = SocialTables.Rows(a, HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
-					.OrderBy(id => id).ToArray();
-				for (int i = 0; i < DraftSize && team.Length > 0; ++i)
-					d.OpponentHeroes[i] = team[i % team.Length];
-				st.Draft = d;
-				++st.ArenaMatches;
-
-				byte tier, level;
-				Tier(a, d.OpponentScore, out tier, out level);
-				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MACTHING).W(Wire.OK).W((sbyte)_SM_REP_PVP_MATCH_FLAG.SM_REP_PVP_MATCH_FLAG.SET_READY), "found");
-				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_INFO).W(Wire.OK).W(d.PlayerTeam).W((byte)(d.PlayerFirst ? 1 : 0))
-					.W(d.OpponentUid).W(d.OpponentName).W((uint)Math.Max(0, d.OpponentScore)).W(tier).W(level),
-					"vs " + d.OpponentName + " (" + d.OpponentScore + "), " + (TeamColor)d.PlayerTeam + (d.PlayerFirst ? ", picks first" : ""));
-			}
-		}
-
-		static void EndDraft(SocialState st)
-		{
-			if (st.Draft != null && st.Draft.End != null)
-				st.Draft.End.Dispose();
-			st.Draft = null;
-		}
-
-		static void ArenaMatchingCancel(Session s, PacketRecv p)
-		{
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_MACTHING_CANCEL, "");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-				EndDraft(a.Social);
-			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MACTHING_CANCEL).W(Wire.OK), "ok");
-		}
-
-		/// <summary>The hero selection page is up: short result, byte match state; the opponent opens the draft when it picks first.</summary>
-		static void ArenaPickLobbyLoaded(Session s, PacketRecv p)
-		{
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_LOBBY_LOADCOMPLETED, "");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-			{
-				ArenaDraft d = a.Social.Draft;
-				if (d == null)
-				{
-					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_LOADCOMPLETED).W((short)EN_MESSAGE_FLAG.FLAG.MSG_MATCHING_WRONG), "no match");
-					return;
-				}
-				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_LOADCOMPLETED).W(Wire.OK).W((byte)0), "ok");
-				if (d.Phase == 0 && !d.PlayersPhase)
-					OpponentPicks(s, a, d);
-			}
-		}
-
-		/// <summary>
-		/// A pick (180) or the end of the player's turn (182): three hero keys, the slots of the
-		/// phase in order, 0 for none. The reply (181 / 183) has short result, the account, then per
-		/// key the key, the hero's table id and the slot. After the turn the opponent takes its turn;
-		/// after the last one both sides are ready and the draft ends once the last change is over.
-		/// </summary>
-		static void ArenaPick(Session s, PacketRecv p, bool complete)
-		{
-			long[] keys = { p.parse<long>(), p.parse<long>(), p.parse<long>() };
-			ushort id = (ushort)(complete ? CLIENT_PROTOCOL.C2S_PVP_PICK_COMPLETED : CLIENT_PROTOCOL.C2S_PVP_PICK);
-			int replyId = (int)(complete ? CLIENT_PROTOCOL.S2C_PVP_PICK_COMPLETED : CLIENT_PROTOCOL.S2C_PVP_PICK);
-			s.Received(id, string.Join(",", keys));
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-
-			lock (a)
-			{
-				ArenaDraft d = a.Social.Draft;
-				EN_MESSAGE_FLAG.FLAG flag = EN_MESSAGE_FLAG.FLAG.MSG_OK;
-				int[] slots = d == null || d.Phase >= ArenaDraft.Slots.Length ? null : ArenaDraft.Slots[d.Phase];
-				if (d == null)
-					flag = EN_MESSAGE_FLAG.FLAG.MSG_MATCHING_WRONG;
-				else if (!d.PlayersPhase)
-					flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_ORDER_WROMG;
-				else if (keys.Any(k => k != 0 && !a.Heroes.Any(h => h.Key == k)))
-					flag = EN_MESSAGE_FLAG.FLAG.MSG_HERO_NOT_FIND;
-				else
-				{
-					List<long> deck = d.PlayerKeys.Where((k, slot) => !slots.Contains(slot) && k != 0)
-						.Concat(keys.Take(slots.Length).Where(k => k != 0)).ToList();
-					if (deck.Count != deck.Distinct().Count())
-						flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_DUPLICATION;
-					else if (complete && keys.Take(slots.Length).Any(k => k == 0))
-						flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG;
-				}
-				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
-				{
-					s.Send(Wire.Packet(replyId).W((short)flag), flag.ToString());
-					return;
-				}
-
-				PacketSend reply = Wire.Packet(replyId).W(Wire.OK).W(a.Uid);
-				for (int i = 0; i < 3; ++i)
-				{
-					bool inPhase = i < slots.Length;
-					if (inPhase)
-						d.PlayerKeys[slots[i]] = keys[i];
-					OwnedHero hero = inPhase ? a.Heroes.FirstOrDefault(h => h.Key == keys[i]) : null;
-					reply.W(hero == null ? 0L : hero.Key).W(hero == null ? (short)0 : hero.TableId).W((byte)(inPhase ? slots[i] : 0));
-				}
-				s.Send(reply, complete ? "turn over" : "picked");
-				if (!complete)
-					return;
-
-				++d.Phase;
-				if (d.Phase == ArenaDraft.Slots.Length)
-					DraftReady(s, a, d);
-				else if (!d.PlayersPhase)
-					OpponentPicks(s, a, d);
-			}
-		}
-
-		/// <summary>The opponent's turn: its heroes for the phase's slots (181), then its turn over (183).</summary>
-		static void OpponentPicks(Session s, ServerAccount a, ArenaDraft d)
-		{
-			int[] slots = ArenaDraft.Slots[d.Phase];
-			foreach (int id in new[] { (int)CLIENT_PROTOCOL.S2C_PVP_PICK, (int)CLIENT_PROTOCOL.S2C_PVP_PICK_COMPLETED })
-			{
-				PacketSend p = Wire.Packet(id).W(Wire.OK).W(d.OpponentUid);
-				for (int i = 0; i < 3; ++i)
-				{
-					if (i < slots.Length)
-						p.W(d.OpponentKey(slots[i])).W(d.OpponentHeroes[slots[i]]).W((byte)slots[i]);
-					else
-						p.W(0L).W((short)0).W((byte)0);
-				}
-				s.Send(p, d.OpponentName + " " + (id == (int)CLIENT_PROTOCOL.S2C_PVP_PICK ? "picks " + string.Join(",", slots.Select(x => d.OpponentHeroes[x])) : "turn over"));
-			}
-			++d.Phase;
-			if (d.Phase == ArenaDraft.Slots.Length)
-				DraftReady(s, a, d);
-		}
-
-		/// <summary>
-		/// Both teams are full: S2C_PVP_READY, the picks counted in the account's statistics. There
-		/// is no PvP battle here, so when the last change is over the player is taken out of the
-		/// match with the battle-exit reply, which sends the hero selection page back to the ranking page.
-		/// </summary>
-		static void DraftReady(Session s, ServerAccount a, ArenaDraft d)
-		{
-			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_READY).W(Wire.OK), "both teams picked");
-			foreach (long key in d.PlayerKeys)
-			{
-				OwnedHero hero = a.Heroes.FirstOrDefault(h => h.Key == key);
-				if (hero == null)
-					continue;
-				int picks;
-				a.Social.ArenaPicks.TryGetValue(hero.TableId, out picks);
-				a.Social.ArenaPicks[hero.TableId] = picks + 1;
-			}
-			d.End = new Timer(_ =>
-			{
-				lock (a)
-				{
-					if (a.Social.Draft != d)
-						return;
-					EndDraft(a.Social);
-				}
-				s.Send(Wire.Packet((int)EN_NETWORK.ACK.BATTLE_EXIT).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(a.Uid), "draft over, no battle on this server");
-			}, null, LastChangeMs, Timeout.Infinite);
-		}
-
-		/// <summary>Two of the player's picked heroes change places: short result, the account, both keys.</summary>
-		static void ArenaPickSwap(Session s, PacketRecv p)
-		{
-			long first = p.parse<long>(), second = p.parse<long>();
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_PICK_SWAP, first + "<->" + second);
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-			{
-				ArenaDraft d = a.Social.Draft;
-				int i = d == null ? -1 : Array.IndexOf(d.PlayerKeys, first), j = d == null ? -1 : Array.IndexOf(d.PlayerKeys, second);
-				if (i < 0 || j < 0 || first == 0 || second == 0)
-				{
-					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_SWAP).W((short)EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG), EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG.ToString());
-					return;
-				}
-				d.PlayerKeys[i] = second;
-				d.PlayerKeys[j] = first;
-				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_SWAP).W(Wire.OK).W(a.Uid).W(first).W(second), "slots " + i + "," + j);
-			}
-		}
-
-		/// <summary>byte percent in; short result, account, percent out for the player and for the opponent.</summary>
-		static void ArenaLoading(Session s, PacketRecv p)
-		{
-			byte percent = 0;
-			p.parse(ref percent);
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_LOADING, percent + "%");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-			{
-				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_LOADING).W(Wire.OK).W(a.Uid).W(percent), percent + "%");
-				if (a.Social.Draft != null)
-					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_LOADING).W(Wire.OK).W(a.Social.Draft.OpponentUid).W(percent), "opponent " + percent + "%");
-			}
-		}
-
-		/// <summary>
-		/// short result, score, top score, tier, tier level, league rank and size (the account among
-		/// the players it knows in its tier), wins, losses, then the five most drafted heroes
-		/// (hero id, wins, drafts, share of the account's drafts).
-		/// </summary>
-		static void ArenaSeasonInfo(Session s, PacketRecv p)
-		{
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_SEASON_INFO, "");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-			{
-				SocialState st = a.Social;
-				byte tier, level;
-				Tier(a, st.ArenaScore, out tier, out level);
-				List<RankRow> league = Ranking(a, true);
-				int rank = league.FindIndex(r => r.Uid == a.Uid) + 1;
-
-				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_SEASON_INFO).W(Wire.OK)
-					.W((uint)Math.Max(0, st.ArenaScore)).W((uint)Math.Max(0, st.ArenaTopScore)).W(tier).W(level)
-					.W((uint)rank).W((uint)league.Count).W(st.ArenaWins).W(st.ArenaLosses);
-				List<KeyValuePair<short, int>> most = st.ArenaPicks.OrderByDescending(x => x.Value).ThenBy(x => x.Key).Take(5).ToList();
-				for (int i = 0; i < 5; ++i)
-				{
-					if (i < most.Count)
-						reply.W((int)most[i].Key).W(0u).W((uint)most[i].Value).W(st.ArenaMatches == 0 ? 0f : (float)most[i].Value / st.ArenaMatches);
-					else
-						reply.W(0).W(0u).W(0u).W(0f);
-				}
-				s.Send(reply, "score=" + st.ArenaScore + " tier=" + tier + "-" + level + " rank " + rank + "/" + league.Count);
-			}
-		}
-
-		/// <summary>short result, byte count, per drafted hero: int id, ushort drafts, wins, losses.</summary>
-		static void ArenaPickStatistics(Session s, PacketRecv p)
-		{
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_HERO_PICK_STASTICS_INFO, "");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-			{
-				List<KeyValuePair<short, int>> picks = a.Social.ArenaPicks.Take(byte.MaxValue).ToList();
-				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_HERO_PICK_STASTICS_INFO).W(Wire.OK).W((byte)picks.Count);
-				foreach (KeyValuePair<short, int> x in picks)
-					reply.W((int)x.Key).W((ushort)Math.Min(x.Value, ushort.MaxValue)).W((ushort)0).W((ushort)0);
-				s.Send(reply, picks.Count + " heroes");
-			}
-		}
-
-		class RankRow
-		{
-			public long Uid, LeaderHero;
-			public string Nickname;
-			public int Score;
-		}
-
-		/// <summary>The account and the players it knows, best score first; the league keeps those of the account's tier.</summary>
-		static List<RankRow> Ranking(ServerAccount a, bool league)
-		{
-			OwnedHero leader = a.Heroes.FirstOrDefault(h => h.Key == a.LeaderKey);
-			List<RankRow> rows = KnownPlayers(a).Where(f => f.Uid != a.Uid)
-				.Select(f => new RankRow { Uid = f.Uid, LeaderHero = f.LeaderHero, Nickname = f.Nickname, Score = f.PvpScore }).ToList();
-			rows.Add(new RankRow { Uid = a.Uid, LeaderHero = leader == null ? 0 : leader.TableId, Nickname = a.Nickname, Score = a.Social.ArenaScore });
-			if (league)
-			{
-				byte tier = TierOf(a, a.Social.ArenaScore);
-				rows = rows.Where(r => TierOf(a, r.Score) == tier).ToList();
-			}
-			return rows.OrderByDescending(r => r.Score).ThenBy(r => r.Uid != a.Uid).ToList();
-		}
-
-		/// <summary>short result, ushort count, per row: account, leader hero id, nickname, guild, score.</summary>
-		static void ArenaRanking(Session s, PacketRecv p, bool league)
-		{
-			ushort id = (ushort)(league ? CLIENT_PROTOCOL.C2S_PVP_LEAGUE_RANK_USER_INFO : CLIENT_PROTOCOL.C2S_PVP_TOTAL_TOP_RANK_USER_INFO);
-			s.Received(id, "");
-			ServerAccount a = s.Account;
-			if (a == null)
-				return;
-			lock (a)
-			{
-				List<RankRow> rows = Ranking(a, league).Take(100).ToList();
-				PacketSend reply = Wire.Packet(id + 1).W(Wire.OK).W((ushort)rows.Count);
-				foreach (RankRow r in rows)
-					reply.W(r.Uid).W(r.LeaderHero).W(r.Nickname).W("").W((uint)Math.Max(0, r.Score));
-				s.Send(reply, rows.Count + " players");
-			}
-		}
-
-		/// <summary>short result, byte count of recent matches; no battle is fought here, so the record stays empty.</summary>
-		static void ArenaRecords(Session s, PacketRecv p)
-		{
-			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_MATCH_HISTORY_INFO, "");
-			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_MATCH_HISTORY_INFO).W(Wire.OK).W((byte)0), "0 matches");
-		}
+		#region Friend battle invitations
 
 		/// <summary>
 		/// sbyte flag, long friend account, uint raid, uint room. An invitation (or its withdrawal)
@@ -746,6 +370,50 @@ namespace GameServer
 			return null;
 		}
 
+		/// <summary>Another account logged in here that matches, or null.</summary>
+		static ServerAccount OnlineAccount(ServerAccount a, Func<ServerAccount, bool> match)
+		{
+			return Online().Select(o => o.Account).FirstOrDefault(o => o != null && o != a && match(o));
+		}
+
+		/// <summary>An account as the other players' lists show it.</summary>
+		static FriendEntry Entry(ServerAccount o)
+		{
+			if (o == null)
+				return null;
+			lock (o)
+			{
+				OwnedHero leader = o.Heroes.FirstOrDefault(h => h.Key == o.LeaderKey);
+				return new FriendEntry
+				{
+					Uid = o.Uid, Vid = o.Vid, Level = (ushort)o.Level, Nickname = o.Nickname, PvpScore = o.Social.ArenaScore, Online = 1,
+					Channel = (int)o.Social.ChatChannel, LastLogin = Wire.Now(), LeaderHero = leader == null ? (ushort)0 : (ushort)leader.TableId,
+					LeaderStar = leader == null ? (byte)1 : leader.Star, LeaderLevel = leader == null ? (byte)1 : leader.Level,
+				};
+			}
+		}
+
+		/// <summary>
+		/// When the account uid is logged in here: where the check passes, the account a goes into its
+		/// list and its refresh's new entries, and the friend mark is pushed to it.
+		/// </summary>
+		static void Deliver(ServerAccount a, long uid, Func<SocialState, bool> check, Func<SocialState, List<FriendEntry>> list, Func<SocialState, List<FriendEntry>> added)
+		{
+			Session other = Online().FirstOrDefault(o => o.Account != null && o.Account != a && o.Account.Uid == uid);
+			if (other == null)
+				return;
+			FriendEntry entry = Entry(a);
+			lock (other.Account)
+			{
+				SocialState st = other.Account.Social;
+				if (!check(st))
+					return;
+				list(st).Add(entry);
+				added(st).Add(entry);
+			}
+			other.Send(Wire.Packet((int)PROTOCOL.COMMUNITY_SC_NOT_NEW_COMMUNITY_INFO).W((byte)1), "news from " + a.Nickname);
+		}
+
 		/// <summary>ushort result, then uid, vid, level, nickname, score, leader hero, its stars and level, relation.</summary>
 		static void SendUserInfo(Session s, ServerAccount a, int id, FriendEntry f, byte relation, string what)
 		{
@@ -768,7 +436,8 @@ namespace GameServer
 			lock (a)
 			{
 				byte relation;
-				FriendEntry f = FindPlayer(a, x => string.Equals(x.Nickname, name, StringComparison.OrdinalIgnoreCase), out relation);
+				FriendEntry f = FindPlayer(a, x => string.Equals(x.Nickname, name, StringComparison.OrdinalIgnoreCase), out relation)
+					?? Entry(OnlineAccount(a, o => string.Equals(o.Nickname, name, StringComparison.OrdinalIgnoreCase)));
 				SendUserInfo(s, a, PROTOCOL.COMMUNITY_CM_QRY_USER_SEARCH_ANSWER, f, relation, name);
 			}
 		}
@@ -783,7 +452,7 @@ namespace GameServer
 			lock (a)
 			{
 				byte relation;
-				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation);
+				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation) ?? Entry(OnlineAccount(a, o => o.Uid == uid));
 				SendUserInfo(s, a, PROTOCOL.COMMUNITY_GET_SIMPLE_INFO_ACK, f, relation, "uid " + uid);
 			}
 		}
@@ -849,12 +518,18 @@ namespace GameServer
 					return;
 				}
 				a.Friends.Add(f);
+				// The requester (when logged in here) has its request answered: a friend instead of a sent request.
+				Deliver(a, uid, st =>
+				{
+					st.Owner.SentRequests.RemoveAll(x => x.Uid == a.Uid);
+					return !st.Owner.Friends.Any(x => x.Uid == a.Uid);
+				}, st => st.Owner.Friends, st => st.NewFriends);
 				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ACCEPT_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore)
 					.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel).W(f.Online).W(f.Channel).W(f.LastLogin).W(f.Accompanied), f.Nickname + " is a friend");
 			}
 		}
 
-		/// <summary>A friend request to a recommended player: ushort result, uid, vid, level, nickname.</summary>
+		/// <summary>A friend request to a known player or one logged in here (who gets it as a received request): ushort result, uid, vid, level, nickname.</summary>
 		static void FriendRequest(Session s, PacketRecv p)
 		{
 			long uid = p.parse<long>();
@@ -865,7 +540,7 @@ namespace GameServer
 			lock (a)
 			{
 				byte relation;
-				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation);
+				FriendEntry f = FindPlayer(a, x => x.Uid == uid, out relation) ?? Entry(OnlineAccount(a, o => o.Uid == uid));
 				EN_MESSAGE_FLAG.FLAG flag = f == null ? EN_MESSAGE_FLAG.FLAG.MSG_NOT_FIND
 					: relation == 1 ? EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_EXISTS_FRIEND
 					: relation == 2 ? EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_EXISTS_FRIEND_RECEIVED_REQUEST
@@ -878,14 +553,16 @@ namespace GameServer
 					return;
 				}
 				a.SentRequests.Add(f);
+				Deliver(a, uid, st => !st.Owner.ReceivedRequests.Any(x => x.Uid == a.Uid), st => st.Owner.ReceivedRequests, st => st.NewRequests);
 				s.Send(Wire.Packet(PROTOCOL.COMMUNITY_ADD_FRIEND_ACK).W((ushort)flag).W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname), "request to " + f.Nickname);
 			}
 		}
 
 		/// <summary>
 		/// ushort result, server time, then the changes since the lists were sent: the live fields
-		/// of every friend and received request (score, online, channel, last login), and no
-		/// deletions or additions — the lists change only through the client's own requests.
+		/// of every friend and received request (score, online, channel, last login), no deletions,
+		/// and as additions the friends and requests that other accounts logged in here have made
+		/// since the last refresh (their acceptances and requests).
 		/// </summary>
 		static void FriendRefresh(Session s, PacketRecv p)
 		{
@@ -895,16 +572,30 @@ namespace GameServer
 				return;
 			lock (a)
 			{
+				SocialState st = a.Social;
 				PacketSend reply = Wire.Packet(PROTOCOL.COMMUNITY_REFRESH_COMMON_INFO_ACK).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(Wire.Now());
 				foreach (List<FriendEntry> list in new[] { a.Friends, a.ReceivedRequests })
 				{
-					reply.W((ushort)list.Count);
-					foreach (FriendEntry f in list)
+					List<FriendEntry> added = list == a.Friends ? st.NewFriends : st.NewRequests;
+					List<FriendEntry> known = list.Where(f => !added.Contains(f)).ToList();
+					reply.W((ushort)known.Count);
+					foreach (FriendEntry f in known)
 						reply.W(f.Uid).W(f.PvpScore).W(f.Online).W(f.Channel).W(f.LastLogin);
-					reply.W((ushort)0).W((ushort)0);
+					reply.W((ushort)0).W((ushort)added.Count);
+					foreach (FriendEntry f in added)
+					{
+						reply.W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore);
+						if (list == a.Friends)
+							reply.W(f.LeaderHero).W(f.LeaderStar).W(f.LeaderLevel);
+						reply.W(f.Online).W(f.Channel).W(f.LastLogin);
+						if (list == a.Friends)
+							reply.W(f.Accompanied);
+					}
 				}
 				reply.W((ushort)0);
-				s.Send(reply, a.Friends.Count + " friends, " + a.ReceivedRequests.Count + " requests");
+				s.Send(reply, a.Friends.Count + " friends (" + st.NewFriends.Count + " new), " + a.ReceivedRequests.Count + " requests (" + st.NewRequests.Count + " new)");
+				st.NewFriends.Clear();
+				st.NewRequests.Clear();
 			}
 		}
 
