@@ -42,8 +42,11 @@ public class EquipTests : IDisposable
 		try { Directory.Delete(home, true); } catch (IOException) { }
 	}
 
+	// A cleared stage, so that the login goes past a new account's tutorial.
 	StartRun.Result Run(long vid, params string[] lines)
 	{
+		bool created;
+		server.Game.Accounts.Get(vid, out created).Stages[10102] = 2;
 		StartRun.Result run = StartRun.Go(new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
@@ -146,20 +149,28 @@ public class EquipTests : IDisposable
 			"EquipmentPage.OnClickMaterialManagerButton MaterialManagerPage", "wait 2",
 			"show MaterialManagerPage.growHandler_.itemSortList_.Count",
 			"show MaterialManagerPage.mtlHandler_.itemSortList_.Count",
+			"show MaterialSlot[2].info_.uniqueID",
 			"tap MaterialSlot[2].itemButton",
 			"show MaterialManagerPage.itemName_");
 
-		Assert.Equal(new[] { "2", "1", "MATERIAL_NAME_3001" }, run.Shown);
+		// Growth materials are the types 1 to 3 (3001 to 3003), equipment materials type 4 (3004).
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(170005, out created);
+		Assert.Equal(account.Materials.Keys.Count(id => id >= 3001 && id <= 3003).ToString(), run.Shown[0]);
+		Assert.Equal("1", run.Shown[1]);
+		Assert.Equal("MATERIAL_NAME_" + run.Shown[2], run.Shown[3]);
 	}
 
 	[Fact]
 	public void MaterialSaleSellsTwoMaterials()
 	{
+		// The equipment material 3004 (sale price 200) is the first row, a growth material the third.
 		StartRun.Result run = Run(170006,
 			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
 			"EquipmentPage.OnClickMaterialSaleButton MaterialSalePage", "wait 2",
 			"MaterialSalePage.OnClickSellButton",	// nothing chosen: no popup
 			"show MaterialSalePopup.gameObject.activeSelf",
+			"show MaterialSlot[2].info_.uniqueID",
 			"tap MaterialSlot[0].itemButton", "wait 1",
 			"MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnConfirm",
 			"tap MaterialSlot[2].itemButton", "wait 1",
@@ -169,8 +180,9 @@ public class EquipTests : IDisposable
 			"MaterialSalePopup.ClickConfirm", "wait 2",
 			"show AccountDataManager.gold");
 
-		Assert.Equal(new[] { "False", "650", "30650" }, run.Shown);
-		Assert.Contains("<- C2S_MATERIAL_SELL 3004 x3, 3001 x1", serverLog.ToString());
+		int second = int.Parse(run.Shown[1]), price = 3 * 200 + (second - 3000) * 50;	// Material.txt: sale 50 a step from 3001
+		Assert.Equal(new[] { "False", string.Format("{0:n0}", price), (30000 + price).ToString() }, run.Shown.Where((x, i) => i != 1));
+		Assert.Contains("<- C2S_MATERIAL_SELL 3004 x3, " + second + " x1", serverLog.ToString());
 	}
 
 	[Fact]
