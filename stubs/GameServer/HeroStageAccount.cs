@@ -351,9 +351,10 @@ namespace GameServer
 			StageTables.Table hero = StageTables.Get("Hero/Hero");
 			BattleUnit u = new BattleUnit { Id = id, HeroKey = key, TableId = tableId, Level = level, Team = HeroTeam, IsHero = true };
 			SetStats(u, StageTables.Get("Hero/Hero_Stat"));
-			u.BaseSkill = (ushort)hero.Int(tableId, "BASE_SKILL");
+			u.BaseSkill = u.Skills[0] = (ushort)hero.Int(tableId, "BASE_SKILL");
+			// the client reads slot 0 as the base skill and the others as the hero's own skills
 			if (skills != null)
-				Array.Copy(skills, u.Skills, 4);
+				Array.Copy(skills, 0, u.Skills, 1, 3);
 			return u;
 		}
 

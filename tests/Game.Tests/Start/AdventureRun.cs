@@ -1,59 +1,13 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using GameServer;
-using UnityEngine;
 using Xunit;
 
-// An adventure stage after the start: from the lobby the stage's start (the friend accompany popup's
-// handler, with the stage and battle type that the chapter page and its stage node set), the battle
-// scene, the game's auto battle, the result popup and back to the lobby; the server records the clear.
-public sealed partial class StartRun
-{
-	public sealed partial class Settings
-	{
-		public int AdventureStage;		// 0: no battle after the lobby
-	}
-
-	public sealed partial class Result
-	{
-		public bool Battled, Won, BackInLobby;
-	}
-
-	partial void AfterLobby(Settings s)
-	{
-		if (s.AdventureStage == 0)
-			return;
-		StageManager.SetBattleType(ClientGameDefine.BattleType.Adventure);
-		StageManager.StageUniqueID = s.AdventureStage;
-		Once("start", "FriendAccompanyPopup.StartBattleScene");
-
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!Engine.QuitRequested && clock.Elapsed.TotalSeconds < s.Seconds)
-		{
-			Engine.Step();
-			if (BattleController.Instance != null)
-				result.Battled = true;
-			BattleUI ui = BattleUI.Instance;
-			if (BattleController.Phase == BattlePhase.Battle && ui != null)
-				Once("auto", "UIAutoModeButton.OnClickChangeButtonState");
-			if (ui != null && ui.battleResultPVE != null && ui.battleResultPVE.gameObject.activeInHierarchy && ui.battleResultPVE.touchToScreenButton.activeSelf)
-				Once("result", "UIBattleResultPVE.OnClickTouchToScreen");
-			if (ui != null && ui.menuButtonsGroup.gameObject.activeSelf)
-			{
-				result.Won = BattleController.isVictory;
-				Once("lobby", "BattleUI.OnClickToLobby");
-			}
-			if (result.Battled && BattleController.Instance == null && InLobby())
-				break;
-		}
-		for (int i = 0; i < 10; i++)
-			Engine.Step();
-		result.BackInLobby = result.Battled && InLobby();
-	}
-}
-
+// An adventure stage as its user plays it, through Player's input lines: the adventure page, the chapter map and
+// its second stage node, the stage's info popup, the party, the start without a friend, the battle played by the
+// game's auto mode with the heroes' skills, the result and back to the chapter map, where the stage shows its
+// clear stars and the next stage is open; the server records the clear.
 [Collection("Engine")]
 public class AdventureRunTests : IDisposable
 {
@@ -79,35 +33,58 @@ public class AdventureRunTests : IDisposable
 		try { Directory.Delete(home, true); } catch (IOException) { }
 	}
 
-	[Fact]
-	public void AnAdventureStageFromTheLobbyIsWonAndItsClearRecorded()
+	// The lines from the lobby to the battle of the chapter's second stage, under way in auto mode.
+	public static readonly string[] ToBattle =
 	{
-		bool created;
-		ServerAccount account = server.Game.Accounts.Get(540004, out created);
-		account.Nickname = "Alice";
-		account.Stages.Remove(10101);
-		int garnet = account.Garnet, mandolin = account.Mandolin, items = account.Items.Count(i => i.TableId == 2001);
-		uint material;
-		account.Materials.TryGetValue(3001, out material);
+		"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+		"show StageManager.battleType", "show StageManager.Chapter", "show NewStageNode[2].lockSprite.gameObject",
+		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+		"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+		"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+	};
 
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
+	public static StartRun.Settings Settings(StandInServer server, string data, string home, long vid, params string[] lines)
+	{
+		return new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
-			Vid = 540004, Seconds = 60, AdventureStage = 10101,
-		});
+			Vid = vid, Seconds = 120, LobbyLines = lines,
+		};
+	}
+
+	public static ServerAccount Account(StandInServer server, long vid)
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(vid, out created);
+		account.Nickname = "Alice";
+		return account;
+	}
+
+	[Fact]
+	public void AStagePickedOnTheChapterMapIsWonWithSkillsAndItsClearShows()
+	{
+		ServerAccount account = Account(server, 540004);
+		foreach (short stage in new short[] { 10101, 10102, 10103, 10201 })
+			account.Stages[stage] = 3;
+		account.Stages.Remove(10202);
+		account.Level = 6;	// a level that opens no content (Contents_Open), so the result goes back to the map
+		int mandolin = account.Mandolin;
+
+		StartRun.Result run = StartRun.Go(Settings(server, data, home, 540004, ToBattle.Concat(new[]
+		{
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToMap", "wait 15",
+			"show ChapterPage.gameObject", "show NewStageNode[1].clearStar", "show NewStageNode[2].lockSprite.gameObject",
+		}).ToArray()));
 
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
-		Assert.True(run.Battled, "no battle:\n" + run.Log);
-		Assert.True(run.Won, "the battle was not won:\n" + run.Log + serverLog);
-		Assert.True(run.BackInLobby, "not back in the lobby:\n" + run.Log);
-		Assert.Equal(new[] { "FriendAccompanyPopup.StartBattleScene", "UIAutoModeButton.OnClickChangeButtonState", "UIBattleResultPVE.OnClickTouchToScreen", "BattleUI.OnClickToLobby" },
-			run.Lines.Skip(run.Lines.IndexOf("FriendAccompanyPopup.StartBattleScene")).ToArray());
-		// The stage's keys were taken; its clear, its rewards (material 3001, item 2001, 5 garnets) are the account's.
-		Assert.Contains("<- C2S_BATTLE_START", serverLog.ToString());
-		Assert.Equal(3, account.Stages[10101]);
+		// every hero's turn found its skill (the game reports a turn without one through Bugsnag)
+		Assert.DoesNotContain("Skill is null", run.Log);
+		Assert.Contains("-> S2C_BATTLE_SKILL unit 1 skill 1011", serverLog.ToString());
+		Assert.Equal(new[] { "Adventure", "2", "Lock (shown, 0 children)", "True" }, run.Shown.Take(4).ToArray());
+		Assert.StartsWith("ChapterPage (shown", run.Shown[4]);
+		Assert.Equal("3: Common_icon_star; Common_icon_star; Common_icon_star", run.Shown[5]);
+		Assert.Equal("Lock (hidden, 0 children)", run.Shown[6]);
+		Assert.Equal(3, account.Stages[10202]);
 		Assert.Equal(mandolin - 5, account.Mandolin);
-		Assert.Equal(garnet + 5, account.Garnet);
-		Assert.Equal(material + 1, account.Materials[3001]);
-		Assert.Equal(items + 1, account.Items.Count(i => i.TableId == 2001));
 	}
 }
