@@ -851,11 +851,14 @@ namespace GameServer
 				AutoAct(s, b, u);
 		}
 
-		/// <summary>Code, limit turn (-1: none), action count and max, then each living unit: id, 1-based order, speed.</summary>
+		/// <summary>
+		/// Code, limit turn (0: none counted; the client offers a lost stage's continue, CONTINUE_PROB, only
+		/// with a limit of 0 or more), action count and max, then each living unit: id, 1-based order, speed.
+		/// </summary>
 		static void SendTurnTable(Session s, StageBattle b)
 		{
 			List<BattleUnit> order = b.TurnTable();
-			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)-1).W((byte)0).W((byte)0).W((byte)order.Count);
+			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)0).W((byte)0).W((byte)0).W((byte)order.Count);
 			for (int i = 0; i < order.Count; ++i)
 				p.W(order[i].Id).W((byte)(i + 1)).W((ushort)order[i].Speed);
 			s.Send(p, "turn of unit " + b.Active.Id + (b.Active.IsHero ? " (hero " : " (monster ") + b.Active.TableId + ")");

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// The adventure's other jobs through Player's input lines (see AdventureRun): the party, a lost stage with
+// its continue, the daily dungeon and a Song of Bard battle stage.
+[Collection("Engine")]
+public class AdventureTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "adventure-tests-" + Guid.NewGuid().ToString("N"));
+
+	public AdventureTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Result Run(long vid, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(AdventureRunTests.Settings(server, data, home, vid, lines));
+		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
+		return run;
+	}
+
+	static readonly string[] ToParty =
+	{
+		"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+	};
+
+	[Fact]
+	public void APartyChangedOnTheReadyPageIsSavedAndBackAtTheNextLogin()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 550005);
+		long[] before = account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE).ToArray();
+
+		// the list's first row is a hero of the party: out; a hero outside it: in; another while the party is full: refused
+		StartRun.Result run = Run(550005, ToParty.Concat(new[]
+		{
+			"show HeroSlot[4].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show HeroSlot[0].uniqueKey",
+			"show HeroSlot[8].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[8] true", "wait 1",
+			"BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show Main.popupDialog.defaultLayout.description",
+			"show UnitDeckManager.unitList.2",
+		}).ToArray());
+
+		Assert.Equal(before[0].ToString(), run.Shown[0]);
+		Assert.Equal("0", run.Shown[1]);
+		long[] party = new[] { long.Parse(run.Shown[2]) }.Concat(before.Skip(1)).ToArray();
+		Assert.Equal(party, account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE));
+		Assert.Equal("msg_MaxJoinHeroSlot", run.Shown[3]);
+		string shown = run.Shown[4];
+
+		StartRun.Result again = Run(550005, "show UnitDeckManager.unitList.2");
+		Assert.Equal("4: " + string.Join("; ", party), again.Shown[0]);
+		Assert.Equal(shown, again.Shown[0]);
+	}
+
+	[Fact]
+	public void AStageWhoseMonstersOutmatchThePartyIsLostContinuedAndGivenUp()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 560006);
+		foreach (short stage in new short[] { 10101, 10102, 10103, 10201, 10202 })
+			account.Stages[stage] = 3;
+		account.Stages.Remove(10203);
+
+		StartRun.Result run = Run(560006,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[2].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 40",
+			"show UIBattleContinueWindow.gameObject", "UIBattleContinueWindow.OnClickConfirm", "wait 40",
+			"show UIBattleContinueWindow.gameObject", "UIBattleContinueWindow.OnClickCancel", "wait 10",
+			"show BattleController.isVictory", "show BattleUI.battleResultLose.gameObject", "BattleUI.OnClickToMap", "wait 15", "show ChapterPage.gameObject");
+
+		string log = serverLog.ToString();
+		Assert.Contains("<- C2S_BATTLE_CONTINUE continue=1 stage=10203", log);
+		Assert.Contains("-> S2C_BATTLE_CONTINUE continued", log);
+		Assert.Contains("<- C2S_BATTLE_CONTINUE continue=0 stage=10203", log);
+		Assert.StartsWith("continueWindow (shown", run.Shown[0]);
+		Assert.StartsWith("continueWindow (shown", run.Shown[1]);
+		Assert.Equal("False", run.Shown[2]);
+		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[3]);
+		Assert.StartsWith("ChapterPage (shown", run.Shown[4]);
+		Assert.False(account.Stages.ContainsKey(10203));
+	}
+}
