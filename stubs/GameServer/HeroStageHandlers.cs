@@ -1280,12 +1280,12 @@ namespace GameServer
 				ushort day = (ushort)(now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek);
 				uint remain = (uint)(now.Date.AddDays(1) - now).TotalSeconds;
 
-				// Per day, the cleared dungeon of the highest area: the page opens the areas up to
-				// the one after it.
+				// Of the day's dungeons (Daily_Dungeon_Info DAY), the cleared one of the highest area
+				// of each type (REWARD_ITEM_ID): the page opens the areas up to the one after it.
 				StageTables.Table t = T("DailyDungeon/Daily_Dungeon_Info");
 				List<ushort> opened = t.Rows
-					.Where(r => a.Stages.ContainsKey((short)t.Int(r, "STAGE_UID")))
-					.GroupBy(r => t.Int(r, "DAY"))
+					.Where(r => t.Int(r, "DAY") == day && a.Stages.ContainsKey((short)t.Int(r, "STAGE_UID")))
+					.GroupBy(r => t.Int(r, "REWARD_ITEM_ID"))
 					.Select(g => (ushort)t.Int(g.OrderByDescending(r => t.Int(r, "AREA_LEVEL")).First(), "UID"))
 					.ToList();
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_DAILY_DUNGEON_INFO).W(Wire.OK).W((byte)0).W(day).W(remain).W((ushort)opened.Count);

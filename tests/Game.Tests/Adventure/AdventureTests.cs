@@ -99,4 +99,28 @@ public class AdventureTests : IDisposable
 		Assert.StartsWith("ChapterPage (shown", run.Shown[4]);
 		Assert.False(account.Stages.ContainsKey(10203));
 	}
+
+	[Fact]
+	public void TodaysDailyDungeonIsListedEnteredAndCleared()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 570007);
+		DayOfWeek today = DateTime.UtcNow.DayOfWeek;
+		int dungeon = (today == DayOfWeek.Sunday ? 6 : (int)today - 1) * 3 + 1;	// Daily_Dungeon_Info: the day's first area
+
+		// the day's second area is locked until the first is cleared: its row does nothing
+		StartRun.Result run = Run(570007,
+			"DailyDungeonPage.OnClickOpenPage", "wait 3", "show DailyDungeonTypeItem[0].dungeonUID",
+			"DailyDungeonPage.ClickDailyType DailyDungeonTypeItem[0]", "wait 1", "DailyDungeonStageItem[1].OnClick", "wait 1",
+			"DailyDungeonStageItem[0].OnClick", "wait 1", "show StageManager.battleType", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
+
+		string log = serverLog.ToString();
+		Assert.Equal(new[] { dungeon.ToString(), "DailyDungeon", "True", "LobbyPage (shown, 26 children)" }, run.Shown.ToArray());
+		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_DAILY_DUNGEON_ENTER")));
+		Assert.Contains("<- C2S_DAILY_DUNGEON_ENTER dungeon=" + dungeon, log);
+		Assert.Contains("<- C2S_DAILY_DUNGEON_START dungeon=" + dungeon, log);
+		Assert.True(account.Stages.ContainsKey(20101));
+	}
 }
