@@ -311,14 +311,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The units of a stage: the deck's heroes (and a friend's leader hero) on tiles 0, 1, ...,
+		/// The units of a stage, numbered after lastId (a scenario's next battle keeps its units' ids apart from
+		/// the first battle's, which the client's battle statistics still hold): the deck's heroes (and a
+		/// friend's leader hero) on tiles 0, 1, ...,
 		/// the monsters of the stage's MONSTER_SPAWN_ID group on tiles 20, 21, ... The map lives in
 		/// the client's scene bundle, so the start tiles are plain numbers.
 		/// </summary>
-		public void AddUnits(ServerAccount a, FriendEntry friend)
+		public void AddUnits(ServerAccount a, FriendEntry friend, int lastId = 0)
 		{
 			Units.Clear();
-			int id = 0;
+			int id = lastId;
 			foreach (long key in a.Deck(DeckType))
 			{
 				OwnedHero h = a.Hero(key);

@@ -734,7 +734,7 @@ namespace GameServer
 				{
 					// The keys were taken at the scenario's start.
 					battle = new StageBattle { Kind = BattleKind.Scenario, StageId = (ushort)stage, DeckType = old.DeckType, BardStage = (short)bard, FriendUid = old.FriendUid };
-					battle.AddUnits(a, Friend(a, old.FriendUid));
+					battle.AddUnits(a, Friend(a, old.FriendUid), old.Units.Max(u => u.Id));
 					a.Battle = battle;
 				}
 				s.Send(Wire.Packet(PROTOCOL.SC_NEXT_BATTLE).W((short)flag).W((short)stage).W((byte)0).W((short)0), Flag(flag) + " stage " + stage);

@@ -123,4 +123,28 @@ public class AdventureTests : IDisposable
 		Assert.Contains("<- C2S_DAILY_DUNGEON_START dungeon=" + dungeon, log);
 		Assert.True(account.Stages.ContainsKey(20101));
 	}
+
+	[Fact]
+	public void ASongOfBardBattleStagePlaysItsScenesAndBattlesToItsReward()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 580008);
+
+		// bard stage 1: opening scene, first battle (auto), its ending scene, the second's opening scene, the second
+		// battle (auto stays on), the ending scene, then the reward
+		StartRun.Result run = Run(580008,
+			"SongOfBardPage.OnClickOpenPage", "wait 2", "show BardStageSlot[0].stageLabel", "BardStageSlot[0].OnClick", "wait 1",
+			"SongOfBardPage.OnClickEnter", "wait 1", "show StageManager.battleType",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 10", "show CinematicWithPlayMaker.gameObject", "CinematicUI.OnClickSkipButton", "wait 14", "UIAutoModeButton.OnClickChangeButtonState",
+			"wait 60", "CinematicUI.OnClickSkipButton", "wait 5", "CinematicUI.OnClickSkipButton", "wait 60", "CinematicUI.OnClickSkipButton", "wait 5",
+			"show BattleUI.battleResultBard.gameObject", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
+
+		string log = serverLog.ToString();
+		Assert.Equal(new[] { "1-1", "Scenario", "CinematicWithPlayMaker (shown, 1 children)" }, run.Shown.Take(3).ToArray());
+		Assert.StartsWith("BattleResult_BardSong(Clone) (shown", run.Shown[3]);
+		Assert.Equal("LobbyPage (shown, 26 children)", run.Shown[4]);
+		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 1 won", log);
+		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
+		Assert.Equal(1, account.BardClears[1]);
+	}
 }
