@@ -72,7 +72,7 @@ public class AdventureTests : IDisposable
 	}
 
 	[Fact]
-	public void AStageWhoseMonstersOutmatchThePartyIsLostContinuedAndGivenUp()
+	public void AStageWhoseMonstersOutmatchThePartyIsLostContinuedGivenUpAndRestarted()
 	{
 		ServerAccount account = AdventureRunTests.Account(server, 560006);
 		foreach (short stage in new short[] { 10101, 10102, 10103, 10201, 10202 })
@@ -86,7 +86,7 @@ public class AdventureTests : IDisposable
 			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 40",
 			"show UIBattleContinueWindow.gameObject", "UIBattleContinueWindow.OnClickConfirm", "wait 40",
 			"show UIBattleContinueWindow.gameObject", "UIBattleContinueWindow.OnClickCancel", "wait 10",
-			"show BattleController.isVictory", "show BattleUI.battleResultLose.gameObject", "BattleUI.OnClickToMap", "wait 15", "show ChapterPage.gameObject");
+			"show BattleController.isVictory", "show BattleUI.battleResultLose.gameObject", "BattleUI.OnClickRestart", "wait 15", "show BattleReadyPage.gameObject");
 
 		string log = serverLog.ToString();
 		Assert.Contains("<- C2S_BATTLE_CONTINUE continue=1 stage=10203", log);
@@ -96,7 +96,7 @@ public class AdventureTests : IDisposable
 		Assert.StartsWith("continueWindow (shown", run.Shown[1]);
 		Assert.Equal("False", run.Shown[2]);
 		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[3]);
-		Assert.StartsWith("ChapterPage (shown", run.Shown[4]);
+		Assert.StartsWith("BattleReadyPage (shown", run.Shown[4]);
 		Assert.False(account.Stages.ContainsKey(10203));
 	}
 
@@ -114,7 +114,7 @@ public class AdventureTests : IDisposable
 			"DailyDungeonStageItem[0].OnClick", "wait 1", "show StageManager.battleType", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
 			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
-			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToMap", "wait 15", "show LobbyPage.gameObject");
 
 		string log = serverLog.ToString();
 		Assert.Equal(new[] { dungeon.ToString(), "DailyDungeon", "True", "LobbyPage (shown, 26 children)" }, run.Shown.ToArray());

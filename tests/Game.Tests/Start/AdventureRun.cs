@@ -6,8 +6,8 @@ using Xunit;
 
 // An adventure stage as its user plays it, through Player's input lines: the adventure page, the chapter map and
 // its second stage node, the stage's info popup, the party, the start without a friend, the battle played by the
-// game's auto mode with the heroes' skills, the result and back to the chapter map, where the stage shows its
-// clear stars and the next stage is open; the server records the clear.
+// game's auto mode with the heroes' skills, the result and on to the next area's party, and the chapter map, where the
+// stage shows its clear stars and the next stage is open; the server records the clear.
 [Collection("Engine")]
 public class AdventureRunTests : IDisposable
 {
@@ -67,13 +67,14 @@ public class AdventureRunTests : IDisposable
 		foreach (short stage in new short[] { 10101, 10102, 10103, 10201 })
 			account.Stages[stage] = 3;
 		account.Stages.Remove(10202);
-		account.Level = 6;	// a level that opens no content (Contents_Open), so the result goes back to the map
+		account.Level = 6;	// a level that opens no content (Contents_Open), so the result goes on to the next area
 		int mandolin = account.Mandolin;
 
 		StartRun.Result run = StartRun.Go(Settings(server, data, home, 540004, ToBattle.Concat(new[]
 		{
-			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToMap", "wait 15",
-			"show ChapterPage.gameObject", "show NewStageNode[1].clearStar", "show NewStageNode[2].lockSprite.gameObject",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickNextArea", "wait 15",
+			"show BattleReadyPage.gameObject", "show StageManager.StageUniqueID", "ChapterPage.OnClickOpenPage", "wait 2",
+			"show NewStageNode[1].clearStar", "show NewStageNode[2].lockSprite.gameObject",
 		}).ToArray()));
 
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
@@ -81,9 +82,11 @@ public class AdventureRunTests : IDisposable
 		Assert.DoesNotContain("Skill is null", run.Log);
 		Assert.Contains("-> S2C_BATTLE_SKILL unit 1 skill 1011", serverLog.ToString());
 		Assert.Equal(new[] { "Adventure", "2", "Lock (shown, 0 children)", "True" }, run.Shown.Take(4).ToArray());
-		Assert.StartsWith("ChapterPage (shown", run.Shown[4]);
-		Assert.Equal("3: Common_icon_star; Common_icon_star; Common_icon_star", run.Shown[5]);
-		Assert.Equal("Lock (hidden, 0 children)", run.Shown[6]);
+		// the next area: the party of the next stage; then its node on the chapter map is open and the cleared one shows its stars
+		Assert.StartsWith("BattleReadyPage (shown", run.Shown[4]);
+		Assert.Equal("10203", run.Shown[5]);
+		Assert.Equal("3: Common_icon_star; Common_icon_star; Common_icon_star", run.Shown[6]);
+		Assert.Equal("Lock (hidden, 0 children)", run.Shown[7]);
 		Assert.Equal(3, account.Stages[10202]);
 		Assert.Equal(mandolin - 5, account.Mandolin);
 	}
