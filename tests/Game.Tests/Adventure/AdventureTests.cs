@@ -38,9 +38,11 @@ public class AdventureTests : IDisposable
 		return run;
 	}
 
+	// chapter 2 is not open yet: its button is refused
 	static readonly string[] ToParty =
 	{
 		"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+		"ChapterPage.OnClickNextChapter", "wait 1", "show Main.popupDialog.defaultLayout.description", "show StageManager.Chapter",
 		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 	};
 
@@ -59,12 +61,13 @@ public class AdventureTests : IDisposable
 			"show UnitDeckManager.unitList.2",
 		}).ToArray());
 
-		Assert.Equal(before[0].ToString(), run.Shown[0]);
-		Assert.Equal("0", run.Shown[1]);
-		long[] party = new[] { long.Parse(run.Shown[2]) }.Concat(before.Skip(1)).ToArray();
+		Assert.Equal(new[] { "msg_NotEnterableYet", "1" }, run.Shown.Take(2).ToArray());
+		Assert.Equal(before[0].ToString(), run.Shown[2]);
+		Assert.Equal("0", run.Shown[3]);
+		long[] party = new[] { long.Parse(run.Shown[4]) }.Concat(before.Skip(1)).ToArray();
 		Assert.Equal(party, account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE));
-		Assert.Equal("msg_MaxJoinHeroSlot", run.Shown[3]);
-		string shown = run.Shown[4];
+		Assert.Equal("msg_MaxJoinHeroSlot", run.Shown[5]);
+		string shown = run.Shown[6];
 
 		StartRun.Result again = Run(550005, "show UnitDeckManager.unitList.2");
 		Assert.Equal("4: " + string.Join("; ", party), again.Shown[0]);

@@ -34,10 +34,11 @@ public class AdventureRunTests : IDisposable
 	}
 
 	// The lines from the lobby to the battle of the chapter's second stage, under way in auto mode.
-	public static readonly string[] ToBattle =
+	static readonly string[] ToBattle =
 	{
 		"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
-		"show StageManager.battleType", "show StageManager.Chapter", "show NewStageNode[2].lockSprite.gameObject",
+		"show StageManager.battleType", "show StageManager.Chapter", "ChapterPage.OnClickPrevChapter", "show StageManager.Chapter",
+		"ChapterPage.OnClickNextChapter", "show StageManager.Chapter", "show NewStageNode[2].lockSprite.gameObject",
 		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 		"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
 		"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
@@ -81,12 +82,13 @@ public class AdventureRunTests : IDisposable
 		// every hero's turn found its skill (the game reports a turn without one through Bugsnag)
 		Assert.DoesNotContain("Skill is null", run.Log);
 		Assert.Contains("-> S2C_BATTLE_SKILL unit 1 skill 1011", serverLog.ToString());
-		Assert.Equal(new[] { "Adventure", "2", "Lock (shown, 0 children)", "True" }, run.Shown.Take(4).ToArray());
+		// the map opens on the chapter of the next stage; the buttons go to the chapter before and back
+		Assert.Equal(new[] { "Adventure", "2", "1", "2", "Lock (shown, 0 children)", "True" }, run.Shown.Take(6).ToArray());
 		// the next area: the party of the next stage; then its node on the chapter map is open and the cleared one shows its stars
-		Assert.StartsWith("BattleReadyPage (shown", run.Shown[4]);
-		Assert.Equal("10203", run.Shown[5]);
-		Assert.Equal("3: Common_icon_star; Common_icon_star; Common_icon_star", run.Shown[6]);
-		Assert.Equal("Lock (hidden, 0 children)", run.Shown[7]);
+		Assert.StartsWith("BattleReadyPage (shown", run.Shown[6]);
+		Assert.Equal("10203", run.Shown[7]);
+		Assert.Equal("3: Common_icon_star; Common_icon_star; Common_icon_star", run.Shown[8]);
+		Assert.Equal("Lock (hidden, 0 children)", run.Shown[9]);
 		Assert.Equal(3, account.Stages[10202]);
 		Assert.Equal(mandolin - 5, account.Mandolin);
 	}
