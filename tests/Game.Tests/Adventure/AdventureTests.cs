@@ -150,4 +150,24 @@ public class AdventureTests : IDisposable
 		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
 		Assert.Equal(1, account.BardClears[1]);
 	}
+
+	[Fact]
+	public void ABattlePausedWithItsOptionsAndGivenUpIsLost()
+	{
+		AdventureRunTests.Account(server, 590009);
+
+		StartRun.Result run = Run(590009, ToParty.Concat(new[]
+		{
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
+			"BattleUI.OnClickPauseButton", "show BattleUI.pauseMenu", "BattleUI.OnClickPauseOptionMenu", "wait 2", "show BattleUI.pauseOptionMenu",
+			"BattleUI.OnClickExitOptionMenu", "BattleUI.OnClickClosePauseMenu", "show BattleUI.pauseMenu",
+			"BattleUI.OnClickExitGame", "UIBattleContinueWindow.OnClickConfirm", "wait 8", "show BattleController.isVictory",
+			"show BattleUI.battleResultLose.gameObject", "BattleUI.OnClickToLobby", "wait 15",
+		}).ToArray());
+
+		Assert.Equal(new[] { "pauseMenu (shown, 0 children)", "pauseOptionMenu (shown, 0 children)", "pauseMenu (hidden, 0 children)", "False" },
+			run.Shown.Skip(2).Take(4).ToArray());
+		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[6]);
+		Assert.Contains("<- C2S_BATTLE_EXIT", serverLog.ToString());
+	}
 }
