@@ -731,7 +731,7 @@ namespace GameServer
 				{
 					// The keys were taken at the scenario's start.
 					battle = new StageBattle { Kind = BattleKind.Scenario, StageId = (ushort)stage, DeckType = old.DeckType, BardStage = (short)bard, FriendUid = old.FriendUid };
-					battle.AddUnits(a, Friend(a, old.FriendUid));
+					battle.AddUnits(a, Friend(a, old.FriendUid), old.Units.Max(u => u.Id));
 					a.Battle = battle;
 				}
 				s.Send(Wire.Packet(PROTOCOL.SC_NEXT_BATTLE).W((short)flag).W((short)stage).W((byte)0).W((short)0), Flag(flag) + " stage " + stage);
@@ -848,11 +848,14 @@ namespace GameServer
 				AutoAct(s, b, u);
 		}
 
-		/// <summary>Code, limit turn (-1: none), action count and max, then each living unit: id, 1-based order, speed.</summary>
+		/// <summary>
+		/// Code, limit turn (0: none counted; the client offers a lost stage's continue, CONTINUE_PROB, only
+		/// with a limit of 0 or more), action count and max, then each living unit: id, 1-based order, speed.
+		/// </summary>
 		internal static void SendTurnTable(Session s, StageBattle b)
 		{
 			List<BattleUnit> order = b.TurnTable();
-			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)-1).W((byte)0).W((byte)0).W((byte)order.Count);
+			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)0).W((byte)0).W((byte)0).W((byte)order.Count);
 			for (int i = 0; i < order.Count; ++i)
 				p.W(order[i].Id).W((byte)(i + 1)).W((ushort)order[i].Speed);
 			s.Send(p, "turn of unit " + b.Active.Id + (b.Active.IsHero ? " (hero " : " (monster ") + b.Active.TableId + ")");
@@ -1274,12 +1277,12 @@ namespace GameServer
 				ushort day = (ushort)(now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek);
 				uint remain = (uint)(now.Date.AddDays(1) - now).TotalSeconds;
 
-				// Per day, the cleared dungeon of the highest area: the page opens the areas up to
-				// the one after it.
+				// Of the day's dungeons (Daily_Dungeon_Info DAY), the cleared one of the highest area
+				// of each type (REWARD_ITEM_ID): the page opens the areas up to the one after it.
 				StageTables.Table t = T("DailyDungeon/Daily_Dungeon_Info");
 				List<ushort> opened = t.Rows
-					.Where(r => a.Stages.ContainsKey((short)t.Int(r, "STAGE_UID")))
-					.GroupBy(r => t.Int(r, "DAY"))
+					.Where(r => t.Int(r, "DAY") == day && a.Stages.ContainsKey((short)t.Int(r, "STAGE_UID")))
+					.GroupBy(r => t.Int(r, "REWARD_ITEM_ID"))
 					.Select(g => (ushort)t.Int(g.OrderByDescending(r => t.Int(r, "AREA_LEVEL")).First(), "UID"))
 					.ToList();
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_DAILY_DUNGEON_INFO).W(Wire.OK).W((byte)0).W(day).W(remain).W((ushort)opened.Count);

@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// The adventure's other jobs through Player's input lines (see AdventureRun): the party, a lost stage with
+// its continue, the daily dungeon and a Song of Bard battle stage.
+[Collection("Engine")]
+public class AdventureTests : IDisposable
+{
+	readonly StandInServer server;
+	readonly StringWriter serverLog = new StringWriter();
+	readonly TextWriter console = Console.Out;
+	readonly string data = StandInServer.FindData(null);
+	readonly string home = Path.Combine(Path.GetTempPath(), "adventure-tests-" + Guid.NewGuid().ToString("N"));
+
+	public AdventureTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(serverLog));
+		Wire.Logging = true;
+		server = new StandInServer(data, 0, 0);
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Wire.Logging = false;
+		Console.SetOut(console);
+		try { Directory.Delete(home, true); } catch (IOException) { }
+	}
+
+	StartRun.Result Run(long vid, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(AdventureRunTests.Settings(server, data, home, vid, lines));
+		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
+		return run;
+	}
+
+	// chapter 2 is not open yet: its button is refused
+	static readonly string[] ToParty =
+	{
+		"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+		"ChapterPage.OnClickNextChapter", "wait 1", "show Main.popupDialog.defaultLayout.description", "show StageManager.Chapter",
+		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+	};
+
+	[Fact]
+	public void APartyChangedOnTheReadyPageIsSavedAndBackAtTheNextLogin()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 550005);
+		long[] before = account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE).ToArray();
+
+		// the list's first row is a hero of the party: out; a hero outside it: in; another while the party is full: refused
+		StartRun.Result run = Run(550005, ToParty.Concat(new[]
+		{
+			"show HeroSlot[4].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show HeroSlot[0].uniqueKey",
+			"show HeroSlot[8].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[8] true", "wait 1",
+			"BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show Main.popupDialog.defaultLayout.description",
+			"show UnitDeckManager.unitList.2",
+		}).ToArray());
+
+		Assert.Equal(new[] { "msg_NotEnterableYet", "1" }, run.Shown.Take(2).ToArray());
+		Assert.Equal(before[0].ToString(), run.Shown[2]);
+		Assert.Equal("0", run.Shown[3]);
+		long[] party = new[] { long.Parse(run.Shown[4]) }.Concat(before.Skip(1)).ToArray();
+		Assert.Equal(party, account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE));
+		Assert.Equal("msg_MaxJoinHeroSlot", run.Shown[5]);
+		string shown = run.Shown[6];
+
+		StartRun.Result again = Run(550005, "show UnitDeckManager.unitList.2");
+		Assert.Equal("4: " + string.Join("; ", party), again.Shown[0]);
+		Assert.Equal(shown, again.Shown[0]);
+	}
+
+	[Fact]
+	public void AStageWhoseMonstersOutmatchThePartyIsLostContinuedGivenUpAndRestarted()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 560006);
+		foreach (short stage in new short[] { 10101, 10102, 10103, 10201, 10202 })
+			account.Stages[stage] = 3;
+		account.Stages.Remove(10203);
+
+		StartRun.Result run = Run(560006,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[2].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 40",
+			"show UIBattleContinueWindow.gameObject", "UIBattleContinueWindow.OnClickConfirm", "wait 40",
+			"show UIBattleContinueWindow.gameObject", "UIBattleContinueWindow.OnClickCancel", "wait 10",
+			"show BattleController.isVictory", "show BattleUI.battleResultLose.gameObject", "BattleUI.OnClickRestart", "wait 15", "show BattleReadyPage.gameObject");
+
+		string log = serverLog.ToString();
+		Assert.Contains("<- C2S_BATTLE_CONTINUE continue=1 stage=10203", log);
+		Assert.Contains("-> S2C_BATTLE_CONTINUE continued", log);
+		Assert.Contains("<- C2S_BATTLE_CONTINUE continue=0 stage=10203", log);
+		Assert.StartsWith("continueWindow (shown", run.Shown[0]);
+		Assert.StartsWith("continueWindow (shown", run.Shown[1]);
+		Assert.Equal("False", run.Shown[2]);
+		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[3]);
+		Assert.StartsWith("BattleReadyPage (shown", run.Shown[4]);
+		Assert.False(account.Stages.ContainsKey(10203));
+	}
+
+	[Fact]
+	public void TodaysDailyDungeonIsListedEnteredAndCleared()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 570007);
+		DayOfWeek today = DateTime.UtcNow.DayOfWeek;
+		int dungeon = (today == DayOfWeek.Sunday ? 6 : (int)today - 1) * 3 + 1;	// Daily_Dungeon_Info: the day's first area
+
+		// the day's second area is locked until the first is cleared: its row does nothing
+		StartRun.Result run = Run(570007,
+			"DailyDungeonPage.OnClickOpenPage", "wait 3", "show DailyDungeonTypeItem[0].dungeonUID",
+			"DailyDungeonPage.ClickDailyType DailyDungeonTypeItem[0]", "wait 1", "DailyDungeonStageItem[1].OnClick", "wait 1",
+			"DailyDungeonStageItem[0].OnClick", "wait 1", "show StageManager.battleType", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToMap", "wait 15", "show LobbyPage.gameObject");
+
+		string log = serverLog.ToString();
+		Assert.Equal(new[] { dungeon.ToString(), "DailyDungeon", "True", "LobbyPage (shown, 26 children)" }, run.Shown.ToArray());
+		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_DAILY_DUNGEON_ENTER")));
+		Assert.Contains("<- C2S_DAILY_DUNGEON_ENTER dungeon=" + dungeon, log);
+		Assert.Contains("<- C2S_DAILY_DUNGEON_START dungeon=" + dungeon, log);
+		Assert.True(account.Stages.ContainsKey(20101));
+	}
+
+	[Fact]
+	public void ASongOfBardBattleStagePlaysItsScenesAndBattlesToItsReward()
+	{
+		ServerAccount account = AdventureRunTests.Account(server, 580008);
+
+		// bard stage 1: opening scene, first battle (auto), its ending scene, the second's opening scene, the second
+		// battle (auto stays on), the ending scene, then the reward
+		StartRun.Result run = Run(580008,
+			"SongOfBardPage.OnClickOpenPage", "wait 2", "show BardStageSlot[0].stageLabel", "BardStageSlot[0].OnClick", "wait 1",
+			"SongOfBardPage.OnClickEnter", "wait 1", "show StageManager.battleType",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 10", "show CinematicWithPlayMaker.gameObject", "CinematicUI.OnClickSkipButton", "wait 14", "UIAutoModeButton.OnClickChangeButtonState",
+			"wait 60", "CinematicUI.OnClickSkipButton", "wait 5", "CinematicUI.OnClickSkipButton", "wait 60", "CinematicUI.OnClickSkipButton", "wait 5",
+			"show BattleUI.battleResultBard.gameObject", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
+
+		string log = serverLog.ToString();
+		Assert.Equal(new[] { "1-1", "Scenario", "CinematicWithPlayMaker (shown, 1 children)" }, run.Shown.Take(3).ToArray());
+		Assert.StartsWith("BattleResult_BardSong(Clone) (shown", run.Shown[3]);
+		Assert.Equal("LobbyPage (shown, 26 children)", run.Shown[4]);
+		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 1 won", log);
+		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
+		Assert.Equal(1, account.BardClears[1]);
+	}
+
+	[Fact]
+	public void ABattlePausedWithItsOptionsAndGivenUpIsLost()
+	{
+		AdventureRunTests.Account(server, 590009);
+
+		StartRun.Result run = Run(590009, ToParty.Concat(new[]
+		{
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
+			"BattleUI.OnClickPauseButton", "show BattleUI.pauseMenu", "BattleUI.OnClickPauseOptionMenu", "wait 2", "show BattleUI.pauseOptionMenu",
+			"BattleUI.OnClickExitOptionMenu", "BattleUI.OnClickClosePauseMenu", "show BattleUI.pauseMenu",
+			"BattleUI.OnClickExitGame", "UIBattleContinueWindow.OnClickConfirm", "wait 8", "show BattleController.isVictory",
+			"show BattleUI.battleResultLose.gameObject", "BattleUI.OnClickToLobby", "wait 15",
+		}).ToArray());
+
+		Assert.Equal(new[] { "pauseMenu (shown, 0 children)", "pauseOptionMenu (shown, 0 children)", "pauseMenu (hidden, 0 children)", "False" },
+			run.Shown.Skip(2).Take(4).ToArray());
+		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[6]);
+		Assert.Contains("<- C2S_BATTLE_EXIT", serverLog.ToString());
+	}
+}
