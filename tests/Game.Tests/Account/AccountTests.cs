@@ -82,6 +82,7 @@ public class AccountTests : IDisposable
 	{
 		ServerAccount platform = Account(560006, "Plato");
 		platform.Gold = 4321;
+		platform.Stages[10102] = 2;	// the platform account has played past the tutorial
 		StartRun.Settings settings = Settings(550005,
 			"AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 60",
 			"LoginPage.TouchScreenToLoadLobby", "wait 60",
@@ -148,13 +149,15 @@ public class AccountTests : IDisposable
 		Directory.CreateDirectory(home);
 		StandInServer kept = new StandInServer(data, 0, 0, file);
 		kept.Start();
+		bool created;
+		kept.Game.Accounts.Get(590009, out created).Stages[10102] = 2;	// past the tutorial
 		int port = kept.Game.Port, webPort = kept.Web.Port;
 		StartRun.Settings settings = Settings(590009, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
 		settings.Server = "127.0.0.1:" + port;
 		settings.Web = "127.0.0.1:" + webPort;
 		System.Threading.Tasks.Task restart = System.Threading.Tasks.Task.Run(() =>
 		{
-			while (!serverLog.ToString().Contains("-> FUNCTION.LOBBY_ENTER"))
+			for (int i = 0; i < 1200 && !serverLog.ToString().Contains("-> FUNCTION.LOBBY_ENTER"); i++)
 				System.Threading.Thread.Sleep(100);
 			kept.Stop();
 			kept = new StandInServer(data, port, webPort, file);

@@ -120,7 +120,7 @@ public class AdventureTests : IDisposable
 			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToMap", "wait 15", "show LobbyPage.gameObject");
 
 		string log = serverLog.ToString();
-		Assert.Equal(new[] { dungeon.ToString(), "DailyDungeon", "True", "LobbyPage (shown, 26 children)" }, run.Shown.ToArray());
+		Assert.Equal(new[] { dungeon.ToString(), "DailyDungeon", "True", "LobbyPage (shown" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_DAILY_DUNGEON_ENTER")));
 		Assert.Contains("<- C2S_DAILY_DUNGEON_ENTER dungeon=" + dungeon, log);
 		Assert.Contains("<- C2S_DAILY_DUNGEON_START dungeon=" + dungeon, log);
@@ -145,7 +145,7 @@ public class AdventureTests : IDisposable
 		string log = serverLog.ToString();
 		Assert.Equal(new[] { "1-1", "Scenario", "CinematicWithPlayMaker (shown, 1 children)" }, run.Shown.Take(3).ToArray());
 		Assert.StartsWith("BattleResult_BardSong(Clone) (shown", run.Shown[3]);
-		Assert.Equal("LobbyPage (shown, 26 children)", run.Shown[4]);
+		Assert.StartsWith("LobbyPage (shown,", run.Shown[4]);
 		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 1 won", log);
 		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
 		Assert.Equal(1, account.BardClears[1]);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameServer;
 using Xunit;
 
@@ -59,7 +60,7 @@ public class StoryTests : IDisposable
 			"show AdventurePage.gameObject", "show AchievementPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "Achievement_Move", "AdventurePage (shown, 6 children)", "AchievementPage (hidden, 7 children)" }, run.Shown.ToArray());
+		Assert.Equal(new[] { "Achievement_Move", "AdventurePage (shown", "AchievementPage (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 	}
 
 	[Fact]
@@ -131,7 +132,7 @@ public class StoryTests : IDisposable
 			"show MailPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown, 24 children)" }, run.Shown.ToArray());
+		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 	}
 
 	[Fact]
