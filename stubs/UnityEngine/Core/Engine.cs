@@ -624,7 +624,17 @@ namespace UnityEngine
 			if (nest > 6) return;
 			foreach (FieldInfo f in InstanceFields(target.GetType()))
 			{
-				if (!IsSerializedField(f) || f.FieldType.IsValueType) continue;
+				if (!IsSerializedField(f)) continue;
+				if (f.FieldType.IsValueType)
+				{
+					// a serializable struct of the game's (e.g. a HUD's group of widgets): its references get placeholders
+					Type st = f.FieldType;
+					if (st.IsPrimitive || st.IsEnum || !st.IsSerializable || st.Namespace != null && (st.Namespace.StartsWith("System") || st.Namespace.StartsWith("UnityEngine"))) continue;
+					object boxed = f.GetValue(target);
+					FillSerializedFields(boxed, owner, depth, nest + 1);
+					f.SetValue(target, boxed);
+					continue;
+				}
 				object v;
 				try { v = f.GetValue(target); } catch { continue; }
 				Array sized = v as Array;
