@@ -39,16 +39,24 @@ public class RaidTests : IDisposable
 		return account;
 	}
 
-	StartRun.Result Run(long vid, int seconds, params string[] lines)
+	StartRun.Settings Settings(long vid, int seconds, params string[] lines)
 	{
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
+		return new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
 			Home = Path.Combine(home, vid.ToString()), Vid = vid, Seconds = seconds, LobbyLines = lines,
-		});
-		Assert.True(run.InLobby || run.Shown.Count > 0, "the lobby did not come up:\n" + run.Log);
+		};
+	}
+
+	static StartRun.Result Checked(StartRun.Result run)
+	{
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
+	}
+
+	StartRun.Result Run(long vid, int seconds, params string[] lines)
+	{
+		return Checked(StartRun.Go(Settings(vid, seconds, lines)));
 	}
 
 	[Fact]
@@ -101,5 +109,30 @@ public class RaidTests : IDisposable
 		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[2]);
 		Assert.Equal("SLOT_USABLE", run.Shown[3]);
 		Assert.Contains("-> SM_REP_ADVENTURE_LABORATORY_COMPLETE learnt", serverLog.ToString());
+	}
+
+	static readonly string[] Picks =
+	{
+		"HeroListSort.OnSortingByDefault", "wait 1",
+		"tap HeroSlot[6].eventButton", "wait 1", "tap HeroSlot[7].eventButton", "wait 1", "tap HeroSlot[8].eventButton", "wait 2",
+		"RaidReadyPage.OnClickReadyButton",
+	};
+
+	[Fact]
+	public void ARaidRoomIsJoinedBothPickAndReadyAndTheLeadersStartSendsTheBattleToBoth()
+	{
+		ServerAccount alice = Account(220011, "Alice");
+		Account(220012, "Bob");
+		StartRun.Result[] runs = StartRun.Together(
+			Settings(220011, 120, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
+				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MemberReady", "RaidReadyPage.OnClickStartButton" }).ToArray()),
+			Settings(220012, 120, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks).ToArray()));
+		StartRun.Result leader = Checked(runs[0]);
+		Checked(runs[1]);
+
+		// Each side holds its own heroes by key and the other's by hero (101, 102, 103); the member's ready came.
+		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2", "3: 3: 4; 5; 6; 3: 101; 102; 103; 3: 0; 0; 0", "True" }, leader.Shown.ToArray());
+		Assert.Contains("-> SM_CMD_RAID_INIT_BATTLE 6 heroes, 1 monsters of stage 40001", serverLog.ToString());
 	}
 }

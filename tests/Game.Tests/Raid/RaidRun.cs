@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using System.Threading;
+
+// Two users at once: two runs on two threads, each in its own application domain, unloaded once both are over.
+public sealed partial class StartRun
+{
+	public static Result[] Together(params Settings[] settings)
+	{
+		AppDomain[] domains = settings.Select(s => AppDomain.CreateDomain("start run " + s.Vid, null, new AppDomainSetup
+		{
+			ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+			ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile,
+		})).ToArray();
+		Result[] results = new Result[settings.Length];
+		try
+		{
+			Thread[] threads = Enumerable.Range(0, settings.Length).Select(i => new Thread(() =>
+			{
+				try
+				{
+					StartRun run = (StartRun)domains[i].CreateInstanceAndUnwrap(typeof(StartRun).Assembly.FullName, typeof(StartRun).FullName);
+					results[i] = run.Run(settings[i]);
+				}
+				catch (Exception e)
+				{
+					results[i] = new Result { Log = e.ToString() };
+					results[i].Exceptions.Add(e.Message);
+				}
+			})).ToArray();
+			foreach (Thread t in threads)
+				t.Start();
+			foreach (Thread t in threads)
+				t.Join();
+		}
+		finally
+		{
+			foreach (AppDomain domain in domains)
+				try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+		}
+		return results;
+	}
+}
