@@ -135,4 +135,23 @@ public class RaidTests : IDisposable
 		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2", "3: 3: 4; 5; 6; 3: 101; 102; 103; 3: 0; 0; 0", "True" }, leader.Shown.ToArray());
 		Assert.Contains("-> SM_CMD_RAID_INIT_BATTLE 6 heroes, 1 monsters of stage 40001", serverLog.ToString());
 	}
+
+	[Fact]
+	public void ARaidInvitationReachesTheFriendWhoseAcceptJoinsTheRoom()
+	{
+		ServerAccount alice = Account(220021, "Alice"), bob = Account(220022, "Bob");
+		alice.Friends.Clear();
+		alice.Friends.Add(new FriendEntry { Uid = bob.Uid, Vid = bob.Vid, Nickname = "Bob", Online = 1 });
+		StartRun.Result[] runs = StartRun.Together(
+			Settings(220021, 120, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
+				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount"),
+			Settings(220022, 120, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
+				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject"));
+		Checked(runs[0]);
+		Checked(runs[1]);
+
+		Assert.Equal(new[] { "2" }, runs[0].Shown.ToArray());
+		Assert.Equal(new[] { "1/1", "2" }, runs[1].Shown.Take(2).ToArray());
+		Assert.StartsWith("RaidReadyPage (shown", runs[1].Shown[2]);
+	}
 }
