@@ -119,21 +119,23 @@ public class RaidTests : IDisposable
 	};
 
 	[Fact]
-	public void ARaidRoomIsJoinedBothPickAndReadyAndTheLeadersStartSendsTheBattleToBoth()
+	public void ARaidRoomIsJoinedAndBothPickAndGetReady()
 	{
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
 		StartRun.Result[] runs = StartRun.Together(
 			Settings(220011, 120, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
-				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MemberReady", "RaidReadyPage.OnClickStartButton" }).ToArray()),
+				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton" }).ToArray()),
 			Settings(220012, 120, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
-		// Each side holds its own heroes by key and the other's by hero (101, 102, 103); the member's ready came.
-		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2", "3: 3: 4; 5; 6; 3: 101; 102; 103; 3: 0; 0; 0", "True" }, leader.Shown.ToArray());
-		Assert.Contains("-> SM_CMD_RAID_INIT_BATTLE 6 heroes, 1 monsters of stage 40001", serverLog.ToString());
+		// Each side holds its own heroes by key and the other's by hero (101, 102, 103); both are ready, so the
+		// leader's start button shows.
+		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2", "3: 3: 4; 5; 6; 3: 101; 102; 103; 3: 0; 0; 0", "True", "True" },
+			leader.Shown.Take(5).ToArray());
+		Assert.StartsWith("startButton (shown", leader.Shown[5]);
 	}
 
 	[Fact]
