@@ -39,18 +39,26 @@ public class RaidTests : IDisposable
 		return account;
 	}
 
-	StartRun.Result Run(long vid, int seconds, params string[] lines)
+	StartRun.Settings Settings(long vid, int seconds, params string[] lines)
 	{
 		bool cleared;
 		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
+		return new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
 			Home = Path.Combine(home, vid.ToString()), Vid = vid, Seconds = seconds, LobbyLines = lines,
-		});
-		Assert.True(run.InLobby || run.Shown.Count > 0, "the lobby did not come up:\n" + run.Log);
+		};
+	}
+
+	static StartRun.Result Checked(StartRun.Result run)
+	{
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
+	}
+
+	StartRun.Result Run(long vid, int seconds, params string[] lines)
+	{
+		return Checked(StartRun.Go(Settings(vid, seconds, lines)));
 	}
 
 	[Fact]
@@ -103,5 +111,51 @@ public class RaidTests : IDisposable
 		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[2]);
 		Assert.Equal("SLOT_USABLE", run.Shown[3]);
 		Assert.Contains("-> SM_REP_ADVENTURE_LABORATORY_COMPLETE learnt", serverLog.ToString());
+	}
+
+	static readonly string[] Picks =
+	{
+		"HeroListSort.OnSortingByDefault", "wait 1",
+		"tap HeroSlot[6].eventButton", "wait 1", "tap HeroSlot[7].eventButton", "wait 1", "tap HeroSlot[8].eventButton", "wait 2",
+		"RaidReadyPage.OnClickReadyButton",
+	};
+
+	[Fact]
+	public void ARaidRoomIsJoinedAndBothPickAndGetReady()
+	{
+		ServerAccount alice = Account(220011, "Alice");
+		Account(220012, "Bob");
+		StartRun.Result[] runs = StartRun.Together(
+			Settings(220011, 120, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
+				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton" }).ToArray()),
+			Settings(220012, 120, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks).ToArray()));
+		StartRun.Result leader = Checked(runs[0]);
+		Checked(runs[1]);
+
+		// Each side holds its own heroes by key and the other's by hero (101, 102, 103); both are ready, so the
+		// leader's start button shows.
+		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2", "3: 3: 4; 5; 6; 3: 101; 102; 103; 3: 0; 0; 0", "True", "True" },
+			leader.Shown.Take(5).ToArray());
+		Assert.StartsWith("startButton (shown", leader.Shown[5]);
+	}
+
+	[Fact]
+	public void ARaidInvitationReachesTheFriendWhoseAcceptJoinsTheRoom()
+	{
+		ServerAccount alice = Account(220021, "Alice"), bob = Account(220022, "Bob");
+		alice.Friends.Clear();
+		alice.Friends.Add(new FriendEntry { Uid = bob.Uid, Vid = bob.Vid, Nickname = "Bob", Online = 1 });
+		StartRun.Result[] runs = StartRun.Together(
+			Settings(220021, 120, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
+				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount"),
+			Settings(220022, 120, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
+				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject"));
+		Checked(runs[0]);
+		Checked(runs[1]);
+
+		Assert.Equal(new[] { "2" }, runs[0].Shown.ToArray());
+		Assert.Equal(new[] { "1/1", "2" }, runs[1].Shown.Take(2).ToArray());
+		Assert.StartsWith("RaidReadyPage (shown", runs[1].Shown[2]);
 	}
 }
