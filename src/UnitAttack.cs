@@ -444,7 +444,8 @@ public class UnitAttack : MonoBehaviour
 
     /// <summary>
     /// The table values are cast to byte, so each must fit in 0 to 255 or it wraps; for example 300
-    /// becomes 44.
+    /// becomes 44. After the range the core takes pick type, group type, cast turn, cool turn and use
+    /// count, in that order (its target searches read the group type).
     /// </summary>
     protected void BattleCoreDllAddSkill(SkillBase _skill)
     {
@@ -457,11 +458,11 @@ public class UnitAttack : MonoBehaviour
                                     (int)_uSkillID,													// SkillID
                                     (byte)_skill.skillRangeType,									// SkillRangeType
                                     (byte)_skill.skillRangeDistance,                                // SkillRangeDistance
-                                    (byte)ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.INITIALCOOLTURN),
-                                    (byte)ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.MAXCOOLTURN),
-                                    (byte)ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.MAXSKILLUSECOUNT),
-                                    _skill.maxSkillCoolTurn,
+                                    (byte)_skill.skillPickType,                                     // pickType
+                                    (byte)_skill.skillGroupType,                                    // groupType
                                     (byte)ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.CASTINGTURN),
+                                    _skill.maxSkillCoolTurn,
+                                    (byte)ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.MAXSKILLUSECOUNT),
                                     ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.PROJECTILETIME),
                                     ClientTableDataBaseDefine.Skill.GetIntColumn(_uSkillID, _eAttribute, TypeSKILL.SKILL.HITANIMIDNTIFY));
             me.SettingDllSkill(_skill);
@@ -474,11 +475,11 @@ public class UnitAttack : MonoBehaviour
                                             (int)_uSkillID,                                                 // SkillID
                                             (byte)_skill.skillRangeType,                                    // SkillRangeType
                                             (byte)_skill.skillRangeDistance,                                // SkillRangeDistance
-                                            (byte)ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.INITIALCOOLTURN),
-                                            (byte)ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.MAXCOOLTURN),
-                                            (byte)ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.MAXSKILLUSECOUNT),
-                                            _skill.maxSkillCoolTurn,
+                                            (byte)_skill.skillPickType,                                     // pickType
+                                            (byte)_skill.skillGroupType,                                    // groupType
                                             (byte)ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.CASTINGTURN),
+                                            _skill.maxSkillCoolTurn,
+                                            (byte)ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.MAXSKILLUSECOUNT),
                                             ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.PROJECTILETIME),
                                             ClientTableDataBaseDefine.Skill_Monster.GetIntColumn(_uSkillID, FieldSkillMonster.FIELD.HITANIMIDNTIFY));
             

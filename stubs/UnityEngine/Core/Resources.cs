@@ -128,9 +128,10 @@ namespace UnityEngine
 		//   object at PATH; "[PATH/]Class" alone adds the component;
 		// - "described components only": the prefab holds no component that the file does not name (a blank
 		//   prefab otherwise gives whatever component is asked of it).
-		// A value is text, a number, an enum, "x y z" for a Vector3, a comma-separated list for an array, None for
-		// an unset reference; for a reference, the path of an object of the prefab ("." itself), another prefab by
-		// its file under data/ (FILE.prefab), or the name of an asset (sprite, texture...), which is blank.
+		// A value is text, a number, an enum, "x y z" for a Vector3, "a b" for a serializable struct's fields in order,
+		// a comma-separated list for an array, None for an unset reference; for a reference, the path of an object of
+		// the prefab ("." itself), another prefab by its file under data/ (FILE.prefab), or the name of an asset
+		// (sprite, texture...), which is blank.
 		static void Describe(GameObject prefab, string text)
 		{
 			foreach (string raw in text.Split('\n'))
@@ -229,6 +230,15 @@ namespace UnityEngine
 			{
 				float[] xyz = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 				return new Vector3(xyz[0], xyz[1], xyz[2]);
+			}
+			if (type.IsValueType && !type.IsPrimitive && type.IsSerializable)
+			{
+				// a serializable struct: its fields in order, separated by spaces (a map's deck node "12 0": tile, facing)
+				object s = Activator.CreateInstance(type);
+				string[] parts = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+				for (int i = 0; i < parts.Length && i < fields.Length; i++) fields[i].SetValue(s, ToValue(prefab, fields[i].FieldType, parts[i]));
+				return s;
 			}
 			return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}

@@ -149,4 +149,19 @@ public class StoryTests : IDisposable
 		// the first movie is 3 s long: a third of it after a second; at its end the slot is loaded again, ready
 		Assert.Equal(new[] { "0.3333333", "READY", "4000" }, run.Shown.ToArray());
 	}
+
+	[Fact]
+	public void AnOfflineTestBattlePlaysToItsEnd()
+	{
+		// the test-battle scene loads the bundles that a login has downloaded into the same home
+		Assert.True(Run(560007).InLobby);
+		StartRun.Result run = StartRun.Script(Settings(560007), "TestBattle",
+			"wait 12",
+			"show HeroController[0].currentTile.idx", "show MonsterController[0].currentTile.idx",
+			"UIAutoModeButton.OnClickChangeButtonState", "wait 40",
+			"show TestBattleController.battlePhase", "show TestBattleController.isVictory");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "2", "22", "End", "True" }, run.Shown.ToArray());
+	}
 }
