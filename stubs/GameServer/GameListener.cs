@@ -33,11 +33,11 @@ namespace GameServer
 			LoginHandlers.Register(handlers);
 			LobbyHandlers.Register(handlers);
 			SocialHandlers.Register(handlers);
-			ArenaHandlers.Register(handlers);
 			ItemHandlers.Register(handlers);
 			HeroStageHandlers.Register(handlers);
 			AccountHandlers.Register(handlers);
 			RaidHandlers.Register(handlers);
+			ArenaHandlers.Register(handlers);
 		}
 
 		public void Start()

@@ -308,14 +308,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The units of a stage: the deck's heroes (and a friend's leader hero) on tiles 0, 1, ...,
+		/// The units of a stage, numbered after lastId (a scenario's next battle keeps its units' ids apart from
+		/// the first battle's, which the client's battle statistics still hold): the deck's heroes (and a
+		/// friend's leader hero) on tiles 0, 1, ...,
 		/// the monsters of the stage's MONSTER_SPAWN_ID group on tiles 20, 21, ... The map lives in
 		/// the client's scene bundle, so the start tiles are plain numbers.
 		/// </summary>
-		public void AddUnits(ServerAccount a, FriendEntry friend)
+		public void AddUnits(ServerAccount a, FriendEntry friend, int lastId = 0)
 		{
 			Units.Clear();
-			int id = 0;
+			int id = lastId;
 			foreach (long key in a.Deck(DeckType))
 			{
 				OwnedHero h = a.Hero(key);
@@ -343,14 +345,15 @@ namespace GameServer
 			next = 0;
 		}
 
-		static BattleUnit HeroUnit(int id, long key, ushort tableId, byte level, ushort[] skills)
+		internal static BattleUnit HeroUnit(int id, long key, ushort tableId, byte level, ushort[] skills)
 		{
 			StageTables.Table hero = StageTables.Get("Hero/Hero");
 			BattleUnit u = new BattleUnit { Id = id, HeroKey = key, TableId = tableId, Level = level, Team = HeroTeam, IsHero = true };
 			SetStats(u, StageTables.Get("Hero/Hero_Stat"));
-			u.BaseSkill = (ushort)hero.Int(tableId, "BASE_SKILL");
+			u.BaseSkill = u.Skills[0] = (ushort)hero.Int(tableId, "BASE_SKILL");
+			// the client reads slot 0 as the base skill and the others as the hero's own skills
 			if (skills != null)
-				Array.Copy(skills, u.Skills, 4);
+				Array.Copy(skills, 0, u.Skills, 1, 3);
 			return u;
 		}
 

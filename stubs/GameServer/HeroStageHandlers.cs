@@ -731,7 +731,7 @@ namespace GameServer
 				{
 					// The keys were taken at the scenario's start.
 					battle = new StageBattle { Kind = BattleKind.Scenario, StageId = (ushort)stage, DeckType = old.DeckType, BardStage = (short)bard, FriendUid = old.FriendUid };
-					battle.AddUnits(a, Friend(a, old.FriendUid));
+					battle.AddUnits(a, Friend(a, old.FriendUid), old.Units.Max(u => u.Id));
 					a.Battle = battle;
 				}
 				s.Send(Wire.Packet(PROTOCOL.SC_NEXT_BATTLE).W((short)flag).W((short)stage).W((byte)0).W((short)0), Flag(flag) + " stage " + stage);
@@ -749,7 +749,7 @@ namespace GameServer
 		/// dying, condition, tile, direction, base and total status (level and 18 stats each), four
 		/// skills (index, use count, cool turn), no buffs, no crowd control.
 		/// </summary>
-		static void WriteUnit(PacketSend p, BattleUnit u)
+		internal static void WriteUnit(PacketSend p, BattleUnit u)
 		{
 			p.W(u.Id).W(u.Team).W(u.TableId).W(u.Level).W(0u).W(0u).W((uint)u.Hp).W((byte)0).W((short)0).W(u.Tile).W(u.Direction);
 			for (int i = 0; i < 2; ++i)
@@ -848,18 +848,21 @@ namespace GameServer
 				AutoAct(s, b, u);
 		}
 
-		/// <summary>Code, limit turn (-1: none), action count and max, then each living unit: id, 1-based order, speed.</summary>
-		static void SendTurnTable(Session s, StageBattle b)
+		/// <summary>
+		/// Code, limit turn (0: none counted; the client offers a lost stage's continue, CONTINUE_PROB, only
+		/// with a limit of 0 or more), action count and max, then each living unit: id, 1-based order, speed.
+		/// </summary>
+		internal static void SendTurnTable(Session s, StageBattle b)
 		{
 			List<BattleUnit> order = b.TurnTable();
-			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)-1).W((byte)0).W((byte)0).W((byte)order.Count);
+			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_TURN).W(MsgOk).W((sbyte)0).W((byte)0).W((byte)0).W((byte)order.Count);
 			for (int i = 0; i < order.Count; ++i)
 				p.W(order[i].Id).W((byte)(i + 1)).W((ushort)order[i].Speed);
 			s.Send(p, "turn of unit " + b.Active.Id + (b.Active.IsHero ? " (hero " : " (monster ") + b.Active.TableId + ")");
 		}
 
 		/// <summary>The unit stays on its tile (move reply) and uses its basic skill on the first unit of the other side.</summary>
-		static void AutoAct(Session s, StageBattle b, BattleUnit u)
+		internal static void AutoAct(Session s, StageBattle b, BattleUnit u)
 		{
 			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_MOVE).W(MsgOk).W(u.Id).W(u.Tile).W((ushort)u.Speed), "unit " + u.Id + " stays on tile " + u.Tile);
 			BattleUnit foe = b.FirstFoe(u);
@@ -870,7 +873,7 @@ namespace GameServer
 		}
 
 		/// <summary>Skill (93), the damage to the unit of the other side on the target tile (94), then the action (108).</summary>
-		static void Act(Session s, StageBattle b, BattleUnit u, ushort skill, ushort tile)
+		internal static void Act(Session s, StageBattle b, BattleUnit u, ushort skill, ushort tile)
 		{
 			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_SKILL).W(MsgOk).W(u.Id).W(skill).W(tile), "unit " + u.Id + " skill " + skill + " on tile " + tile);
 			BattleUnit target = b.OnTile(tile);
@@ -1274,12 +1277,12 @@ namespace GameServer
 				ushort day = (ushort)(now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek);
 				uint remain = (uint)(now.Date.AddDays(1) - now).TotalSeconds;
 
-				// Per day, the cleared dungeon of the highest area: the page opens the areas up to
-				// the one after it.
+				// Of the day's dungeons (Daily_Dungeon_Info DAY), the cleared one of the highest area
+				// of each type (REWARD_ITEM_ID): the page opens the areas up to the one after it.
 				StageTables.Table t = T("DailyDungeon/Daily_Dungeon_Info");
 				List<ushort> opened = t.Rows
-					.Where(r => a.Stages.ContainsKey((short)t.Int(r, "STAGE_UID")))
-					.GroupBy(r => t.Int(r, "DAY"))
+					.Where(r => t.Int(r, "DAY") == day && a.Stages.ContainsKey((short)t.Int(r, "STAGE_UID")))
+					.GroupBy(r => t.Int(r, "REWARD_ITEM_ID"))
 					.Select(g => (ushort)t.Int(g.OrderByDescending(r => t.Int(r, "AREA_LEVEL")).First(), "UID"))
 					.ToList();
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_DAILY_DUNGEON_INFO).W(Wire.OK).W((byte)0).W(day).W(remain).W((ushort)opened.Count);
