@@ -23,50 +23,15 @@ public sealed partial class StartRun
 }
 
 [Collection("Engine")]
-public class AccountTests : IDisposable
+public class AccountTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "account-tests-" + Guid.NewGuid().ToString("N"));
 
-	public AccountTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
-	StartRun.Settings Settings(long vid, params string[] lines)
-	{
-		bool cleared;
-		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		return new StartRun.Settings { Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid, Seconds = 60, LobbyLines = lines };
-	}
-
-	ServerAccount Account(long vid, string nickname)
-	{
-		bool created;
-		ServerAccount a = server.Game.Accounts.Get(vid, out created);
-		a.Nickname = nickname;
-		return a;
-	}
 
 	[Fact]
 	public void TheLanguageChosenInTheOptionsChangesTheTexts()
 	{
 		Account(580008, "Polyglot");
-		StartRun.Result run = StartRun.Go(Settings(580008, "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
+		StartRun.Result run = StartRun.Go(Settings(580008, 60, "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
 			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "show AccountLanguageItemController[0].LanguageText",
 			"AccountLanguageItemController[0].OnClick_Button", "SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language",
 			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText"));
@@ -83,7 +48,7 @@ public class AccountTests : IDisposable
 		ServerAccount platform = Account(560006, "Plato");
 		platform.Gold = 4321;
 		platform.Stages[10102] = 2;	// the platform account has played past the tutorial
-		StartRun.Settings settings = Settings(550005,
+		StartRun.Settings settings = Settings(550005, 60,
 			"AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 60",
 			"LoginPage.TouchScreenToLoadLobby", "wait 60",
 			"show HiveData._vid", "show HiveData._state", "show ResourceMenu.lobbyGoodGroups_.itemCategory.1.itemValue_");
@@ -100,7 +65,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void AChangeToAPlatformAccountTheServerDoesNotKeepIsRefused()
 	{
-		StartRun.Settings settings = Settings(610011, "AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 10",
+		StartRun.Settings settings = Settings(610011, 60, "AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 10",
 			"show PopupDialog.defaultLayout.description", "show HiveData._vid", "show HiveData._state");
 		settings.PlatformVid = 620012;	// the Hive stand-in's platform account, which never logged in to the game
 
@@ -118,7 +83,7 @@ public class AccountTests : IDisposable
 		a.Mandolin = 5;
 		a.KeyChargeInterval = 2;
 
-		StartRun.Result run = StartRun.Go(Settings(570007, "show AccountKeyManager.isBlock_StageKey",
+		StartRun.Result run = StartRun.Go(Settings(570007, 60, "show AccountKeyManager.isBlock_StageKey",
 			"show ResourceMenu.lobbyGoodGroups_.itemCategory.0.itemValue_", "wait 40", "show ResourceMenu.lobbyGoodGroups_.itemCategory.0.itemValue_"));
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
@@ -133,7 +98,7 @@ public class AccountTests : IDisposable
 	public void TheLobbysInventoryButtonListsTheHeroes()
 	{
 		ServerAccount a = Account(600010, "Keeper");
-		StartRun.Result run = StartRun.Go(Settings(600010, "AttendManager.OnClickExitButton", "LobbyPage.OnClickInventoryButton HeroListPage", "wait 5",
+		StartRun.Result run = StartRun.Go(Settings(600010, 60, "AttendManager.OnClickExitButton", "LobbyPage.OnClickInventoryButton HeroListPage", "wait 5",
 			"show LobbyPage", "show HeroSlot[0].uniqueKey", "show HeroSlot[1].uniqueKey", "ResourceMenu.OnClickHomeButton", "wait 5", "show HeroListPage"));
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
@@ -152,7 +117,7 @@ public class AccountTests : IDisposable
 		bool created;
 		kept.Game.Accounts.Get(590009, out created).Stages[10102] = 2;	// past the tutorial
 		int port = kept.Game.Port, webPort = kept.Web.Port;
-		StartRun.Settings settings = Settings(590009, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
+		StartRun.Settings settings = Settings(590009, 60, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
 		settings.Server = "127.0.0.1:" + port;
 		settings.Web = "127.0.0.1:" + webPort;
 		System.Threading.Tasks.Task restart = System.Threading.Tasks.Task.Run(() =>

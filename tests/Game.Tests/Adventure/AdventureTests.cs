@@ -7,33 +7,11 @@ using Xunit;
 // The adventure's other jobs through Player's input lines (see AdventureRun): the party, a lost stage with
 // its continue, the daily dungeon and a Song of Bard battle stage.
 [Collection("Engine")]
-public class AdventureTests : IDisposable
+public class AdventureTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "adventure-tests-" + Guid.NewGuid().ToString("N"));
-
-	public AdventureTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	StartRun.Result Run(long vid, params string[] lines)
 	{
-		StartRun.Result run = StartRun.Go(AdventureRunTests.Settings(server, data, home, vid, lines));
+		StartRun.Result run = StartRun.Go(Settings(vid, 120, lines));
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
 	}
@@ -49,7 +27,7 @@ public class AdventureTests : IDisposable
 	[Fact]
 	public void APartyChangedOnTheReadyPageIsSavedAndBackAtTheNextLogin()
 	{
-		ServerAccount account = AdventureRunTests.Account(server, 550005);
+		ServerAccount account = Account(550005, "Alice");
 		long[] before = account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE).ToArray();
 
 		// the list's first row is a hero of the party: out; a hero outside it: in; another while the party is full: refused
@@ -77,7 +55,7 @@ public class AdventureTests : IDisposable
 	[Fact]
 	public void AStageWhoseMonstersOutmatchThePartyIsLostContinuedGivenUpAndRestarted()
 	{
-		ServerAccount account = AdventureRunTests.Account(server, 560006);
+		ServerAccount account = Account(560006, "Alice");
 		foreach (short stage in new short[] { 10101, 10102, 10103, 10201, 10202 })
 			account.Stages[stage] = 3;
 		account.Stages.Remove(10203);
@@ -106,7 +84,7 @@ public class AdventureTests : IDisposable
 	[Fact]
 	public void TodaysDailyDungeonIsListedEnteredAndCleared()
 	{
-		ServerAccount account = AdventureRunTests.Account(server, 570007);
+		ServerAccount account = Account(570007, "Alice");
 		DayOfWeek today = DateTime.UtcNow.DayOfWeek;
 		int dungeon = (today == DayOfWeek.Sunday ? 6 : (int)today - 1) * 3 + 1;	// Daily_Dungeon_Info: the day's first area
 
@@ -130,7 +108,7 @@ public class AdventureTests : IDisposable
 	[Fact]
 	public void ASongOfBardBattleStagePlaysItsScenesAndBattlesToItsReward()
 	{
-		ServerAccount account = AdventureRunTests.Account(server, 580008);
+		ServerAccount account = Account(580008, "Alice");
 
 		// bard stage 1: opening scene, first battle (auto), its ending scene, the second's opening scene, the second
 		// battle (auto stays on), the ending scene, then the reward
@@ -154,7 +132,7 @@ public class AdventureTests : IDisposable
 	[Fact]
 	public void ABattlePausedWithItsOptionsAndGivenUpIsLost()
 	{
-		AdventureRunTests.Account(server, 590009);
+		Account(590009, "Alice");
 
 		StartRun.Result run = Run(590009, ToParty.Concat(new[]
 		{

@@ -7,13 +7,8 @@ using Xunit;
 // The arena from the lobby through Player's input lines, against the stand-in server in this process:
 // the mode select page, the ranking battle page and what it opens (see StartRun).
 [Collection("Engine")]
-public class ArenaTests : IDisposable
+public class ArenaTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "arena-tests-" + Guid.NewGuid().ToString("N"));
 	readonly int searchMs = ArenaHandlers.SearchMs, lastChangeMs = ArenaHandlers.LastChangeMs, opponentMs = ArenaHandlers.OpponentTurnMs, turnMs = ArenaHandlers.PvpTurnMs;
 
 	static readonly string[] ToRankingBattle = { "ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2" };
@@ -32,46 +27,30 @@ public class ArenaTests : IDisposable
 
 	public ArenaTests()
 	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
 		// the server's waits in real time, the game's ten times as fast (StartRun)
 		ArenaHandlers.SearchMs = 300;
 		ArenaHandlers.LastChangeMs = 1100;
 		ArenaHandlers.OpponentTurnMs = 300;
 		ArenaHandlers.PvpTurnMs = 200;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		server.Stop();
+		base.Dispose();
 		ArenaHandlers.SearchMs = searchMs;
 		ArenaHandlers.LastChangeMs = lastChangeMs;
 		ArenaHandlers.OpponentTurnMs = opponentMs;
 		ArenaHandlers.PvpTurnMs = turnMs;
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
 	}
 
 	ServerAccount Account(long vid)
 	{
-		bool created;
-		ServerAccount account = server.Game.Accounts.Get(vid, out created);
-		account.Nickname = "Duelist";
-		return account;
+		return Account(vid, "Duelist");
 	}
 
 	StartRun.Result Run(long vid, params string[] lines)
 	{
-		bool cleared;
-		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
-			Vid = vid, Seconds = 60, LobbyLines = ToRankingBattle.Concat(lines).ToArray(),
-		});
+		StartRun.Result run = StartRun.Go(Settings(vid, 60, ToRankingBattle.Concat(lines).ToArray()));
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
 	}

@@ -8,13 +8,8 @@ using Xunit;
 // (data/GameServer/account.txt) and gives the lines a user's taps would give, through the pages the
 // user presses, to the stand-in server in this process; results are read back with `show` lines.
 [Collection("Engine")]
-public class EquipTests : IDisposable
+public class EquipTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "equip-tests-" + Guid.NewGuid().ToString("N"));
 
 	// The hero page's detail popup opens the equipment page of the first hero; its weapon list shows
 	// the inventory weapons 2001 level 30 (key 7), 2001 (keys 5 and 6) and 2003 (key 4) as rows 1 to 4.
@@ -26,32 +21,10 @@ public class EquipTests : IDisposable
 		"HeroDetailPopup.OnClickItemPlusButton EquipManagerPage", "wait 2",
 	};
 
-	public EquipTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	// A cleared stage, so that the login goes past a new account's tutorial.
 	StartRun.Result Run(long vid, params string[] lines)
 	{
-		bool created;
-		server.Game.Accounts.Get(vid, out created).Stages[10102] = 2;
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid,
-			Seconds = 60, LobbyLines = lines,
-		});
+		StartRun.Result run = StartRun.Go(Settings(vid, 60, lines));
 		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
 		// The hero page's appear effect (MaterialAppear, the hero part's) throws on the way to the equipment page.
 		string[] thrown = run.Exceptions.Where(e => !e.Contains("at MaterialAppear.Init")).ToArray();

@@ -9,47 +9,16 @@ using Xunit;
 // to the server, read back with `show` lines and from the server's account (data/GameServer/account.txt:
 // heroes 101 (leader) to 106, a second 103 at level 30, two 201 at star 6).
 [Collection("Engine")]
-public class HeroesTests : IDisposable
+public class HeroesTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "heroes-tests-" + Guid.NewGuid().ToString("N"));
-
-	public HeroesTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	ServerAccount Account(long vid)
 	{
-		bool created;
-		ServerAccount account = server.Game.Accounts.Get(vid, out created);
-		account.Nickname = "Alice";
-		return account;
+		return Account(vid, "Alice");
 	}
 
 	StartRun.Result Run(long vid, params string[] lines)
 	{
-		bool cleared;
-		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
-			Vid = vid, Seconds = 60, LobbyLines = new[] { "LobbyPage.OnClickHeroButton HeroPage", "wait 1" }.Concat(lines).ToArray(),
-		});
+		StartRun.Result run = StartRun.Go(Settings(vid, 60, new[] { "LobbyPage.OnClickHeroButton HeroPage", "wait 1" }.Concat(lines).ToArray()));
 		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;

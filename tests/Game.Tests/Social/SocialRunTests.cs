@@ -10,39 +10,14 @@ using Xunit;
 // lines in the lobby, the stand-in server in this process, the results read back with `show` lines. Two
 // users are two runs at once, each with its own vid and device.
 [Collection("Engine")]
-public class SocialRunTests : IDisposable
+public class SocialRunTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N"));
-
-	public SocialRunTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	StartRun.Result Run(long vid, string nickname, params string[] lines)
 	{
-		bool created;
-		server.Game.Accounts.Get(vid, out created).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		StartRun.Result run = StartRun.Go(new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
-			Home = Path.Combine(home, vid.ToString()), Vid = vid, Nickname = nickname, Seconds = 90, LobbyLines = lines,
-		});
+		StartRun.Settings settings = Settings(vid, 90, lines);
+		settings.Home = Path.Combine(home, vid.ToString());
+		settings.Nickname = nickname;
+		StartRun.Result run = StartRun.Go(settings);
 		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;

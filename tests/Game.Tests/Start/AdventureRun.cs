@@ -9,30 +9,8 @@ using Xunit;
 // game's auto mode with the heroes' skills, the result and on to the next area's party, and the chapter map, where the
 // stage shows its clear stars and the next stage is open; the server records the clear.
 [Collection("Engine")]
-public class AdventureRunTests : IDisposable
+public class AdventureRunTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "adventure-tests-" + Guid.NewGuid().ToString("N"));
-
-	public AdventureRunTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	// The lines from the lobby to the battle of the chapter's second stage, under way in auto mode.
 	static readonly string[] ToBattle =
 	{
@@ -44,35 +22,19 @@ public class AdventureRunTests : IDisposable
 		"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
 	};
 
-	public static StartRun.Settings Settings(StandInServer server, string data, string home, long vid, params string[] lines)
-	{
-		return new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
-			Vid = vid, Seconds = 120, LobbyLines = lines,
-		};
-	}
 
-	public static ServerAccount Account(StandInServer server, long vid)
-	{
-		bool created;
-		ServerAccount account = server.Game.Accounts.Get(vid, out created);
-		account.Nickname = "Alice";
-		account.Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		return account;
-	}
 
 	[Fact]
 	public void AStagePickedOnTheChapterMapIsWonWithSkillsAndItsClearShows()
 	{
-		ServerAccount account = Account(server, 540004);
+		ServerAccount account = Account(540004, "Alice");
 		foreach (short stage in new short[] { 10101, 10102, 10103, 10201 })
 			account.Stages[stage] = 3;
 		account.Stages.Remove(10202);
 		account.Level = 6;	// a level that opens no content (Contents_Open), so the result goes on to the next area
 		int mandolin = account.Mandolin;
 
-		StartRun.Result run = StartRun.Go(Settings(server, data, home, 540004, ToBattle.Concat(new[]
+		StartRun.Result run = StartRun.Go(Settings(540004, 120, ToBattle.Concat(new[]
 		{
 			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickNextArea", "wait 15",
 			"show BattleReadyPage.gameObject", "show StageManager.StageUniqueID", "ChapterPage.OnClickOpenPage", "wait 2",

@@ -9,36 +9,14 @@ using Xunit;
 // ports, and the game goes from its Login scene through the server and version checks, the guest
 // sign-in, the resource patch, the tables and the login to the Lobby scene (see StartRun).
 [Collection("Engine")]
-public class StartTests : IDisposable
+public class StartTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-
-	public StartTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	// A cleared stage, so that the login goes past a new account's tutorial (StoryTests takes the tutorial).
 	StartRun.Settings Settings(long vid, int gamePort)
 	{
-		bool created;
-		server.Game.Accounts.Get(vid, out created).Stages[10102] = 2;
-		return new StartRun.Settings { Server = "127.0.0.1:" + gamePort, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home, Vid = vid };
+		StartRun.Settings settings = Settings(vid, 30);
+		settings.Server = "127.0.0.1:" + gamePort;
+		return settings;
 	}
 
 	[Fact]

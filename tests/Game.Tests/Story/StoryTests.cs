@@ -8,30 +8,8 @@ using Xunit;
 // the video tutorials, each from Player's own start through its input lines (see StartRun), against the stand-in
 // server in-process.
 [Collection("Engine")]
-public class StoryTests : IDisposable
+public class StoryTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "story-tests-" + Guid.NewGuid().ToString("N"));
-
-	public StoryTests()
-	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
 	StartRun.Settings Settings(long vid, params string[] lines)
 	{
 		return new StartRun.Settings
