@@ -14,7 +14,7 @@ public class StartTests : ServerRunTest
 	// A cleared stage, so that the login goes past a new account's tutorial (StoryTests takes the tutorial).
 	StartRun.Settings Settings(long vid, int gamePort)
 	{
-		StartRun.Settings settings = Settings(vid, 30);
+		StartRun.Settings settings = base.Settings(vid, 30);
 		settings.Server = "127.0.0.1:" + gamePort;
 		return settings;
 	}
