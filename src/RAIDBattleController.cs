@@ -118,7 +118,9 @@ public class RAIDBattleController : BattleController
 				// update turn HUD display
 				BattleUI.Instance.playersTurnHud.SetUserTurn(turnOrder);
 				
-				currentActiveUnit.OnMyTurn();
+				// Another's unit (true) plays the move and action the server sent, as in PVEBattleController.
+				if(currentActiveUnit.OnMyTurn())
+					ProcessBattleMove();
 								
 				marker.OnMarker(currentActiveUnit);
 			}
@@ -276,7 +278,7 @@ public class RAIDBattleController : BattleController
 		// A new turn starts only once the turn info has arrived and the state is TurnReady.
 		if(battleTurnState == BattleTurnState.TurnReady && recvTurnInfo == true)
 		{
-			SetCurrentActiveUnit(GetCurrentTurnUnit());
+			ProcessBattleTurn();
 			
 			StartCoroutine(OnUnitTurn());
 		}

@@ -485,6 +485,9 @@ public class RaidManager : ISingletonDontDestroy<RaidManager>
             name = packet.parse();
 
             TeamMember.FLAG userTeam = (TeamMember.FLAG)team;
+            if (name == AccountDataManager.UserName) {
+                PlayerTeam = userTeam;
+            }
             if (userTeam == TeamMember.FLAG.LEADER) {
                 MasterName = name;
                 MasterLevel = level;

@@ -1202,7 +1202,7 @@ namespace GameServer
 		/// into the account with the clear; the first battle of a two-battle bard stage instead gets
 		/// the first-battle end and waits for the second.
 		/// </summary>
-		static void EndBattle(Session s, ServerAccount a, StageBattle b)
+		internal static void EndBattle(Session s, ServerAccount a, StageBattle b)
 		{
 			b.Ended = true;
 			bool won = b.Won;

@@ -23,6 +23,12 @@ namespace GameServer
 			RequestHandler invite;
 			h.TryGetValue(ArenaManager.CM_QRY_INVITE_FRIEND_BATTLE, out invite);
 			h[ArenaManager.CM_QRY_INVITE_FRIEND_BATTLE] = (s, p) => AcceptInvitation(s, p, invite);
+
+			// The raid battle's moves, actions and auto mode are the battle handlers' (HeroStageHandlers,
+			// registered before); its start and turns are the raid's.
+			RequestHandler start = h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_START], turn = h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_TURN];
+			h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_START] = (s, p) => { if (!RaidTurn(s, true)) start(s, p); };
+			h[(ushort)CLIENT_PROTOCOL.C2S_BATTLE_TURN] = (s, p) => { if (!RaidTurn(s, false)) turn(s, p); };
 		}
 
 		/// <summary>The laboratory's slots as the server pushes them (322): ushort count, the slot records.</summary>
@@ -302,33 +308,107 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>The raid battles in play: each member's copy and the member's team.</summary>
+		static readonly Dictionary<StageBattle, int> battles = new Dictionary<StageBattle, int>();
+
 		/// <summary>
 		/// The battle's units (331) to both members: the picked heroes (battle index, hero, level, HP,
 		/// start tile, team, owner 0 with the eight stats, star rank and attribute), then the
-		/// monsters of the raid's stage (battle index, monster, level, HP, start tile).
+		/// monsters of the raid's stage (battle index, monster, level, HP, start tile). Each member
+		/// plays the battle in its own copy (its account's battle) by the plain loop.
 		/// </summary>
 		static void StartBattle(Room room)
 		{
-			StageBattle units = new StageBattle { StageId = (ushort)StageTables.Get("Raid/Raid_Info").Int((int)room.Raid, "STAGE_FK") };
-			List<KeyValuePair<int, Pick>> picks = Enumerable.Range(0, 2).SelectMany(t => room.Members[t].Picks.Select(k => new KeyValuePair<int, Pick>(t, k))).ToList();
-			PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.SM_CMD_RAID_INIT_BATTLE).W((sbyte)picks.Count);
+			ushort stage = (ushort)StageTables.Get("Raid/Raid_Info").Int((int)room.Raid, "STAGE_FK");
+			List<Pick> picks = room.Members.SelectMany(m => m.Picks).ToList();
 			StageTables.Table hero = StageTables.Get("Hero/Hero");
-			for (int i = 0; i < picks.Count; ++i)
+			for (int team = 0; team < 2; ++team)
 			{
-				Pick k = picks[i].Value;
-				p.W((sbyte)(i + 1)).W(k.Hero).W((uint)k.Level).W((uint)StageTables.Get("Hero/Hero_Stat").Float(StageTables.Get("Hero/Hero_Stat").Row(k.Hero), "HIT_POINT"))
-					.W((ushort)i).W((sbyte)picks[i].Key).W((sbyte)0);
-				for (int f = 0; f < 8; ++f)
-					p.W(0f);
-				p.W((ushort)k.Star).W((sbyte)hero.Int(k.Hero, "ATTRIBUTE"));
+				StageBattle b = Units(room, stage, team);
+				List<BattleUnit> heroes = b.Heroes.ToList(), monsters = b.Monsters.ToList();
+				PacketSend p = Wire.Packet((int)CLIENT_PROTOCOL.SM_CMD_RAID_INIT_BATTLE).W((sbyte)heroes.Count);
+				for (int i = 0; i < heroes.Count; ++i)
+				{
+					BattleUnit u = heroes[i];
+					p.W((sbyte)u.Id).W(u.TableId).W((uint)u.Level).W((uint)u.Hp).W(u.Tile).W((sbyte)u.Team).W((sbyte)0);
+					for (int f = 0; f < 8; ++f)
+						p.W(0f);
+					p.W((ushort)picks[i].Star).W((sbyte)hero.Int(u.TableId, "ATTRIBUTE"));
+				}
+				p.W((sbyte)monsters.Count);
+				foreach (BattleUnit u in monsters)
+					p.W((sbyte)u.Id).W(u.TableId).W((uint)u.Level).W((uint)u.Hp).W(u.Tile);
+				Session to = room.Members[team].Session;
+				lock (to.Account)
+				{
+					if (to.Account.Battle != null)
+						battles.Remove(to.Account.Battle);
+					to.Account.Battle = b;
+					battles[b] = team;
+				}
+				to.Send(p, heroes.Count + " heroes, " + monsters.Count + " monsters of stage " + stage);
 			}
-			units.AddUnits(new ServerAccount(), null);
-			List<BattleUnit> monsters = units.Monsters.ToList();
-			p.W((sbyte)monsters.Count);
-			for (int i = 0; i < monsters.Count; ++i)
-				p.W((sbyte)(picks.Count + i + 1)).W(monsters[i].TableId).W((uint)monsters[i].Level).W((uint)monsters[i].Hp).W(monsters[i].Tile);
-			foreach (Member m in room.Present)
-				m.Session.Send(p, picks.Count + " heroes, " + monsters.Count + " monsters of stage " + units.StageId);
+		}
+
+		/// <summary>
+		/// A member's copy of the raid battle: both teams' picks (ids 1.., tiles 0..; the member's own
+		/// by key, the other's without), then the stage's monsters.
+		/// </summary>
+		static StageBattle Units(Room room, ushort stage, int team)
+		{
+			StageBattle b = new StageBattle { StageId = stage };
+			b.AddUnits(new ServerAccount(), null);
+			List<BattleUnit> monsters = b.Monsters.ToList();
+			b.Units.Clear();
+			for (int t = 0; t < 2; ++t)
+				foreach (Pick k in room.Members[t].Picks)
+				{
+					OwnedHero h = t == team ? room.Members[t].Session.Account.Hero(k.Key) : null;
+					BattleUnit u = StageBattle.HeroUnit(b.Units.Count + 1, h == null ? 0 : k.Key, k.Hero, (byte)k.Level, h == null ? null : h.Skills);
+					u.Team = (byte)t;
+					u.Tile = (ushort)b.Units.Count;
+					b.Units.Add(u);
+				}
+			foreach (BattleUnit u in monsters)
+				u.Id = b.Units.Count + 1 + monsters.IndexOf(u);
+			b.Units.AddRange(monsters);
+			return b;
+		}
+
+		/// <summary>
+		/// The start or a turn of a raid battle, by the plain loop: the start's reply, then the end
+		/// (HeroStageHandlers' end, the stage's result on a win) or the next turn, which the server
+		/// plays for a monster and for the other member's hero. False for a session not in a raid battle.
+		/// </summary>
+		static bool RaidTurn(Session s, bool start)
+		{
+			ServerAccount a = s.Account;
+			if (a == null)
+				return false;
+			lock (a)
+			{
+				StageBattle b = a.Battle;
+				int team;
+				if (b == null || b.Ended || !battles.TryGetValue(b, out team) || start == b.Started)
+					return false;
+				s.Received((ushort)(start ? CLIENT_PROTOCOL.C2S_BATTLE_START : CLIENT_PROTOCOL.C2S_BATTLE_TURN), "raid");
+				if (start)
+				{
+					b.Started = true;
+					s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_START).W(Wire.OK), "ok");
+				}
+				if (b.Won || b.Lost)
+				{
+					battles.Remove(b);
+					HeroStageHandlers.EndBattle(s, a, b);
+					return true;
+				}
+				BattleUnit u = b.NextTurn();
+				HeroStageHandlers.SendTurnTable(s, b);
+				if (!u.IsHero || u.Team != team)
+					HeroStageHandlers.AutoAct(s, b, u);
+				return true;
+			}
 		}
 
 		/// <summary>

@@ -126,10 +126,16 @@ public class RaidTests : IDisposable
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
 		StartRun.Result[] runs = StartRun.Together(
-			Settings(220011, 120, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
-				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton" }).ToArray()),
-			Settings(220012, 120, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
-				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks).ToArray()));
+			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
+				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
+					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
+					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject", "wait 60", "show BattleUI.raidWinPopup.gameObject", "show UIPopupRaidResult.gameObject", "show BattleUI.finishLoadResultPopup" }).ToArray()),
+			Settings(220012, 300, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
+				.Concat(new[] { "wait 90", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory", "show BattleController.battlePhase", "show BattleController.battleTurnState", "show BattleController.recvTurnInfo", "show BattleController.currentActiveUnit", "show BattleController.autoMode" }).ToArray()));
+		File.WriteAllText("/tmp/raid2-leader.log", runs[0].Log + "\n----\n" + string.Join("\n", runs[0].Shown));
+		File.WriteAllText("/tmp/raid2-member.log", runs[1].Log + "\n----\n" + string.Join("\n", runs[1].Shown));
+		File.WriteAllText("/tmp/raid2-server.log", serverLog.ToString());
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
