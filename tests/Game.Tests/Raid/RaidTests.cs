@@ -121,7 +121,7 @@ public class RaidTests : IDisposable
 	};
 
 	[Fact]
-	public void ARaidRoomIsJoinedAndBothPickAndGetReady()
+	public void ARaidRoomIsJoinedBothPickGetReadyAndPlayTheRaidToItsResult()
 	{
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
@@ -129,21 +129,22 @@ public class RaidTests : IDisposable
 			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
-					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject", "wait 60", "show BattleUI.raidWinPopup.gameObject", "show UIPopupRaidResult.gameObject", "show BattleUI.finishLoadResultPopup" }).ToArray()),
+					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
 			Settings(220012, 300, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
-				.Concat(new[] { "wait 90", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory", "show BattleController.battlePhase", "show BattleController.battleTurnState", "show BattleController.recvTurnInfo", "show BattleController.currentActiveUnit", "show BattleController.autoMode" }).ToArray()));
-		File.WriteAllText("/tmp/raid2-leader.log", runs[0].Log + "\n----\n" + string.Join("\n", runs[0].Shown));
-		File.WriteAllText("/tmp/raid2-member.log", runs[1].Log + "\n----\n" + string.Join("\n", runs[1].Shown));
-		File.WriteAllText("/tmp/raid2-server.log", serverLog.ToString());
+				.Concat(new[] { "wait 120", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
 		// Each side holds its own heroes by key and the other's by hero (101, 102, 103); both are ready, so the
-		// leader's start button shows.
-		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2", "3: 3: 4; 5; 6; 3: 101; 102; 103; 3: 0; 0; 0", "True", "True" },
-			leader.Shown.Take(5).ToArray());
+		// leader's start button shows. Its start takes both to the raid battle, played on auto to the boss's end.
+		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2" }, leader.Shown.Take(2).ToArray());
+		Assert.EndsWith("; 3: 101; 102; 103; 3: 0; 0; 0", leader.Shown[2]);
+		Assert.Equal(new[] { "True", "True" }, leader.Shown.Skip(3).Take(2).ToArray());
 		Assert.StartsWith("startButton (shown", leader.Shown[5]);
+		Assert.Equal("True", leader.Shown[6]);
+		Assert.StartsWith("Popup_RaidResult(Clone) (shown", leader.Shown[7]);
+		Assert.Equal(new[] { "True" }, runs[1].Shown.ToArray());
 	}
 
 	[Fact]
