@@ -148,6 +148,25 @@ public class RaidTests : IDisposable
 	}
 
 	[Fact]
+	public void TheRaidButtonOfABattlesResultOpensTheRaidPageInTheLobby()
+	{
+		ServerAccount account = Account(220031, "Alice");
+		foreach (short stage in new short[] { 10101, 10103, 10201 })
+			account.Stages[stage] = 3;
+		account.Level = 6;	// a level that opens no content, so the result's buttons go where they say
+
+		StartRun.Result run = Run(220031, 150,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickRaid", "wait 20", "show RaidPage.gameObject");
+
+		Assert.Equal("True", run.Shown[0]);
+		Assert.StartsWith("RaidPage (shown", run.Shown[1]);
+	}
+
+	[Fact]
 	public void ARaidInvitationReachesTheFriendWhoseAcceptJoinsTheRoom()
 	{
 		ServerAccount alice = Account(220021, "Alice"), bob = Account(220022, "Bob");
