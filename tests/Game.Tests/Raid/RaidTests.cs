@@ -7,47 +7,15 @@ using Xunit;
 // The raid, the adventurer association's laboratory and the decomposition page, each from the start
 // (StartRun) through Player's input lines, against the stand-in server in this process.
 [Collection("Engine")]
-public class RaidTests : IDisposable
+public class RaidTests : ServerRunTest
 {
-	readonly StandInServer server;
-	readonly StringWriter serverLog = new StringWriter();
-	readonly TextWriter console = Console.Out;
-	readonly string data = StandInServer.FindData(null);
-	readonly string home = Path.Combine(Path.GetTempPath(), "raid-tests-" + Guid.NewGuid().ToString("N"));
 
-	public RaidTests()
+	// each user a device (home) of its own: two users run at once
+	new StartRun.Settings Settings(long vid, int seconds, params string[] lines)
 	{
-		Console.SetOut(TextWriter.Synchronized(serverLog));
-		Wire.Logging = true;
-		server = new StandInServer(data, 0, 0);
-		server.Start();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Wire.Logging = false;
-		Console.SetOut(console);
-		try { Directory.Delete(home, true); } catch (IOException) { }
-	}
-
-	ServerAccount Account(long vid, string name)
-	{
-		bool created;
-		ServerAccount account = server.Game.Accounts.Get(vid, out created);
-		account.Nickname = name;
-		return account;
-	}
-
-	StartRun.Settings Settings(long vid, int seconds, params string[] lines)
-	{
-		bool cleared;
-		server.Game.Accounts.Get(vid, out cleared).Stages[10102] = 2;	// a cleared stage: the login goes past a new account's tutorial
-		return new StartRun.Settings
-		{
-			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data,
-			Home = Path.Combine(home, vid.ToString()), Vid = vid, Seconds = seconds, LobbyLines = lines,
-		};
+		StartRun.Settings settings = base.Settings(vid, seconds, lines);
+		settings.Home = Path.Combine(home, vid.ToString());
+		return settings;
 	}
 
 	static StartRun.Result Checked(StartRun.Result run)
@@ -126,18 +94,19 @@ public class RaidTests : IDisposable
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
 		StartRun.Result[] runs = StartRun.Together(
-			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 60", "show RaidManager.UserCount" }
+			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 100", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
 					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
-			Settings(220012, 300, new[] { "wait 30", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+			Settings(220012, 300, new[] { "wait 50", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
-				.Concat(new[] { "wait 120", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
+				.Concat(new[] { "wait 200", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
-		// Each side holds its own heroes by key and the other's by hero (101, 102, 103); both are ready, so the
-		// leader's start button shows. Its start takes both to the raid battle, played on auto to the boss's end.
+		// The waits leave room for the two logins to end some seconds apart. Each side holds its own heroes by key
+		// and the other's by hero (101, 102, 103); both are ready, so the leader's start button shows. Its start
+		// takes both to the raid battle, played on auto to the boss's end.
 		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2" }, leader.Shown.Take(2).ToArray());
 		Assert.EndsWith("; 3: 101; 102; 103; 3: 0; 0; 0", leader.Shown[2]);
 		Assert.Equal(new[] { "True", "True" }, leader.Shown.Skip(3).Take(2).ToArray());
