@@ -107,11 +107,15 @@ public sealed partial class StartRun : MarshalByRefObject
 		{
 			result.PagesBefore = ShownPages();
 			result.Lines.AddRange(s.LobbyLines);
+			int settle = 0;
 			player.Feed(s.LobbyLines);
 			while (player.Busy && !Engine.QuitRequested && clock.Elapsed.TotalSeconds < s.Seconds)
 			{
+				int executed = player.Executed;
 				player.Frame();
-				System.Threading.Thread.Sleep((int)(Engine.FrameSeconds * 100));
+				// the frames after a user's action run in real time, so that the request it sent is answered as in the game
+				settle = player.Executed != executed ? 3 : settle - 1;
+				System.Threading.Thread.Sleep((int)(Engine.FrameSeconds * (settle > 0 ? 1000 : 100)));
 			}
 			for (int i = 0; i < 10; i++)
 				Engine.Step();

@@ -59,11 +59,15 @@ public sealed partial class StartRun
 				Once("touch", "LoginPage.TouchScreenToLoadLobby");
 		}
 		result.Lines.AddRange(lines);
+		int settle = 0;
 		player.Feed(lines);
 		while (player.Busy && !Engine.QuitRequested && clock.Elapsed.TotalSeconds < s.Seconds)
 		{
+			int executed = player.Executed;
 			player.Frame();
-			System.Threading.Thread.Sleep((int)(Engine.FrameSeconds * 100));
+			// the frames after a user's action run in real time, so that the request it sent is answered as in the game
+			settle = player.Executed != executed ? 3 : settle - 1;
+			System.Threading.Thread.Sleep((int)(Engine.FrameSeconds * (settle > 0 ? 1000 : 100)));
 		}
 		result.Shown = player.Shown;
 		result.InLobby = InLobby();
