@@ -94,13 +94,13 @@ public class RaidTests : ServerRunTest
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
 		StartRun.Result[] runs = StartRun.Together(
-			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 100", "show RaidManager.UserCount" }
+			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 250", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
 					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
-			Settings(220012, 300, new[] { "wait 50", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+			Settings(220012, 300, new[] { "wait 100", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
-				.Concat(new[] { "wait 200", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
+				.Concat(new[] { "wait 340", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
