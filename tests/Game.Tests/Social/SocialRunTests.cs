@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using GameServer;
 using Xunit;
 
@@ -12,23 +11,30 @@ using Xunit;
 [Collection("Engine")]
 public class SocialRunTests : ServerRunTest
 {
-	StartRun.Result Run(long vid, string nickname, params string[] lines)
+	StartRun.Settings Settings(long vid, string nickname, string[] lines)
 	{
 		StartRun.Settings settings = Settings(vid, 90, lines);
 		settings.Home = Path.Combine(home, vid.ToString());
 		settings.Nickname = nickname;
-		StartRun.Result run = StartRun.Go(settings);
+		return settings;
+	}
+
+	static StartRun.Result Checked(StartRun.Result run)
+	{
 		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
 	}
 
+	StartRun.Result Run(long vid, string nickname, params string[] lines)
+	{
+		return Checked(StartRun.Go(Settings(vid, nickname, lines)));
+	}
+
 	/// <summary>Two users at once.</summary>
 	StartRun.Result[] RunTwo(long vid1, string name1, string[] lines1, long vid2, string name2, string[] lines2)
 	{
-		Task<StartRun.Result> first = Task.Run(() => Run(vid1, name1, lines1));
-		Task<StartRun.Result> second = Task.Run(() => Run(vid2, name2, lines2));
-		return new[] { first.Result, second.Result };
+		return StartRun.Together(Settings(vid1, name1, lines1), Settings(vid2, name2, lines2)).Select(Checked).ToArray();
 	}
 
 	[Fact]

@@ -105,6 +105,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		result.InLobby = InLobby();
 		if (result.InLobby)
 		{
+			Meet(s);
 			result.PagesBefore = ShownPages();
 			result.Lines.AddRange(s.LobbyLines);
 			int settle = 0;
@@ -140,6 +141,9 @@ public sealed partial class StartRun : MarshalByRefObject
 
 	// What a run does next in the lobby (a battle: AdventureRun.cs).
 	partial void AfterLobby(Settings s);
+
+	// Where runs that go together wait for each other before their lobby lines (TogetherRun.cs).
+	partial void Meet(Settings s);
 
 	// The lobby is up: its page is showing and the loading screen has gone.
 	static bool InLobby()
