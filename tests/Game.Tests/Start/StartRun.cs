@@ -20,6 +20,8 @@ public sealed partial class StartRun : MarshalByRefObject
 		public string Nickname = "Newcomer";
 		public int Seconds = 30;
 		public string[] LobbyLines = new string[0];	// input lines given once the lobby is up (waits as in Player, ten times as fast)
+		public string Scene = "Login";	// the first scene
+		public bool Script;	// the lines come once the login's touch is given, before the lobby (StoryRun.cs)
 	}
 
 	[Serializable]
@@ -38,20 +40,34 @@ public sealed partial class StartRun : MarshalByRefObject
 
 	public static Result Go(Settings settings)
 	{
-		AppDomain domain = AppDomain.CreateDomain("start run", null, new AppDomainSetup
+		AppDomain domain = Domain("start run " + settings.Vid);
+		try
+		{
+			return In(domain).Run(settings);
+		}
+		finally
+		{
+			Unload(domain);
+		}
+	}
+
+	static AppDomain Domain(string name)
+	{
+		return AppDomain.CreateDomain(name, null, new AppDomainSetup
 		{
 			ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
 			ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile,
 		});
-		try
-		{
-			StartRun run = (StartRun)domain.CreateInstanceAndUnwrap(typeof(StartRun).Assembly.FullName, typeof(StartRun).FullName);
-			return run.Run(settings);
-		}
-		finally
-		{
-			try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
-		}
+	}
+
+	static StartRun In(AppDomain domain)
+	{
+		return (StartRun)domain.CreateInstanceAndUnwrap(typeof(StartRun).Assembly.FullName, typeof(StartRun).FullName);
+	}
+
+	static void Unload(AppDomain domain)
+	{
+		try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
 	}
 
 	Result result;
@@ -69,11 +85,11 @@ public sealed partial class StartRun : MarshalByRefObject
 		File.WriteAllText(input, "");
 		Application.logMessageReceived += (condition, stack, type) => { if (type == LogType.Exception) result.Exceptions.Add(condition); };
 
-		player = new GamePlayer(Options.Parse(new[] { "--server", s.Server, "--web", s.Web, "--data", s.Data, "--home", s.Home, "--input", input }));
+		player = new GamePlayer(Options.Parse(new[] { "--server", s.Server, "--web", s.Web, "--data", s.Data, "--home", s.Home, "--input", input, "--scene", s.Scene }));
 		player.Start();
 
 		Stopwatch clock = Stopwatch.StartNew();
-		while (!Engine.QuitRequested && !InLobby() && clock.Elapsed.TotalSeconds < s.Seconds)
+		while (!Engine.QuitRequested && !LinesDue(s) && clock.Elapsed.TotalSeconds < s.Seconds)
 		{
 			Engine.Step();
 			LoginPage login = UnityEngine.Object.FindObjectOfType<LoginPage>();
@@ -100,10 +116,10 @@ public sealed partial class StartRun : MarshalByRefObject
 				Once("quit", "PopupDialog.OnClick1stButton");
 			}
 		}
-		for (int i = 0; i < 10; i++)
+		for (int i = 0; !s.Script && i < 10; i++)
 			Engine.Step();
 		result.InLobby = InLobby();
-		if (result.InLobby)
+		if (result.InLobby || s.Script)
 		{
 			Meet(s);
 			result.PagesBefore = ShownPages();
@@ -118,12 +134,14 @@ public sealed partial class StartRun : MarshalByRefObject
 				settle = player.Executed != executed ? 3 : settle - 1;
 				System.Threading.Thread.Sleep((int)(Engine.FrameSeconds * (settle > 0 ? 1000 : 100)));
 			}
-			for (int i = 0; i < 10; i++)
+			for (int i = 0; !s.Script && i < 10; i++)
 				Engine.Step();
 			result.PagesAfter = ShownPages();
 			result.Shown = player.Shown;
 			AfterLobby(s);
 		}
+		if (s.Script)
+			result.InLobby = InLobby();
 
 		result.Quit = Engine.QuitRequested;
 		result.UserName = AccountDataManager.UserName;
@@ -144,6 +162,12 @@ public sealed partial class StartRun : MarshalByRefObject
 
 	// Where runs that go together wait for each other before their lobby lines (TogetherRun.cs).
 	partial void Meet(Settings s);
+
+	// The lobby lines are due: the lobby is up, or a script's lines once the login's touch is given (or at once in a scene without a login).
+	bool LinesDue(Settings s)
+	{
+		return s.Script ? s.Scene != "Login" || given.Contains("touch") : InLobby();
+	}
 
 	// The lobby is up: its page is showing and the loading screen has gone.
 	static bool InLobby()

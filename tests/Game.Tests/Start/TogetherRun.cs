@@ -31,11 +31,7 @@ public sealed partial class StartRun
 		Meeting meeting = new Meeting(settings.Length);
 		foreach (Settings s in settings)
 			s.Together = meeting;
-		AppDomain[] domains = settings.Select(s => AppDomain.CreateDomain("start run " + s.Vid, null, new AppDomainSetup
-		{
-			ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-			ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile,
-		})).ToArray();
+		AppDomain[] domains = settings.Select(s => Domain("start run " + s.Vid)).ToArray();
 		Result[] results = new Result[settings.Length];
 		try
 		{
@@ -43,8 +39,7 @@ public sealed partial class StartRun
 			{
 				try
 				{
-					StartRun run = (StartRun)domains[i].CreateInstanceAndUnwrap(typeof(StartRun).Assembly.FullName, typeof(StartRun).FullName);
-					results[i] = run.Run(settings[i]);
+					results[i] = In(domains[i]).Run(settings[i]);
 				}
 				catch (Exception e)
 				{
@@ -60,7 +55,7 @@ public sealed partial class StartRun
 		finally
 		{
 			foreach (AppDomain domain in domains)
-				try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+				Unload(domain);
 		}
 		return results;
 	}
