@@ -96,7 +96,7 @@ namespace GameServer
 
 	/// <summary>
 	/// The design tables under data/tdb, read by their header names (the names of the client's
-	/// Field* enums). Each file is read once.
+	/// Field* enums). Each file is read once; SocialTables gives the same rows by column name.
 	/// </summary>
 	public static class StageTables
 	{
@@ -106,7 +106,7 @@ namespace GameServer
 		/// <summary>data/tdb of the data folder the server runs on.</summary>
 		static string Dir
 		{
-			get { return dir ?? (dir = Path.Combine(StandInServer.FindData(null), "tdb")); }
+			get { return dir ?? (dir = Path.Combine(TableData.DataDir, "tdb")); }
 		}
 
 		/// <summary>A table by its path under data/tdb without ".txt", e.g. "Stage/Stage_Info".</summary>
@@ -124,6 +124,7 @@ namespace GameServer
 		public sealed class Table
 		{
 			readonly List<string> header = new List<string>();
+			public IEnumerable<string> Header { get { return header; } }
 			public readonly List<string[]> Rows = new List<string[]>();
 			readonly Dictionary<int, string[]> byUid = new Dictionary<int, string[]>();
 

@@ -138,31 +138,14 @@ namespace GameServer
 
 		public static List<Dictionary<string, string>> Rows(ServerAccount a, string table)
 		{
-			string path = Path.Combine(a.DataDir ?? "data", "tdb", table);
 			lock (cache)
 			{
 				List<Dictionary<string, string>> rows;
-				if (cache.TryGetValue(path, out rows))
-					return rows;
-
-				rows = new List<Dictionary<string, string>>();
-				string[] header = null;
-				if (File.Exists(path))
+				if (!cache.TryGetValue(table, out rows))
 				{
-					foreach (string line in File.ReadAllLines(path))
-					{
-						if (line.Length == 0 || line.StartsWith("#"))
-							continue;
-						string[] cells = line.Split('\t');
-						if (header == null)
-							header = cells;
-						else
-							rows.Add(header.Zip(cells, (h, c) => new KeyValuePair<string, string>(h, c)).ToDictionary(p => p.Key, p => p.Value));
-					}
+					StageTables.Table t = StageTables.Get(table.Substring(0, table.Length - ".txt".Length));
+					cache[table] = rows = t.Rows.Select(cells => t.Header.Zip(cells, (h, c) => new KeyValuePair<string, string>(h, c)).ToDictionary(p => p.Key, p => p.Value)).ToList();
 				}
-				else
-					Wire.Log("table " + path + " not found");
-				cache[path] = rows;
 				return rows;
 			}
 		}
