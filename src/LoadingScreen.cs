@@ -361,6 +361,8 @@ public class LoadingScreen : ISingletonWithPrefab<LoadingScreen>
         if (_isHero)
         {
             unit.SetUnitBattleServerStat(_info.battleInfoServerStat);
+            // 331 carries no skill slots: slot 0, the base attack that the battle's skills start from, is the hero table's
+            unit.Attack.NetSkillInfos[0].SetInfo((ushort)ClientTableDataBaseDefine.Hero.GetUINTColumn(unit.uniqueId, FieldHero.FIELD.BASE_SKILL), 0, 0);
         }
         unit.CreateAllSkill();
 

@@ -114,6 +114,8 @@ public class RaidTests : ServerRunTest
 		Assert.Equal("True", leader.Shown[6]);
 		Assert.StartsWith("Popup_RaidResult(Clone) (shown", leader.Shown[7]);
 		Assert.Equal(new[] { "True" }, runs[1].Shown.ToArray());
+		// every hero's turn found its skill (the game reports a turn without one through Bugsnag)
+		Assert.DoesNotContain("Skill is null", leader.Log + runs[1].Log);
 	}
 
 	[Fact]
