@@ -113,6 +113,9 @@ public class ResearchBookTabPage : BaseTabPage
         {
             return;
         }
+
+        researchBookPopup.Show();
+        researchBookPopup.RefreshAll();
     }
     #region Button Event
     /// <summary>
