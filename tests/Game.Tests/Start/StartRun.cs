@@ -18,6 +18,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		public string Server, Web, Data, Home;
 		public long Vid;
 		public string Nickname = "Newcomer";
+		public string[] RefusedNicknames = new string[0];	// tried first, each refused before the nickname
 		public int Seconds = 30;
 		public string[] LobbyLines = new string[0];	// input lines given once the lobby is up (waits as in Player, ten times as fast)
 		public string Scene = "Login";	// the first scene
@@ -32,6 +33,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		public string Log;									// the run's log
 		public bool InLobby, Quit;	// InLobby: the lobby came up (the lobby lines may then open pages that hide it)
 		public string UserName, PopupText, PopupSecondButton, RetryText;
+		public List<string> Refusals = new List<string>();	// the nickname popup's refusals, in order
 		public string[] Goods = new string[0];		// the texts of ResourceMenu's lobby currencies
 		public int DeckHeroes;						// spawn points of the lobby showing a deck hero
 		public string[] PagesBefore = new string[0], PagesAfter = new string[0];	// the shown pages under UI_Page, before and after the lobby lines
@@ -103,7 +105,14 @@ public sealed partial class StartRun : MarshalByRefObject
 				Once("downloaded", "LoginPage.EndDownloadData");
 			if (login.hiveInput.activeSelf)
 				Once("guest", "LoginPage.ShowHiveGuestLogin");
-			if (login.createNickName.activeSelf)
+			if (login.failedNickName.activeSelf)
+			{
+				result.Refusals.Add(login.failedErrorLabel.text);
+				Once("refused " + result.Refusals.Count, "LoginPage.OnFailedNickName");
+			}
+			else if (login.createNickName.activeSelf && result.Refusals.Count < s.RefusedNicknames.Length)
+				Once("nickname " + result.Refusals.Count, "LoginPage.newNickname = " + s.RefusedNicknames[result.Refusals.Count], "LoginPage.OnConfirmNickName");
+			else if (login.createNickName.activeSelf)
 				Once("nickname", "LoginPage.newNickname = " + s.Nickname, "LoginPage.OnConfirmNickName", "LoginPage.OnSendConfirmNickName");
 			if (LoginPage.GetCurrentState() == LoginPage.PageState.WaitingForUserInput)
 				Once("touch", "LoginPage.TouchScreenToLoadLobby");

@@ -44,12 +44,16 @@ public class StartTests : ServerRunTest
 	}
 
 	[Fact]
-	public void ARunWithANewVidPassesTheNicknamePopup()
+	public void ARunWithANewVidPassesTheNicknamePopupThatRefusesEmptyAndProhibitedNames()
 	{
-		StartRun.Result run = StartRun.Go(Settings(520002, server.Game.Port));
+		StartRun.Settings settings = Settings(520002, server.Game.Port);
+		settings.RefusedNicknames = new[] { "", "admin" };
+		StartRun.Result run = StartRun.Go(settings);
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Contains("LoginPage.OnSendConfirmNickName", run.Lines);
+		// the client's own checks, each with its reason; none of them reached the server
+		Assert.Equal(new[] { "This nickname cannot be used.", "The nickname contains a prohibited word." }, run.Refusals);
+		Assert.Equal(1, serverLog.ToString().Split(new[] { "<- MAKENICKNAME" }, StringSplitOptions.None).Length - 1);
 		Assert.True(run.InLobby, "the lobby did not come up:\n" + run.Log);
 		Assert.Equal("Newcomer", run.UserName);
 		bool created;
