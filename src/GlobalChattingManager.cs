@@ -88,6 +88,7 @@ public class GlobalChattingManager : ISingletonDontDestroy<GlobalChattingManager
         Net.Instance.AddNetworkFunction(41, new _NetworkFunction(this.RecvChatting));
         Net.Instance.AddNetworkFunction(39, new _NetworkFunction(this.RecvEnterChannel));
         Net.Instance.AddNetworkFunction(37, new _NetworkFunction(this.RecvExitChannel));
+        Net.Instance.AddNetworkFunction(339, new _NetworkFunction(this.RecvRaidChatting));
 
         _NoticeMsgQueue.Clear();
         _ChannelMsgQueue.Clear();

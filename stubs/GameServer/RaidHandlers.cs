@@ -197,6 +197,17 @@ namespace GameServer
 			to.Send(p, teams.Count + " members");
 		}
 
+		/// <summary>The other members of the session's room whose number is the chat channel (null when it is not in that room).</summary>
+		public static List<Session> RoomMates(Session s, uint number)
+		{
+			lock (rooms)
+			{
+				int team;
+				Room room = RoomOf(s, out team);
+				return room == null || room.Number != number ? null : room.Present.Where(m => m.Session != s).Select(m => m.Session).ToList();
+			}
+		}
+
 		/// <summary>Takes the session out of its room; the other member hears of it (329, OPPONENT_OUT).</summary>
 		static void Leave(Session s)
 		{

@@ -680,14 +680,26 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// uint room, string text: the raid or PvP room's chat. The sender shows its own line; the
-		/// other members would get it, and no room has other members on this server.
+		/// uint room, string text: the raid room's chat (the room number is its channel). The sender
+		/// shows its own line; the room's other member gets it (339: sbyte result, long uid, name,
+		/// text). A channel that is not the sender's room is answered INVALID_CHANNEL.
 		/// </summary>
 		static void RoomChat(Session s, PacketRecv p)
 		{
 			uint room = p.parse<uint>();
 			string text = p.parse();
-			s.Received((ushort)Command.GLOBAL_CHAT_SPECIFIC_REQ, "room " + room + ": " + text + " (no other members)");
+			List<Session> mates = RaidHandlers.RoomMates(s, room);
+			s.Received((ushort)Command.GLOBAL_CHAT_SPECIFIC_REQ, "room " + room + ": " + text);
+			ServerAccount a = s.Account;
+			if (a == null)
+				return;
+			if (mates == null)
+			{
+				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_CHAT).W((sbyte)_SM_REP_CHAT.SM_REP_CHAT.INVALID_CHANNEL).W(0L).W("").W(""), "not in room " + room);
+				return;
+			}
+			foreach (Session o in mates)
+				o.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_CHAT).W((sbyte)_SM_REP_CHAT.SM_REP_CHAT.OK).W(a.Uid).W(a.Nickname).W(text), "room " + room + " from " + a.Nickname);
 		}
 
 		#endregion
