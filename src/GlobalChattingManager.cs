@@ -82,6 +82,12 @@ public class GlobalChattingManager : ISingletonDontDestroy<GlobalChattingManager
         }
     }
 
+    /// <summary>
+    /// The raid room's chat channel (RecvRaidChattingChannel). The protocol table has no id for it, so it
+    /// takes the id after RaidManager's, after the table.
+    /// </summary>
+    public const ushort SM_CMD_RAID_CHAT_CHANNEL = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 7;
+
     public void Init()
     {
         _IsChatBlocked = false;
@@ -89,6 +95,7 @@ public class GlobalChattingManager : ISingletonDontDestroy<GlobalChattingManager
         Net.Instance.AddNetworkFunction(39, new _NetworkFunction(this.RecvEnterChannel));
         Net.Instance.AddNetworkFunction(37, new _NetworkFunction(this.RecvExitChannel));
         Net.Instance.AddNetworkFunction(339, new _NetworkFunction(this.RecvRaidChatting));
+        Net.Instance.AddNetworkFunction(SM_CMD_RAID_CHAT_CHANNEL, new _NetworkFunction(this.RecvRaidChattingChannel));
 
         _NoticeMsgQueue.Clear();
         _ChannelMsgQueue.Clear();

@@ -606,8 +606,6 @@ public class RaidManager : ISingletonDontDestroy<RaidManager>
 
             Net.Instance.RaidRoomInfo = roomInfo;
             Net.Instance.BattleRoomArray = battleRoomID;
-            // The room's number is its raid chat channel (ChatManager's raid tab, RaidChatSend).
-            ISingletonDontDestroy<GlobalChattingManager>.Instance.MY_VIEW_Raid_CHANNEL = roomInfo.m_dwRoomNumber;
         
             RaidID = (int)roomInfo.m_dwRaidUID;
             UIPageManager.HideAllPopup();

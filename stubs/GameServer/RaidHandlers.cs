@@ -173,6 +173,7 @@ namespace GameServer
 			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_MATCH).W((sbyte)1).W(room.Number)
 				.W(StageTables.Get("Raid/Raid_Info").Str((int)room.Raid, "RewardItemName")).W((ushort)1).W(room.Info),
 				"room " + room.Number + " of raid " + room.Raid + " as team " + team);
+			s.Send(Wire.Packet(GlobalChattingManager.SM_CMD_RAID_CHAT_CHANNEL).W(room.Number), "the room's chat channel " + room.Number);
 			foreach (Member to in room.Present)
 				SendUserSet(to.Session, room, team);
 		}
@@ -457,6 +458,13 @@ namespace GameServer
 		static void Exit(Session s, PacketRecv p)
 		{
 			s.Received(RaidManager.CM_QRY_RAID_EXIT, "");
+			lock (rooms)
+				Leave(s);
+		}
+
+		/// <summary>A closed connection leaves its room, so that no room outlives its members.</summary>
+		public static void Closed(Session s)
+		{
 			lock (rooms)
 				Leave(s);
 		}

@@ -172,7 +172,7 @@ public class RaidTests : ServerRunTest
 			Settings(220021, 120, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
 				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount"),
 			Settings(220022, 120, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
-				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject"));
+				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject", "wait 40"));
 		Checked(runs[0]);
 		Checked(runs[1]);
 

@@ -185,16 +185,14 @@ public class SocialRunTests : ServerRunTest
 	[Fact]
 	public void ARaidRoomsChatReachesItsOtherMember()
 	{
-		// Finn's account first: Eve's room number (from her uid) is then not the one the raid tests' leaders get.
-		Account(610012, "Finn");
 		ServerAccount eve = Account(610011, "Eve");
+		Account(610012, "Finn");
 		StartRun.Result[] runs = RunTwo(
 			610011, "Eve", new[]
 			{
 				"RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 20",
 				"ChatManager.Show", "wait 1", "show ChatManager._RaidTab", "ChatManager.OnRaidTab",
 				"ChatManager.TextInput ready", "wait 10", "show ChatManager._ChattingList1.textLabel",
-				"RaidReadyPage.OnGoBackEvent", "PopupDialog.OnClick2ndButton", "wait 2",
 			},
 			610012, "Finn", new[]
 			{
@@ -203,8 +201,8 @@ public class SocialRunTests : ServerRunTest
 				"ChatManager.Show", "wait 1", "ChatManager.OnRaidTab", "wait 15",
 				"show ChatManager._ChattingList1.textLabel", "ChatManager.TextInput go",
 			});
-		// Eve's ready room chat shows its raid tab; her line reached Finn's raid tab, and Finn's hers. (She then
-		// leaves, closing the room, which the server's rooms would otherwise keep after the test.)
+		// Eve's ready room chat shows its raid tab (the room's chat channel came with the join); her line reached
+		// Finn's raid tab, and Finn's hers.
 		Assert.StartsWith("_RaidTab (shown", runs[0].Shown[0]);
 		Assert.Contains("Eve[/url] : ready", runs[1].Shown[0]);
 		Assert.Contains("Finn[/url] : go", runs[0].Shown[1]);
