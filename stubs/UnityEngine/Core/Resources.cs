@@ -123,6 +123,7 @@ namespace UnityEngine
 		// A .prefab file holds what a prefab's art would set, a line each ('#' starts a comment):
 		// - "child PATH" adds an empty object at PATH ("A" under the prefab, "A/B" under A);
 		// - "inactive PATH" saves the object at PATH (made if missing) inactive, as a hidden window is saved;
+		// - "layer PATH NAME" puts the object at PATH on the layer of that name;
 		// - "Class.field = value" adds that component (once) and sets the field (or, where the class has no field
 		//   of that name, the property, e.g. Transform.localPosition); "PATH/Class.field = value" does so on the
 		//   object at PATH; "Class.field.field = value" sets a field of a struct that the component holds;
@@ -152,6 +153,12 @@ namespace UnityEngine
 				if (line.StartsWith("inactive "))
 				{
 					Find(prefab, line.Substring(9).Trim()).m_ActiveSelf = false;
+					continue;
+				}
+				if (line.StartsWith("layer "))
+				{
+					string[] words = line.Substring(6).Trim().Split(' ');
+					Find(prefab, words[0]).layer = LayerMask.NameToLayer(words[words.Length - 1]);
 					continue;
 				}
 				int eq = line.IndexOf('=');

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Rect, Bounds, Ray, Ray2D, Plane, LayerMask, GeometryUtility, and Physics/Physics2D
-// with their hit records (no colliders are simulated, so a cast hits nothing).
+// with their hit records (a 3D ray hits the colliders' world bounds; nothing else is simulated).
 using System;
 using System.Collections.Generic;
 
@@ -228,11 +228,34 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 4;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
-		// No colliders are simulated: every cast misses.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
+		// The nearest enabled collider of an active object on the mask's layers whose world bounds the ray enters (a
+		// box; a blank placeholder's colliders, made for a missing model, have no shape and are not hit).
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = default(RaycastHit);
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				if (!c.enabled || c.gameObject.m_Placeholder || (layerMask & 1 << c.gameObject.layer) == 0) continue;
+				Bounds b = c.bounds;
+				float near = 0f, far = maxDistance;
+				int axis = -1;
+				for (int i = 0; i < 3 && near <= far; i++)
+				{
+					if (Math.Abs(ray.direction[i]) < 1e-6f) { if (ray.origin[i] < b.min[i] || ray.origin[i] > b.max[i]) far = -1f; continue; }
+					float t1 = (b.min[i] - ray.origin[i]) / ray.direction[i], t2 = (b.max[i] - ray.origin[i]) / ray.direction[i];
+					if (Math.Min(t1, t2) > near) { near = Math.Min(t1, t2); axis = i; }
+					far = Math.Min(far, Math.Max(t1, t2));
+				}
+				if (axis < 0 || near > far || hitInfo.collider != null && near >= hitInfo.distance) continue;
+				Vector3 normal = Vector3.zero;
+				normal[axis] = -Math.Sign(ray.direction[axis]);
+				hitInfo = new RaycastHit { point = ray.GetPoint(near), normal = normal, distance = near, collider = c };
+			}
+			return hitInfo.collider != null;
+		}
+		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit hit; return Raycast(ray, out hit, maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit hit; return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask); }
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
 	}
 
