@@ -24,6 +24,32 @@ public class AdventureTests : ServerRunTest
 		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 	};
 
+	// The hero's turn by hand: an active skill picked, then the attack, a touch on the second monster (its tile, picked
+	// by the battle map's touch) sends the hero's move next to it, and the turn is cancelled: the next hero's turn.
+	// The hero does not walk there: its move range reads status slot MOVE, which the server's unit info leaves 0.
+	[Fact]
+	public void AHeroTurnPlayedByHandPicksASkillATargetByTouchAndIsCancelled()
+	{
+		Account(595019, "Alice");
+
+		StartRun.Result run = Run(595019, ToParty.Concat(new[]
+		{
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
+			"show BattleController.CurrentActiveUnit", "ActiveSkillButton[1].OnClickActiveSkill", "wait 1",
+			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "AttackButton[0].OnClickAttackButton", "wait 1",
+			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "show MonsterController[1].currentTile",
+			"touch MonsterController[1]", "wait 4", "show BattleController.CurrentActiveUnit.Movement.moveDestTile",
+			"AttackButton[3].OnClickTurnCancelButton", "wait 6", "show BattleController.CurrentActiveUnit",
+		}).ToArray());
+
+		Assert.Equal(new[] { "Hero_103(Clone) (shown", "1033", "1031", "Tile_21 (shown", "Tile_16 (shown", "Hero_102(Clone) (shown" },
+			run.Shown.Skip(2).Select(x => x.Split(',')[0]).ToArray());
+		string log = serverLog.ToString();
+		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=16", log);
+		Assert.Contains("<- C2S_BATTLE_ACTION unit=3 skill=0 tile=0", log);
+		Assert.Contains("-> S2C_BATTLE_TURN turn of unit 2 (hero 102)", log);
+	}
+
 	[Fact]
 	public void APartyChangedOnTheReadyPageIsSavedAndBackAtTheNextLogin()
 	{
