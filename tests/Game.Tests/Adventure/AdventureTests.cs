@@ -4,8 +4,8 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// The adventure's other jobs through Player's input lines (see AdventureRun): the party, a lost stage with
-// its continue, the daily dungeon and a Song of Bard battle stage.
+// The adventure's other jobs through Player's input lines (see AdventureRun): the party, a hero's turn by hand, a lost
+// stage with its continue, the daily dungeon and Song of Bard stages with and without a battle.
 [Collection("Engine")]
 public class AdventureTests : ServerRunTest
 {
@@ -153,6 +153,28 @@ public class AdventureTests : ServerRunTest
 		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 1 won", log);
 		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
 		Assert.Equal(1, account.BardClears[1]);
+	}
+
+	[Fact]
+	public void ASongOfBardStageWithoutABattlePlaysItsSceneAndGivesItsReward()
+	{
+		ServerAccount account = Account(596019, "Alice");
+		account.BardClears[1] = 1;
+		account.BardClears[2] = 1;
+		int gold = account.Gold;
+
+		// bard stage 3 (no battle): the server's reward, its opening scene, then the reward popup
+		StartRun.Result run = Run(596019,
+			"SongOfBardPage.OnClickOpenPage", "wait 2", "show BardStageSlot[2].stageLabel", "show BardStageSlot[2].scenarioSprite.gameObject",
+			"BardStageSlot[2].OnClick", "wait 1", "show SongOfBardPage.enterType", "SongOfBardPage.OnClickEnter", "wait 6",
+			"show CinematicWithPlayMaker.gameObject", "CinematicUI.OnClickSkipButton", "wait 6",
+			"show BattleUI.battleResultBard.gameObject", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
+
+		Assert.Equal(new[] { "1-3", "Scenario (shown", "NonBattle", "CinematicWithPlayMaker (shown", "BattleResult_BardSong(Clone) (shown", "LobbyPage (shown" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("<- C2S_BARD_SCENARIO_SCENE_REWARD bard stage=3", serverLog.ToString());
+		Assert.Equal(gold + 300, account.Gold);
+		Assert.True(account.BardClears.ContainsKey(3));
 	}
 
 	[Fact]
