@@ -4,8 +4,8 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// The adventure's other jobs through Player's input lines (see AdventureRun): the party, a lost stage with
-// its continue, the daily dungeon and a Song of Bard battle stage.
+// The adventure's other jobs through Player's input lines (see AdventureRun): the party, a hero's turn by hand, a lost
+// stage with its continue, the daily dungeon and Song of Bard stages with and without a battle.
 [Collection("Engine")]
 public class AdventureTests : ServerRunTest
 {
@@ -23,6 +23,32 @@ public class AdventureTests : ServerRunTest
 		"ChapterPage.OnClickNextChapter", "wait 1", "show Main.popupDialog.defaultLayout.description", "show StageManager.Chapter",
 		"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 	};
+
+	// The hero's turn by hand: an active skill picked, then the attack, a touch on the second monster (its tile, picked
+	// by the battle map's touch) sends the hero's move next to it, and the turn is cancelled: the next hero's turn.
+	// The hero does not walk there: its move range reads status slot MOVE, which the server's unit info leaves 0.
+	[Fact]
+	public void AHeroTurnPlayedByHandPicksASkillATargetByTouchAndIsCancelled()
+	{
+		Account(595019, "Alice");
+
+		StartRun.Result run = Run(595019, ToParty.Concat(new[]
+		{
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
+			"show BattleController.CurrentActiveUnit", "ActiveSkillButton[1].OnClickActiveSkill", "wait 1",
+			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "AttackButton[0].OnClickAttackButton", "wait 1",
+			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "show MonsterController[1].currentTile",
+			"touch MonsterController[1]", "wait 4", "show BattleController.CurrentActiveUnit.Movement.moveDestTile",
+			"AttackButton[3].OnClickTurnCancelButton", "wait 6", "show BattleController.CurrentActiveUnit",
+		}).ToArray());
+
+		Assert.Equal(new[] { "Hero_103(Clone) (shown", "1033", "1031", "Tile_21 (shown", "Tile_16 (shown", "Hero_102(Clone) (shown" },
+			run.Shown.Skip(2).Select(x => x.Split(',')[0]).ToArray());
+		string log = serverLog.ToString();
+		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=16", log);
+		Assert.Contains("<- C2S_BATTLE_ACTION unit=3 skill=0 tile=0", log);
+		Assert.Contains("-> S2C_BATTLE_TURN turn of unit 2 (hero 102)", log);
+	}
 
 	[Fact]
 	public void APartyChangedOnTheReadyPageIsSavedAndBackAtTheNextLogin()
@@ -127,6 +153,28 @@ public class AdventureTests : ServerRunTest
 		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 1 won", log);
 		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
 		Assert.Equal(1, account.BardClears[1]);
+	}
+
+	[Fact]
+	public void ASongOfBardStageWithoutABattlePlaysItsSceneAndGivesItsReward()
+	{
+		ServerAccount account = Account(596019, "Alice");
+		account.BardClears[1] = 1;
+		account.BardClears[2] = 1;
+		int gold = account.Gold;
+
+		// bard stage 3 (no battle): the server's reward, its opening scene, then the reward popup
+		StartRun.Result run = Run(596019,
+			"SongOfBardPage.OnClickOpenPage", "wait 2", "show BardStageSlot[2].stageLabel", "show BardStageSlot[2].scenarioSprite.gameObject",
+			"BardStageSlot[2].OnClick", "wait 1", "show SongOfBardPage.enterType", "SongOfBardPage.OnClickEnter", "wait 6",
+			"show CinematicWithPlayMaker.gameObject", "CinematicUI.OnClickSkipButton", "wait 6",
+			"show BattleUI.battleResultBard.gameObject", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
+
+		Assert.Equal(new[] { "1-3", "Scenario (shown", "NonBattle", "CinematicWithPlayMaker (shown", "BattleResult_BardSong(Clone) (shown", "LobbyPage (shown" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("<- C2S_BARD_SCENARIO_SCENE_REWARD bard stage=3", serverLog.ToString());
+		Assert.Equal(gold + 300, account.Gold);
+		Assert.True(account.BardClears.ContainsKey(3));
 	}
 
 	[Fact]
