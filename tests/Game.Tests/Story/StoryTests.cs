@@ -4,7 +4,7 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// Achievements' go-to and mission all-clear, the new account's tutorial, the cinematic replay, the guide quest and
+// Achievements' go-to and reward, the mission all-clear, the new account's tutorial, the cinematic replay, the guide quest and
 // the video tutorials, each from Player's own start through its input lines (see StartRun), against the stand-in
 // server in-process.
 [Collection("Engine")]
@@ -39,6 +39,28 @@ public class StoryTests : ServerRunTest
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Equal(new[] { "Achievement_Move", "AdventurePage (shown", "AchievementPage (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+	}
+
+	[Fact]
+	public void AReachedAchievementsRewardIsPaidOnce()
+	{
+		// the account file's progress reaches achievement 1 (1000 gold); once paid, its row hides the claim button
+		StartRun.Result run = Run(560008,
+			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
+			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
+			"show AccountDataManager.gold", "show AchievementItemController[0]._AchvBtnText",
+			"AchievementItemController[0].OnTouchButton", "wait 2",
+			"show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "wait 1",
+			"show AccountDataManager.gold", "show AchievementItemController[0]._AchvBtnText",
+			"show AchievementItemController[0]._AchvReceiveRewardBtn.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "30000", "Reward_Receive", "Mission_GetReward_Complete", "31000", "Mission_GetReward_Complete", "_AchvReceiveRewardBtn (hidden" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(560008, out created);
+		Assert.Equal(31000, account.Gold);
+		Assert.True(account.Social.Achievements.Single(r => r.Key == 1).Rewarded);
 	}
 
 	[Fact]
