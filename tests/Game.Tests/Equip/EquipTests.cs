@@ -254,4 +254,42 @@ public class EquipTests : ServerRunTest
 		Assert.Equal(new[] { "msg_NotEnough_Gold_And_Buy", "False" }, run.Shown);
 		Assert.DoesNotContain("C2S_ITEM_MAX_ENCHANT_LV_UP", serverLog.ToString());
 	}
+
+	[Fact]
+	public void UnmountKeepsTheWeaponAnAccessorySlotRefusesItAndReplacingGivesItUp()
+	{
+		// The first hero (101, the leader) wears the weapon 2001 (key 1); the hero's own slot is MainEquipmentSlot[0],
+		// its accessory slots EquipmentSlot[1] to [6]. Once off, key 1 is row 4 of the weapon list, 2001 level 30 (key 7) row 1.
+		StartRun.Result run = Run(170012, ToEquipManager.Concat(new[]
+		{
+			"show EquipManagerPage.attackPower_",
+			"tap MainEquipmentSlot[0].itemButton", "wait 1",
+			"EquipPopup.OnClickDisMounting EquipManagerPage", "wait 1",
+			"PopupDialog.OnClick2ndButton", "wait 2",
+			"show EquipManagerPage.attackPower_",
+			"show MainEquipmentSlot[0].info_.uniqueKey",
+			"show MainEquipmentSlot[4].info_.uniqueKey",
+			"tap MainEquipmentSlot[4].itemButton", "wait 1",
+			"EquipPopup.OnClickMounting EquipManagerPage", "wait 1",
+			"tap EquipmentSlot[1].itemButton", "wait 1",	// an accessory slot: refused, nothing is sent
+			"tap MainEquipmentSlot[0].itemButton", "wait 2",
+			"show EquipManagerPage.attackPower_",
+			"tap MainEquipmentSlot[1].itemButton", "wait 1",
+			"EquipPopup.OnClickMounting EquipManagerPage", "wait 1",
+			"tap MainEquipmentSlot[0].itemButton", "wait 1",
+			"show PopupDialog.defaultLayout.description",
+			"PopupDialog.OnClick2ndButton", "wait 2",
+			"show MainEquipmentSlot[0].info_.uniqueKey",
+			"show EquipManagerPage.mainHandler_.itemSortList_.Count",
+		}).ToArray());
+
+		Assert.Equal(new[] { "603", "568", "0", "1", "603", "msg_weapon_equip_confirm", "7", "3" }, run.Shown);
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(170012, out created);
+		OwnedHero hero = account.Heroes.Single(h => h.Leader);
+		Assert.Equal(new[] { "UNEQUIP hero " + hero.Key + " item 1", "EQUIP hero " + hero.Key + " item 1 slot 0", "EQUIP hero " + hero.Key + " item 7 slot 0" },
+			serverLog.ToString().Split('\n').Where(l => l.Contains("<- C2S_HERO_")).Select(l => l.Substring(l.IndexOf("C2S_HERO_") + 9).Trim()));
+		Assert.Equal(7, hero.WeaponKey);
+		Assert.Null(account.FindItem(1));	// the replaced weapon is given up
+	}
 }
