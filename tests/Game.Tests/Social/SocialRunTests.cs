@@ -63,6 +63,27 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
+	public void TheFreeSummonIsTakenOnceAndThenWaitsForItsTime()
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610009, out created);
+		int heroes = account.Heroes.Count, garnet = account.Garnet + account.FreeGarnet;
+		StartRun.Result run = Run(610009, "Summoner",
+			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeBtn",
+			"GachaPage.OnClickBuyFreeGarnetButton", "wait 1", "HeroGachaBuyPage.OnClickConfirm", "wait 8",
+			"HeroGachaBuyPage.OnClose", "wait 2", "GachaPage.OnClickOpenPageGarnet", "wait 2",
+			"show GachaPage._garnetFreeBtn", "show GachaPage._garnetOneBtn", "show GachaPage._garnetFreeTimeLabel");
+
+		Assert.Equal(heroes + 1, account.Heroes.Count);
+		Assert.Equal(garnet, account.Garnet + account.FreeGarnet);
+		// Free before; after it, the page offers the paid summon and counts down to the next free one.
+		Assert.StartsWith("_garnetFreeBtn (shown", run.Shown[0]);
+		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[1]);
+		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[2]);
+		Assert.NotEqual("", run.Shown[3]);
+	}
+
+	[Fact]
 	public void ReceiveAllTakesTheCurrencyMailsAndTheHeroMailShowsItsHero()
 	{
 		StartRun.Result run = Run(610002, "Postman",
