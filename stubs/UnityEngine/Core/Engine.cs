@@ -126,7 +126,7 @@ namespace UnityEngine
 
 			Component c = Construct(type, go);
 			go.m_Components.Add(c);
-			FillSerializedFields(c, c, depth, 0);
+			if (!go.m_ByScripts) FillSerializedFields(c, c, depth, 0);	// Unity fills only a scene's or prefab's components
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
@@ -185,6 +185,16 @@ namespace UnityEngine
 				foreach (PropertyInfo p in at.GetProperties(BindingFlags.Instance | BindingFlags.Public))
 					if (p.PropertyType == typeof(Type) && p.GetIndexParameters().Length == 0 && p.CanRead && p.GetValue(a, null) is Type) yield return (Type)p.GetValue(a, null);
 			}
+		}
+
+		// The game's scripts (Unity's Assembly-CSharp; here src/Game.csproj's Game, with the plug-ins), not the
+		// start, the tests or the engine, which build the scenes and prefabs.
+		static readonly Dictionary<Assembly, bool> s_Scripts = new Dictionary<Assembly, bool>();
+		internal static bool IsScripts(Assembly a)
+		{
+			bool r;
+			if (!s_Scripts.TryGetValue(a, out r)) s_Scripts[a] = r = a.GetName().Name == "Game" || a.GetName().Name == "Assembly-CSharp";
+			return r;
 		}
 
 		// A placeholder prefab (a loaded asset that is not here) and its copies stand for whatever the

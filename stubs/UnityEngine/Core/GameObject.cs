@@ -17,12 +17,16 @@ namespace UnityEngine
 		internal bool m_IsAsset;       // a loaded prefab: never active, in no scene; its copies are
 		internal bool m_Placeholder;   // a prefab that is not here (and its copies): see Engine.PlaceholderComponent
 		internal int m_PlaceholderDepth;
+		internal bool m_ByScripts;     // made by the game's scripts at run time: what they add keeps its initializers
 		internal string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public GameObject() : this("New Game Object") { m_ByScripts = Engine.IsScripts(Assembly.GetCallingAssembly()); }
 
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public GameObject(string name)
 		{
+			m_ByScripts = Engine.IsScripts(Assembly.GetCallingAssembly());
 			this.name = name;
 			m_Transform = new Transform();
 			m_Transform.m_GameObject = this;
@@ -31,8 +35,10 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public GameObject(string name, params Type[] components) : this(name)
 		{
+			m_ByScripts = Engine.IsScripts(Assembly.GetCallingAssembly());
 			if (components == null) return;
 			foreach (Type t in components) AddComponent(t);
 		}
