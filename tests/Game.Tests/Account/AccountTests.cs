@@ -108,6 +108,20 @@ public class AccountTests : ServerRunTest
 	}
 
 	[Fact]
+	public void TheLobbysBackButtonAsksToQuitBeforeAndAfterAChatMessage()
+	{
+		Account(630013, "Talker");
+		StartRun.Result run = StartRun.Go(Settings(630013, 60, "AttendManager.OnClickExitButton", "ResourceMenu.OnClickBackButton", "wait 1",
+			"show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "ChatManager.Show", "wait 2", "ChatManager.TextInput hello", "wait 5",
+			"show ChatManager._ChattingList1.textLabel", "ChatManager.OnClickCloseButton", "ResourceMenu.OnClickBackButton", "wait 1", "show PopupDialog.defaultLayout.description"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal("Quit the game?", run.Shown[0]);	// the chat channel joined at the lobby's entry holds no popup open
+		Assert.Contains("Talker[/url]: hello", run.Shown[1]);
+		Assert.Equal("Quit the game?", run.Shown[2]);
+	}
+
+	[Fact]
 	public void AReconnectAfterAServerRestartFindsTheAccount()
 	{
 		string file = Path.Combine(home, "accounts.bin");
