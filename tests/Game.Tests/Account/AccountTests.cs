@@ -122,6 +122,29 @@ public class AccountTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AStageWonNearTheLevelsExpLimitShowsTheAccountLevelUp()
+	{
+		ServerAccount a = Account(640014, "Climber");
+		foreach (short stage in new short[] { 10101, 10103, 10201 })
+			a.Stages[stage] = 3;
+		a.Level = 6;	// level 7 opens no content (Contents_Open)
+		a.Exp = 2095;	// Account_Exp: level 6 ends at 2100 exp
+
+		StartRun.Result run = StartRun.Go(Settings(640014, 150,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"show UIPopupAccountLVUp.gameObject", "show UIPopupAccountLVUp.levelText.text", "show UIPopupResultInfoWindow.accountLV.text"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal("True", run.Shown[0]);
+		Assert.Contains(" (shown", run.Shown[1]);
+		Assert.Equal(new[] { "LV.7", "7" }, run.Shown.Skip(2));
+		Assert.Equal(7, a.Level);
+	}
+
+	[Fact]
 	public void AReconnectAfterAServerRestartFindsTheAccount()
 	{
 		string file = Path.Combine(home, "accounts.bin");
