@@ -108,6 +108,43 @@ public class AccountTests : ServerRunTest
 	}
 
 	[Fact]
+	public void TheLobbysBackButtonAsksToQuitBeforeAndAfterAChatMessage()
+	{
+		Account(630013, "Talker");
+		StartRun.Result run = StartRun.Go(Settings(630013, 60, "AttendManager.OnClickExitButton", "ResourceMenu.OnClickBackButton", "wait 1",
+			"show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "ChatManager.Show", "wait 2", "ChatManager.TextInput hello", "wait 5",
+			"show ChatManager._ChattingList1.textLabel", "ChatManager.OnClickCloseButton", "ResourceMenu.OnClickBackButton", "wait 1", "show PopupDialog.defaultLayout.description"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal("Quit the game?", run.Shown[0]);	// the chat channel joined at the lobby's entry holds no popup open
+		Assert.Contains("Talker[/url]: hello", run.Shown[1]);
+		Assert.Equal("Quit the game?", run.Shown[2]);
+	}
+
+	[Fact]
+	public void AStageWonNearTheLevelsExpLimitShowsTheAccountLevelUp()
+	{
+		ServerAccount a = Account(640014, "Climber");
+		foreach (short stage in new short[] { 10101, 10103, 10201 })
+			a.Stages[stage] = 3;
+		a.Level = 6;	// level 7 opens no content (Contents_Open)
+		a.Exp = 2095;	// Account_Exp: level 6 ends at 2100 exp
+
+		StartRun.Result run = StartRun.Go(Settings(640014, 150,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"show UIPopupAccountLVUp.gameObject", "show UIPopupAccountLVUp.levelText.text", "show UIPopupResultInfoWindow.accountLV.text"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal("True", run.Shown[0]);
+		Assert.Contains(" (shown", run.Shown[1]);
+		Assert.Equal(new[] { "LV.7", "7" }, run.Shown.Skip(2));
+		Assert.Equal(7, a.Level);
+	}
+
+	[Fact]
 	public void AReconnectAfterAServerRestartFindsTheAccount()
 	{
 		string file = Path.Combine(home, "accounts.bin");
