@@ -66,7 +66,8 @@ public class RaidTests : ServerRunTest
 				"tap HeroSlot[6].eventButton", "LaboratorySelectHeroPopup.OnClickSelect",
 				"LaboratorySelectPage.OnClickStart", "wait 20",
 				"show LaboratoryManager.researchList.0.m_bySlotState",
-				"ResourceMenu.OnClickBackButton", "wait 1",
+				"ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton",
+				"ResourceMenu.OnClickBackButton", "wait 2", "show LaboratoryPage.gameObject",
 				"ResearchListItem[0].OnCompleteClick", "wait 2",
 				"show ResearchCompletePopup.gameObject", "show ResearchListItem[0].state");
 		}
@@ -76,9 +77,41 @@ public class RaidTests : ServerRunTest
 		}
 
 		Assert.Equal(new[] { "msg_RESEARCH_EMPTY_HERO_SLOT", "4" }, run.Shown.Take(2).ToArray());
-		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[2]);
-		Assert.Equal("SLOT_USABLE", run.Shown[3]);
+		Assert.StartsWith("LaboratoryPage (shown", run.Shown[2]);
+		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[3]);
+		Assert.Equal("SLOT_USABLE", run.Shown[4]);
 		Assert.Contains("-> SM_REP_ADVENTURE_LABORATORY_COMPLETE learnt", serverLog.ToString());
+	}
+
+	[Fact]
+	public void ALockedSlotIsOpenedAndItsResearchCompletedAtOnceForGarnet()
+	{
+		ServerAccount account = Account(220004, "Alice");
+		int garnet = account.Garnet;
+
+		// slot 1 is locked; its open and complete-now buttons each ask for a confirm (the popup's second button). The
+		// select page goes back to the laboratory, whose enter shows the research in progress: the back button first
+		// closes the three popups that the lobby's stack holds here (the association's quest popup, attendance, chat).
+		StartRun.Result run = Run(220004, 90,
+			"AdventurerLobbyPage.OnClickOpenPage", "wait 3", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
+			"show ResearchListItem[1].state", "ResearchListItem[1].OnOpenClick", "PopupDialog.OnClick2ndButton", "wait 2",
+			"show ResearchListItem[1].state", "ResearchListItem[1].OnReadyClick", "wait 1",
+			"LaboratorySelectPage.OnClickHeroSlot", "wait 1", "tap HeroSlot[6].eventButton", "LaboratorySelectHeroPopup.OnClickSelect",
+			"LaboratorySelectPage.OnClickStart", "wait 2", "ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton",
+			"ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton", "wait 2",
+			"show ResearchListItem[1].state", "ResearchListItem[1].OnCompleteImmediatelyClick", "PopupDialog.OnClick2ndButton", "wait 2",
+			"show ResearchCompletePopup.gameObject", "show ResearchListItem[1].state", "show AccountDataManager.garnet",
+			"show LaboratoryManager.recipeList");
+
+		Assert.Equal(new[] { "LOCK", "SLOT_USABLE", "PROGRESSING" }, run.Shown.Take(3).ToArray());
+		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[3]);
+		Assert.Equal("SLOT_USABLE", run.Shown[4]);
+		// the row counts 0 garnet for it (CalculateCompleteImmediatelyCost), so none is spent
+		Assert.Equal(garnet.ToString(), run.Shown[5]);
+		Assert.Equal(garnet, account.Garnet);
+		// the research that the select page starts is 0 (GetResearchID), so recipe 0 is learnt
+		Assert.Equal("1: 0", run.Shown[6]);
+		Assert.True(account.KnowsRecipe(0));
 	}
 
 	[Fact]
