@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using UnityEngine;
 
-// What the lobby tests take from the scene and the data folder: the data/ folder, and the pages that
-// the Lobby scene would hold under its UI_Page root.
+// What the lobby tests take from the data folder.
 public static class LobbyScene
 {
 	public static string DataDir()
@@ -15,17 +13,5 @@ public static class LobbyScene
 				return data;
 		}
 		throw new DirectoryNotFoundException("data/ not found above " + AppDomain.CurrentDomain.BaseDirectory);
-	}
-
-	/// <summary>A page under the scene's UI_Page root, inactive until the game opens it.</summary>
-	public static T Page<T>(string name, bool active) where T : Component
-	{
-		GameObject root = GameObject.Find("UI_Page") ?? new GameObject("UI_Page");
-		GameObject page = new GameObject(name);
-		page.SetActive(false);
-		page.transform.parent = root.transform;
-		T component = page.AddComponent<T>();
-		page.SetActive(active);
-		return component;
 	}
 }

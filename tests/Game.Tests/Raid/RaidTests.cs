@@ -66,8 +66,7 @@ public class RaidTests : ServerRunTest
 				"tap HeroSlot[6].eventButton", "LaboratorySelectHeroPopup.OnClickSelect",
 				"LaboratorySelectPage.OnClickStart", "wait 20",
 				"show LaboratoryManager.researchList.0.m_bySlotState",
-				"ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton",
-				"ResourceMenu.OnClickBackButton", "wait 2", "show LaboratoryPage.gameObject",
+				"AttendManager.OnClickExitButton", "ResourceMenu.OnClickBackButton", "wait 2", "show LaboratoryPage.gameObject",
 				"ResearchListItem[0].OnCompleteClick", "wait 2",
 				"show ResearchCompletePopup.gameObject", "show ResearchListItem[0].state");
 		}
@@ -97,8 +96,7 @@ public class RaidTests : ServerRunTest
 			"show ResearchListItem[1].state", "ResearchListItem[1].OnOpenClick", "PopupDialog.OnClick2ndButton", "wait 2",
 			"show ResearchListItem[1].state", "ResearchListItem[1].OnReadyClick", "wait 1",
 			"LaboratorySelectPage.OnClickHeroSlot", "wait 1", "tap HeroSlot[6].eventButton", "LaboratorySelectHeroPopup.OnClickSelect",
-			"LaboratorySelectPage.OnClickStart", "wait 2", "ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton",
-			"ResourceMenu.OnClickBackButton", "ResourceMenu.OnClickBackButton", "wait 2",
+			"LaboratorySelectPage.OnClickStart", "wait 2", "AttendManager.OnClickExitButton", "ResourceMenu.OnClickBackButton", "wait 2",
 			"show ResearchListItem[1].state", "ResearchListItem[1].OnCompleteImmediatelyClick", "PopupDialog.OnClick2ndButton", "wait 2",
 			"show ResearchCompletePopup.gameObject", "show ResearchListItem[1].state", "show AccountDataManager.garnet",
 			"show LaboratoryManager.recipeList");
