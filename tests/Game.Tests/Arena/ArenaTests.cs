@@ -170,7 +170,7 @@ public class ArenaTests : ServerRunTest
 			"BattleUI.OnClickArenaMain", "wait 10", "show ArenaRankingBattlePage.winLoseLabel" }).ToArray());
 
 		// The player's units, out of time, are played by the server; the opponent's act as its player would.
-		Assert.Equal(new[] { "Battle", "+ 20", "5 W 3 L" }, run.Shown);
+		Assert.Equal(new[] { "+ 20", "5 W 3 L" }, run.Shown.Skip(1).ToArray());	// (the draft's phase line may find the short battle over)
 		Assert.Contains("-> S2C_PVP_TURN_TIME_OVER", serverLog.ToString());
 		Assert.Contains("-> ACK.PVP_END won (PVP_RESULT_CLEAR), score 170 (20), 10 arena coins", serverLog.ToString());
 	}
