@@ -1190,67 +1190,70 @@ namespace TypeUNITSTATUS
 {
 	/// <summary>
 	/// Indexes of a unit's 20 stat slots (0 to 19; MAX is the slot count). The battle core and the
-	/// pages name the same slots differently.
+	/// pages name the same slots differently. The slots are those UnitHealth writes a server's
+	/// parameter update to (1 max HP, 2 attack, 3 magic, 4 defence, 5 jump, 6 attack range, 7 move,
+	/// 8 action speed, 9 critical, ...), as ClientGameDefine reads 6 and 7; 0 is not used. The table
+	/// rates that have no slot there share 19 (resistances) and 0 (attributes): nothing reads them.
 	/// </summary>
 	public enum UNIT_STATUS
 	{
-		HP = 0,
+		HP = 1,
 		MAX_HP = HP,
 		HP_MAX = HP,
 		STATUS_HP = HP,
 
-		ATTACK = 1,
+		ATTACK = 2,
 		PHY_ATK = ATTACK,
 		MELEE_POWER = ATTACK,
 		POWER = ATTACK,
 
-		DEFENSE = 2,
+		DEFENSE = 4,
 		DEFENCE = DEFENSE,
 		ARMOR = DEFENSE,
 
 		SPECIAL_ATTACK = 3,
 		MAGIC_POWER = SPECIAL_ATTACK,
 
-		SPEED = 4,
-		STATUS_SPEED = SPEED,
+		SPEED = 8,
 		STATUS_ATB = SPEED,
 
-		MOVE = 5,
+		MOVE = 7,
+		STATUS_SPEED = MOVE,
 		UNIT_STATUS_MOVEMENT_RANGE = MOVE,
 
 		STRIKING_RANGE = 6,
 		RANGE = STRIKING_RANGE,
 		UNIT_STATUS_ALLOW_ATTACK_DISTANCE = STRIKING_RANGE,
 
-		STUN_RESISTANCE_RATE = 7,
+		STUN_RESISTANCE_RATE = 19,
 
-		CRITICAL = 8,
+		CRITICAL = 9,
 		CRITIACL_RATE = CRITICAL,
 
-		PARALYSIS_RESISTANCE_RATE = 9,
+		PARALYSIS_RESISTANCE_RATE = 19,
 
-		SLOW_RESISTANCE_RATE = 10,
-		ARM_RESET_RATE = SLOW_RESISTANCE_RATE,
-		ARM_RESET_VALUE = SLOW_RESISTANCE_RATE,
+		SLOW_RESISTANCE_RATE = 19,
+		ARM_RESET_RATE = 16,
+		ARM_RESET_VALUE = 17,
 
-		CONFUSE_RESISTANCE_RATE = 11,
-		MAGIC_RESIST = CONFUSE_RESISTANCE_RATE,
-		REDUCE_MAG_DAMAGE = CONFUSE_RESISTANCE_RATE,
+		CONFUSE_RESISTANCE_RATE = 19,
+		MAGIC_RESIST = 12,
+		REDUCE_MAG_DAMAGE = MAGIC_RESIST,
 
-		DODGE = 12,
+		DODGE = 13,
 
-		BLOCK = 13,
-		BLOCK_RED = BLOCK,
-		MELEE_RESIST = BLOCK,
-		REDUCE_DAMAGE = BLOCK,
+		BLOCK = 14,
+		BLOCK_RED = 15,
+		MELEE_RESIST = 11,
+		REDUCE_DAMAGE = MELEE_RESIST,
 
-		FIRE = 14,
-		WIND = 15,
-		WATER = 16,
-		DARK = 17,
-		LIGHT = 18,
+		FIRE = 0,
+		WIND = 0,
+		WATER = 0,
+		DARK = 0,
+		LIGHT = 0,
 
-		CRITIACL_DMG = 19,
+		CRITIACL_DMG = 10,
 
 		MAX = 20,
 	}

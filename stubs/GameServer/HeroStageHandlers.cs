@@ -746,16 +746,17 @@ namespace GameServer
 
 		/// <summary>
 		/// One unit as RecvSetUnitInfo reads it: id, team, table id, level, shield, max shield, HP,
-		/// dying, condition, tile, direction, base and total status (level and 18 stats each), four
-		/// skills (index, use count, cool turn), no buffs, no crowd control.
+		/// dying, condition, tile, direction, base and total status (slots 1 to 19 of UNIT_STATUS each:
+		/// max HP, attack, magic, defence, jump, attack range, move, action speed, critical, ... dodge
+		/// at 13), four skills (index, use count, cool turn), no buffs, no crowd control.
 		/// </summary>
 		internal static void WriteUnit(PacketSend p, BattleUnit u)
 		{
 			p.W(u.Id).W(u.Team).W(u.TableId).W(u.Level).W(0u).W(0u).W((uint)u.Hp).W((byte)0).W((short)0).W(u.Tile).W(u.Direction);
 			for (int i = 0; i < 2; ++i)
 			{
-				p.W((int)u.Level).W(u.Atk).W((short)0).W(u.Def).W((short)0).W((short)0).W(u.Dodge).W(u.Cri).W((short)0)
-					.W(u.Move).W(u.Range).W(u.Speed).W((short)0).W((short)0).W(u.Atk).W(u.Def).W(u.Cri).W((short)0).W(u.Move);
+				p.W(u.MaxHp).W(u.Atk).W((short)0).W(u.Def).W((short)0).W(u.Range).W(u.Move).W(u.Speed).W(u.Cri)
+					.W((short)0).W((short)0).W((short)0).W(u.Dodge).W((short)0).W((short)0).W((short)0).W((short)0).W((short)0).W((short)0);
 			}
 			for (int i = 0; i < 4; ++i)
 				p.W(u.Skills[i]).W((byte)0).W((byte)0);
