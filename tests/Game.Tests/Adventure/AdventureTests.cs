@@ -38,14 +38,14 @@ public class AdventureTests : ServerRunTest
 			"show BattleController.CurrentActiveUnit", "ActiveSkillButton[1].OnClickActiveSkill", "wait 1",
 			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "AttackButton[0].OnClickAttackButton", "wait 1",
 			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "show MonsterController[1].currentTile",
-			"touch MonsterController[1]", "wait 4", "show BattleController.CurrentActiveUnit.Movement.moveDestTile",
+			"touch MonsterController[1]", "wait 4", "show BattleController.CurrentActiveUnit.Movement.moveDestTile", "show BattleController.CurrentActiveUnit.currentTile",
 			"AttackButton[3].OnClickTurnCancelButton", "wait 6", "show BattleController.CurrentActiveUnit",
 		}).ToArray());
 
-		Assert.Equal(new[] { "Hero_103(Clone) (shown", "1033", "1031", "Tile_21 (shown", "Tile_16 (shown", "Hero_102(Clone) (shown" },
+		Assert.Equal(new[] { "Hero_103(Clone) (shown", "1033", "1031", "Tile_21 (shown", "Tile_11 (shown", "Tile_11 (shown", "Hero_102(Clone) (shown" },
 			run.Shown.Skip(2).Select(x => x.Split(',')[0]).ToArray());
 		string log = serverLog.ToString();
-		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=16", log);
+		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=11", log);
 		Assert.Contains("<- C2S_BATTLE_ACTION unit=3 skill=0 tile=0", log);
 		Assert.Contains("-> S2C_BATTLE_TURN turn of unit 2 (hero 102)", log);
 	}
