@@ -88,6 +88,9 @@ public class GlobalChattingManager : ISingletonDontDestroy<GlobalChattingManager
     /// </summary>
     public const ushort SM_CMD_RAID_CHAT_CHANNEL = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 7;
 
+    /// <summary>The arena match's chat channel (RecvPvPChattingChannel), the id after the raid room's.</summary>
+    public const ushort SM_CMD_PVP_CHAT_CHANNEL = (ushort)Client_Header.CLIENT_PROTOCOL.MAX + 8;
+
     public void Init()
     {
         _IsChatBlocked = false;
@@ -96,6 +99,7 @@ public class GlobalChattingManager : ISingletonDontDestroy<GlobalChattingManager
         Net.Instance.AddNetworkFunction(37, new _NetworkFunction(this.RecvExitChannel));
         Net.Instance.AddNetworkFunction(339, new _NetworkFunction(this.RecvRaidChatting));
         Net.Instance.AddNetworkFunction(SM_CMD_RAID_CHAT_CHANNEL, new _NetworkFunction(this.RecvRaidChattingChannel));
+        Net.Instance.AddNetworkFunction(SM_CMD_PVP_CHAT_CHANNEL, new _NetworkFunction(this.RecvPvPChattingChannel));
 
         _NoticeMsgQueue.Clear();
         _ChannelMsgQueue.Clear();

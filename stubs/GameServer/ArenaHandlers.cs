@@ -170,6 +170,7 @@ namespace GameServer
 					OpponentName = rival != null ? rival.Nickname : "Rival",
 					OpponentScore = rival != null ? rival.PvpScore : st.ArenaScore,
 					PlayerFirst = st.ArenaMatches % 2 == 0,
+					Channel = (uint)(10000 + a.Uid % 90000),
 				};
 				d.PlayerTeam = (byte)(d.PlayerFirst ? TeamColor.Blue : TeamColor.Red);
 				short[] team = SocialTables.Rows(a, HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
@@ -185,6 +186,7 @@ namespace GameServer
 				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_INFO).W(Wire.OK).W(d.PlayerTeam).W((byte)(d.PlayerFirst ? 1 : 0))
 					.W(d.OpponentUid).W(d.OpponentName).W((uint)Math.Max(0, d.OpponentScore)).W(tier).W(level),
 					"vs " + d.OpponentName + " (" + d.OpponentScore + "), " + (TeamColor)d.PlayerTeam + (d.PlayerFirst ? ", picks first" : ""));
+				s.Send(Wire.Packet(GlobalChattingManager.SM_CMD_PVP_CHAT_CHANNEL).W(d.Channel), "the match's chat channel " + d.Channel);
 			}
 		}
 

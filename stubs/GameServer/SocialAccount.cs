@@ -54,6 +54,8 @@ namespace GameServer
 		public long[] PlayerKeys = new long[5];
 		public short[] OpponentHeroes = new short[5];
 		public Timer End;
+		/// <summary>The match's chat channel (the PvP tab), apart from the raid rooms' numbers.</summary>
+		public uint Channel;
 
 		public bool PlayersPhase
 		{

@@ -693,6 +693,10 @@ namespace GameServer
 			ServerAccount a = s.Account;
 			if (a == null)
 				return;
+			// the arena match's channel: its opponent is played here, so the line is only logged
+			ArenaDraft match = a.Social.Draft;
+			if (mates == null && match != null && match.Channel == room)
+				return;
 			if (mates == null)
 			{
 				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_CHAT).W((sbyte)_SM_REP_CHAT.SM_REP_CHAT.INVALID_CHANNEL).W(0L).W("").W(""), "not in room " + room);
