@@ -283,7 +283,7 @@ public class EquipTests : ServerRunTest
 			"show EquipManagerPage.mainHandler_.itemSortList_.Count",
 		}).ToArray());
 
-		Assert.Equal(new[] { "603", "568", "0", "1", "603", "msg_weapon_equip_confirm", "7", "3" }, run.Shown);
+		Assert.Equal(new[] { "1,443", "1,373", "0", "1", "1,443", "msg_weapon_equip_confirm", "7", "3" }, run.Shown);
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(170012, out created);
 		OwnedHero hero = account.Heroes.Single(h => h.Leader);
