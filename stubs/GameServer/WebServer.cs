@@ -126,6 +126,9 @@ namespace GameServer
 			return head.ToString();
 		}
 
+		/// <summary>The service version that version.gvs gives; the client's own when null.</summary>
+		public string ServiceVersion;
+
 		byte[] Answer(string path, out string type)
 		{
 			type = "text/plain";
@@ -140,7 +143,7 @@ namespace GameServer
 			if (path.EndsWith("/version.gvs", StringComparison.Ordinal))
 			{
 				type = "application/json";
-				string version = ClientVersion.GetCurViewVersion();
+				string version = ServiceVersion ?? ClientVersion.GetCurViewVersion();
 				return Encoding.UTF8.GetBytes("{\"main\":[{\"devicetype\":\"AD\",\"kind\":\"service\",\"version\":[\"" + version + "\"]},"
 					+ "{\"devicetype\":\"IOS\",\"kind\":\"service\",\"version\":[\"" + version + "\"]}]}\n");
 			}

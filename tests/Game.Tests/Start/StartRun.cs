@@ -23,6 +23,7 @@ public sealed partial class StartRun : MarshalByRefObject
 		public string[] LobbyLines = new string[0];	// input lines given once the lobby is up (waits as in Player, ten times as fast)
 		public string Scene = "Login";	// the first scene
 		public bool Script;	// the lines come once the login's touch is given, before the lobby (StoryRun.cs)
+		public bool AtOnce;	// a script's lines come from the first frame (the checks before the login)
 	}
 
 	[Serializable]
@@ -172,10 +173,10 @@ public sealed partial class StartRun : MarshalByRefObject
 	// Where runs that go together wait for each other before their lobby lines (TogetherRun.cs).
 	partial void Meet(Settings s);
 
-	// The lobby lines are due: the lobby is up, or a script's lines once the login's touch is given (or at once in a scene without a login).
+	// The lobby lines are due: the lobby is up, or a script's lines once the login's touch is given (or at once in a scene without a login, or when asked).
 	bool LinesDue(Settings s)
 	{
-		return s.Script ? s.Scene != "Login" || given.Contains("touch") : InLobby();
+		return s.Script ? s.AtOnce || s.Scene != "Login" || given.Contains("touch") : InLobby();
 	}
 
 	// The lobby is up: its page is showing and the loading screen has gone.
