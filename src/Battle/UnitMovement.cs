@@ -134,6 +134,7 @@ public class UnitMovement : MonoBehaviour
         if (moves > 0)
         {
             SetUnitTile(followPath[moves - 1]);
+            DllBattleCore.Core.TileOnUnit(me.currentTile.idx, me.battleId, false);
             me.DoIdle(0.1f, ClientGameDefine.ani_battlestand);
 
             if (BattleController.Instance)

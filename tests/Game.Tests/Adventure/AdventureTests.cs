@@ -25,8 +25,8 @@ public class AdventureTests : ServerRunTest
 	};
 
 	// The hero's turn by hand: an active skill picked, then the attack, a touch on the second monster (its tile, picked
-	// by the battle map's touch) sends the hero's move next to it, and the turn is cancelled: the next hero's turn.
-	// The hero does not walk there: its move range reads status slot MOVE, which the server's unit info leaves 0.
+	// by the battle map's touch) sends the hero's move toward it (three tiles: still out of reach), and the turn is
+	// cancelled. The next hero reaches it: a touch walks it next to the monster, a second touch on it attacks.
 	[Fact]
 	public void AHeroTurnPlayedByHandPicksASkillATargetByTouchAndIsCancelled()
 	{
@@ -40,14 +40,18 @@ public class AdventureTests : ServerRunTest
 			"show BattleController.CurrentActiveUnit.Attack.CurrentSkill.uSkillID", "show MonsterController[1].currentTile",
 			"touch MonsterController[1]", "wait 4", "show BattleController.CurrentActiveUnit.Movement.moveDestTile", "show BattleController.CurrentActiveUnit.currentTile",
 			"AttackButton[3].OnClickTurnCancelButton", "wait 6", "show BattleController.CurrentActiveUnit",
+			"touch MonsterController[1]", "wait 4", "touch MonsterController[1]", "wait 6", "show MonsterController[1].Health.HP",
 		}).ToArray());
 
-		Assert.Equal(new[] { "Hero_103(Clone) (shown", "1033", "1031", "Tile_21 (shown", "Tile_11 (shown", "Tile_11 (shown", "Hero_102(Clone) (shown" },
+		Assert.Equal(new[] { "Hero_103(Clone) (shown", "1033", "1031", "Tile_21 (shown", "Tile_11 (shown", "Tile_11 (shown", "Hero_102(Clone) (shown", "258" },
 			run.Shown.Skip(2).Select(x => x.Split(',')[0]).ToArray());
 		string log = serverLog.ToString();
 		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=11", log);
 		Assert.Contains("<- C2S_BATTLE_ACTION unit=3 skill=0 tile=0", log);
 		Assert.Contains("-> S2C_BATTLE_TURN turn of unit 2 (hero 102)", log);
+		Assert.Contains("<- C2S_BATTLE_MOVE unit=2 tile=16", log);
+		Assert.Contains("-> S2C_BATTLE_SKILL unit 2 skill 1021 on tile 21", log);
+		Assert.Contains("-> S2C_BATTLE_DAMAGE unit 6 -72 hp=258", log);
 	}
 
 	[Fact]
