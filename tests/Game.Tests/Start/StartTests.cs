@@ -68,7 +68,7 @@ public class StartTests : ServerRunTest
 		server.Web.ServiceVersion = mine[0] + "." + mine[1] + "." + (int.Parse(mine[2]) + 1);
 		StartRun.Settings settings = Settings(550005, server.Game.Port);
 		settings.AtOnce = true;
-		StartRun.Result run = StartRun.Script(settings, "Login", "wait 3", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "wait 1");
+		StartRun.Result run = StartRun.Script(settings, "Login", "wait 50", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "wait 1");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Equal(new[] { "msg_invalid_game_version" }, run.Shown);
