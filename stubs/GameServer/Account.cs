@@ -94,8 +94,6 @@ namespace GameServer
 		public byte[] LabSlots = { 2, 1, 1, 1 };
 		/// <summary>Known laboratory recipes, one bit each: the 30 words (960 recipes) LaboratoryManager reads.</summary>
 		public uint[] Recipes = new uint[30];
-		/// <summary>The data folder the starting account came from (its tables are under tdb/).</summary>
-		public string DataDir;
 		long nextKey = 1;
 
 		public long NewKey()
@@ -163,7 +161,6 @@ namespace GameServer
 		public static ServerAccount Load(string path)
 		{
 			ServerAccount a = new ServerAccount();
-			a.DataDir = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(path)));
 			long friendUid = 900000;
 			int lineNo = 0;
 			foreach (string raw in File.ReadAllLines(path))

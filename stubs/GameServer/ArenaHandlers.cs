@@ -96,7 +96,7 @@ namespace GameServer
 		/// <summary>The PVP_TIER_INFO row whose score range holds the score (null if none does).</summary>
 		static Dictionary<string, string> TierRow(ServerAccount a, int score)
 		{
-			return SocialTables.Rows(a, TierTable).FirstOrDefault(r =>
+			return SocialTables.Rows(TierTable).FirstOrDefault(r =>
 				SocialTables.Int(r, "PVPTIERINFO_SCORE_START") <= score && score <= SocialTables.Int(r, "PVPTIERINFO_SCORE_END"));
 		}
 
@@ -173,7 +173,7 @@ namespace GameServer
 					Channel = (uint)(10000 + a.Uid % 90000),
 				};
 				d.PlayerTeam = (byte)(d.PlayerFirst ? TeamColor.Blue : TeamColor.Red);
-				short[] team = SocialTables.Rows(a, HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
+				short[] team = SocialTables.Rows(HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
 					.OrderBy(id => id).ToArray();
 				for (int i = 0; i < DraftSize && team.Length > 0; ++i)
 					d.OpponentHeroes[i] = team[i % team.Length];

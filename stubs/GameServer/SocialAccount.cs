@@ -138,7 +138,7 @@ namespace GameServer
 	{
 		static readonly Dictionary<string, List<Dictionary<string, string>>> cache = new Dictionary<string, List<Dictionary<string, string>>>();
 
-		public static List<Dictionary<string, string>> Rows(ServerAccount a, string table)
+		public static List<Dictionary<string, string>> Rows(string table)
 		{
 			lock (cache)
 			{
@@ -159,9 +159,9 @@ namespace GameServer
 			return row.TryGetValue(column, out value) && int.TryParse(value, out n) ? n : 0;
 		}
 
-		public static Dictionary<string, string> Find(ServerAccount a, string table, int uid)
+		public static Dictionary<string, string> Find(string table, int uid)
 		{
-			return Rows(a, table).FirstOrDefault(r => Int(r, "UID") == uid);
+			return Rows(table).FirstOrDefault(r => Int(r, "UID") == uid);
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace GameServer
 				DateTime today = DateTime.UtcNow.Date;
 				if (st.LastAttendance != today)
 				{
-					List<Dictionary<string, string>> days = SocialTables.Rows(a, AttendanceTable)
+					List<Dictionary<string, string>> days = SocialTables.Rows(AttendanceTable)
 						.Where(r => SocialTables.Int(r, "ATTENDANCE_CHECK_ACCOUNT") == a.AttendanceType).ToList();
 					if (st.LastAttendance != DateTime.MinValue && days.Count > 0)
 						a.AttendanceCount = (byte)(a.AttendanceCount % days.Count + 1);
@@ -222,7 +222,7 @@ namespace GameServer
 		static OwnedHero NewHero(ServerAccount a, short tableId)
 		{
 			OwnedHero h = new OwnedHero { Key = a.NewKey(), TableId = tableId };
-			Dictionary<string, string> row = SocialTables.Find(a, HeroTable, tableId);
+			Dictionary<string, string> row = SocialTables.Find(HeroTable, tableId);
 			if (row != null)
 			{
 				h.Star = (byte)Math.Max(1, SocialTables.Int(row, "STARRANK"));
@@ -719,7 +719,7 @@ namespace GameServer
 			SocialState st = a.Social;
 			if (st.Achievements == null)
 			{
-				st.Achievements = SocialTables.Rows(a, AchievementTable)
+				st.Achievements = SocialTables.Rows(AchievementTable)
 					.GroupBy(r => SocialTables.Int(r, "ACHIEVEMENT_TYPE") * 100000 + SocialTables.Int(r, "ACHIEVEMENT_DIVISION"))
 					.SelectMany(g => g.Where(r => SocialTables.Int(r, "ACHIEVEMENT_GROUP") == g.Min(x => SocialTables.Int(x, "ACHIEVEMENT_GROUP"))))
 					.Select(r => NewRow(st, (ushort)SocialTables.Int(r, "UID"))).ToList();
@@ -750,7 +750,7 @@ namespace GameServer
 			{
 				List<AchievementRow> rows = Achievements(a);
 				AchievementRow row = rows.FirstOrDefault(r => r.Key == key);
-				Dictionary<string, string> table = SocialTables.Find(a, AchievementTable, key);
+				Dictionary<string, string> table = SocialTables.Find(AchievementTable, key);
 				EN_MESSAGE_FLAG.FLAG flag = row == null || table == null ? EN_MESSAGE_FLAG.FLAG.MSG_ACHIEVEMENT_NO_DATA
 					: row.Rewarded ? EN_MESSAGE_FLAG.FLAG.MSG_ACHIEVEMENT_ALREADY_COMPLETED
 					: row.Progress < SocialTables.Int(table, "DISPLAY_VALUE") ? EN_MESSAGE_FLAG.FLAG.MSG_ACHIEVEMENT_SHOTAGE_PROGRESS
@@ -764,7 +764,7 @@ namespace GameServer
 				Grant(s, a, (byte)SocialTables.Int(table, "REWARD_TYPE"), (ushort)SocialTables.Int(table, "REWARD_TABLE"), (uint)SocialTables.Int(table, "REWARD_VALUE"));
 				int index = rows.IndexOf(row);
 				rows.RemoveAt(index);
-				List<AchievementRow> next = SocialTables.Rows(a, AchievementTable).Where(r =>
+				List<AchievementRow> next = SocialTables.Rows(AchievementTable).Where(r =>
 						SocialTables.Int(r, "ACHIEVEMENT_TYPE") == SocialTables.Int(table, "ACHIEVEMENT_TYPE")
 						&& SocialTables.Int(r, "ACHIEVEMENT_DIVISION") == SocialTables.Int(table, "ACHIEVEMENT_DIVISION")
 						&& SocialTables.Int(r, "ACHIEVEMENT_GROUP") == SocialTables.Int(table, "ACHIEVEMENT_GROUP") + 1)
