@@ -232,7 +232,7 @@ namespace GameServer
 			if (pingTimer != null)
 				pingTimer.Dispose();
 			try { client.Close(); } catch (Exception) { }
-			RaidHandlers.Closed(this);
+			RaidHandlers.LeaveRoom(this);
 		}
 	}
 }

@@ -458,12 +458,11 @@ namespace GameServer
 		static void Exit(Session s, PacketRecv p)
 		{
 			s.Received(RaidManager.CM_QRY_RAID_EXIT, "");
-			lock (rooms)
-				Leave(s);
+			LeaveRoom(s);
 		}
 
-		/// <summary>A closed connection leaves its room, so that no room outlives its members.</summary>
-		public static void Closed(Session s)
+		/// <summary>The session leaves its room: on its exit, and when its connection closes, so that no room outlives its members.</summary>
+		public static void LeaveRoom(Session s)
 		{
 			lock (rooms)
 				Leave(s);

@@ -680,9 +680,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// uint room, string text: the raid room's chat (the room number is its channel). The sender
-		/// shows its own line; the room's other member gets it (339: sbyte result, long uid, name,
-		/// text). A channel that is not the sender's room is answered INVALID_CHANNEL.
+		/// uint room, string text: the raid room's chat (the room number is its channel) or the arena
+		/// match's. The sender shows its own line; the room's other member gets it (339: sbyte result,
+		/// long uid, name, text); the match's opponent is played here, so its line is only logged. A
+		/// channel that is neither the sender's room nor its match is answered INVALID_CHANNEL.
 		/// </summary>
 		static void RoomChat(Session s, PacketRecv p)
 		{
@@ -693,12 +694,11 @@ namespace GameServer
 			ServerAccount a = s.Account;
 			if (a == null)
 				return;
-			// the arena match's channel: its opponent is played here, so the line is only logged
-			ArenaDraft match = a.Social.Draft;
-			if (mates == null && match != null && match.Channel == room)
-				return;
 			if (mates == null)
 			{
+				ArenaDraft match = a.Social.Draft;
+				if (match != null && match.Channel == room)
+					return;
 				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.SM_REP_RAID_CHAT).W((sbyte)_SM_REP_CHAT.SM_REP_CHAT.INVALID_CHANNEL).W(0L).W("").W(""), "not in room " + room);
 				return;
 			}

@@ -11,10 +11,10 @@ public class ArenaTests : ServerRunTest
 {
 	readonly int searchMs = ArenaHandlers.SearchMs, lastChangeMs = ArenaHandlers.LastChangeMs, opponentMs = ArenaHandlers.OpponentTurnMs, turnMs = ArenaHandlers.PvpTurnMs;
 
-	static readonly string[] ToRankingBattle = { "ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2" };
+	internal static readonly string[] ToRankingBattle = { "ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2" };
 	// A match found and drafted: the first two picks, the opponent's three, the last three (HeroSlot 11.. are the
 	// list's rows, heroes 101..106), the opponent's two and the last change; then the battle.
-	static readonly string[] Drafted =
+	internal static readonly string[] Drafted =
 	{
 		"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
 		"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",

@@ -89,8 +89,8 @@ public class RaidTests : ServerRunTest
 		int garnet = account.Garnet;
 
 		// slot 1 is locked; its open and complete-now buttons each ask for a confirm (the popup's second button). The
-		// select page goes back to the laboratory, whose enter shows the research in progress: the back button first
-		// closes the three popups that the lobby's stack holds here (the association's quest popup, attendance, chat).
+		// select page goes back to the laboratory, whose enter shows the research in progress (the login's attendance
+		// popup, on the lobby's popup stack, is closed first, or the back button would close it).
 		StartRun.Result run = Run(220004, 90,
 			"AdventurerLobbyPage.OnClickOpenPage", "wait 3", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
 			"show ResearchListItem[1].state", "ResearchListItem[1].OnOpenClick", "PopupDialog.OnClick2ndButton", "wait 2",

@@ -237,21 +237,14 @@ public class SocialRunTests : ServerRunTest
 		ArenaHandlers.LastChangeMs = 1100;
 		try
 		{
-			// a match found and drafted (see ArenaTests), then the battle's chat button
-			StartRun.Result run = Run(610013, "Gwen",
-				"ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaRankingBattlePage.OnClickOpenPage", "wait 2",
-				"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
-				"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
-				"tap HeroSlot[12].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 3",
-				"tap HeroSlot[14].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
-				"tap HeroSlot[15].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
-				"tap HeroSlot[16].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 25",
+			// a match found and drafted (ArenaTests' lines, which show the battle's phase), then the battle's chat button
+			StartRun.Result run = Run(610013, "Gwen", ArenaTests.ToRankingBattle.Concat(ArenaTests.Drafted).Concat(new[] {
 				"BattleUIChatButtonEvent.OnTouch", "wait 1", "show ChatManager._PvPTab", "ChatManager.OnPvPTab",
-				"ChatManager.TextInput gl", "wait 2", "show ChatManager._ChattingList1.textLabel");
+				"ChatManager.TextInput gl", "wait 2", "show ChatManager._ChattingList1.textLabel" }).ToArray());
 			// The match's chat channel came with the match: the window shows the PvP tab, the line is in its list and
 			// the server took it on that channel.
-			Assert.StartsWith("_PvPTab (shown", run.Shown[0]);
-			Assert.Contains("Gwen[/url] : gl", run.Shown[1]);
+			Assert.StartsWith("_PvPTab (shown", run.Shown[1]);
+			Assert.Contains("Gwen[/url] : gl", run.Shown[2]);
 			Assert.Contains("<- CM_CMD_RAID_CHAT room " + (10000 + Account(610013, "Gwen").Uid % 90000) + ": gl", serverLog.ToString());
 			Assert.DoesNotContain("not in room", serverLog.ToString());
 		}
