@@ -310,12 +310,16 @@ namespace TypeCOUNTRY
 {
 	/// <summary>
 	/// Languages. 1 to 3 are the languages offered; the value is kept in PlayerPrefs and indexes
-	/// ClientGlobalDefine.languageFont, so every value stays below 18.
+	/// ClientGlobalDefine.languageFont, so every value stays below 18. A value's name (ToString, the
+	/// localisation column) is the alias that the runtime's search of the sorted names lands on, so the
+	/// order of the aliases decides it: 1 prints KO, 2 COUNTRY_USA, 3 JP, which Main's first launch finds
+	/// from a device's language (ko) or country (US, JP).
 	/// </summary>
 	public enum COUNTRY
 	{
 		KOREA = 1,
 		KOREAN = KOREA,
+		KO = KOREA,
 		KOR = KOREA,
 		COUNTRY_KOREA = KOREA,
 
@@ -325,8 +329,8 @@ namespace TypeCOUNTRY
 
 		JAPAN = 3,
 		JPNESE = JAPAN,
-		JAP = JAPAN,
 		JP = JAPAN,
+		JAP = JAPAN,
 		COUNTRY_JAPAN = JAPAN,
 
 		GERMANY = 4,

@@ -12,12 +12,15 @@ public sealed partial class StartRun
 	public sealed partial class Settings
 	{
 		public long PlatformVid;	// the Hive stand-in's platform account (0: the device's own)
+		public string Culture;		// the device's locale (null: the process's)
 
-		// Settings cross into the run's own application domain by serialization: the platform account goes with them.
+		// Settings cross into the run's own application domain by serialization: the platform account and the locale go with them.
 		[OnDeserialized]
 		void SetPlatform(StreamingContext context)
 		{
 			HiveMain.PlatformVid = PlatformVid;
+			if (Culture != null)
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(Culture);
 		}
 	}
 }
@@ -31,15 +34,19 @@ public class AccountTests : ServerRunTest
 	public void TheLanguageChosenInTheOptionsChangesTheTexts()
 	{
 		Account(580008, "Polyglot");
-		StartRun.Result run = StartRun.Go(Settings(580008, 60, "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
+		StartRun.Settings settings = Settings(580008, 60, "show Localization.language", "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
 			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "show AccountLanguageItemController[0].LanguageText",
 			"AccountLanguageItemController[0].OnClick_Button", "SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language",
-			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText"));
+			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText");
+		settings.Culture = "en-US";	// the first start of an English device in the US takes English, not RUSSIA (which holds "US")
+
+		StartRun.Result run = StartRun.Go(settings);
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.StartsWith("Weekly reward ", run.Shown[0]);	// the attendance popup of the login, then again after the change
-		Assert.Equal(new[] { "한국어", "KOR" }, run.Shown.Skip(1).Take(2));
-		Assert.StartsWith("주간 보상 ", run.Shown[3]);
+		Assert.Equal("COUNTRY_USA", run.Shown[0]);
+		Assert.StartsWith("Weekly reward ", run.Shown[1]);	// the attendance popup of the login, then again after the change
+		Assert.Equal(new[] { "한국어", "KO" }, run.Shown.Skip(2).Take(2));
+		Assert.StartsWith("주간 보상 ", run.Shown[4]);
 	}
 
 	[Fact]
