@@ -23,14 +23,26 @@ public class ArenaModeSelectPage : RevertiblePage
 		}
 	}
 
+	/// <summary>
+	/// Opens my info and asks for the season info (190), as the ranking battle page does; the tab shows
+	/// it when it comes.
+	/// </summary>
 	public void OnClickMyInfo()
 	{
 		OpenInfoPage(ArenaInfoTab.MyInfo);
+		if (ClientGlobalDefine.clientOnly == false)
+			ArenaManager.SendSeasonInfoReq();
 	}
 
+	/// <summary>
+	/// Opens the battle history and asks for the records (198), as the ranking popup's record tab does;
+	/// the tab shows them when they come.
+	/// </summary>
 	public void OnClickBattleHistory()
 	{
 		OpenInfoPage(ArenaInfoTab.ArenaRecord);
+		if (ClientGlobalDefine.clientOnly == false)
+			ArenaManager.SendRecordInfoReq();
 	}
 
 	/// <summary>

@@ -117,7 +117,9 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	#region Opponent picks
 
 	/// <summary>
-	/// Stores one hero the opponent picked in the given deck slot, replacing what was there.
+	/// Stores one hero the opponent picked in the given deck slot, replacing what was there: its key
+	/// in that slot of the opponent's arena deck (the team that the hero selection page and the
+	/// loading screen show, and whose heroes the player cannot pick) and its data under the key.
 	/// </summary>
 	public static void AddOtherPlayerPickHero(long _heroKey, int _heroID, int _slotNumber, int _starRank, int _level)
 	{
@@ -128,6 +130,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 			otherPlayerPickHeroData[_slotNumber] = new OtherPlayerPickHeroData();
 
 		otherPlayerPickHeroData[_slotNumber].Set(_heroKey, _heroID, _slotNumber, _starRank, _level);
+		UnitDeckManager.AddUnit(_heroKey, _slotNumber, EN_SERVER_COMMON.__DECK__.DECK_ARENAOTHER_PLAYER);
 	}
 
 	/// <summary>
@@ -529,6 +532,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 		{
 			ArenaRankingBattlePage.Instance.RefreshAll();
 		}
+		RefreshInfoTab<ArenaMyInfoTabPage>();
 
 		return true;
 	}
@@ -755,7 +759,22 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 		}
 
 		RefreshRankingPopup();
+		RefreshInfoTab<ArenaRecordTabPage>();
 		return true;
+	}
+
+	/// <summary>
+	/// The info page's tab of this class, when it is shown (the page opened from the mode select
+	/// page asks for its data), shows what has come.
+	/// </summary>
+	static void RefreshInfoTab<T>() where T : BaseTabPage
+	{
+		GameObject page = UIPageManager.GetPage("ArenaInfoPage", "UI_Page");
+		T tab = page != null ? page.GetComponentInChildren<T>() : null;
+		if (tab != null && tab.gameObject.activeInHierarchy)
+		{
+			tab.RefreshAll();
+		}
 	}
 
 	static void RefreshRankingPopup()

@@ -149,8 +149,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The opponent is the known player whose score is nearest, its team the first Hero table
-		/// rows. The player takes blue and picks first in every other match. 176 (found) and 177.
+		/// The opponent is the known player whose score is nearest; it picks its heroes in its turns
+		/// (OpponentPicks). The player takes blue and picks first in every other match. 176 (found) and 177.
 		/// </summary>
 		static void OpponentFound(Session s, ServerAccount a)
 		{
@@ -173,10 +173,6 @@ namespace GameServer
 					Channel = (uint)(10000 + a.Uid % 90000),
 				};
 				d.PlayerTeam = (byte)(d.PlayerFirst ? TeamColor.Blue : TeamColor.Red);
-				short[] team = SocialTables.Rows(HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
-					.OrderBy(id => id).ToArray();
-				for (int i = 0; i < DraftSize && team.Length > 0; ++i)
-					d.OpponentHeroes[i] = team[i % team.Length];
 				st.Draft = d;
 				++st.ArenaMatches;
 
@@ -236,8 +232,19 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// A hero as the hero selection page tells heroes apart (the same hero in its evolved form too):
+		/// the Hero table's group and attribute; null for no hero.
+		/// </summary>
+		static string SameHero(int tableId)
+		{
+			Dictionary<string, string> row = tableId == 0 ? null : SocialTables.Find(HeroTable, tableId);
+			return row == null ? null : SocialTables.Int(row, "HERO_Group") + "/" + SocialTables.Int(row, "HERO_AttributeType");
+		}
+
+		/// <summary>
 		/// A pick (180) or the end of the player's turn (182): three hero keys, the slots of the
-		/// phase in order, 0 for none. The reply (181 / 183) has short result, the account, then per
+		/// phase in order, 0 for none; a hero that the opponent has picked is refused
+		/// (MSG_PICK_DUPLICATION). The reply (181 / 183) has short result, the account, then per
 		/// key the key, the hero's table id and the slot. After the turn the opponent takes its turn;
 		/// after the last one both sides are ready and the draft ends once the last change is over.
 		/// </summary>
@@ -266,7 +273,8 @@ namespace GameServer
 				{
 					List<long> deck = d.PlayerKeys.Where((k, slot) => !slots.Contains(slot) && k != 0)
 						.Concat(keys.Take(slots.Length).Where(k => k != 0)).ToList();
-					if (deck.Count != deck.Distinct().Count())
+					HashSet<string> theirs = new HashSet<string>(d.OpponentHeroes.Select(id => SameHero(id)).Where(h => h != null));
+					if (deck.Count != deck.Distinct().Count() || deck.Any(k => theirs.Contains(SameHero(a.Hero(k).TableId))))
 						flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_DUPLICATION;
 					else if (complete && keys.Take(slots.Length).Any(k => k == 0))
 						flag = EN_MESSAGE_FLAG.FLAG.MSG_PICK_WROMG;
@@ -298,10 +306,24 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The opponent's turn: its heroes for the phase's slots (181), then its turn over (183).</summary>
+		/// <summary>
+		/// The opponent's turn: its heroes for the phase's slots (181), then its turn over (183). As its
+		/// player's hero selection page would, it picks no hero that either team holds; of the Hero table's
+		/// heroes it takes those that the account does not hold first, so that the player keeps a team.
+		/// </summary>
 		static void OpponentPicks(Session s, ServerAccount a, ArenaDraft d)
 		{
 			int[] slots = ArenaDraft.Slots[d.Phase];
+			HashSet<string> taken = new HashSet<string>(d.PlayerKeys.Select(a.Hero).Where(h => h != null).Select(h => SameHero(h.TableId))
+				.Concat(d.OpponentHeroes.Select(id => SameHero(id))).Where(h => h != null));
+			HashSet<string> held = new HashSet<string>(a.Heroes.Select(h => SameHero(h.TableId)).Where(h => h != null));
+			foreach (int slot in slots)
+			{
+				short pick = SocialTables.Rows(HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0 && !taken.Contains(SameHero(id)))
+					.OrderBy(id => held.Contains(SameHero(id))).ThenBy(id => id).FirstOrDefault();
+				d.OpponentHeroes[slot] = pick;
+				taken.Add(SameHero(pick));
+			}
 			foreach (int id in new[] { (int)CLIENT_PROTOCOL.S2C_PVP_PICK, (int)CLIENT_PROTOCOL.S2C_PVP_PICK_COMPLETED })
 			{
 				PacketSend p = Wire.Packet(id).W(Wire.OK).W(d.OpponentUid);
@@ -428,7 +450,7 @@ namespace GameServer
 			return results;
 		}
 
-		/// <summary>short result, byte count, per drafted hero: int id, ushort drafts, wins, losses.</summary>
+		/// <summary>short result, byte count, per drafted hero, most drafted first: int id, ushort drafts, wins, losses.</summary>
 		static void ArenaPickStatistics(Session s, PacketRecv p)
 		{
 			s.Received((ushort)CLIENT_PROTOCOL.C2S_PVP_HERO_PICK_STASTICS_INFO, "");
@@ -437,7 +459,7 @@ namespace GameServer
 				return;
 			lock (a)
 			{
-				List<KeyValuePair<short, int>> picks = a.Social.ArenaPicks.Take(byte.MaxValue).ToList();
+				List<KeyValuePair<short, int>> picks = a.Social.ArenaPicks.OrderByDescending(x => x.Value).ThenBy(x => x.Key).Take(byte.MaxValue).ToList();
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_PVP_HERO_PICK_STASTICS_INFO).W(Wire.OK).W((byte)picks.Count);
 				foreach (KeyValuePair<short, int> x in picks)
 					reply.W((int)x.Key).W((ushort)Math.Min(x.Value, ushort.MaxValue)).W((ushort)Results(a, x.Key)[0]).W((ushort)Results(a, x.Key)[1]);
