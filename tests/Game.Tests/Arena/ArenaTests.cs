@@ -50,7 +50,12 @@ public class ArenaTests : ServerRunTest
 
 	StartRun.Result Run(long vid, params string[] lines)
 	{
-		StartRun.Result run = StartRun.Go(Settings(vid, 60, ToRankingBattle.Concat(lines).ToArray()));
+		return RunFromLobby(vid, ToRankingBattle.Concat(lines).ToArray());
+	}
+
+	StartRun.Result RunFromLobby(long vid, params string[] lines)
+	{
+		StartRun.Result run = StartRun.Go(Settings(vid, 60, lines));
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
 	}
@@ -123,25 +128,55 @@ public class ArenaTests : ServerRunTest
 	}
 
 	[Fact]
-	public void MyInfoAndBattleHistoryOpenTheInfoPageOnTheirTabs()
+	public void MyInfoAndBattleHistoryOpenedFirstShowTheServersSeasonOnTheirTabs()
 	{
-		Account(710005);
-		StartRun.Result run = Run(710005,
-			"ArenaRankingBattlePage.OnClickClosePage", "ArenaModeSelectPage.OnClickMyInfo", "wait 1",
-			"show ArenaMyInfoTabPage.winLoseLabel", "show ArenaInfoPage.ArenaRecordTabPage.gameObject",
-			"ArenaInfoPage.OnClickClosePage", "ArenaModeSelectPage.OnClickBattleHistory", "wait 1",
-			"show ArenaInfoPage.ArenaMyInfoTabPage.gameObject", "show ArenaInfoPage.ArenaRecordTabPage.gameObject");
+		ServerAccount account = Account(710005);
+		account.Social.ArenaScore = 180;
+		ArenaHandlers.State(account).Records.Add(new ArenaMatchRecord { Won = true, Score = 180, Delta = 20, OpponentUid = 990001, OpponentName = "Rival", OpponentScore = 170 });
+		StartRun.Result run = RunFromLobby(710005,
+			"ArenaModeSelectPage.OnClickOpenPage", "wait 1", "ArenaModeSelectPage.OnClickMyInfo", "wait 2",
+			"show ArenaMyInfoTabPage.winLoseLabel", "show ArenaMyInfoTabPage.scoreLabel", "show ArenaInfoPage.ArenaRecordTabPage.gameObject",
+			"ArenaInfoPage.OnClickClosePage", "ArenaModeSelectPage.OnClickBattleHistory", "wait 2",
+			"show ArenaInfoPage.ArenaMyInfoTabPage.gameObject", "show ArenaInfoPage.ArenaRecordTabPage.gameObject",
+			"show ArenaRecordListItem[0].nameLabel");
 
+		// Opened before the ranking battle page, each asks the server for its data (190, 198).
 		Assert.Equal("4 W 3 L", run.Shown[0]);
-		Assert.StartsWith("ArenaRecordTabPage (hidden", run.Shown[1]);
-		Assert.StartsWith("ArenaMyInfoTabPage (hidden", run.Shown[2]);
-		Assert.StartsWith("ArenaRecordTabPage (shown", run.Shown[3]);
+		Assert.Equal("180", run.Shown[1]);
+		Assert.StartsWith("ArenaRecordTabPage (hidden", run.Shown[2]);
+		Assert.StartsWith("ArenaMyInfoTabPage (hidden", run.Shown[3]);
+		Assert.StartsWith("ArenaRecordTabPage (shown", run.Shown[4]);
+		Assert.Equal("Rival", run.Shown[5]);
+	}
+
+	[Fact]
+	public void TheDraftShowsTheOpponentsPicksAndRefusesItsHeroes()
+	{
+		ServerAccount account = Account(710008);
+		account.Social.ArenaMatches = 1;	// the opponent picks first in every other match
+		StartRun.Result run = Run(710008,
+			"ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5", "show HeroSlot[5].uniqueID",
+			"tap HeroSlot[11].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"tap HeroSlot[12].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"tap HeroSlot[13].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 3",
+			"show HeroSlot[9].uniqueID", "show HeroSlot[14].checkedTypeSprite.spriteName",
+			"tap HeroSlot[14].eventButton", "show ArenaHeroSelectPage.selectedHeroKey",
+			"tap HeroSlot[15].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"tap HeroSlot[16].eventButton", "ArenaHeroSelectPage.OnClickConfirmButton", "wait 1",
+			"show ArenaHeroSelectPage.SelectPhase");
+
+		// The opponent's grid (HeroSlot 5..9) shows its picks: first 107 (a hero the account lacks), last 104. The
+		// list's 104 is then locked in the opponent's colour (blue: the player is red) and its tap selects nothing;
+		// the player's team is drafted without it.
+		Assert.Equal(new[] { "107", "104", "Lobby_icon_lock_1", "0", "LastChange" }, run.Shown);
+		Assert.Equal(new short[] { 101, 102, 103, 105, 106 }, account.Social.ArenaPicks.Keys);
 	}
 
 	[Fact]
 	public void AMatchFromThePickToItsGiveUpCountsInTheRecordAndTheStatistics()
 	{
 		ServerAccount account = Account(710004);
+		account.Social.ArenaPicks[103] = 2;	// drafted in two earlier matches
 		int coins = account.ArenaCoin;
 		StartRun.Result run = Run(710004, Drafted.Concat(new[] {
 			"BattleUI.OnClickPauseButton", "wait 1", "UIPvpGiveUpWindow.ClickRightButton", "wait 8",
@@ -151,10 +186,11 @@ public class ArenaTests : ServerRunTest
 			"ArenaRankingBattlePage.OnClickRanking", "wait 2", "ArenaRankingPopup.OnClickArenaRecordTab", "wait 2",
 			"show ArenaRecordListItem[0].nameLabel", "show ArenaRecordListItem[0].deltaScoreLabel", "ArenaRankingPopup.Hide",
 			"ArenaRankingBattlePage.OnClickHeroStastics", "wait 2",
-			"show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4" }).ToArray());
+			"show ArenaFavoriteHeroPopup.nameLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4" }).ToArray());
 
-		// The battle, given up: a loss of 10 points, in the season record, the records and the five heroes' results.
-		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "0 W 1 L", "0 W 1 L" }, run.Shown);
+		// The battle, given up: a loss of 10 points, in the season record, the records and the heroes' results, the
+		// most drafted first (103, in its two earlier matches).
+		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "HERO_NAME_103", "0 W 2 L", "0 W 1 L" }, run.Shown);
 		Assert.Contains("-> S2C_PVP_PLAY_READY ok", serverLog.ToString());
 		Assert.Contains("-> ACK.PVP_END lost (PVP_RESULT_GIVE_UP)", serverLog.ToString());
 		Assert.Equal(coins + 5, account.ArenaCoin);
