@@ -52,6 +52,7 @@ namespace GameServer
 		/// <summary>Index into Slots; 4 is the last change, when both sides may swap.</summary>
 		public int Phase;
 		public long[] PlayerKeys = new long[5];
+		/// <summary>The opponent's heroes by slot, as it picks them in its turns (0 before).</summary>
 		public short[] OpponentHeroes = new short[5];
 		public Timer End;
 		/// <summary>The match's chat channel (the PvP tab), apart from the raid rooms' numbers.</summary>
