@@ -296,12 +296,12 @@ public class RaidManager : ISingletonDontDestroy<RaidManager>
     /// <summary>
     /// Returns -1 when the hero is not in the team's slots.
     /// </summary>
-    public static int GetSlotIndex(int _heroID, TeamMember.FLAG _team)
+    public static int GetSlotIndex(long _heroKey, TeamMember.FLAG _team)
     {
         int index = -1;
         if (raidHeroList[(int)_team] != null) {
             for (int i = 0; i < 3; ++i) {
-                if (raidHeroList[(int)_team][i] == _heroID) {
+                if (raidHeroList[(int)_team][i] == _heroKey) {
                     index = i;
                     break;
                 }

@@ -666,7 +666,7 @@ public class RaidReadyPage : RevertiblePage
         // 해지
         else
         {
-            int slotIndex = RaidManager.GetSlotIndex(_slot.uniqueID, RaidManager.PlayerTeam);
+            int slotIndex = RaidManager.GetSlotIndex(_slot.uniqueKey, RaidManager.PlayerTeam);
             if ( slotIndex != -1)
             {
                  SendSelectHero(_SM_REP_RAID_PICK_HERO_FLAG.SM_REP_RAID_PICK_HERO_FLAG.UNPICK_HERO, (sbyte)slotIndex, _slot.uniqueKey);
