@@ -150,7 +150,8 @@ public class RaidTests : ServerRunTest
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
 		StartRun.Result[] runs = StartRun.Together(
-			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 250", "show RaidManager.UserCount" }
+			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 2",
+				"HeroListSort.OnSortingByDefault", "wait 1", "tap HeroSlot[6].eventButton", "wait 1", "tap HeroSlot[6].eventButton", "wait 250", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
 					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
@@ -160,9 +161,11 @@ public class RaidTests : ServerRunTest
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
-		// The waits leave room for the two logins to end some seconds apart. Each side holds its own heroes by key
-		// and the other's by hero (101, 102, 103); both are ready, so the leader's start button shows. Its start
-		// takes both to the raid battle, played on auto to the boss's end.
+		// The waits leave room for the two logins to end some seconds apart. The leader's second tap on a picked hero
+		// in the list unpicks it. Each side holds its own heroes by key and the other's by hero (101, 102, 103); both
+		// are ready, so the leader's start button shows. Its start takes both to the raid battle, played on auto to the
+		// boss's end.
+		Assert.Contains("-> SM_REP_RAID_PICK_HERO UNPICK_HERO hero 101 of team 0", serverLog.ToString());
 		Assert.Equal(new[] { "Raid_Monster_001 (UnityEngine.Texture2D)", "2" }, leader.Shown.Take(2).ToArray());
 		Assert.EndsWith("; 3: 101; 102; 103; 3: 0; 0; 0", leader.Shown[2]);
 		Assert.Equal(new[] { "True", "True" }, leader.Shown.Skip(3).Take(2).ToArray());
@@ -203,12 +206,15 @@ public class RaidTests : ServerRunTest
 			Settings(220021, 120, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
 				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount"),
 			Settings(220022, 120, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
-				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject", "wait 40"));
+				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject", "wait 40",
+				"ResourceMenu.OnClickBackButton", "PopupDialog.OnClick2ndButton", "wait 2", "show RaidPage.gameObject"));
 		Checked(runs[0]);
 		Checked(runs[1]);
 
 		Assert.Equal(new[] { "2" }, runs[0].Shown.ToArray());
 		Assert.Equal(new[] { "1/1", "2" }, runs[1].Shown.Take(2).ToArray());
 		Assert.StartsWith("RaidReadyPage (shown", runs[1].Shown[2]);
+		// the friend's back, confirmed, leaves the room for the raid page
+		Assert.StartsWith("RaidPage (shown", runs[1].Shown[3]);
 	}
 }
