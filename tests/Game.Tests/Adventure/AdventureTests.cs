@@ -141,12 +141,18 @@ public class AdventureTests : ServerRunTest
 		ServerAccount account = Account(580008, "Alice");
 
 		// bard stage 1: opening scene, first battle (auto), its ending scene, the second's opening scene, the second
-		// battle (auto stays on), the ending scene, then the reward
+		// battle (auto stays on), the ending scene, then the reward; then stage 2 the same way (auto still on)
 		StartRun.Result run = Run(580008,
 			"SongOfBardPage.OnClickOpenPage", "wait 2", "show BardStageSlot[0].stageLabel", "BardStageSlot[0].OnClick", "wait 1",
 			"SongOfBardPage.OnClickEnter", "wait 1", "show StageManager.battleType",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
 			"wait 10", "show CinematicWithPlayMaker.gameObject", "CinematicUI.OnClickSkipButton", "wait 14", "UIAutoModeButton.OnClickChangeButtonState",
+			"wait 60", "CinematicUI.OnClickSkipButton", "wait 5", "CinematicUI.OnClickSkipButton", "wait 60", "CinematicUI.OnClickSkipButton", "wait 5",
+			"show BattleUI.battleResultBard.gameObject", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject",
+			"SongOfBardPage.OnClickOpenPage", "wait 2", "show BardStageSlot[1].stageLabel", "BardStageSlot[1].OnClick", "wait 1",
+			"SongOfBardPage.OnClickEnter", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 10", "show CinematicWithPlayMaker.gameObject", "CinematicUI.OnClickSkipButton", "wait 14", "show UIAutoModeButton.CurrentAutoState",
 			"wait 60", "CinematicUI.OnClickSkipButton", "wait 5", "CinematicUI.OnClickSkipButton", "wait 60", "CinematicUI.OnClickSkipButton", "wait 5",
 			"show BattleUI.battleResultBard.gameObject", "BattleUI.OnClickToLobby", "wait 15", "show LobbyPage.gameObject");
 
@@ -154,9 +160,15 @@ public class AdventureTests : ServerRunTest
 		Assert.Equal(new[] { "1-1", "Scenario", "CinematicWithPlayMaker (shown, 1 children)" }, run.Shown.Take(3).ToArray());
 		Assert.StartsWith("BattleResult_BardSong(Clone) (shown", run.Shown[3]);
 		Assert.StartsWith("LobbyPage (shown,", run.Shown[4]);
+		Assert.Equal(new[] { "1-2", "CinematicWithPlayMaker (shown, 1 children)", "True" }, run.Shown.Skip(5).Take(3).ToArray());
+		Assert.StartsWith("BattleResult_BardSong(Clone) (shown", run.Shown[8]);
+		Assert.StartsWith("LobbyPage (shown,", run.Shown[9]);
 		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 1 won", log);
-		Assert.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared", log);
+		Assert.Contains("-> S2C_BARD_SCENARIO_FIRST_BATTLE_END first battle of bard stage 2 won", log);
+		Assert.Equal(2, log.Split('\n').Count(l => l.Contains("-> S2C_BATTLE_RESULT stage 50002 cleared")));
+		Assert.Contains("scene Bard_2_End: CinematicWithPlayMaker+PlayMakerFSM, Camera", run.Log);
 		Assert.Equal(1, account.BardClears[1]);
+		Assert.Equal(1, account.BardClears[2]);
 	}
 
 	[Fact]
