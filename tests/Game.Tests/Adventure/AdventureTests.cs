@@ -212,4 +212,35 @@ public class AdventureTests : ServerRunTest
 		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[6]);
 		Assert.Contains("<- C2S_BATTLE_EXIT", serverLog.ToString());
 	}
+
+	// The day's two daily dungeon types (Daily_Dungeon_Info REWARD_ITEM_ID) are two tabs whose areas open apart: the
+	// first type's first area cleared opens its second area, not the second type's. The second type's first area is
+	// played and cleared; at the page's next opening its tab is selected again and its second area is open.
+	[Fact]
+	public void ADaysSecondDailyDungeonTypeIsListedApartEnteredAndCleared()
+	{
+		ServerAccount account = Account(597020, "Alice");
+		account.Stages[20101] = 3;
+		DayOfWeek today = DateTime.UtcNow.DayOfWeek;
+		int dungeon = 22 + (today == DayOfWeek.Sunday ? 6 : (int)today - 1) * 3;	// Daily_Dungeon_Info: the day's first area of type 3004
+
+		StartRun.Result run = Run(597020,
+			"DailyDungeonPage.OnClickOpenPage", "wait 3", "show DailyDungeonTypeItem[1].dungeonUID", "show DailyDungeonStageItem[1].LockLayer",
+			"DailyDungeonPage.ClickDailyType DailyDungeonTypeItem[1]", "wait 1", "show DailyDungeonStageItem[0].dungeonID",
+			"show DailyDungeonStageItem[1].LockLayer", "DailyDungeonStageItem[1].OnClick", "wait 1",
+			"DailyDungeonStageItem[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToMap", "wait 15",
+			"DailyDungeonPage.OnClickOpenPage", "wait 3", "show DailyDungeonStageItem[0].dungeonID", "show DailyDungeonStageItem[1].LockLayer");
+
+		string log = serverLog.ToString();
+		Assert.Equal(new[] { dungeon.ToString(), "LockLayer (hidden", "20201", "LockLayer (shown", "True", "20201", "LockLayer (hidden" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Single(log.Split('\n'), l => l.Contains("<- C2S_DAILY_DUNGEON_ENTER"));
+		Assert.Contains("<- C2S_DAILY_DUNGEON_START dungeon=" + dungeon, log);
+		Assert.Contains("-> S2C_BATTLE_RESULT stage 20201 cleared", log);
+		Assert.Contains("opened " + (dungeon - 21) + "," + dungeon, log);
+		Assert.True(account.Stages.ContainsKey(20201));
+	}
 }
