@@ -5,7 +5,7 @@ using GameServer;
 using Xunit;
 
 // The hero jobs from Player's start, as a user runs them from the lobby's hero button: the representative
-// change, reinforce, evolve, transcend, skill enchant and sale, each through its page's list rows and popups
+// change, reinforce, evolve, transcend, finality enchant, skill enchant and sale, each through its page's list rows and popups
 // to the server, read back with `show` lines and from the server's account (data/GameServer/account.txt:
 // heroes 101 (leader) to 106, a second 103 at level 30, two 201 at star 6).
 [Collection("Engine")]
@@ -27,6 +27,21 @@ public class HeroesTests : ServerRunTest
 	long Key(ServerAccount account, int tableId, int nth = 0)
 	{
 		return account.Heroes.Where(h => h.TableId == tableId).ElementAt(nth).Key;
+	}
+
+	[Fact]
+	public void TheHeroListShowsEveryHeroAndTheDetailPopupItsStats()
+	{
+		ServerAccount account = Account(610007);
+
+		StartRun.Result run = Run(610007,
+			"HeroSettingPage.OnClickOpenPageByLobby HeroSettingPage", "wait 2",
+			"show InfiniteItemBehavior[8].HeroSlot.uniqueKey",
+			"HeroSettingPage.OnClickHeroDetailPage HeroDetailPopup", "wait 1",
+			"show HeroDetailPopup.heroStatVal_.child0.UILabel", "show HeroDetailPopup.heroStatVal_.child1.UILabel");
+
+		// The ninth hero (the second 201) has its row; the leader 101's details show its HP and attack.
+		Assert.Equal(new[] { Key(account, 201, 1).ToString(), "700", "84 + [00FF00FF]35" }, run.Shown.ToArray());
 	}
 
 	[Fact]
@@ -125,6 +140,28 @@ public class HeroesTests : ServerRunTest
 		Assert.Equal("+1", run.Shown[4]);
 		Assert.Equal(1, account.Hero(hero).Transcend);
 		Assert.Null(account.Hero(material));
+	}
+
+	[Fact]
+	public void AFinalityEnchantOpensTheNextItemSlotForItsCost()
+	{
+		ServerAccount account = Account(610008);
+		long hero = Key(account, 201), material = Key(account, 201, 1);
+
+		StartRun.Result run = Run(610008,
+			"HeroFinalityEnchantPage.OnClickOpenPage", "wait 2",
+			"show InfiniteItemBehavior[0].HeroSlot.uniqueKey", "tap InfiniteItemBehavior[0].eventButton", "wait 1",
+			"show InfiniteItemBehavior[0].HeroSlot.uniqueKey", "tap InfiniteItemBehavior[0].eventButton", "wait 1",
+			"show HeroFinalityEnchantPage.materialCost", "HeroFinalityEnchantPage.ClickFinalityEnchantButton", "wait 1",
+			"HeroReinfocePopup.ClickConfirm", "wait 6",
+			"show HeroFinalityEnchantResult_Popup");
+
+		// A 201 with three open slots opens its fourth with the other 201 for the first row's 3,000 gold.
+		Assert.Equal(new[] { hero.ToString(), material.ToString(), "3,000" }, run.Shown.Take(3).ToArray());
+		Assert.StartsWith("HeroFinalityEnchantResult_Popup (shown", run.Shown[3]);
+		Assert.Equal(4, account.Hero(hero).ItemSlots);
+		Assert.Null(account.Hero(material));
+		Assert.Equal(30000 - 3000, account.Gold);
 	}
 
 	[Fact]
