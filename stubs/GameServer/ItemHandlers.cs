@@ -859,8 +859,8 @@ namespace GameServer
 		/// Inven_Slot_Expansion step for its garnet cost (UNIT_COST, RELIC_COST, MATERIAL_COST), and
 		/// the reply names the new step. Any other row is paid in COST_TYPE1 x COST1_VALUE1 and gives
 		/// its products (store.txt), to the mailbox when enTarget is 1. A row with LIMIT_COUNT is sold
-		/// that many times a LIMIT_YN period: when the count is reached its cool time runs to the
-		/// period's end, and the buy count and cool time come back in the reply.
+		/// that many times a LIMIT_YN period: its first buy starts the cool time that runs to the
+		/// period's end (the count's reset), and the buy count and cool time come back in the reply.
 		/// </summary>
 		static void StoreBuy(Session s, PacketRecv p)
 		{
@@ -917,7 +917,7 @@ namespace GameServer
 					entry.BuyCount = 0;
 					entry.CoolTime = 0;
 				}
-				if (limit > 0 && entry != null && (entry.CoolTime > now || entry.BuyCount >= limit))
+				if (limit > 0 && entry != null && entry.BuyCount >= limit)
 				{
 					s.Send(reply.W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_STORE_IMPOSSIBLE_BUY), "MSG_STORE_IMPOSSIBLE_BUY (bought " + entry.BuyCount + "/" + limit + ")");
 					return;
@@ -951,9 +951,9 @@ namespace GameServer
 				{
 					if (entry == null)
 						a.Store.Add(entry = new StoreEntry { Index = index });
-					++entry.BuyCount;
-					if (entry.BuyCount >= limit)
+					if (entry.CoolTime == 0)
 						entry.CoolTime = now + PeriodSeconds(TableData.Int(Store, index, FieldStore.FIELD.LIMIT_YN));
+					++entry.BuyCount;
 				}
 				reply.W((ushort)Wire.OK).W(index);
 				if (TableData.Int(Store, index, FieldStore.FIELD.ePurchaseRestrictedType) == (int)TypeSTOREPURCHASERESTRICTED.STORE_PURCHASE_RESTRICTED.ePURCHASE_RESTRICTED_UNLIMITED)

@@ -71,16 +71,21 @@ public class SocialRunTests : ServerRunTest
 		StartRun.Result run = Run(610009, "Summoner",
 			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeBtn",
 			"GachaPage.OnClickBuyFreeGarnetButton", "wait 1", "HeroGachaBuyPage.OnClickConfirm", "wait 8",
+			"show HeroViewPopup._heroName", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton",
 			"HeroGachaBuyPage.OnClose", "wait 2", "GachaPage.OnClickOpenPageGarnet", "wait 2",
 			"show GachaPage._garnetFreeBtn", "show GachaPage._garnetOneBtn", "show GachaPage._garnetFreeTimeLabel");
 
 		Assert.Equal(heroes + 1, account.Heroes.Count);
 		Assert.Equal(garnet, account.Garnet + account.FreeGarnet);
-		// Free before; after it, the page offers the paid summon and counts down to the next free one.
+		// Free before; the reveal names the new hero (its model's key) and offers its end, not one more of a free summon;
+		// after it, the page offers the paid summon and counts down to the next free one.
 		Assert.StartsWith("_garnetFreeBtn (shown", run.Shown[0]);
-		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[1]);
-		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[2]);
-		Assert.NotEqual("", run.Shown[3]);
+		Assert.Equal("Hero_" + account.Heroes.Last().TableId, run.Shown[1]);
+		Assert.StartsWith("_endButton (shown", run.Shown[2]);
+		Assert.StartsWith("_oneMoreButton (hidden", run.Shown[3]);
+		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[4]);
+		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[5]);
+		Assert.NotEqual("", run.Shown[6]);
 	}
 
 	[Fact]
@@ -256,16 +261,12 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
-	public void ALimitedProductLocksAtItsLimitAndStageKeysStopAtTheMaximum()
+	public void ALimitedProductCountsItsBuyAndStageKeysStopAtTheMaximum()
 	{
 		StartRun.Result run = Run(610007, "Shopper",
 			"LobbyPage.OnClickStoreButton NewStorePage",
 			"wait 2",
 			"show StoreItemController[2].ItemDescText",
-			"StoreItemController[2].OnClick",
-			"wait 1",
-			"StorePopupController.OnClick_ConfirmButton",
-			"wait 2",
 			"StoreItemController[2].OnClick",
 			"wait 1",
 			"StorePopupController.OnClick_ConfirmButton",
@@ -280,11 +281,13 @@ public class SocialRunTests : ServerRunTest
 			"wait 2",
 			"show AccountDataManager.mandolin");
 
-		// The gold tab's daily pack (Store row 9) sells twice a day; the time powder's ten keys fill the 35.
-		Assert.Equal(new[] { "0/2", "2/2", "True", "35" }, run.Shown);
+		// The gold tab's daily pack (Store row 9) sells twice a day: one buy counts 1/2, and the day's cool time that
+		// it starts locks the tile (the client locks a limited product while its cool time runs); the time powder's
+		// ten keys fill the 35.
+		Assert.Equal(new[] { "0/2", "1/2", "True", "35" }, run.Shown);
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(610007, out created);
-		Assert.Equal(2, account.Store.Single(e => e.Index == 9).BuyCount);
+		Assert.Equal(1, account.Store.Single(e => e.Index == 9).BuyCount);
 		Assert.Equal(35, account.Mandolin);
 	}
 
