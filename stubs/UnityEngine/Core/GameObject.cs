@@ -283,7 +283,7 @@ namespace UnityEngine
 				go.m_Destroyed = true;
 				Engine.Unregister(go);
 			}
-			if (!ReferenceEquals(m_Transform.m_Parent, null)) m_Transform.m_Parent.m_Children.Remove(m_Transform);
+			if (!ReferenceEquals(m_Transform.m_Parent, null)) m_Transform.m_Parent.m_Children.RemoveAll(c => ReferenceEquals(c, m_Transform));	// by reference: a destroyed object equals nothing
 		}
 	}
 }
