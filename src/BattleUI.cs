@@ -1759,7 +1759,8 @@ public class BattleUI : MonoBehaviour {
 
 	public void PlayContentsOpenScene()
 	{
-		// Without an event scene this falls back to the lobby.
+		// Without an event scene this falls back to the lobby; OnClickToLobby calls back here only
+		// while a reservation is open, so the event scene and the reservation have to match.
 		if(ContentsManager.GetEventScene() != null && ContentsManager.GetEventScene().Length > 0)
 		{
 			Main.Instance.HideWait();
@@ -1770,7 +1771,7 @@ public class BattleUI : MonoBehaviour {
 		}
 		else
 		{
-			BattleController.Instance.OnBattleSceneEnd();
+			OnClickToLobby();
 		}
 	}
 }
