@@ -212,6 +212,16 @@ namespace GameServer
 		public ushort[] Skills = new ushort[4];
 		/// <summary>The skill an automatic action uses: the hero's BASE_SKILL, the monster's COMMAND_SKILL_ID.</summary>
 		public ushort BaseSkill;
+		/// <summary>
+		/// A boss (Monster COMMON_TYPE BOSS) stands on four tiles, as the client's BossController puts it on the map
+		/// (Map01_Nav, StageBattle.MapRow tiles a row): its tile, the one above it (-z), that one's right, and its right.
+		/// </summary>
+		public bool Boss;
+
+		public bool Covers(ushort tile)
+		{
+			return tile == Tile || Boss && (tile + StageBattle.MapRow == Tile || tile + StageBattle.MapRow - 1 == Tile || tile == Tile + 1);
+		}
 
 		public bool Alive
 		{
@@ -228,6 +238,8 @@ namespace GameServer
 	public sealed class StageBattle
 	{
 		public const byte HeroTeam = 0, MonsterTeam = 1;
+		/// <summary>The tiles of a row of the battle map (Map01_Nav, which every battle scene's map is).</summary>
+		public const int MapRow = 5;
 
 		public BattleKind Kind;
 		public ushort StageId;
@@ -299,7 +311,7 @@ namespace GameServer
 
 		public BattleUnit OnTile(ushort tile)
 		{
-			return Units.FirstOrDefault(u => u.Alive && u.Tile == tile);
+			return Units.FirstOrDefault(u => u.Alive && u.Covers(tile));
 		}
 
 		/// <summary>The first living unit of the other side.</summary>
@@ -364,6 +376,7 @@ namespace GameServer
 			BattleUnit u = new BattleUnit { Id = id, TableId = tableId, Level = level, Team = MonsterTeam, Direction = 180 };
 			SetStats(u, StageTables.Get("Monster/Monster_Stat"));
 			u.BaseSkill = (ushort)monster.Int(tableId, "COMMAND_SKILL_ID");
+			u.Boss = monster.Int(tableId, "COMMON_TYPE") == (int)TypeMONSTERTYPE.MONSTER_TYPE.BOSS;
 			string[] skills = { "COMMAND_SKILL_ID", "COMMAND_SKILL_ID+1", "COMMAND_SKILL_ID+2", "COMMAND_SKILL_ID+3" };
 			for (int i = 0; i < 4; ++i)
 				u.Skills[i] = (ushort)monster.Int(tableId, skills[i]);
