@@ -309,9 +309,16 @@ namespace GameServer
 			return Units.FirstOrDefault(u => u.Id == id);
 		}
 
+		/// <summary>The living unit on a tile: a boss on any of its four.</summary>
 		public BattleUnit OnTile(ushort tile)
 		{
 			return Units.FirstOrDefault(u => u.Alive && u.Covers(tile));
+		}
+
+		/// <summary>The living unit that stands at a tile (a boss at its first): a move there is refused.</summary>
+		public BattleUnit StandsAt(ushort tile)
+		{
+			return Units.FirstOrDefault(u => u.Alive && u.Tile == tile);
 		}
 
 		/// <summary>The first living unit of the other side.</summary>

@@ -916,7 +916,7 @@ namespace GameServer
 			{
 				StageBattle b = Battle(a);
 				BattleUnit u = Actor(b, id);
-				BattleUnit there = b == null ? null : b.OnTile(tile);
+				BattleUnit there = b == null ? null : b.StandsAt(tile);
 				EN_MESSAGE_FLAG.FLAG flag = u == null ? EN_MESSAGE_FLAG.FLAG.MSG_TURN_PLAYER_WRONG
 					: there != null && there != u ? EN_MESSAGE_FLAG.FLAG.MSG_MOVE_TILE_WRONG : EN_MESSAGE_FLAG.FLAG.MSG_OK;
 				if (flag == EN_MESSAGE_FLAG.FLAG.MSG_OK)

@@ -200,4 +200,69 @@ public class AdventureTests : ServerRunTest
 		Assert.StartsWith("BattleResult_Lose(Clone) (shown", run.Shown[6]);
 		Assert.Contains("<- C2S_BATTLE_EXIT", serverLog.ToString());
 	}
+
+	// Issue 30: the party's change mode, a touch in the daily dungeon, a content's opening after a win.
+
+	// Change mode: the first join slot's hero is checked (its effect loaded), a tap on the third swaps the two.
+	[Fact]
+	public void APartySwappedInChangeModeIsSaved()
+	{
+		ServerAccount account = Account(597020, "Alice");
+		long[] before = account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE).ToArray();
+
+		StartRun.Result run = Run(597020, ToParty.Concat(new[]
+		{
+			"tap BattleReadyPage.changeButton", "BattleReadyPage.OnClickChangeButton", "tap HeroSlot[0].eventButton", "wait 1",
+			"show HeroSlot[0].checkedTypeSprite.spriteName", "tap HeroSlot[2].eventButton", "wait 2",
+			"show HeroSlot[0].uniqueKey", "show HeroSlot[2].uniqueKey",
+		}).ToArray());
+
+		Assert.Equal(new[] { "Lobby_icon_check", before[2].ToString(), before[0].ToString() }, run.Shown.Skip(2).ToArray());
+		Assert.Equal(new[] { before[2], before[1], before[0], before[3] }, account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE));
+		Assert.Contains("<- C2S_DECK_SET deck=DECK_ADVENTURE position=3 hero=" + before[0], serverLog.ToString());
+	}
+
+	// The daily dungeon's battle by hand: the first hero walks toward the second monster (out of reach) and its turn is
+	// cancelled; the next hero walks next to it with one touch and attacks it with a second.
+	[Fact]
+	public void ADailyDungeonMonsterIsAttackedByTouch()
+	{
+		Account(598021, "Alice");
+
+		StartRun.Result run = Run(598021,
+			"DailyDungeonPage.OnClickOpenPage", "wait 3", "DailyDungeonPage.ClickDailyType DailyDungeonTypeItem[0]", "wait 1",
+			"DailyDungeonStageItem[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
+			"touch MonsterController[1]", "wait 4", "AttackButton[3].OnClickTurnCancelButton", "wait 6",
+			"touch MonsterController[1]", "wait 4", "touch MonsterController[1]", "wait 6", "show MonsterController[1].Health.HP");
+
+		Assert.Equal(new[] { "348" }, run.Shown.ToArray());
+		string log = serverLog.ToString();
+		Assert.Contains("<- C2S_BATTLE_MOVE unit=2 tile=16", log);
+		Assert.Contains("-> S2C_BATTLE_SKILL unit 2 skill 1021 on tile 21", log);
+		Assert.Contains("-> S2C_BATTLE_DAMAGE unit 6 -72 hp=348", log);
+	}
+
+	// The starting account's first clear of the chapter's first stage opens the Song of Bard (Contents_Open): the
+	// result's restart plays its scene, then the lobby shows the opening and takes the reservation, so the next
+	// result's buttons go where they say.
+	[Fact]
+	public void AFirstClearThatOpensAContentPlaysItsSceneOnce()
+	{
+		ServerAccount account = Account(599022, "Alice");
+
+		StartRun.Result run = Run(599022,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickRestart", "wait 8", "show CinematicWithPlayMaker.gameObject",
+			"CinematicUI.OnClickSkipButton", "wait 12", "show LobbyPage.gameObject", "show LobbyPage.congratulationPopup.openLabel.text",
+			"show ContentsManager.openContents.isReserve");
+
+		Assert.Equal(new[] { "True", "CinematicWithPlayMaker (shown", "LobbyPage (shown", "ScenarioOpen", "False" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("Loading scene Contents_Open_Scenario", run.Log);
+		Assert.True(account.Stages.ContainsKey(10101));
+	}
 }

@@ -31,7 +31,6 @@ public class AdventureRunTests : ServerRunTest
 		foreach (short stage in new short[] { 10101, 10102, 10103, 10201 })
 			account.Stages[stage] = 3;
 		account.Stages.Remove(10202);
-		account.Level = 6;	// a level that opens no content (Contents_Open), so the result goes on to the next area
 		int mandolin = account.Mandolin;
 
 		StartRun.Result run = StartRun.Go(Settings(540004, 120, ToBattle.Concat(new[]
