@@ -225,9 +225,8 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
         int curallLockSlotCount = 0;
         int enAllLockSlotCount = 0;
 
-        // The unique key is cast to int and used as the Equipment table row, the same way as in
-        // the cost and material lookups.
-        int itemUniqueKey = (int)selectItemInfo.itemUniqueKey;
+        // The Equipment table row is the item's table id, as in the cost and material lookups.
+        int itemUniqueKey = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemInfo.itemUniqueKey).uniqueID;
 
         TypeITEMRANK.ITEM_RANK itemRank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(itemUniqueKey, FieldEquipment.FIELD.ItemRank);
         // The number of lockable slots follows rank: MYSTERY 1, ELITE 2, HEROIC 3; any other rank
@@ -287,7 +286,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             return false;
         }
 
-        int itemUniqueKey = (int)selectItemInfo.itemUniqueKey;
+        int itemUniqueKey = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemInfo.itemUniqueKey).uniqueID;
         TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(itemUniqueKey, FieldEquipment.FIELD.ItemRank);
         int lockCount = GetLockSlotCount();
         // The material item, its required count and the gold cost all come from one
@@ -373,7 +372,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             return 0;
         }
 
-        int itemUniqueKey = (int)selectItemInfo.itemUniqueKey;
+        int itemUniqueKey = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemInfo.itemUniqueKey).uniqueID;
         TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(itemUniqueKey, FieldEquipment.FIELD.ItemRank);
         int lockCount = GetLockSlotCount();
         int convertUID = ClientTableDataBaseDefine.Convert_Random_Option.GetUIDByItemRankAndLockSlotCount(rank, lockCount);
@@ -407,7 +406,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             return;
         }
 
-        int itemUniqueKey = (int)selectItemInfo.itemUniqueKey;
+        int itemUniqueKey = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemInfo.itemUniqueKey).uniqueID;
 
         // 이름
         string itemName = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemUniqueKey, FieldEquipment.FIELD.Eqp_Name, false);
@@ -439,7 +438,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
         }
 
         // 등급에 따라 보여줄 슬롯 갯수
-        byte itemRank = (byte)ClientTableDataBaseDefine.Equipment.GetintColumn((int)this.selectItemInfo.itemUniqueKey, FieldEquipment.FIELD.ItemRank);
+        byte itemRank = (byte)ClientTableDataBaseDefine.Equipment.GetintColumn(ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemInfo.itemUniqueKey).uniqueID, FieldEquipment.FIELD.ItemRank);
         int optionSlotCount = 0;
         // Raw rank numbers 4, 5 and 6 give 1, 2 and 3 visible slots, the same mapping
         // IsAllSlotLock applies by enum name.
@@ -487,7 +486,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             return;
         }
 
-        int itemUniqueKey = (int)selectItemInfo.itemUniqueKey;
+        int itemUniqueKey = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemInfo.itemUniqueKey).uniqueID;
         TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(itemUniqueKey, FieldEquipment.FIELD.ItemRank);
         int lockCount = GetLockSlotCount();
         int convertUID = ClientTableDataBaseDefine.Convert_Random_Option.GetUIDByItemRankAndLockSlotCount(rank, lockCount);
@@ -547,7 +546,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
 
             if (i < count)
             {
-                slotScript.Display((int)this.itemList[i].itemUniqueKey, false);
+                slotScript.Display(ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(this.itemList[i].itemUniqueKey).uniqueID, false);
                 slotScript.uniqueKey = this.itemList[i].itemUniqueKey;
 
                 int itemID = 0;
@@ -680,7 +679,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             // Inventory entries are stored with owner 0, which is how SendRemodeling tells them
             // apart from equipped ones.
             remodelingItemInfo.itemUniqueKey = (uint)info.uniqueKey;
-            TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn((int)remodelingItemInfo.itemUniqueKey, FieldEquipment.FIELD.ItemRank);
+            TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(info.uniqueID, FieldEquipment.FIELD.ItemRank);
             remodelingItemInfo.rank = rank;
             for (int j = 0; j < 3; j++)
             {

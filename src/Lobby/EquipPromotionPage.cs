@@ -239,6 +239,7 @@ public class EquipPromotionPage : RevertiblePage
 		selectItemUniqueKey = _itemUniqueKey;
 
 		Reset();
+		mainEquipHandler.DoSortingWithCurrentSetting();
 		RefreshAll();
 
 		ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_BLACKSMITH_ENHANCE_SUCCESS"));

@@ -266,6 +266,7 @@ public class EquipmentEnchantPage : RevertiblePage
 	void OnEnchantComplete(long _itemUniqueKey, int _itemLV, int _itemEXP)
 	{
 		Reset();
+		mainEquipHandler.DoSortingWithCurrentSetting();
 		RefreshAll();
 
 		ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_BLACKSMITH_ENHANCE_SUCCESS"));

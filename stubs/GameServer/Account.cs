@@ -32,7 +32,7 @@ namespace GameServer
 	{
 		public long Key;
 		public ushort TableId;
-		public byte Level, Crafting;
+		public byte Level = 1, Crafting;
 		public int Exp;
 		public byte[] RandomType = new byte[3];
 		public short[] RandomValue = new short[3];
@@ -231,7 +231,7 @@ namespace GameServer
 						break;
 					}
 					case "item":
-						a.Items.Add(new OwnedItem { Key = a.NewKey(), TableId = (ushort)arg(0), Level = (byte)get("level", 0), Exp = (int)get("exp", 0), Crafting = (byte)get("crafting", 0) });
+						a.Items.Add(new OwnedItem { Key = a.NewKey(), TableId = (ushort)arg(0), Level = (byte)get("level", 1), Exp = (int)get("exp", 0), Crafting = (byte)get("crafting", 0) });
 						break;
 					case "material":	a.Materials[(short)arg(0)] = (uint)arg(1); break;
 					case "stage":		a.Stages[(short)arg(0)] = (byte)arg(1); break;

@@ -312,7 +312,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Hero key, item key: the item leaves the hero and stays in the inventory.</summary>
+		/// <summary>
+		/// Hero key, item key: the item leaves the hero and stays in the inventory, for the item's
+		/// equip_return_crystal in crystal, as the equipment page counts it before it asks.
+		/// </summary>
 		static void Unequip(Session s, PacketRecv p)
 		{
 			long heroKey = 0, itemKey = 0;
@@ -327,17 +330,22 @@ namespace GameServer
 			{
 				PacketSend reply = Wire.Packet((int)CLIENT_PROTOCOL.S2C_HERO_UNEQUIP);
 				OwnedHero hero = a.Hero(heroKey);
+				OwnedItem item = a.FindItem(itemKey);
+				int cost = item == null ? 0 : ItemInt(item.TableId, FieldEquipment.FIELD.equip_return_crystal);
 				EN_MESSAGE_FLAG.FLAG flag = hero == null ? EN_MESSAGE_FLAG.FLAG.MSG_HERO_NOT_FIND
-					: a.FindItem(itemKey) == null ? EN_MESSAGE_FLAG.FLAG.MSG_ITEM_NOT_FIND
+					: item == null ? EN_MESSAGE_FLAG.FLAG.MSG_ITEM_NOT_FIND
 					: a.Wearer(itemKey) != hero ? EN_MESSAGE_FLAG.FLAG.MSG_ITEM_NOT_EQUIPED
+					: a.Crystal < cost ? EN_MESSAGE_FLAG.FLAG.MSG_CRYSTAL_SHORTAGE
 					: EN_MESSAGE_FLAG.FLAG.MSG_OK;
 				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
 				{
 					s.Send(reply.W((short)flag), flag.ToString());
 					return;
 				}
+				EN_MESSAGE_FLAG.FLAG shortage;
+				Pay(s, a, TypeCOSTTYPE.COST_TYPE.CRYSTAL, cost, out shortage);
 				Unwear(hero, itemKey);
-				s.Send(reply.W(Wire.OK).W(heroKey).W(itemKey), "ok");
+				s.Send(reply.W(Wire.OK).W(heroKey).W(itemKey), "ok for " + cost + " crystal");
 			}
 		}
 

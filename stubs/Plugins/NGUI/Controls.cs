@@ -300,13 +300,30 @@ public class UIPopupList : MonoBehaviour
 
 public class UIProgressBar : MonoBehaviour
 {
+	/// <summary>The bar whose onChange is running.</summary>
+	public static UIProgressBar current;
+
+	/// <summary>Run when the value changes (on a shown bar, not from within another bar's onChange).</summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
 	float mValue = 1f;
 
 	/// <summary>The value, 0..1.</summary>
 	public float value
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			float val = Mathf.Clamp01(value);
+			if (mValue == val) return;
+			mValue = val;
+			if (current == null && enabled && gameObject.activeInHierarchy)
+			{
+				current = this;
+				EventDelegate.Execute(onChange);
+				current = null;
+			}
+		}
 	}
 }
 
