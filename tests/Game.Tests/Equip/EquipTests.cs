@@ -32,6 +32,9 @@ public class EquipTests : ServerRunTest
 		return run;
 	}
 
+	// The enchant page opens over the equipment page (hidden beneath it): its rows are MainEquipmentSlot[1] on
+	// (the item's own icon is [0]), 2001 level 30 (key 7), then keys 6 and 5. After the enchant the list holds
+	// key 7 alone: the given-up key 6's row ([2]) is gone, a tap there finds nothing, and key 7 can be chosen.
 	[Fact]
 	public void EnchantTakesTwoWeaponsAsMaterial()
 	{
@@ -39,16 +42,23 @@ public class EquipTests : ServerRunTest
 		{
 			"tap MainEquipmentSlot[4].itemButton", "wait 1",
 			"EquipManagerPage.OnClickEnchantPage EquipmentEnchantPage", "wait 1",
+			"show EquipManagerPage.gameObject.activeSelf",
 			"EquipmentEnchantPage.OnClickEnchant",	// no material chosen: nothing is sent
 			"show EquipmentEnchantPage.levelLabel",
-			"tap MainEquipmentSlot[7].itemButton", "tap MainEquipmentSlot[8].itemButton",
+			"tap MainEquipmentSlot[2].itemButton", "tap MainEquipmentSlot[3].itemButton",
 			"show EquipmentEnchantPage.costLabel",
 			"EquipmentEnchantPage.OnClickEnchant", "wait 1",
 			"EquipmentEnchantPopup.OnConfirm", "wait 2",
 			"show EquipmentEnchantPage.levelLabel",
+			"PopupDialog.OnClick1stButton", "wait 1",
+			"show EquipmentEnchantPage.mainEquipHandler.itemSortList_.Count",
+			"show MainEquipmentSlot[2]",
+			"tap MainEquipmentSlot[2].itemButton", "wait 1",
+			"tap MainEquipmentSlot[1].itemButton",
+			"show EquipmentEnchantPage.costLabel",
 		}).ToArray());
 
-		Assert.Equal(new[] { "1 / 30", "400", "2 / 30" }, run.Shown);
+		Assert.Equal(new[] { "False", "1 / 30", "400", "2 / 30", "1", "no live MainEquipmentSlot[2]", "200" }, run.Shown);
 		string log = serverLog.ToString();
 		Assert.Single(log.Split('\n').Where(l => l.Contains("<- C2S_ITEM_ENCHANT_LV_UP")));
 		Assert.Contains("<- C2S_ITEM_ENCHANT_LV_UP item 4 materials 6,5", log);
@@ -196,22 +206,32 @@ public class EquipTests : ServerRunTest
 	[Fact]
 	public void RemodelingFromTheForgeTabRerollsTheOptions()
 	{
-		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two).
+		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). The armour 2004
+		// (key 3, rank MYSTERY) has one option slot: a lock on it locks them all (Convert_Random_Option's row of
+		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden; unlocked, it is shown.
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
 			"show ForgeEquipRemodelingTabPage.itemList.Count",
 			"tap EquipmentSlot[2].itemButton",
+			"show ForgeEquipRemodelingTabPage.selectItemName",
+			"show ForgeEquipRemodelingTabPage.costLabel",
+			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
-			"ForgeEquipRemodelingTabPage.OnClickRemodeling", "wait 2",
+			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
+			"show ForgeEquipRemodelingTabPage.materialCountLabel",
+			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
+			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
+			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
+			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
 			"tap EquipmentSlot[2].itemButton", "tap EquipmentSlot[2].itemButton",
 			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
+			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show AccountDataManager.gold");
 
-		Assert.Equal("1", run.Shown[0]);
-		Assert.Equal("0", run.Shown[1]);
-		Assert.Contains(run.Shown[2], new[] { "3", "5" });
-		Assert.Equal("29000", run.Shown[3]);
+		Assert.Equal(new[] { "1", "EQUIP_NAME_2004", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
+		Assert.Contains(run.Shown[8], new[] { "3", "5" });
+		Assert.Equal(new[] { "49/1", "29000" }, run.Shown.Skip(9));
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
 	}
 
