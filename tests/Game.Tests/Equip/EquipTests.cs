@@ -64,6 +64,7 @@ public class EquipTests : ServerRunTest
 		Assert.Contains("<- C2S_ITEM_ENCHANT_LV_UP item 4 materials 6,5", log);
 	}
 
+	// The promotion page's rows over the hidden equipment page: the weapon's own icon (key 7) [0], keys 5, 6, 4.
 	[Fact]
 	public void PromotionTakesAWeaponOfItsGradeAndGivesTheNextRank()
 	{
@@ -71,19 +72,22 @@ public class EquipTests : ServerRunTest
 		{
 			"tap MainEquipmentSlot[1].itemButton", "wait 1",
 			"EquipManagerPage.OnClickPromotionPage EquipPromotionPage", "wait 1",
-			"tap MainEquipmentSlot[8].itemButton",	// 2003 is of another grade: refused
+			"tap MainEquipmentSlot[3].itemButton",	// 2003 is of another grade: refused
 			"show EquipPromotionPage.materialCountLabel",
-			"tap MainEquipmentSlot[6].itemButton",
+			"tap MainEquipmentSlot[1].itemButton",
 			"show EquipPromotionPage.materialCountLabel",
 			"EquipPromotionPage.OnClickPromotion", "wait 1",
 			"EquipmentPromotionPopup.OnConfirm", "wait 2",
 			"show EquipPromotionPage.selectItemNameLabel",
+			"PopupDialog.OnClick1stButton", "wait 1",
+			"show EquipPromotionPage.mainEquipHandler.itemSortList_.Count",	// the given-up key 5 has left the list
 		}).ToArray());
 
-		Assert.Equal(new[] { "0 / 1", "1 / 1", "EQUIP_NAME_2003" }, run.Shown);
+		Assert.Equal(new[] { "0 / 1", "1 / 1", "EQUIP_NAME_2003", "2" }, run.Shown);
 		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
 
+	// The crafting page's rows over the hidden equipment page: its material icon [0], keys 7, 6, 5.
 	[Fact]
 	public void CraftingTakesASecondWeaponAndPlaysTheForgeScene()
 	{
@@ -92,7 +96,7 @@ public class EquipTests : ServerRunTest
 			"tap MainEquipmentSlot[2].itemButton", "wait 1",
 			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
 			"show EquipCraftingPage.craftingValueLabel",
-			"tap MainEquipmentSlot[7].itemButton",
+			"tap MainEquipmentSlot[2].itemButton",
 			"EquipCraftingPage.OnClickCraft", "wait 1",
 			"show EquipCraftingPopup.costLabel",
 			"EquipCraftingPopup.OnClickConfirm", "wait 3",
@@ -118,9 +122,12 @@ public class EquipTests : ServerRunTest
 			"show ItemSalePopup.goldLabel",
 			"ItemSalePopup.ClickConfirm", "wait 2",
 			"show EquipSalePage.mainHandler_.itemSortList_.Count",
-			"show AccountDataManager.gold");
+			"show AccountDataManager.gold",
+			"tap EquipSalePage.equipToggleBtn_", "wait 1",	// the armour tab: its list (2002 and 2004) in place of the weapons'
+			"show EquipSalePage.mainHandler_.gameObject.activeSelf",
+			"show EquipSalePage.equipHandler_.itemSortList_.Count");
 
-		Assert.Equal(new[] { "False", "600", "2", "30600" }, run.Shown);
+		Assert.Equal(new[] { "False", "600", "2", "30600", "False", "2" }, run.Shown);
 		Assert.Contains("<- C2S_ITEM_SELL items 6,4", serverLog.ToString());
 	}
 
@@ -147,7 +154,8 @@ public class EquipTests : ServerRunTest
 	[Fact]
 	public void MaterialSaleSellsTwoMaterials()
 	{
-		// The equipment material 3004 (sale price 200) is the first row, a growth material the third.
+		// The equipment material 3004 (sale price 200, 50 owned) is the first row, a growth material the third. The
+		// slider dragged to 0.1 picks 5 of 50; two minus taps leave 3.
 		StartRun.Result run = Run(170006,
 			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
 			"EquipmentPage.OnClickMaterialSaleButton MaterialSalePage", "wait 2",
@@ -155,7 +163,11 @@ public class EquipTests : ServerRunTest
 			"show MaterialSalePopup.gameObject.activeSelf",
 			"show MaterialSlot[2].info_.uniqueID",
 			"tap MaterialSlot[0].itemButton", "wait 1",
-			"MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnPlus", "MaterialSliderPopup.OnConfirm",
+			"MaterialSliderPopup._countSlider = 0.1",
+			"show MaterialSliderPopup._countLabel",
+			"MaterialSliderPopup.OnMinus", "MaterialSliderPopup.OnMinus",
+			"show MaterialSliderPopup._countLabel",
+			"MaterialSliderPopup.OnConfirm",
 			"tap MaterialSlot[2].itemButton", "wait 1",
 			"MaterialSliderPopup.OnConfirm",
 			"MaterialSalePage.OnClickSellButton", "wait 1",
@@ -164,7 +176,7 @@ public class EquipTests : ServerRunTest
 			"show AccountDataManager.gold");
 
 		int second = int.Parse(run.Shown[1]), price = 3 * 200 + (second - 3000) * 50;	// Material.txt: sale 50 a step from 3001
-		Assert.Equal(new[] { "False", string.Format("{0:n0}", price), (30000 + price).ToString() }, run.Shown.Where((x, i) => i != 1));
+		Assert.Equal(new[] { "False", "5", "3", string.Format("{0:n0}", price), (30000 + price).ToString() }, run.Shown.Where((x, i) => i != 1));
 		Assert.Contains("<- C2S_MATERIAL_SELL 3004 x3, " + second + " x1", serverLog.ToString());
 	}
 
@@ -265,7 +277,7 @@ public class EquipTests : ServerRunTest
 		{
 			"tap MainEquipmentSlot[2].itemButton", "wait 1",
 			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
-			"tap MainEquipmentSlot[7].itemButton",
+			"tap MainEquipmentSlot[2].itemButton",
 			"EquipCraftingPage.OnClickCraft", "wait 1",
 			"show PopupDialog.defaultLayout.description",
 			"show EquipCraftingPopup.gameObject.activeSelf",
@@ -279,17 +291,20 @@ public class EquipTests : ServerRunTest
 	public void UnmountKeepsTheWeaponAnAccessorySlotRefusesItAndReplacingGivesItUp()
 	{
 		// The first hero (101, the leader) wears the weapon 2001 (key 1); the hero's own slot is MainEquipmentSlot[0],
-		// its accessory slots EquipmentSlot[1] to [6]. Once off, key 1 is row 4 of the weapon list, 2001 level 30 (key 7) row 1.
+		// its accessory slots EquipmentSlot[1] to [6]. Once off, key 1 is row 2 of the weapon list, 2001 level 30 (key 7)
+		// row 1. Its popup names it; the unmount costs its equip_return_crystal (1).
 		StartRun.Result run = Run(170012, ToEquipManager.Concat(new[]
 		{
 			"show EquipManagerPage.attackPower_",
 			"tap MainEquipmentSlot[0].itemButton", "wait 1",
+			"show EquipManagerPage.heroEquipPopup_.defaultItemName_",
 			"EquipPopup.OnClickDisMounting EquipManagerPage", "wait 1",
 			"PopupDialog.OnClick2ndButton", "wait 2",
 			"show EquipManagerPage.attackPower_",
+			"show AccountDataManager.crystal",
 			"show MainEquipmentSlot[0].info_.uniqueKey",
-			"show MainEquipmentSlot[4].info_.uniqueKey",
-			"tap MainEquipmentSlot[4].itemButton", "wait 1",
+			"show MainEquipmentSlot[2].info_.uniqueKey",
+			"tap MainEquipmentSlot[2].itemButton", "wait 1",
 			"EquipPopup.OnClickMounting EquipManagerPage", "wait 1",
 			"tap EquipmentSlot[1].itemButton", "wait 1",	// an accessory slot: refused, nothing is sent
 			"tap MainEquipmentSlot[0].itemButton", "wait 2",
@@ -303,9 +318,10 @@ public class EquipTests : ServerRunTest
 			"show EquipManagerPage.mainHandler_.itemSortList_.Count",
 		}).ToArray());
 
-		Assert.Equal(new[] { "1,443", "1,373", "0", "1", "1,443", "msg_weapon_equip_confirm", "7", "3" }, run.Shown);
+		Assert.Equal(new[] { "1,453", "EQUIP_NAME_2001", "1,373", "99", "0", "1", "1,453", "msg_weapon_equip_confirm", "7", "3" }, run.Shown);
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(170012, out created);
+		Assert.Equal(99, account.Crystal);
 		OwnedHero hero = account.Heroes.Single(h => h.Leader);
 		Assert.Equal(new[] { "UNEQUIP hero " + hero.Key + " item 1", "EQUIP hero " + hero.Key + " item 1 slot 0", "EQUIP hero " + hero.Key + " item 7 slot 0" },
 			serverLog.ToString().Split('\n').Where(l => l.Contains("<- C2S_HERO_")).Select(l => l.Substring(l.IndexOf("C2S_HERO_") + 9).Trim()));
