@@ -152,7 +152,7 @@ namespace GameServer
 		///   gold N | friendship N | arenacoin N | mandolin N | maxmandolin N | keycharge SECONDS | achievement N |
 		///   attendance type=N count=N state=N | gachacool garnet=N friend=N |
 		///   hero TABLEID [star= maxstar= level= exp= slots= transcend= skills=a,b,c,d weapon=ITEMID leader] |
-		///   item TABLEID [level= exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
+		///   item TABLEID [level= (1 when none) exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
 		///   mail REWARD_TYPE ID COUNT [type= days=] |
 		///   friend|recommend|request|requested NICKNAME [level= hero= star= herolevel= score= online=] |
 		///   store INDEX BUYCOUNT COOLTIME | lab SLOT STATE | recipe INDEX |

@@ -1,7 +1,8 @@
 // Stand-in for NGUI: the controls. UIButtonColor and UIButton (state, colour of the widget, onClick
 // run when clicked), UIToggle (value, groups, onChange), UIToggledObjects (shows objects by a
 // toggle's value), UIInput (value shown on its label), UIPopupList (items and the chosen one),
-// UIProgressBar / UISlider / UIScrollBar (value 0..1) and UITextList (lines shown on a label).
+// UIProgressBar / UISlider / UIScrollBar (value 0..1, onChange run when it changes) and UITextList
+// (lines shown on a label).
 // The engine's touch handling would send OnPress / OnHover / OnClick / OnDragOut messages; the
 // start or a test sends them (GameObject.SendMessage) to "tap".
 using System.Collections.Generic;
