@@ -32,7 +32,7 @@ namespace GameServer
 	{
 		public long Key;
 		public ushort TableId;
-		public byte Level, Crafting;
+		public byte Level = 1, Crafting;
 		public int Exp;
 		public byte[] RandomType = new byte[3];
 		public short[] RandomValue = new short[3];
@@ -152,7 +152,7 @@ namespace GameServer
 		///   gold N | friendship N | arenacoin N | mandolin N | maxmandolin N | keycharge SECONDS | achievement N |
 		///   attendance type=N count=N state=N | gachacool garnet=N friend=N |
 		///   hero TABLEID [star= maxstar= level= exp= slots= transcend= skills=a,b,c,d weapon=ITEMID leader] |
-		///   item TABLEID [level= exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
+		///   item TABLEID [level= (1 when none) exp= crafting=] | material TABLEID COUNT | stage STAGEID STARS |
 		///   mail REWARD_TYPE ID COUNT [type= days=] |
 		///   friend|recommend|request|requested NICKNAME [level= hero= star= herolevel= score= online=] |
 		///   store INDEX BUYCOUNT COOLTIME | lab SLOT STATE | recipe INDEX |
@@ -231,7 +231,7 @@ namespace GameServer
 						break;
 					}
 					case "item":
-						a.Items.Add(new OwnedItem { Key = a.NewKey(), TableId = (ushort)arg(0), Level = (byte)get("level", 0), Exp = (int)get("exp", 0), Crafting = (byte)get("crafting", 0) });
+						a.Items.Add(new OwnedItem { Key = a.NewKey(), TableId = (ushort)arg(0), Level = (byte)get("level", 1), Exp = (int)get("exp", 0), Crafting = (byte)get("crafting", 0) });
 						break;
 					case "material":	a.Materials[(short)arg(0)] = (uint)arg(1); break;
 					case "stage":		a.Stages[(short)arg(0)] = (byte)arg(1); break;

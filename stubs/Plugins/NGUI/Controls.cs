@@ -1,7 +1,8 @@
 // Stand-in for NGUI: the controls. UIButtonColor and UIButton (state, colour of the widget, onClick
 // run when clicked), UIToggle (value, groups, onChange), UIToggledObjects (shows objects by a
 // toggle's value), UIInput (value shown on its label), UIPopupList (items and the chosen one),
-// UIProgressBar / UISlider / UIScrollBar (value 0..1) and UITextList (lines shown on a label).
+// UIProgressBar / UISlider / UIScrollBar (value 0..1, onChange run when it changes) and UITextList
+// (lines shown on a label).
 // The engine's touch handling would send OnPress / OnHover / OnClick / OnDragOut messages; the
 // start or a test sends them (GameObject.SendMessage) to "tap".
 using System.Collections.Generic;
@@ -300,13 +301,30 @@ public class UIPopupList : MonoBehaviour
 
 public class UIProgressBar : MonoBehaviour
 {
+	/// <summary>The bar whose onChange is running.</summary>
+	public static UIProgressBar current;
+
+	/// <summary>Run when the value changes (on a shown bar, not from within another bar's onChange).</summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
 	float mValue = 1f;
 
 	/// <summary>The value, 0..1.</summary>
 	public float value
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			float val = Mathf.Clamp01(value);
+			if (mValue == val) return;
+			mValue = val;
+			if (current == null && enabled && gameObject.activeInHierarchy)
+			{
+				current = this;
+				EventDelegate.Execute(onChange);
+				current = null;
+			}
+		}
 	}
 }
 
