@@ -151,11 +151,16 @@ public class UnitMovement : MonoBehaviour
 
     /// <summary>
     /// Stops a walk and forgets the path, the destination and the move range tiles; the unit's
-    /// position is put back by its caller.
+    /// position is put back by its caller, and the battle core's is put back here, on the tile the
+    /// command started from (BattleController.unitOriginTile; null when the command did not walk).
     /// </summary>
     public void ResetMove()
     {
         StopCoroutine("MoveCoroutine");
+        if (BattleController.Instance && BattleController.Instance.unitOriginTile)
+        {
+            DllBattleCore.Core.DirectTileOnUnit(BattleController.Instance.unitOriginTile.idx, me.battleId);
+        }
         ClearFollowPath();
         moveDestTile = null;
         ClearMoveRangeTiles();

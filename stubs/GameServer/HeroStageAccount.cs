@@ -25,7 +25,8 @@ namespace GameServer
 		/// <summary>
 		/// The hero keys of one deck, one per slot (0 = empty): 5 slots for the arena deck, 4 for
 		/// the others. A new account's stage decks hold its heroes in order, the leader first; its
-		/// arena deck is empty (the arena's draft fills it).
+		/// arena deck is empty (the arena's draft fills it), and so is its tutorial deck (the battle
+		/// tutorial puts its own heroes in it).
 		/// </summary>
 		public long[] Deck(int type)
 		{
@@ -36,8 +37,9 @@ namespace GameServer
 				for (int i = 0; i < DeckCount; ++i)
 				{
 					bool arena = i == (int)EN_SERVER_COMMON.__DECK__.DECK_ARENA_PLAYER;
+					bool empty = arena || i == (int)EN_SERVER_COMMON.__DECK__.DECK_TUTORIAL;
 					decks[i] = new long[arena ? 5 : 4];
-					for (int j = 0; !arena && j < decks[i].Length && j < keys.Count; ++j)
+					for (int j = 0; !empty && j < decks[i].Length && j < keys.Count; ++j)
 						decks[i][j] = keys[j];
 				}
 			}
