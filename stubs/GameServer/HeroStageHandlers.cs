@@ -1210,6 +1210,7 @@ namespace GameServer
 			s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_BATTLE_END).W(MsgOk).W((byte)(won ? 1 : 0)).W((byte)0), won ? "won" : "lost");
 			if (!won)
 				return;
+			SocialHandlers.CountAchievements(s, a, TypeACHIEVEMENTMOVE.ACHIEVEMENT_MOVE.ACHIEVEMENT_GOTO_LOAD, 1);
 
 			// The clear goes with the account's stage clears (short ids, as the account info sends
 			// them); a bard stage's clear is kept with the bard clears.

@@ -1024,6 +1024,7 @@ namespace GameServer
 				foreach (long key in keys)
 					reply.W(key);
 				s.Send(reply, keys.Count + " heroes");
+				SocialHandlers.CountAchievements(s, a, TypeACHIEVEMENTMOVE.ACHIEVEMENT_MOVE.ACHIEVEMENT_GOTO_HERO, keys.Count);
 			}
 		}
 

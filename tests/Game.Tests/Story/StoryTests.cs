@@ -64,6 +64,31 @@ public class StoryTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AWonStageRaisesAnAchievementToItsReachedPopupAndReward()
+	{
+		// achievement 1 counts the battles won (MOVE_TYPE 1: its go-to is the adventure); the account starts it at 0 of 1
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(560009, out created);
+		account.Social.MissionProgress[1] = 0;
+		StartRun.Result run = Run(560009,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"show BattleUI.AchievementPopupController.gameObject",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToLobby", "wait 15",
+			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
+			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
+			"show AchievementItemController[0]._AchvPercentValue", "show AchievementItemController[0]._AchvBtnText",
+			"AchievementItemController[0].OnTouchButton", "wait 2", "PopupDialog.OnClick1stButton", "wait 1");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "True", "AchievementPopupController (shown", "1/1", "Reward_Receive" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 1 progress 1", serverLog.ToString());
+		Assert.True(account.Social.Achievements.Single(r => r.Key == 1).Rewarded);
+	}
+
+	[Fact]
 	public void TheMissionAllClearIsClaimedOnceFromItsTopItem()
 	{
 		StartRun.Result run = Run(560002,
@@ -127,12 +152,15 @@ public class StoryTests : ServerRunTest
 		StartRun.Result run = Run(560005,
 			"LobbyPage.OnOpenGuideQuestPage GuideQuestPage", "wait 1",
 			"GuideQuestPage.Veteran_Reward_Click", "wait 2",
-			"show GuideQuestPage.RewardItemTexture",
+			"show GuideQuestPage.RewardText", "show GuideQuestPage.RewardItemTexture",
 			"GuideQuestCompletePopupManager.OnClick_MoveMailPage MailPage", "wait 2",
 			"show MailPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		// the page's reward (an item of the Equipment table) shows its count
+		Assert.StartsWith("x", run.Shown[0]);
+		Assert.DoesNotContain("Item_ID", run.Log);
+		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown" }, run.Shown.Skip(1).Select(x => x.Split(',')[0]).ToArray());
 	}
 
 	[Fact]
