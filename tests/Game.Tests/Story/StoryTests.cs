@@ -1,12 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameServer;
 using Xunit;
 
-// Achievements' go-to and reward, the mission all-clear, the new account's tutorial, the cinematic replay, the guide quest and
-// the video tutorials, each from Player's own start through its input lines (see StartRun), against the stand-in
-// server in-process.
+// Achievements' go-to and reward, a won stage's achievement, the mission all-clear, the new account's tutorial played,
+// the cinematic replay, the guide quest and the video tutorials, each from Player's own start through its input lines
+// (see StartRun), against the stand-in server in-process.
 [Collection("Engine")]
 public class StoryTests : ServerRunTest
 {
@@ -108,22 +109,28 @@ public class StoryTests : ServerRunTest
 	}
 
 	[Fact]
-	public void ANewAccountsTutorialIsSkippedToTheLobby()
+	public void ANewAccountsBattleTutorialIsPlayedStepByStepToTheLobby()
 	{
-		StartRun.Result run = StartRun.Script(Settings(560003), "Login",
-			"wait 8",
-			// the first cinematic, skipped; the battle tutorial asks at the battle's start, and its skip is confirmed
-			"CinematicUI.OnClickSkipButton", "wait 15",
-			"PopupDialog.OnClick2ndButton", "wait 3",
-			"show TutorialBattle.gameObject",
-			"TutorialBattle.OnClickSkip", "wait 1", "PopupDialog.OnClick2ndButton", "wait 8",
-			// the second cinematic, skipped, and the lobby
-			"CinematicUI.OnClickSkipButton", "wait 12",
-			"show LobbyPage.gameObject");
+		// the first cinematic, skipped; the battle tutorial, taken at the battle's start, and each of its step panels touched in
+		// turn (TutorialBattle.NextStep with the panel's index, as its button would): the hero walks to tile 24, the walk is
+		// cancelled and made again, the skill and its semi-auto attack, the unit detail, the semi-auto attack and the finishing
+		// skill; the last step's timer ends it, and the second cinematic, skipped, goes to the lobby
+		List<string> lines = new List<string> { "wait 8", "CinematicUI.OnClickSkipButton", "wait 15", "PopupDialog.OnClick2ndButton", "wait 3",
+			"show TutorialBattle.gameObject" };
+		for (int step = 0; step <= 18; ++step)
+		{
+			lines.AddRange(new[] { "TutorialBattle.NextStep " + step, "wait 4" });
+			if (step == 4 || step == 5)
+				lines.Add("show HeroController.currentTile.idx");
+			if (step == 9)
+				lines.AddRange(new[] { "show TutorialBattle._currentIndex", "show BattleController.CurrentActiveUnit" });
+		}
+		lines.AddRange(new[] { "show CinematicUI.gameObject", "CinematicUI.OnClickSkipButton", "wait 12", "show LobbyPage.gameObject" });
+		StartRun.Result run = StartRun.Script(Settings(560003), "Login", lines.ToArray());
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal("BattleTutorial(Clone) (shown, 3 children)", run.Shown[0]);
-		Assert.StartsWith("LobbyPage (shown", run.Shown[1]);
+		Assert.Equal(new[] { "BattleTutorial(Clone) (shown", "24", "14", "10", "Hero_102(Clone)(Clone) (shown", "CinematicUI(Clone) (shown", "LobbyPage (shown" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		foreach (string scene in new[] { "Tutorial_Battle_01", "BattleTutorial", "Tutorial_Battle_02", "Lobby" })
 			Assert.Contains("Loading scene " + scene, run.Log);
 		Assert.True(run.InLobby, run.Log);
