@@ -737,8 +737,9 @@ namespace GameServer
 		/// <summary>
 		/// An action that achievement rows count was done (MOVE_TYPE, the page the row's go-to opens,
 		/// names the action: ACHIEVEMENT_GOTO_LOAD a battle won, ACHIEVEMENT_GOTO_HERO a hero summoned):
-		/// each unrewarded row of the account that counts it goes up by count, and its new progress
-		/// is sent (ushort result, ushort id, ushort progress, byte rewarded).
+		/// each unrewarded row of the account that counts it goes up by count, up to its table's
+		/// ACHIEVEMENT_MAX, and its new progress is sent (ushort result, ushort id, ushort progress,
+		/// byte rewarded).
 		/// </summary>
 		internal static void CountAchievements(Session s, ServerAccount a, TypeACHIEVEMENTMOVE.ACHIEVEMENT_MOVE action, int count)
 		{
@@ -747,7 +748,10 @@ namespace GameServer
 				Dictionary<string, string> table = SocialTables.Find(AchievementTable, row.Key);
 				if (row.Rewarded || table == null || SocialTables.Int(table, "MOVE_TYPE") != (int)action)
 					continue;
-				row.Progress += (uint)count;
+				uint progress = Math.Min(row.Progress + (uint)count, (uint)SocialTables.Int(table, "ACHIEVEMENT_MAX"));
+				if (progress <= row.Progress)
+					continue;
+				row.Progress = progress;
 				s.Send(Wire.Packet((int)CLIENT_PROTOCOL.S2C_ACHIEVEMENT_INFO).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK)
 					.W(row.Key).W((ushort)Math.Min(row.Progress, ushort.MaxValue)).W((byte)0), "achievement " + row.Key + " progress " + row.Progress);
 			}
