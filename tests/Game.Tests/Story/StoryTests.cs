@@ -71,7 +71,7 @@ public class StoryTests : ServerRunTest
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(560009, out created);
 		account.Social.MissionProgress[1] = 0;
-		StartRun.Result run = Run(560009,
+		StartRun.Result run = StartRun.Go(Settings(560009, 120,
 			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
 			"NewStageNode[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
@@ -81,7 +81,7 @@ public class StoryTests : ServerRunTest
 			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
 			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
 			"show AchievementItemController[0]._AchvPercentValue", "show AchievementItemController[0]._AchvBtnText",
-			"AchievementItemController[0].OnTouchButton", "wait 2", "PopupDialog.OnClick1stButton", "wait 1");
+			"AchievementItemController[0].OnTouchButton", "wait 2", "PopupDialog.OnClick1stButton", "wait 1"));
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Equal(new[] { "True", "AchievementPopupController (shown", "1/1", "Reward_Receive" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
@@ -109,6 +109,28 @@ public class StoryTests : ServerRunTest
 	}
 
 	[Fact]
+	public void ANewAccountsTutorialIsSkippedToTheLobby()
+	{
+		StartRun.Result run = StartRun.Script(Settings(560003), "Login",
+			"wait 8",
+			// the first cinematic, skipped; the battle tutorial asks at the battle's start, and its skip is confirmed
+			"CinematicUI.OnClickSkipButton", "wait 15",
+			"PopupDialog.OnClick2ndButton", "wait 3",
+			"show TutorialBattle.gameObject",
+			"TutorialBattle.OnClickSkip", "wait 1", "PopupDialog.OnClick2ndButton", "wait 8",
+			// the second cinematic, skipped, and the lobby
+			"CinematicUI.OnClickSkipButton", "wait 12",
+			"show LobbyPage.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal("BattleTutorial(Clone) (shown, 21 children)", run.Shown[0]);
+		Assert.StartsWith("LobbyPage (shown", run.Shown[1]);
+		foreach (string scene in new[] { "Tutorial_Battle_01", "BattleTutorial", "Tutorial_Battle_02", "Lobby" })
+			Assert.Contains("Loading scene " + scene, run.Log);
+		Assert.True(run.InLobby, run.Log);
+	}
+
+	[Fact]
 	public void ANewAccountsBattleTutorialIsPlayedStepByStepToTheLobby()
 	{
 		// the first cinematic, skipped; the battle tutorial, taken at the battle's start, and each of its step panels touched in
@@ -126,7 +148,9 @@ public class StoryTests : ServerRunTest
 				lines.AddRange(new[] { "show TutorialBattle._currentIndex", "show BattleController.CurrentActiveUnit" });
 		}
 		lines.AddRange(new[] { "show CinematicUI.gameObject", "CinematicUI.OnClickSkipButton", "wait 12", "show LobbyPage.gameObject" });
-		StartRun.Result run = StartRun.Script(Settings(560003), "Login", lines.ToArray());
+		StartRun.Settings settings = Settings(560010);
+		settings.Seconds = 120;
+		StartRun.Result run = StartRun.Script(settings, "Login", lines.ToArray());
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Equal(new[] { "BattleTutorial(Clone) (shown", "24", "14", "10", "Hero_102(Clone)(Clone) (shown", "CinematicUI(Clone) (shown", "LobbyPage (shown" },
