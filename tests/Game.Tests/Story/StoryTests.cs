@@ -1,12 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameServer;
 using Xunit;
 
-// Achievements' go-to and reward, the mission all-clear, the new account's tutorial, the cinematic replay, the guide quest and
-// the video tutorials, each from Player's own start through its input lines (see StartRun), against the stand-in
-// server in-process.
+// Achievements' go-to and reward, a won stage's achievement, the mission all-clear, the new account's tutorial played,
+// the cinematic replay, the guide quest and the video tutorials, each from Player's own start through its input lines
+// (see StartRun), against the stand-in server in-process.
 [Collection("Engine")]
 public class StoryTests : ServerRunTest
 {
@@ -64,6 +65,31 @@ public class StoryTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AWonStageRaisesAnAchievementToItsReachedPopupAndReward()
+	{
+		// achievement 1 counts the battles won (MOVE_TYPE 1: its go-to is the adventure); the account starts it at 0 of 1
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(560009, out created);
+		account.Social.MissionProgress[1] = 0;
+		StartRun.Result run = StartRun.Go(Settings(560009, 120,
+			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
+			"NewStageNode[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
+			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"show BattleUI.AchievementPopupController.gameObject",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToLobby", "wait 15",
+			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
+			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
+			"show AchievementItemController[0]._AchvPercentValue", "show AchievementItemController[0]._AchvBtnText",
+			"AchievementItemController[0].OnTouchButton", "wait 2", "PopupDialog.OnClick1stButton", "wait 1"));
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "True", "AchievementPopupController (shown", "1/1", "Reward_Receive" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 1 progress 1", serverLog.ToString());
+		Assert.True(account.Social.Achievements.Single(r => r.Key == 1).Rewarded);
+	}
+
+	[Fact]
 	public void TheMissionAllClearIsClaimedOnceFromItsTopItem()
 	{
 		StartRun.Result run = Run(560002,
@@ -97,8 +123,38 @@ public class StoryTests : ServerRunTest
 			"show LobbyPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal("BattleTutorial(Clone) (shown, 3 children)", run.Shown[0]);
+		Assert.Equal("BattleTutorial(Clone) (shown, 21 children)", run.Shown[0]);
 		Assert.StartsWith("LobbyPage (shown", run.Shown[1]);
+		foreach (string scene in new[] { "Tutorial_Battle_01", "BattleTutorial", "Tutorial_Battle_02", "Lobby" })
+			Assert.Contains("Loading scene " + scene, run.Log);
+		Assert.True(run.InLobby, run.Log);
+	}
+
+	[Fact]
+	public void ANewAccountsBattleTutorialIsPlayedStepByStepToTheLobby()
+	{
+		// the first cinematic, skipped; the battle tutorial, taken at the battle's start, and each of its step panels touched in
+		// turn (TutorialBattle.NextStep with the panel's index, as its button would): the hero walks to tile 24, the walk is
+		// cancelled and made again, the skill and its semi-auto attack, the unit detail, the semi-auto attack and the finishing
+		// skill; the last step's timer ends it, and the second cinematic, skipped, goes to the lobby
+		List<string> lines = new List<string> { "wait 8", "CinematicUI.OnClickSkipButton", "wait 15", "PopupDialog.OnClick2ndButton", "wait 3",
+			"show TutorialBattle.gameObject" };
+		for (int step = 0; step <= 18; ++step)
+		{
+			lines.AddRange(new[] { "TutorialBattle.NextStep " + step, "wait 4" });
+			if (step == 4 || step == 5)
+				lines.Add("show HeroController.currentTile.idx");
+			if (step == 9)
+				lines.AddRange(new[] { "show TutorialBattle._currentIndex", "show BattleController.CurrentActiveUnit" });
+		}
+		lines.AddRange(new[] { "show CinematicUI.gameObject", "CinematicUI.OnClickSkipButton", "wait 12", "show LobbyPage.gameObject" });
+		StartRun.Settings settings = Settings(560010);
+		settings.Seconds = 120;
+		StartRun.Result run = StartRun.Script(settings, "Login", lines.ToArray());
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "BattleTutorial(Clone) (shown", "24", "14", "10", "Hero_102(Clone)(Clone) (shown", "CinematicUI(Clone) (shown", "LobbyPage (shown" },
+			run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		foreach (string scene in new[] { "Tutorial_Battle_01", "BattleTutorial", "Tutorial_Battle_02", "Lobby" })
 			Assert.Contains("Loading scene " + scene, run.Log);
 		Assert.True(run.InLobby, run.Log);
@@ -127,12 +183,15 @@ public class StoryTests : ServerRunTest
 		StartRun.Result run = Run(560005,
 			"LobbyPage.OnOpenGuideQuestPage GuideQuestPage", "wait 1",
 			"GuideQuestPage.Veteran_Reward_Click", "wait 2",
-			"show GuideQuestPage.RewardItemTexture",
+			"show GuideQuestPage.RewardText", "show GuideQuestPage.RewardItemTexture",
 			"GuideQuestCompletePopupManager.OnClick_MoveMailPage MailPage", "wait 2",
 			"show MailPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		// the page's reward (an item of the Equipment table) shows its count
+		Assert.StartsWith("x", run.Shown[0]);
+		Assert.DoesNotContain("Item_ID", run.Log);
+		Assert.Equal(new[] { "Reward_Image_01(Clone) (UnityEngine.Texture2D)", "MailPage (shown" }, run.Shown.Skip(1).Select(x => x.Split(',')[0]).ToArray());
 	}
 
 	[Fact]
