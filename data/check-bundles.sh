@@ -41,8 +41,7 @@ spawnpoints() {
 		data/tdb/Scene/Scene_info.txt data/tdb/Stage/Stage_Info.txt | sed 's/\r$//' | grep -v '^$' | sed 's/....$//'
 }
 # The names that the code builds at run time. Left out: the classes that no scene or prefab under data/scenes holds
-# (ChapterMapPage, ChapterNode: their chapter pages and music) and ObtainPlaceListItem's chapter map of a stage (no
-# stage is an obtain place: Stage.GetStagesOfDropItem lists none).
+# (ChapterMapPage, ChapterNode: their chapter pages and music).
 runtime() {
 	scenarios | built scene/scenario
 	scenarios | built localization/scenario						# CinematicWithPlayMaker.LoadLocalText
@@ -52,6 +51,7 @@ runtime() {
 	lit 'PlayBGM(Queue)?\("[A-Za-z0-9_]+"' | built sound/bgm
 	assigned
 	col Chapter/Chapter UID | awk '{ printf "chapter_%02d_bg\n", $1 }' | built effect/ui		# ChapterPage.LoadBackgroundEffect
+	col Stage/Stage_Info CHAPTER | sort -u | awk '{ printf "chaptermap_%03d\n", $1 }' | built ui/chaptermap	# ObtainPlaceListItem.LoadChapterMapTexture
 	col Raid/Raid_Info UID | awk '{ printf "raid_monster_%03d\n", $1 }' | built ui/raid		# RaidPage.LoadMonsterTexture
 	col Skill/Buff SKILL_BUFF_CONTINUEFX | built effect				# CrowdControlFXManager.LoadFx
 	col Skill/Buff_Monster SKILL_BUFF_CONTINUEFX | built effect

@@ -451,7 +451,19 @@ public partial class ClientTableDataBaseDefine
 		}
 		public static bool	GetStagesOfDropItem(int _itemID, ref List<int> _stageList)
 		{
-			return true;
+			uint recordCount = TDB.GetRecordCount(path, table);
+			for (uint i = 0; i < recordCount; ++i)
+			{
+				for (FieldStageInfo.FIELD field = FieldStageInfo.FIELD.REWARD_ID_1; field <= FieldStageInfo.FIELD.REWARD_ID_5; ++field)
+				{
+					if (TDB.GetColumnIntValueByArrayIndex(path, table, i, (uint)field) == _itemID)
+					{
+						_stageList.Add((int)TDB.GetRecordUIDByArrayIndex(path, table, i));
+						break;
+					}
+				}
+			}
+			return _stageList.Count > 0;
 		}
 	}
 	#endregion
