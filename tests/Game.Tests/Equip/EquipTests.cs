@@ -268,6 +268,26 @@ public class EquipTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AnIngredientsStageObtainPlaceOpensTheStageOnItsChapterMap()
+	{
+		// 2002 (2004's ingredient, slot 3) drops in stage 10102 (its Route2 1): its second obtain place, open as 10102
+		// is cleared, leads to chapter 1's map with the stage's info popup.
+		StartRun.Result run = Run(170013,
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickItemCombineButton ItemCombineListPage", "wait 2",
+			"tap EquipmentSlot[0].itemButton",
+			"tap EquipmentSlot[3].itemButton", "wait 1",
+			"show ObtainPlaceListItem[1].placeLabel",
+			"show ObtainPlaceListItem[1].enteranceSprite",
+			"tap ObtainPlaceListItem[1].eventButton", "wait 2",
+			"show ChapterPage.gameObject.activeSelf",
+			"show ChapterPage.mapName",
+			"show StageInfoPopup.stageName");
+
+		Assert.Equal(new[] { "STAGE_DESC_10102", "Lobby_icon_go", "True", "ui/chaptermap/chaptermap_001.abd", "STAGE_NAME_10102" }, run.Shown);
+	}
+
+	[Fact]
 	public void CraftingWithTooLittleGoldAsksToBuyAndSendsNothing()
 	{
 		bool created;
