@@ -211,7 +211,7 @@ public class EquipTests : ServerRunTest
 			"ProductionTabPage.OnClickProduction", "wait 2",
 			"show PopupDialog.defaultLayout.description");
 
-		Assert.Equal(new[] { "Production (shown, 8 children) ProductionTabPage", "msg_Invalid_Value" }, run.Shown);
+		Assert.Equal(new[] { "Production (shown, 7 children) ProductionTabPage", "msg_Invalid_Value" }, run.Shown);
 		Assert.Contains("<- CM_QRY_ADVENTURE_MELTING value 0 manufacture 0", serverLog.ToString());
 	}
 
