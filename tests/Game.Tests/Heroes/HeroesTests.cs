@@ -40,8 +40,8 @@ public class HeroesTests : ServerRunTest
 			"HeroSettingPage.OnClickHeroDetailPage HeroDetailPopup", "wait 1",
 			"show HeroDetailPopup.heroStatVal_.child0.UILabel", "show HeroDetailPopup.heroStatVal_.child1.UILabel");
 
-		// The ninth hero (the second 201) has its row; the leader 101's details show its HP and attack.
-		Assert.Equal(new[] { Key(account, 201, 1).ToString(), "700", "84 + [00FF00FF]35" }, run.Shown.ToArray());
+		// The ninth hero (the second 201) has its row; the leader 101's details show its HP and attack (with its level 1 weapon's).
+		Assert.Equal(new[] { Key(account, 201, 1).ToString(), "700", "84 + [00FF00FF]40" }, run.Shown.ToArray());
 	}
 
 	[Fact]
