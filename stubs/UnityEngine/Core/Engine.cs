@@ -438,7 +438,9 @@ namespace UnityEngine
 			foreach (InvokeEntry e in s_Invokes.ToArray())
 			{
 				if (e.Cancelled || e.Owner.m_Destroyed) { e.Cancelled = true; continue; }
-				if (e.Frame >= s_FrameCount && e.Time > s_Time) continue;
+				// as Unity's delayed calls: none runs in the pass of the frame it was added in (a time of 0 first
+				// runs at the next frame's pass)
+				if (e.Frame >= s_FrameCount) continue;
 				if (s_Time + 1e-6 < e.Time) continue;
 				if (!e.Owner.gameObject.activeInHierarchy) continue;
 				if (e.Rate > 0f) e.Time += e.Rate;
