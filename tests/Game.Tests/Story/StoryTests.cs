@@ -71,6 +71,7 @@ public class StoryTests : ServerRunTest
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(560009, out created);
 		account.Social.MissionProgress[1] = 0;
+		account.Stages[10101] = 2;	// cleared before: its win opens no content (Contents_Open), the result goes to the lobby
 		StartRun.Result run = StartRun.Go(Settings(560009, 120,
 			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
 			"NewStageNode[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
