@@ -349,6 +349,11 @@ namespace BattleCoreDll
 				_errorLog.AssertLog(string.Format("DirectTileOnUnitClient tileIdx : {0}", tileIdx));
 				return;
 			}
+			// The client sets each tile that a big unit covers, its own first: the others are already its sub tiles.
+			if (heroData._heroInfo._lstSubTileIndex.Contains(tileIdx))
+			{
+				return;
+			}
 			PlaceUnit(tileIdx, heroData);
 			heroData._heroInfo._startTileIndex = tileIdx;
 			heroData._heroInfo._preTileIndex = -1;
@@ -1068,8 +1073,9 @@ namespace BattleCoreDll
 
 		/// <summary>
 		/// Writes the unit on its new tiles and clears it from its old ones. A unit of size N
-		/// (MONSTER_TILE_SIZE N) covers the N x N square whose first corner is tileIdx; the other
-		/// tiles of that square are its sub tiles.
+		/// (MONSTER_TILE_SIZE N) covers the N x N square of tileIdx, the tiles to its right and the
+		/// rows before it, as the client's BossController puts a boss on its tile, the one above it
+		/// (links TOP), that one's right and its right; the other tiles of that square are its sub tiles.
 		/// </summary>
 		private void PlaceUnit(int tileIdx, HeroCore.HeroCoreData heroData)
 		{
@@ -1098,7 +1104,7 @@ namespace BattleCoreDll
 					{
 						continue;
 					}
-					int subTileIdx = GetTileIndex(x + dx, y + dy);
+					int subTileIdx = GetTileIndex(x + dx, y - dy);
 					if (subTileIdx == -1)
 					{
 						continue;

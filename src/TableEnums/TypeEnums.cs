@@ -694,6 +694,8 @@ namespace TypeMONSTERTILESIZE
 	{
 		MONSTER_TILE_SIZE_1x1 = 0,
 		sizeS1x1 = MONSTER_TILE_SIZE_1x1,
+		/// <summary>A boss's 2x2 (the side, as MapNavTile scales a big monster's marker and the core's map places it).</summary>
+		MONSTER_TILE_SIZE_2x2 = 2,
 	}
 }
 

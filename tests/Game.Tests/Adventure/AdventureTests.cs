@@ -307,8 +307,8 @@ public class AdventureTests : ServerRunTest
 		Assert.True(account.Stages.ContainsKey(10101));
 	}
 
-	// The boss (stage 10103) stands on four tiles: hero 103's active skill aimed at one of them other than the boss's
-	// own (tile 16; the boss's is 21) walks the hero within reach with one touch and lands with a second.
+	// The boss (stage 10103) stands on four tiles, its own (21) and 16, 17 and 22: hero 103's active skill aimed at
+	// tile 17 walks the hero to a free tile within reach (7, not onto the boss) with one touch and lands with a second.
 	[Fact]
 	public void AnActiveSkillAimedAtAnotherTileOfTheBossLands()
 	{
@@ -318,13 +318,13 @@ public class AdventureTests : ServerRunTest
 			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
 			"NewStageNode[2].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
-			"show BossController.currentTile", "ActiveSkillButton[1].OnClickActiveSkill", "wait 1",
-			"touch MapNavTile[16]", "wait 4", "touch MapNavTile[16]", "wait 6", "show BossController.Health.HP");
+			"show BossController.currentTile", "ActiveSkillButton[1].OnClickActiveSkill", "wait 1", "touch MapNavTile[17]", "wait 4",
+			"show BattleController.CurrentActiveUnit.currentTile", "touch MapNavTile[17]", "wait 6", "show BossController.Health.HP");
 
-		Assert.Equal(new[] { "Tile_21 (shown", "1380" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Equal(new[] { "Tile_21 (shown", "Tile_7 (shown", "1380" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		string log = serverLog.ToString();
-		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=12", log);
-		Assert.Contains("-> S2C_BATTLE_SKILL unit 3 skill 1033 on tile 16", log);
+		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=7", log);
+		Assert.Contains("-> S2C_BATTLE_SKILL unit 3 skill 1033 on tile 17", log);
 		Assert.Contains("-> S2C_BATTLE_DAMAGE unit 6 -60 hp=1380", log);
 	}
 }
