@@ -317,10 +317,11 @@ namespace GameServer
 			HashSet<string> taken = new HashSet<string>(d.PlayerKeys.Select(a.Hero).Where(h => h != null).Select(h => SameHero(h.TableId))
 				.Concat(d.OpponentHeroes.Select(id => SameHero(id))).Where(h => h != null));
 			HashSet<string> held = new HashSet<string>(a.Heroes.Select(h => SameHero(h.TableId)).Where(h => h != null));
+			short[] heroes = SocialTables.Rows(HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0)
+				.OrderBy(id => held.Contains(SameHero(id))).ThenBy(id => id).ToArray();
 			foreach (int slot in slots)
 			{
-				short pick = SocialTables.Rows(HeroTable).Select(r => (short)SocialTables.Int(r, "UID")).Where(id => id > 0 && !taken.Contains(SameHero(id)))
-					.OrderBy(id => held.Contains(SameHero(id))).ThenBy(id => id).FirstOrDefault();
+				short pick = heroes.FirstOrDefault(id => !taken.Contains(SameHero(id)));
 				d.OpponentHeroes[slot] = pick;
 				taken.Add(SameHero(pick));
 			}

@@ -335,15 +335,14 @@ namespace GameServer
 				EN_MESSAGE_FLAG.FLAG flag = hero == null ? EN_MESSAGE_FLAG.FLAG.MSG_HERO_NOT_FIND
 					: item == null ? EN_MESSAGE_FLAG.FLAG.MSG_ITEM_NOT_FIND
 					: a.Wearer(itemKey) != hero ? EN_MESSAGE_FLAG.FLAG.MSG_ITEM_NOT_EQUIPED
-					: a.Crystal < cost ? EN_MESSAGE_FLAG.FLAG.MSG_CRYSTAL_SHORTAGE
 					: EN_MESSAGE_FLAG.FLAG.MSG_OK;
+				if (flag == EN_MESSAGE_FLAG.FLAG.MSG_OK)
+					Pay(s, a, TypeCOSTTYPE.COST_TYPE.CRYSTAL, cost, out flag);	// MSG_CRYSTAL_SHORTAGE when short
 				if (flag != EN_MESSAGE_FLAG.FLAG.MSG_OK)
 				{
 					s.Send(reply.W((short)flag), flag.ToString());
 					return;
 				}
-				EN_MESSAGE_FLAG.FLAG shortage;
-				Pay(s, a, TypeCOSTTYPE.COST_TYPE.CRYSTAL, cost, out shortage);
 				Unwear(hero, itemKey);
 				s.Send(reply.W(Wire.OK).W(heroKey).W(itemKey), "ok for " + cost + " crystal");
 			}
