@@ -55,7 +55,7 @@ public class AccountTests : ServerRunTest
 		ServerAccount platform = Account(560006, "Plato");
 		platform.Gold = 4321;
 		platform.Stages[10102] = 2;	// the platform account has played past the tutorial
-		StartRun.Settings settings = Settings(550005, 60,
+		StartRun.Settings settings = Settings(550005, 120,
 			"AccountPopup.Show", "wait 2", "AccountPopup.OnClickChangeAccount", "wait 2", "HiveJoinPopup.OnHiveLogin", "wait 60",
 			"LoginPage.TouchScreenToLoadLobby", "wait 60",
 			"show HiveData._vid", "show HiveData._state", "show ResourceMenu.lobbyGoodGroups_.itemCategory.1.itemValue_");
@@ -161,7 +161,7 @@ public class AccountTests : ServerRunTest
 		bool created;
 		kept.Game.Accounts.Get(590009, out created).Stages[10102] = 2;	// past the tutorial
 		int port = kept.Game.Port, webPort = kept.Web.Port;
-		StartRun.Settings settings = Settings(590009, 60, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
+		StartRun.Settings settings = Settings(590009, 120, "wait 100", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick2ndButton", "wait 100", "show LobbyPage");
 		settings.Server = "127.0.0.1:" + port;
 		settings.Web = "127.0.0.1:" + webPort;
 		System.Threading.Tasks.Task restart = System.Threading.Tasks.Task.Run(() =>

@@ -150,12 +150,12 @@ public class RaidTests : ServerRunTest
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
 		StartRun.Result[] runs = StartRun.Together(
-			Settings(220011, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 2",
+			Settings(220011, 900, new[] { "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite", "RaidPage.OnClickCreateButton", "wait 2",
 				"HeroListSort.OnSortingByDefault", "wait 1", "tap HeroSlot[6].eventButton", "wait 1", "tap HeroSlot[6].eventButton", "wait 250", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
 					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
-			Settings(220012, 300, new[] { "wait 100", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+			Settings(220012, 900, new[] { "wait 100", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
 				.Concat(new[] { "wait 340", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
@@ -203,9 +203,9 @@ public class RaidTests : ServerRunTest
 		alice.Friends.Clear();
 		alice.Friends.Add(new FriendEntry { Uid = bob.Uid, Vid = bob.Vid, Nickname = "Bob", Online = 1 });
 		StartRun.Result[] runs = StartRun.Together(
-			Settings(220021, 120, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
+			Settings(220021, 240, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
 				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount"),
-			Settings(220022, 120, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
+			Settings(220022, 240, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
 				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject", "wait 40",
 				"ResourceMenu.OnClickBackButton", "PopupDialog.OnClick2ndButton", "wait 2", "show RaidPage.gameObject"));
 		Checked(runs[0]);

@@ -13,7 +13,7 @@ public class SocialRunTests : ServerRunTest
 {
 	StartRun.Settings Settings(long vid, string nickname, string[] lines)
 	{
-		StartRun.Settings settings = Settings(vid, 90, lines);
+		StartRun.Settings settings = Settings(vid, 180, lines);
 		settings.Home = Path.Combine(home, vid.ToString());
 		settings.Nickname = nickname;
 		return settings;

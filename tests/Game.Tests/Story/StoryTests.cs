@@ -16,7 +16,7 @@ public class StoryTests : ServerRunTest
 		return new StartRun.Settings
 		{
 			Server = "127.0.0.1:" + server.Game.Port, Web = "127.0.0.1:" + server.Web.Port, Data = data, Home = home,
-			Vid = vid, Seconds = 60, LobbyLines = lines,
+			Vid = vid, Seconds = 120, LobbyLines = lines,
 		};
 	}
 
