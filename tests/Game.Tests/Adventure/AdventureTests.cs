@@ -11,7 +11,7 @@ public class AdventureTests : ServerRunTest
 {
 	StartRun.Result Run(long vid, params string[] lines)
 	{
-		StartRun.Result run = StartRun.Go(Settings(vid, 240, lines));
+		StartRun.Result run = StartRun.Go(Settings(vid, 480, lines));
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
 	}

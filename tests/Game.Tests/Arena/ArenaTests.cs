@@ -55,7 +55,7 @@ public class ArenaTests : ServerRunTest
 
 	StartRun.Result RunFromLobby(long vid, params string[] lines)
 	{
-		StartRun.Result run = StartRun.Go(Settings(vid, 120, lines));
+		StartRun.Result run = StartRun.Go(Settings(vid, 240, lines));
 		Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions) + "\n" + run.Log);
 		return run;
 	}

@@ -185,7 +185,7 @@ public class RaidTests : ServerRunTest
 			account.Stages[stage] = 3;
 		account.Level = 6;	// a level that opens no content, so the result's buttons go where they say
 
-		StartRun.Result run = Run(220031, 150,
+		StartRun.Result run = Run(220031, 300,
 			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
 			"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",

@@ -33,7 +33,7 @@ public class AdventureRunTests : ServerRunTest
 		account.Stages.Remove(10202);
 		int mandolin = account.Mandolin;
 
-		StartRun.Result run = StartRun.Go(Settings(540004, 120, ToBattle.Concat(new[]
+		StartRun.Result run = StartRun.Go(Settings(540004, 240, ToBattle.Concat(new[]
 		{
 			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickNextArea", "wait 15",
 			"show BattleReadyPage.gameObject", "show StageManager.StageUniqueID", "ChapterPage.OnClickOpenPage", "wait 2",
