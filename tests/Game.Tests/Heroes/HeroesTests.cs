@@ -125,21 +125,25 @@ public class HeroesTests : ServerRunTest
 	{
 		ServerAccount account = Account(610004);
 		long hero = Key(account, 201), material = Key(account, 201, 1);
+		account.Hero(hero).Transcend = 4;
+		account.Gold = 60000;
 
 		StartRun.Result run = Run(610004,
 			"HeroTranscendPage.OnClickOpenPage", "wait 2",
 			"show InfiniteItemBehavior[0].HeroSlot.uniqueKey", "tap InfiniteItemBehavior[0].eventButton", "wait 1",
 			"show InfiniteItemBehavior[0].HeroSlot.uniqueKey", "tap InfiniteItemBehavior[0].eventButton", "wait 1",
-			"show HeroTranscendPage.materialCost", "HeroTranscendPage.ClickTranscendButton", "wait 1",
+			"show HeroTranscendPage.materialCost", "show HeroTranscendPage.buttonLevelUp.isEnabled",
+			"HeroTranscendPage.ClickTranscendButton", "wait 1",
 			"HeroReinfocePopup.ClickConfirm", "wait 6",
 			"show HeroTranscendResultPopup", "show HeroTranscendResultPopup.heroSlot._transcendenceLabel");
 
-		// One 201 transcends with the other (same Group) for the first step's 10,000 gold.
-		Assert.Equal(new[] { hero.ToString(), material.ToString(), "10,000" }, run.Shown.Take(3).ToArray());
-		Assert.StartsWith("HeroTranscendResultPopup (shown", run.Shown[3]);
-		Assert.Equal("+1", run.Shown[4]);
-		Assert.Equal(1, account.Hero(hero).Transcend);
+		// A 201 at +4 transcends with the other (same Group) to +5, the last step, for its 50,000 gold.
+		Assert.Equal(new[] { hero.ToString(), material.ToString(), "50,000", "True" }, run.Shown.Take(4).ToArray());
+		Assert.StartsWith("HeroTranscendResultPopup (shown", run.Shown[4]);
+		Assert.Equal("+5", run.Shown[5]);
+		Assert.Equal(5, account.Hero(hero).Transcend);
 		Assert.Null(account.Hero(material));
+		Assert.Equal(60000 - 50000, account.Gold);
 	}
 
 	[Fact]
