@@ -915,8 +915,9 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
         // 성공
         if (result == 0)
         {
-            // Result 0 means success: the selection is looked up again from itemList and the
-            // screen redrawn, which rebuilds the list and picks up the new stats.
+            // Result 0 means success: the list is rebuilt with the new stats, the selection looked
+            // up again in it and the screen redrawn.
+            this.DisplayItemList();
             this.SetSelectItemInfo((int)this.selectItemInfo.itemUniqueKey, this.selectItemInfo.ownerHeroUniqueKey);
             this.RefreshAll();
         }

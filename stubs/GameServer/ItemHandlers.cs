@@ -745,7 +745,9 @@ namespace GameServer
 		/// <summary>
 		/// [sbyte 0, hero key | sbyte 1], item key, ushort locked count, 3 sbyte lock flags: the
 		/// Convert_Random_Option row of the item's ItemRank and locked count takes its material and
-		/// gold, and each unlocked option slot gets a row of Equipment_Random_Status (NAME, VALUE).
+		/// gold, and each unlocked option slot of the rank's (MYSTERY 1, ELITE 2, HEROIC 3, as the
+		/// tab shows them) gets a row of Equipment_Random_Status (NAME, VALUE). With every one of
+		/// those slots locked it is refused with result 5, as the tab reads it.
 		/// </summary>
 		static void Remodeling(Session s, PacketRecv p)
 		{
@@ -772,11 +774,13 @@ namespace GameServer
 				OwnedItem item = a.FindItem(itemKey);
 				int locked = locks.Count(l => l == (sbyte)AdventureRemodelingLockType.FLAG.LOCK);
 				int rank = item == null ? 0 : ItemInt(item.TableId, FieldEquipment.FIELD.ItemRank);
+				int open = rank == (int)TypeITEMRANK.ITEM_RANK.MYSTERY ? 1 : rank == (int)TypeITEMRANK.ITEM_RANK.ELITE ? 2 : rank == (int)TypeITEMRANK.ITEM_RANK.HEROIC ? 3 : 0;
 				int row = TableData.Uids(convert).FirstOrDefault(u => TableData.Int(convert, u, 0) == rank && TableData.Int(convert, u, 1) == locked);
 				int materialId = TableData.Int(convert, row, FieldConvertRandomOption.FIELD.Convert_Item_ID);
 				int materialCount = TableData.Int(convert, row, FieldConvertRandomOption.FIELD.item_num);
 				int gold = TableData.Int(convert, row, FieldConvertRandomOption.FIELD.Gold);
 				sbyte result = item == null || (isItem == 0 && a.Wearer(itemKey) != a.Hero(heroKey)) || locks.Any(l => l < 0 || l > 1) || lockCount != locked ? (sbyte)1
+					: locks.Take(open).All(l => l == (sbyte)AdventureRemodelingLockType.FLAG.LOCK) ? (sbyte)5
 					: row == 0 ? (sbyte)6
 					: a.MaterialCount((short)materialId) < materialCount ? (sbyte)3
 					: a.Gold < gold ? (sbyte)4
@@ -795,7 +799,7 @@ namespace GameServer
 					SendMaterial(s, a, materialId);
 				}
 				List<int> options = TableData.Uids(DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Equipment_Random_Status);
-				for (int i = 0; i < 3 && options.Count > 0; ++i)
+				for (int i = 0; i < open && options.Count > 0; ++i)
 				{
 					if (locks[i] == (sbyte)AdventureRemodelingLockType.FLAG.LOCK)
 						continue;

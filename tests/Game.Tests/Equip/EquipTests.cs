@@ -220,7 +220,8 @@ public class EquipTests : ServerRunTest
 	{
 		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). The armour 2004
 		// (key 3, rank MYSTERY) has one option slot: a lock on it locks them all (Convert_Random_Option's row of
-		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden; unlocked, it is shown.
+		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden, so its tap sends nothing;
+		// unlocked, it is shown. The result shows the new option at once.
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
@@ -233,18 +234,24 @@ public class EquipTests : ServerRunTest
 			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
+			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
 			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
 			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
 			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
-			"tap EquipmentSlot[2].itemButton", "tap EquipmentSlot[2].itemButton",
 			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show AccountDataManager.gold");
 
 		Assert.Equal(new[] { "1", "EQUIP_NAME_2004", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
-		Assert.Contains(run.Shown[8], new[] { "3", "5" });
 		Assert.Equal(new[] { "49/1", "29000" }, run.Shown.Skip(9));
+		Assert.Single(serverLog.ToString().Split('\n').Where(l => l.Contains("<- CM_QRY_ADVENTURE_REMODELING")));
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
+		// The rank's one slot takes a new option, the other two stay empty.
+		bool created;
+		OwnedItem item = server.Game.Accounts.Get(170009, out created).FindItem(3);
+		Assert.Equal(item.RandomValue[0].ToString(), run.Shown[8]);
+		Assert.NotEqual(0, item.RandomType[0]);
+		Assert.Equal(new byte[] { 0, 0 }, item.RandomType.Skip(1));
 	}
 
 	[Fact]
