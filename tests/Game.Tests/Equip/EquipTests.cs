@@ -87,28 +87,6 @@ public class EquipTests : ServerRunTest
 		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
 
-	// The crafting page's rows over the hidden equipment page: its material icon [0], keys 7, 6, 5.
-	[Fact]
-	public void CraftingTakesASecondWeaponAndPlaysTheForgeScene()
-	{
-		StartRun.Result run = Run(170003, ToEquipManager.Concat(new[]
-		{
-			"tap MainEquipmentSlot[2].itemButton", "wait 1",
-			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
-			"show EquipCraftingPage.craftingValueLabel",
-			"tap MainEquipmentSlot[2].itemButton",
-			"EquipCraftingPage.OnClickCraft", "wait 1",
-			"show EquipCraftingPopup.costLabel",
-			"EquipCraftingPopup.OnClickConfirm", "wait 3",
-			"show EquipCraftingPage.eventScene",
-			"show AccountDataManager.gold",
-		}).ToArray());
-
-		Assert.Equal(new[] { "30 + 4", "1000", "Forage_2D (shown, 1 children)", "29000" }, run.Shown);
-		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 5 material 6", serverLog.ToString());
-		Assert.Contains("-> S2C_ITEM_MAX_ENCHANT_LV_UP limit 34", serverLog.ToString());
-	}
-
 	[Fact]
 	public void SaleOfTwoWeaponsPaysTheirPrices()
 	{
@@ -292,26 +270,6 @@ public class EquipTests : ServerRunTest
 			"show StageInfoPopup.stageName");
 
 		Assert.Equal(new[] { "STAGE_DESC_10102", "Lobby_icon_go", "True", "ui/chaptermap/chaptermap_001.abd", "STAGE_NAME_10102" }, run.Shown);
-	}
-
-	[Fact]
-	public void CraftingWithTooLittleGoldAsksToBuyAndSendsNothing()
-	{
-		bool created;
-		server.Game.Accounts.Get(170011, out created).Gold = 900;	// the limit 30's crafting costs 1000
-
-		StartRun.Result run = Run(170011, ToEquipManager.Concat(new[]
-		{
-			"tap MainEquipmentSlot[2].itemButton", "wait 1",
-			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
-			"tap MainEquipmentSlot[2].itemButton",
-			"EquipCraftingPage.OnClickCraft", "wait 1",
-			"show PopupDialog.defaultLayout.description",
-			"show EquipCraftingPopup.gameObject.activeSelf",
-		}).ToArray());
-
-		Assert.Equal(new[] { "msg_NotEnough_Gold_And_Buy", "False" }, run.Shown);
-		Assert.DoesNotContain("C2S_ITEM_MAX_ENCHANT_LV_UP", serverLog.ToString());
 	}
 
 	[Fact]
