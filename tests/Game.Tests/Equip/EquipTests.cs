@@ -198,8 +198,8 @@ public class EquipTests : ServerRunTest
 	{
 		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). The armour 2004
 		// (key 3, rank MYSTERY) has one option slot: a lock on it locks them all (Convert_Random_Option's row of
-		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden, so its tap sends nothing;
-		// unlocked, it is shown. The result shows the new option at once.
+		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden and its ready state shown (a
+		// tap there sends nothing); unlocked, it is shown. The result shows the new option at once.
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
@@ -212,7 +212,7 @@ public class EquipTests : ServerRunTest
 			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
-			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
+			"tap ForgeEquipRemodelingTabPage[0].readyStateButton", "wait 2",
 			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
 			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
 			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
