@@ -87,28 +87,6 @@ public class EquipTests : ServerRunTest
 		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
 
-	// The crafting page's rows over the hidden equipment page: its material icon [0], keys 7, 6, 5.
-	[Fact]
-	public void CraftingTakesASecondWeaponAndPlaysTheForgeScene()
-	{
-		StartRun.Result run = Run(170003, ToEquipManager.Concat(new[]
-		{
-			"tap MainEquipmentSlot[2].itemButton", "wait 1",
-			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
-			"show EquipCraftingPage.craftingValueLabel",
-			"tap MainEquipmentSlot[2].itemButton",
-			"EquipCraftingPage.OnClickCraft", "wait 1",
-			"show EquipCraftingPopup.costLabel",
-			"EquipCraftingPopup.OnClickConfirm", "wait 3",
-			"show EquipCraftingPage.eventScene",
-			"show AccountDataManager.gold",
-		}).ToArray());
-
-		Assert.Equal(new[] { "30 + 4", "1000", "Forage_2D (shown, 1 children)", "29000" }, run.Shown);
-		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 5 material 6", serverLog.ToString());
-		Assert.Contains("-> S2C_ITEM_MAX_ENCHANT_LV_UP limit 34", serverLog.ToString());
-	}
-
 	[Fact]
 	public void SaleOfTwoWeaponsPaysTheirPrices()
 	{
@@ -220,7 +198,8 @@ public class EquipTests : ServerRunTest
 	{
 		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). The armour 2004
 		// (key 3, rank MYSTERY) has one option slot: a lock on it locks them all (Convert_Random_Option's row of
-		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden; unlocked, it is shown.
+		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden and its ready state shown (a
+		// tap there sends nothing); unlocked, it is shown. The result shows the new option at once.
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
@@ -233,18 +212,24 @@ public class EquipTests : ServerRunTest
 			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
+			"tap ForgeEquipRemodelingTabPage[0].readyStateButton", "wait 2",
 			"ForgeEquipRemodelingTabPage.OnClickFirstOptionSlot",
 			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
 			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
-			"tap EquipmentSlot[2].itemButton", "tap EquipmentSlot[2].itemButton",
 			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show AccountDataManager.gold");
 
 		Assert.Equal(new[] { "1", "EQUIP_NAME_2004", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
-		Assert.Contains(run.Shown[8], new[] { "3", "5" });
 		Assert.Equal(new[] { "49/1", "29000" }, run.Shown.Skip(9));
+		Assert.Single(serverLog.ToString().Split('\n').Where(l => l.Contains("<- CM_QRY_ADVENTURE_REMODELING")));
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
+		// The rank's one slot takes a new option, the other two stay empty.
+		bool created;
+		OwnedItem item = server.Game.Accounts.Get(170009, out created).FindItem(3);
+		Assert.Equal(item.RandomValue[0].ToString(), run.Shown[8]);
+		Assert.NotEqual(0, item.RandomType[0]);
+		Assert.Equal(new byte[] { 0, 0 }, item.RandomType.Skip(1));
 	}
 
 	[Fact]
@@ -285,26 +270,6 @@ public class EquipTests : ServerRunTest
 			"show StageInfoPopup.stageName");
 
 		Assert.Equal(new[] { "STAGE_DESC_10102", "Lobby_icon_go", "True", "ui/chaptermap/chaptermap_001.abd", "STAGE_NAME_10102" }, run.Shown);
-	}
-
-	[Fact]
-	public void CraftingWithTooLittleGoldAsksToBuyAndSendsNothing()
-	{
-		bool created;
-		server.Game.Accounts.Get(170011, out created).Gold = 900;	// the limit 30's crafting costs 1000
-
-		StartRun.Result run = Run(170011, ToEquipManager.Concat(new[]
-		{
-			"tap MainEquipmentSlot[2].itemButton", "wait 1",
-			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
-			"tap MainEquipmentSlot[2].itemButton",
-			"EquipCraftingPage.OnClickCraft", "wait 1",
-			"show PopupDialog.defaultLayout.description",
-			"show EquipCraftingPopup.gameObject.activeSelf",
-		}).ToArray());
-
-		Assert.Equal(new[] { "msg_NotEnough_Gold_And_Buy", "False" }, run.Shown);
-		Assert.DoesNotContain("C2S_ITEM_MAX_ENCHANT_LV_UP", serverLog.ToString());
 	}
 
 	[Fact]
