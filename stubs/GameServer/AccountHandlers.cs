@@ -22,7 +22,10 @@ namespace GameServer
 			h[(ushort)CLIENT_PROTOCOL.C2S_PLATFORM_ACCOUNT_EXCHANGE] = AccountExchange;
 		}
 
-		/// <summary>long vid in; short flag, then name, uint garnet, gold, crystal and byte level out.</summary>
+		/// <summary>
+		/// long vid in; short flag, then name, uint garnet, gold, crystal and byte level out. HiveJoinPopup hands the
+		/// garnet on with a free garnet of 0, so it is the paid and free garnet together.
+		/// </summary>
 		static void AccountExchange(Session s, PacketRecv p)
 		{
 			long vid = 0;
@@ -36,7 +39,7 @@ namespace GameServer
 				return;
 			}
 			lock (a)
-				s.Send(reply.W(Wire.OK).W(a.Nickname).W((uint)a.Garnet).W((uint)a.Gold).W((uint)a.Crystal).W((byte)a.Level),
+				s.Send(reply.W(Wire.OK).W(a.Nickname).W((uint)(a.Garnet + a.FreeGarnet)).W((uint)a.Gold).W((uint)a.Crystal).W((byte)a.Level),
 					a.Nickname + " level=" + a.Level);
 		}
 	}

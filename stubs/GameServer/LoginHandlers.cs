@@ -219,9 +219,7 @@ namespace GameServer
 			if (a == null)
 				return;
 			lock (a)
-				s.Send(Wire.Packet((int)EN_NETWORK.ACK.CURRENCY_INFO).W(Wire.OK).W(a.HeroSlots).W(a.ItemSlots).W(a.MaterialSlots)
-					.W(a.Crystal).W(a.Garnet).W(a.FreeGarnet).W(a.Gold).W(a.FriendshipPoint).W(a.ArenaCoin)
-					.W(a.Mandolin).W(a.MaxMandolin).W(a.KeyChargeSeconds), "gold=" + a.Gold + " garnet=" + a.Garnet + " crystal=" + a.Crystal);
+				HeroStageHandlers.SendCurrency(s, a);
 		}
 
 		static void RefreshServerTime(Session s, PacketRecv p)
