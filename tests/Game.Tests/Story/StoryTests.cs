@@ -5,9 +5,9 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// Achievements' go-to and reward, a won stage's achievement, the mission all-clear, the new account's tutorial played,
-// the cinematic replay, the guide quest and the video tutorials, each from Player's own start through its input lines
-// (see StartRun), against the stand-in server in-process.
+// Achievements' go-to, a summon's achievement to its reward, a won stage's achievement and the garnet shown, the mission
+// all-clear, the new account's tutorial played, the cinematic replay, the guide quest and the video tutorials, each from
+// Player's own start through its input lines (see StartRun), against the stand-in server in-process.
 [Collection("Engine")]
 public class StoryTests : ServerRunTest
 {
@@ -43,51 +43,62 @@ public class StoryTests : ServerRunTest
 	}
 
 	[Fact]
-	public void AReachedAchievementsRewardIsPaidOnce()
+	public void ASummonRaisesAnAchievementWhoseRewardIsPaidOnce()
 	{
-		// the account file's progress reaches achievement 1 (1000 gold); once paid, its row hides the claim button
-		StartRun.Result run = Run(560008,
-			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
-			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
-			"show AccountDataManager.gold", "show AchievementItemController[0]._AchvBtnText",
-			"AchievementItemController[0].OnTouchButton", "wait 2",
-			"show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "wait 1",
-			"show AccountDataManager.gold", "show AchievementItemController[0]._AchvBtnText",
-			"show AchievementItemController[0]._AchvReceiveRewardBtn.gameObject");
-
-		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "30000", "Reward_Receive", "Mission_GetReward_Complete", "31000", "Mission_GetReward_Complete", "_AchvReceiveRewardBtn (hidden" },
-			run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		// achievement 3 counts the heroes summoned (MOVE_TYPE 2), 3 of them for 3 of material 3001; once paid, its row
+		// hides the claim button
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(560008, out created);
-		Assert.Equal(31000, account.Gold);
-		Assert.True(account.Social.Achievements.Single(r => r.Key == 1).Rewarded);
+		uint material = account.Materials[3001];
+		StartRun.Result run = Run(560008,
+			"GachaPage.OnClickOpenPageGarnet", "wait 2", "GachaPage.OnClickBuyTenGarnetButton", "wait 1",
+			"HeroGachaBuyPage.OnClickConfirm", "wait 8", "ResourceMenu.OnClickHomeButton", "wait 2",
+			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
+			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
+			"show AchievementItemController[2]._AchvName", "show AchievementItemController[2]._AchvPercentValue",
+			"show AchievementItemController[2]._AchvBtnText",
+			"AchievementItemController[2].OnTouchButton", "wait 2",
+			"show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "wait 1",
+			"show AchievementItemController[2]._AchvBtnText", "show AchievementItemController[2]._AchvReceiveRewardBtn.gameObject");
+
+		Assert.True(run.Exceptions.Count == 0, run.Log);
+		Assert.Equal(new[] { "ACHIEVEMENT_NAME_3", "3/3", "Reward_Receive", "Mission_GetReward_Complete", "Mission_GetReward_Complete",
+			"_AchvReceiveRewardBtn (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 3 progress 3", serverLog.ToString());
+		Assert.Equal(material + 3, account.Materials[3001]);
+		Assert.True(account.Social.Achievements.Single(r => r.Key == 3).Rewarded);
 	}
 
 	[Fact]
 	public void AWonStageRaisesAnAchievementToItsReachedPopupAndReward()
 	{
-		// achievement 1 counts the battles won (MOVE_TYPE 1: its go-to is the adventure); the account starts it at 0 of 1
+		// achievement 2 counts the battles won (MOVE_TYPE 1: its go-to is the adventure), 5 of them for 20 garnet; the
+		// account starts it at 4. The garnet shown (paid and free) follows the account: the stage's 5, then the reward's 20.
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(560009, out created);
-		account.Social.MissionProgress[1] = 0;
+		account.Social.MissionProgress[2] = 4;
 		account.Stages[10101] = 2;	// cleared before: its win opens no content (Contents_Open), the result goes to the lobby
-		StartRun.Result run = StartRun.Go(Settings(560009, 120,
+		const string garnet = "show ResourceMenu.lobbyGoodGroups_.itemCategory.2.itemValue_.text";
+		StartRun.Result run = StartRun.Go(Settings(560009, 120, garnet,
 			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
 			"NewStageNode[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
-			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
-			"show BattleUI.AchievementPopupController.gameObject",
-			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToLobby", "wait 15",
+			"wait 14", "show BattleUI.AchievementPopupController.gameObject",
+			"UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
+			"show BattleUI.AchievementPopupController.gameObject", "show BattleUI.TitleText.text", "show BattleUI.DescriptionText.text",
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickToLobby", "wait 15", garnet,
 			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
 			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
-			"show AchievementItemController[0]._AchvPercentValue", "show AchievementItemController[0]._AchvBtnText",
-			"AchievementItemController[0].OnTouchButton", "wait 2", "PopupDialog.OnClick1stButton", "wait 1"));
+			"show AchievementItemController[1]._AchvPercentValue", "show AchievementItemController[1]._AchvBtnText",
+			"AchievementItemController[1].OnTouchButton", "wait 2", "PopupDialog.OnClick1stButton", "wait 1",
+			"ResourceMenu.OnClickHomeButton", "wait 2", garnet));
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "True", "AchievementPopupController (shown", "1/1", "Reward_Receive" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
-		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 1 progress 1", serverLog.ToString());
-		Assert.True(account.Social.Achievements.Single(r => r.Key == 1).Rewarded);
+		Assert.Equal(new[] { "550", "AchievementPopupController (hidden", "True", "AchievementPopupController (shown", "Achievement_Complete",
+			"ACHIEVEMENT_TEXT_2", "555", "5/5", "Reward_Receive", "575" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 2 progress 5", serverLog.ToString());
+		Assert.True(account.Social.Achievements.Single(r => r.Key == 2).Rewarded);
+		Assert.Equal(575, account.Garnet + account.FreeGarnet);
 	}
 
 	[Fact]
