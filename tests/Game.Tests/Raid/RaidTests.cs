@@ -145,7 +145,7 @@ public class RaidTests : ServerRunTest
 	};
 
 	[Fact]
-	public void ARaidRoomIsJoinedBothPickGetReadyAndPlayTheRaidToItsResult()
+	public void ARaidRoomIsJoinedBothPickGetReadyPlayTheRaidToItsResultAndLeaveIt()
 	{
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
@@ -154,10 +154,13 @@ public class RaidTests : ServerRunTest
 				"HeroListSort.OnSortingByDefault", "wait 1", "tap HeroSlot[6].eventButton", "wait 1", "tap HeroSlot[6].eventButton", "wait 250", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
-					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
+					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject",
+					"wait 5", "show BattleUI.menuButtonsGroup.menuButtons", "show ContentsManager.openContents", "BattleUI.OnClickRaid", "wait 20",
+					"show RaidPage.gameObject", "ResourceMenu.OnClickBackButton", "wait 2", "show LobbyPage.gameObject" }).ToArray()),
 			Settings(220012, 900, new[] { "wait 100", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
-				.Concat(new[] { "wait 340", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
+				.Concat(new[] { "wait 340", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory",
+					"wait 5", "BattleUI.OnClickRaid", "wait 20", "show RaidPage.gameObject" }).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
@@ -172,7 +175,16 @@ public class RaidTests : ServerRunTest
 		Assert.StartsWith("startButton (shown", leader.Shown[5]);
 		Assert.Equal("True", leader.Shown[6]);
 		Assert.StartsWith("Popup_RaidResult(Clone) (shown", leader.Shown[7]);
-		Assert.Equal(new[] { "True" }, runs[1].Shown.ToArray());
+		// The result's menu shows its statistics and raid buttons (a raid's result has no lobby button shown). A raid
+		// reports stage 0 cleared, which opens no content (Contents_Open), so the raid button takes each member to
+		// the raid page in the lobby, and its back to the lobby.
+		Assert.Contains("ToLobby (hidden", leader.Shown[8]);
+		Assert.Contains("RaidWaitRoom (shown", leader.Shown[8]);
+		Assert.Equal("{type=CONTENTS_INIT, id=0, isReserve=False, eventScene=}", leader.Shown[9]);
+		Assert.StartsWith("RaidPage (shown", leader.Shown[10]);
+		Assert.StartsWith("LobbyPage (shown", leader.Shown[11]);
+		Assert.Equal("True", runs[1].Shown[0]);
+		Assert.StartsWith("RaidPage (shown", runs[1].Shown[1]);
 		// every hero's turn found its skill (the game reports a turn without one through Bugsnag)
 		Assert.DoesNotContain("Skill is null", leader.Log + runs[1].Log);
 	}
