@@ -113,28 +113,38 @@ public class RaidTests : ServerRunTest
 	}
 
 	[Fact]
-	public void TheLaboratorysResearchBookTabShowsItsRecipesWhoseIconOpensTheBookPopup()
+	public void TheAssociationAndItsLaboratoryGoBackWhereTheyOpenedAndTheResearchBookTabShowsItsRecipes()
 	{
 		Account(220003, "Alice");
 
 		// UIToggle[1] is the laboratory's second tab (the scene's first live toggles are the laboratory's two)
 		StartRun.Result run = Run(220003, 60,
-			"AdventurerLobbyPage.OnClickOpenPage", "wait 3", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
+			"AdventurerLobbyPage.OnClickOpenPage", "wait 3", "show LobbyPage.gameObject", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
+			"AttendManager.OnClickExitButton", "ResourceMenu.OnClickBackButton", "wait 1", "show LaboratoryPage.gameObject", "show AdventurerLobbyPage.gameObject",
+			"ResourceMenu.OnClickBackButton", "wait 1", "show AdventurerLobbyPage.gameObject", "show LobbyPage.gameObject",
+			"AdventurerLobbyPage.OnClickOpenPage", "wait 2", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
 			"tap UIToggle[1]", "wait 1", "show LaboratoryTabPage.gameObject", "show ResearchBookTabPage.tableRankE",
 			"show ResearchBookTabPage.tableRankSS", "tap ResearchBookTabPage.enchantingTabButton", "show ResearchBookTabPage.blackSmithTabButton",
 			"tap RecipeSlot[4].eventButton", "wait 1", "show ResearchBookPopup.gameObject", "show ResearchBookPopup.randomOptionLabel.0.gameObject",
 			"ResearchBookPopup.OnClickCombineFomulaButton", "wait 1", "show ResearchBookPopup.gameObject", "show ItemCombineListPage.gameObject");
 
-		Assert.StartsWith("LaboratoryTabPage (hidden", run.Shown[0]);
-		Assert.StartsWith("tableRankE (shown, 3 children)", run.Shown[1]);
-		Assert.StartsWith("tableRankSS (shown, 1 children)", run.Shown[2]);
-		Assert.Equal("False", run.Shown[3]);
+		// the association lobby opens in the lobby's place; the laboratory's back returns to it, and its back to the
+		// lobby (the login's attendance popup, on the lobby's popup stack, is closed first)
+		Assert.StartsWith("LobbyPage (hidden", run.Shown[0]);
+		Assert.StartsWith("LaboratoryPage (hidden", run.Shown[1]);
+		Assert.StartsWith("AdventurerLobbyPage (shown", run.Shown[2]);
+		Assert.StartsWith("AdventurerLobbyPage (hidden", run.Shown[3]);
+		Assert.StartsWith("LobbyPage (shown", run.Shown[4]);
+		Assert.StartsWith("LaboratoryTabPage (hidden", run.Shown[5]);
+		Assert.StartsWith("tableRankE (shown, 3 children)", run.Shown[6]);
+		Assert.StartsWith("tableRankSS (shown, 1 children)", run.Shown[7]);
+		Assert.Equal("False", run.Shown[8]);
 		// an icon opens the book's popup (nothing in the first commit fills the book or hands the popup a recipe, so
 		// it shows no item: no option row); its combine button hides it and opens the item combine page
-		Assert.StartsWith("ResearchBookPopup (shown", run.Shown[4]);
-		Assert.StartsWith("randomOptionLabel0 (hidden", run.Shown[5]);
-		Assert.StartsWith("ResearchBookPopup (hidden", run.Shown[6]);
-		Assert.StartsWith("ItemCombinePage (shown", run.Shown[7]);
+		Assert.StartsWith("ResearchBookPopup (shown", run.Shown[9]);
+		Assert.StartsWith("randomOptionLabel0 (hidden", run.Shown[10]);
+		Assert.StartsWith("ResearchBookPopup (hidden", run.Shown[11]);
+		Assert.StartsWith("ItemCombinePage (shown", run.Shown[12]);
 	}
 
 	static readonly string[] Picks =
