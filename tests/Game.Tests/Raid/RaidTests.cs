@@ -113,28 +113,38 @@ public class RaidTests : ServerRunTest
 	}
 
 	[Fact]
-	public void TheLaboratorysResearchBookTabShowsItsRecipesWhoseIconOpensTheBookPopup()
+	public void TheAssociationAndItsLaboratoryGoBackWhereTheyOpenedAndTheResearchBookTabShowsItsRecipes()
 	{
 		Account(220003, "Alice");
 
 		// UIToggle[1] is the laboratory's second tab (the scene's first live toggles are the laboratory's two)
 		StartRun.Result run = Run(220003, 60,
-			"AdventurerLobbyPage.OnClickOpenPage", "wait 3", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
+			"AdventurerLobbyPage.OnClickOpenPage", "wait 3", "show LobbyPage.gameObject", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
+			"AttendManager.OnClickExitButton", "ResourceMenu.OnClickBackButton", "wait 1", "show LaboratoryPage.gameObject", "show AdventurerLobbyPage.gameObject",
+			"ResourceMenu.OnClickBackButton", "wait 1", "show AdventurerLobbyPage.gameObject", "show LobbyPage.gameObject",
+			"AdventurerLobbyPage.OnClickOpenPage", "wait 2", "tap AdventurerLobbyPage[0].laboratoryButton", "wait 2",
 			"tap UIToggle[1]", "wait 1", "show LaboratoryTabPage.gameObject", "show ResearchBookTabPage.tableRankE",
 			"show ResearchBookTabPage.tableRankSS", "tap ResearchBookTabPage.enchantingTabButton", "show ResearchBookTabPage.blackSmithTabButton",
 			"tap RecipeSlot[4].eventButton", "wait 1", "show ResearchBookPopup.gameObject", "show ResearchBookPopup.randomOptionLabel.0.gameObject",
 			"ResearchBookPopup.OnClickCombineFomulaButton", "wait 1", "show ResearchBookPopup.gameObject", "show ItemCombineListPage.gameObject");
 
-		Assert.StartsWith("LaboratoryTabPage (hidden", run.Shown[0]);
-		Assert.StartsWith("tableRankE (shown, 3 children)", run.Shown[1]);
-		Assert.StartsWith("tableRankSS (shown, 1 children)", run.Shown[2]);
-		Assert.Equal("False", run.Shown[3]);
+		// the association lobby opens in the lobby's place; the laboratory's back returns to it, and its back to the
+		// lobby (the login's attendance popup, on the lobby's popup stack, is closed first)
+		Assert.StartsWith("LobbyPage (hidden", run.Shown[0]);
+		Assert.StartsWith("LaboratoryPage (hidden", run.Shown[1]);
+		Assert.StartsWith("AdventurerLobbyPage (shown", run.Shown[2]);
+		Assert.StartsWith("AdventurerLobbyPage (hidden", run.Shown[3]);
+		Assert.StartsWith("LobbyPage (shown", run.Shown[4]);
+		Assert.StartsWith("LaboratoryTabPage (hidden", run.Shown[5]);
+		Assert.StartsWith("tableRankE (shown, 3 children)", run.Shown[6]);
+		Assert.StartsWith("tableRankSS (shown, 1 children)", run.Shown[7]);
+		Assert.Equal("False", run.Shown[8]);
 		// an icon opens the book's popup (nothing in the first commit fills the book or hands the popup a recipe, so
 		// it shows no item: no option row); its combine button hides it and opens the item combine page
-		Assert.StartsWith("ResearchBookPopup (shown", run.Shown[4]);
-		Assert.StartsWith("randomOptionLabel0 (hidden", run.Shown[5]);
-		Assert.StartsWith("ResearchBookPopup (hidden", run.Shown[6]);
-		Assert.StartsWith("ItemCombinePage (shown", run.Shown[7]);
+		Assert.StartsWith("ResearchBookPopup (shown", run.Shown[9]);
+		Assert.StartsWith("randomOptionLabel0 (hidden", run.Shown[10]);
+		Assert.StartsWith("ResearchBookPopup (hidden", run.Shown[11]);
+		Assert.StartsWith("ItemCombinePage (shown", run.Shown[12]);
 	}
 
 	static readonly string[] Picks =
@@ -145,7 +155,7 @@ public class RaidTests : ServerRunTest
 	};
 
 	[Fact]
-	public void ARaidRoomIsJoinedBothPickGetReadyAndPlayTheRaidToItsResult()
+	public void ARaidRoomIsJoinedBothPickGetReadyPlayTheRaidToItsResultAndLeaveIt()
 	{
 		ServerAccount alice = Account(220011, "Alice");
 		Account(220012, "Bob");
@@ -154,10 +164,13 @@ public class RaidTests : ServerRunTest
 				"HeroListSort.OnSortingByDefault", "wait 1", "tap HeroSlot[6].eventButton", "wait 1", "tap HeroSlot[6].eventButton", "wait 250", "show RaidManager.UserCount" }
 				.Concat(Picks).Concat(new[] { "wait 60", "show RaidManager.raidHeroList", "show RaidManager.MasterReady", "show RaidManager.MemberReady", "show RaidReadyPage.startButton",
 					"RaidReadyPage.OnClickStartButton", "wait 30", "UIAutoModeButton.OnClickChangeButtonState", "wait 150",
-					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject" }).ToArray()),
+					"show BattleController.isVictory", "show BattleUI.raidWinPopup.gameObject",
+					"wait 5", "show BattleUI.menuButtonsGroup.menuButtons", "show ContentsManager.openContents", "BattleUI.OnClickRaid", "wait 20",
+					"show RaidPage.gameObject", "ResourceMenu.OnClickBackButton", "wait 2", "show LobbyPage.gameObject" }).ToArray()),
 			Settings(220012, 900, new[] { "wait 100", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
 				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(Picks)
-				.Concat(new[] { "wait 340", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory" }).ToArray()));
+				.Concat(new[] { "wait 340", "UIAutoModeButton.OnClickChangeButtonState", "wait 150", "show BattleController.isVictory",
+					"wait 5", "BattleUI.OnClickRaid", "wait 20", "show RaidPage.gameObject" }).ToArray()));
 		StartRun.Result leader = Checked(runs[0]);
 		Checked(runs[1]);
 
@@ -172,7 +185,16 @@ public class RaidTests : ServerRunTest
 		Assert.StartsWith("startButton (shown", leader.Shown[5]);
 		Assert.Equal("True", leader.Shown[6]);
 		Assert.StartsWith("Popup_RaidResult(Clone) (shown", leader.Shown[7]);
-		Assert.Equal(new[] { "True" }, runs[1].Shown.ToArray());
+		// The result's menu shows its statistics and raid buttons (a raid's result has no lobby button shown). A raid
+		// reports stage 0 cleared, which opens no content (Contents_Open), so the raid button takes each member to
+		// the raid page in the lobby, and its back to the lobby.
+		Assert.Contains("ToLobby (hidden", leader.Shown[8]);
+		Assert.Contains("RaidWaitRoom (shown", leader.Shown[8]);
+		Assert.Equal("{type=CONTENTS_INIT, id=0, isReserve=False, eventScene=}", leader.Shown[9]);
+		Assert.StartsWith("RaidPage (shown", leader.Shown[10]);
+		Assert.StartsWith("LobbyPage (shown", leader.Shown[11]);
+		Assert.Equal("True", runs[1].Shown[0]);
+		Assert.StartsWith("RaidPage (shown", runs[1].Shown[1]);
 		// every hero's turn found its skill (the game reports a turn without one through Bugsnag)
 		Assert.DoesNotContain("Skill is null", leader.Log + runs[1].Log);
 	}
