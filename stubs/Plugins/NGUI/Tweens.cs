@@ -3,9 +3,21 @@
 // shapes it with animationCurve and applies it; when it ends the tweener disables itself and runs
 // onFinished (and SendMessage(callWhenFinished) on eventReceiver). TweenAlpha (a widget's or
 // panel's alpha), TweenColor (a widget's colour), TweenPosition (local or world position), TweenRotation
-// (local rotation, Euler angles) and TweenScale (local scale) apply it.
+// (local rotation, Euler angles) and TweenScale (local scale) apply it. UIPlayTween plays the tweens
+// of its object on its trigger.
 using System.Collections.Generic;
+using AnimationOrTween;
 using UnityEngine;
+
+namespace AnimationOrTween
+{
+	/// <summary>What plays a UIPlayTween (the members its layouts name).</summary>
+	public enum Trigger
+	{
+		OnClick,
+		OnEnable,
+	}
+}
 
 public abstract class UITweener : MonoBehaviour
 {
@@ -324,5 +336,35 @@ public class TweenScale : UITweener
 		comp.to = scale;
 		comp.EndAtOnceIfInstant();
 		return comp;
+	}
+}
+
+/// <summary>
+/// Plays the tweens of its object in playDirection when its trigger comes: here OnEnable, each time
+/// the object is shown (a finished tween has switched itself off); from their start with resetOnPlay.
+/// </summary>
+public class UIPlayTween : MonoBehaviour
+{
+	public Trigger trigger = Trigger.OnClick;
+	public Direction playDirection = Direction.Forward;
+	public bool resetOnPlay = false;
+
+	void OnEnable()
+	{
+		if (trigger == Trigger.OnEnable) Play(true);
+	}
+
+	public void Play(bool forward)
+	{
+		if (playDirection == Direction.Reverse) forward = !forward;
+		foreach (UITweener tw in gameObject.GetComponents<UITweener>())
+		{
+			if (resetOnPlay)
+			{
+				tw.Play(forward);
+				tw.ResetToBeginning();
+			}
+			tw.Play(forward);
+		}
 	}
 }

@@ -63,29 +63,37 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
-	public void TheFreeSummonIsTakenOnceAndThenWaitsForItsTime()
+	public void TheFreeSummonIsTakenOnceAndEachRevealEndsOnTheGachaPage()
 	{
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(610009, out created);
 		int heroes = account.Heroes.Count, garnet = account.Garnet + account.FreeGarnet;
-		StartRun.Result run = Run(610009, "Summoner",
-			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeBtn",
-			"GachaPage.OnClickBuyFreeGarnetButton", "wait 1", "HeroGachaBuyPage.OnClickConfirm", "wait 8",
-			"show HeroViewPopup._heroName", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton",
-			"HeroGachaBuyPage.OnClose", "wait 2", "GachaPage.OnClickOpenPageGarnet", "wait 2",
-			"show GachaPage._garnetFreeBtn", "show GachaPage._garnetOneBtn", "show GachaPage._garnetFreeTimeLabel");
+		string[] reveal = { "HeroGachaBuyPage.OnClickConfirm", "wait 8", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton" };
+		StartRun.Result run = Run(610009, "Summoner", new[] { "AttendManager.OnClickExitButton",
+			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeBtn", "GachaPage.OnClickBuyFreeGarnetButton", "wait 1",
+			"HeroGachaBuyPage.OnClickConfirm", "wait 8", "show HeroViewPopup._heroName", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton",
+			"HeroGachaBuyPage.OnClose", "wait 2", "show GachaPage", "show ResourceMenu.defaultGoodGroups_",
+			"show GachaPage._garnetFreeBtn", "show GachaPage._garnetOneBtn", "show GachaPage._garnetFreeTimeLabel",
+			"GachaPage.OnClickBuyOneGarnetButton", "wait 1" }.Concat(reveal).Concat(new[] { "HeroGachaBuyPage.OnReBuy", "wait 1" }).Concat(reveal).ToArray());
 
-		Assert.Equal(heroes + 1, account.Heroes.Count);
-		Assert.Equal(garnet, account.Garnet + account.FreeGarnet);
+		// The free summon and two paid ones (Gacha_Store row 2: 30 garnets); their three heroes have three or four
+		// stars, so two of the reveals show the same star rank.
+		Assert.Equal(heroes + 3, account.Heroes.Count);
+		Assert.Equal(garnet - 60, account.Garnet + account.FreeGarnet);
 		// Free before; the reveal names the new hero (its model's key) and offers its end, not one more of a free summon;
-		// after it, the page offers the paid summon and counts down to the next free one.
+		// the end lands on the gacha page with its resource bar, which offers the paid summon and counts down to the
+		// next free one. Each paid reveal ends with its end and one-more buttons.
 		Assert.StartsWith("_garnetFreeBtn (shown", run.Shown[0]);
-		Assert.Equal("Hero_" + account.Heroes.Last().TableId, run.Shown[1]);
+		Assert.Equal("Hero_" + account.Heroes[heroes].TableId, run.Shown[1]);
 		Assert.StartsWith("_endButton (shown", run.Shown[2]);
 		Assert.StartsWith("_oneMoreButton (hidden", run.Shown[3]);
-		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[4]);
-		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[5]);
-		Assert.NotEqual("", run.Shown[6]);
+		Assert.StartsWith("GachaPage (shown", run.Shown[4]);
+		Assert.StartsWith("defaultGoodGroups_ (shown", run.Shown[5]);
+		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[6]);
+		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[7]);
+		Assert.NotEqual("", run.Shown[8]);
+		Assert.Equal(new[] { "_endButton (shown", "_oneMoreButton (shown", "_endButton (shown", "_oneMoreButton (shown" },
+			run.Shown.Skip(9).Select(l => l.Substring(0, l.IndexOf(','))));
 	}
 
 	[Fact]
