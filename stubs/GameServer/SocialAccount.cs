@@ -95,6 +95,8 @@ namespace GameServer
 		public uint ChatChannel = 1;
 		/// <summary>Friends and received requests from other accounts here, not yet sent in a friend refresh.</summary>
 		public List<FriendEntry> NewFriends = new List<FriendEntry>(), NewRequests = new List<FriendEntry>();
+		/// <summary>Uids that other accounts here have taken off the friends, received and sent requests, not yet sent in a friend refresh.</summary>
+		public List<long> GoneFriends = new List<long>(), GoneRequests = new List<long>(), GoneSentRequests = new List<long>();
 
 		public SocialState(ServerAccount owner)
 		{

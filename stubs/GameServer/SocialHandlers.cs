@@ -457,17 +457,22 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Removes a player from one of the account's lists: ushort result, then the uid.</summary>
-		static void RemoveFrom(Session s, PacketRecv p, ushort id, int replyId, Func<ServerAccount, List<FriendEntry>> list)
+		/// <summary>
+		/// Removes a player from one of the account's lists: ushort result, then the uid. The player's own
+		/// account (where the server keeps it) loses the account from its other list.
+		/// </summary>
+		static void RemoveFrom(Session s, PacketRecv p, ushort id, int replyId, Func<ServerAccount, List<FriendEntry>> list,
+			Func<ServerAccount, List<FriendEntry>> otherList, Func<SocialState, List<long>> otherGone)
 		{
 			long uid = p.parse<long>();
 			s.Received(id, "uid=" + uid);
 			ServerAccount a = s.Account;
 			if (a == null)
 				return;
+			FriendEntry f;
 			lock (a)
 			{
-				FriendEntry f = list(a).FirstOrDefault(x => x.Uid == uid);
+				f = list(a).FirstOrDefault(x => x.Uid == uid);
 				if (f == null)
 				{
 					s.Send(Wire.Packet(replyId).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_DELETED), EN_MESSAGE_FLAG.FLAG.MSG_ALREADY_DELETED.ToString());
@@ -476,21 +481,38 @@ namespace GameServer
 				list(a).Remove(f);
 				s.Send(Wire.Packet(replyId).W((ushort)EN_MESSAGE_FLAG.FLAG.MSG_OK).W(uid), f.Nickname + " removed");
 			}
+			ServerAccount o = s.Accounts.Find(f.Vid);
+			if (o == null || o.Uid != uid)
+				return;
+			Session other = Online().FirstOrDefault(x => x.Account == o);
+			lock (o)
+			{
+				if (otherList(o).RemoveAll(x => x.Uid == a.Uid) == 0)
+					return;
+				o.Social.NewFriends.RemoveAll(x => x.Uid == a.Uid);
+				o.Social.NewRequests.RemoveAll(x => x.Uid == a.Uid);
+				// Logged in here, its next refresh takes the account off its list, as it adds an accepted friend.
+				if (other == null)
+					return;
+				otherGone(o.Social).Add(a.Uid);
+			}
+			other.Send(Wire.Packet((int)PROTOCOL.COMMUNITY_SC_NOT_NEW_COMMUNITY_INFO).W((byte)1), "news from " + a.Nickname);
 		}
 
 		static void FriendDelete(Session s, PacketRecv p)
 		{
-			RemoveFrom(s, p, (ushort)PROTOCOL.FRIEND_DELETE_REQ, PROTOCOL.FRIEND_DELETE_ACK, a => a.Friends);
+			RemoveFrom(s, p, (ushort)PROTOCOL.FRIEND_DELETE_REQ, PROTOCOL.FRIEND_DELETE_ACK, a => a.Friends, o => o.Friends, st => st.GoneFriends);
 		}
 
 		static void FriendRequestRefuse(Session s, PacketRecv p)
 		{
-			RemoveFrom(s, p, (ushort)PROTOCOL.FR_REQ_DELETE_REQ, PROTOCOL.FR_REQ_DELETE_ACK, a => a.ReceivedRequests);
+			RemoveFrom(s, p, (ushort)PROTOCOL.FR_REQ_DELETE_REQ, PROTOCOL.FR_REQ_DELETE_ACK, a => a.ReceivedRequests, o => o.SentRequests, st => st.GoneSentRequests);
 		}
 
 		static void FriendRequestCancel(Session s, PacketRecv p)
 		{
-			RemoveFrom(s, p, (ushort)PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL, PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL_ANSWER, a => a.SentRequests);
+			RemoveFrom(s, p, (ushort)PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL, PROTOCOL.COMMUNITY_CM_QRY_REQUEST_CANCEL_ANSWER, a => a.SentRequests,
+				o => o.ReceivedRequests, st => st.GoneRequests);
 		}
 
 		/// <summary>
@@ -560,9 +582,10 @@ namespace GameServer
 
 		/// <summary>
 		/// ushort result, server time, then the changes since the lists were sent: the live fields
-		/// of every friend and received request (score, online, channel, last login), no deletions,
-		/// and as additions the friends and requests that other accounts logged in here have made
-		/// since the last refresh (their acceptances and requests).
+		/// of every friend and received request (score, online, channel, last login), as deletions
+		/// the friends, received and sent requests that other accounts logged in here have removed
+		/// (their friend deletes, request cancels and rejections), and as additions the friends and
+		/// requests that they have made since the last refresh (their acceptances and requests).
 		/// </summary>
 		static void FriendRefresh(Session s, PacketRecv p)
 		{
@@ -577,11 +600,15 @@ namespace GameServer
 				foreach (List<FriendEntry> list in new[] { a.Friends, a.ReceivedRequests })
 				{
 					List<FriendEntry> added = list == a.Friends ? st.NewFriends : st.NewRequests;
+					List<long> gone = list == a.Friends ? st.GoneFriends : st.GoneRequests;
 					List<FriendEntry> known = list.Where(f => !added.Contains(f)).ToList();
 					reply.W((ushort)known.Count);
 					foreach (FriendEntry f in known)
 						reply.W(f.Uid).W(f.PvpScore).W(f.Online).W(f.Channel).W(f.LastLogin);
-					reply.W((ushort)0).W((ushort)added.Count);
+					reply.W((ushort)gone.Count);
+					foreach (long uid in gone)
+						reply.W(uid);
+					reply.W((ushort)added.Count);
 					foreach (FriendEntry f in added)
 					{
 						reply.W(f.Uid).W(f.Vid).W(f.Level).W(f.Nickname).W(f.PvpScore);
@@ -592,10 +619,16 @@ namespace GameServer
 							reply.W(f.Accompanied);
 					}
 				}
-				reply.W((ushort)0);
-				s.Send(reply, a.Friends.Count + " friends (" + st.NewFriends.Count + " new), " + a.ReceivedRequests.Count + " requests (" + st.NewRequests.Count + " new)");
+				reply.W((ushort)st.GoneSentRequests.Count);
+				foreach (long uid in st.GoneSentRequests)
+					reply.W(uid);
+				s.Send(reply, a.Friends.Count + " friends (" + st.NewFriends.Count + " new, " + st.GoneFriends.Count + " gone), " + a.ReceivedRequests.Count
+					+ " requests (" + st.NewRequests.Count + " new, " + st.GoneRequests.Count + " gone), " + st.GoneSentRequests.Count + " sent requests gone");
 				st.NewFriends.Clear();
 				st.NewRequests.Clear();
+				st.GoneFriends.Clear();
+				st.GoneRequests.Clear();
+				st.GoneSentRequests.Clear();
 			}
 		}
 

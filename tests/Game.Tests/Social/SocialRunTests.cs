@@ -129,18 +129,12 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
-	public void AFriendRequestIsAcceptedBetweenTwoUsersAndDeleteAllRefusesTheRest()
+	public void AFriendRequestIsAcceptedBetweenTwoUsersAndADeleteAndARejectReachTheOther()
 	{
+		string[] findBen = { "FriendsManager.OnClick_FriendAdd", "wait 1", "FriendsManager.AddFriend_InputField = Ben", "FriendsManager.InputSend", "wait 3" };
 		StartRun.Result[] runs = RunTwo(
-			610003, "Ann", new[]
+			610003, "Ann", new[] { "LobbyPage.OnOpenFriendPage FriendPage", "wait 3" }.Concat(findBen).Concat(new[]
 			{
-				"LobbyPage.OnOpenFriendPage FriendPage",
-				"wait 3",
-				"FriendsManager.OnClick_FriendAdd",
-				"wait 1",
-				"FriendsManager.AddFriend_InputField = Ben",
-				"FriendsManager.InputSend",
-				"wait 3",
 				"show FriendsUserInfoPopupManager.InfoNameText",
 				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
 				"wait 100",
@@ -148,7 +142,21 @@ public class SocialRunTests : ServerRunTest
 				"wait 3",
 				"show FriendManager.List_MyFriendList",
 				"show FriendManager.List_MyFriendList.1.strUserNickName",
-			},
+				"wait 30",
+				"FriendsManager.RefreshCall",
+				"wait 3",
+				"show FriendManager.List_MyFriendList",
+			}).Concat(findBen).Concat(new[]
+			{
+				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
+				"wait 3",
+				"show FriendManager.List_MyRequestList",
+				"wait 40",
+				"FriendsManager.RefreshCall",
+				"wait 3",
+				"show FriendManager.List_MyRequestList",
+				"show FriendManager.List_MyRequestList.0.strUserNickName",
+			}).ToArray(),
 			610004, "Ben", new[]
 			{
 				"wait 50",
@@ -164,8 +172,19 @@ public class SocialRunTests : ServerRunTest
 				"wait 3",
 				"show FriendManager.List_MyFriendList",
 				"show FriendManager.List_MyFriendList.1.strUserNickName",
+				"wait 60",
+				"FriendsManager.OnClick_FriendsList",
+				"wait 1",
+				"FriendsManager.OnClick_DeleteFriend",
+				"show FriendListItemController[3].NickName_Label",
+				"FriendListItemController[3].OnClick_Delete",
+				"PopupDialog.OnClick2ndButton",
+				"wait 40",
+				"FriendsManager.RefreshCall",
+				"wait 3",
 				"FriendsManager.OnClick_ReceiveRequestList",
 				"wait 1",
+				"show FriendManager.List_FriendReceiveRequestList",
 				"FriendsManager.OnClick_FriendRequest_AllDelete",
 				"PopupDialog.OnClick2ndButton",
 				"wait 2",
@@ -173,13 +192,19 @@ public class SocialRunTests : ServerRunTest
 			});
 		// Ann found Ben and sent the request; Ben's received requests showed it, his popup accepted it, and
 		// Ann's next refresh has Ben beside the starting account's friend.
-		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown);
-		// Ben's delete-all button then refuses the starting account's two requests.
-		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann", "0" }, runs[1].Shown);
+		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown.Take(3));
+		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann" }, runs[1].Shown.Take(4));
+		// Ben then deleted Ann: her next refresh has only the starting account's friend. Her new request to Ben
+		// (beside the starting account's sent one) came to Ben's received requests, whose delete-all refused it with
+		// the starting account's two, and her next refresh has only the starting account's sent request.
+		Assert.Equal("Ann", runs[1].Shown[4]);
+		Assert.Equal(new[] { "1: FriendManager+FriendStruct", "2: FriendManager+FriendStruct; FriendManager+FriendStruct",
+			"1: FriendManager+FriendStruct", "Lutist" }, runs[0].Shown.Skip(3));
+		Assert.Equal(new[] { "3: FriendManager+FriendStruct; FriendManager+FriendStruct; FriendManager+FriendStruct", "0" }, runs[1].Shown.Skip(5));
 		bool created;
 		ServerAccount ann = server.Game.Accounts.Get(610003, out created), ben = server.Game.Accounts.Get(610004, out created);
-		Assert.Contains(ann.Friends, f => f.Uid == ben.Uid);
-		Assert.Contains(ben.Friends, f => f.Uid == ann.Uid);
+		Assert.DoesNotContain(ann.Friends, f => f.Uid == ben.Uid);
+		Assert.DoesNotContain(ben.Friends, f => f.Uid == ann.Uid);
 		Assert.DoesNotContain(ann.SentRequests, f => f.Uid == ben.Uid);
 		Assert.Empty(ben.ReceivedRequests);
 	}
