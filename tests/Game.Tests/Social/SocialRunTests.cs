@@ -110,6 +110,7 @@ public class SocialRunTests : ServerRunTest
 			"show MailPopupItemController[1]._MyItemText",
 			"show AccountDataManager.gold",
 			"MailReceivedPopup.OnClickConfirm",
+			"show MailItemController[0]._MailDescriptionLabel",
 			"MailItemController[0].OnClick_ReceiveThisItem",
 			"wait 2",
 			"show MailUnitModelManager.MyHeroName",
@@ -123,9 +124,11 @@ public class SocialRunTests : ServerRunTest
 		Assert.Contains("2,000", run.Shown[2]);
 		Assert.Contains("100", run.Shown[3]);
 		Assert.Equal("32000", run.Shown[4]);
-		// The hero mail left: its receipt shows the hero in the mail's viewer, whose detail button opens the hero's page.
-		Assert.Equal("HERO_NAME_105", run.Shown[5]);
-		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[6]);
+		// The hero mail left: its row names the hero, its count and its sender in the text's places; its receipt shows
+		// the hero in the mail's viewer, whose detail button opens the hero's page.
+		Assert.Equal("[00FFDF][HERO_NAME_101][-] Received HERO_NAME_105 ([D22727FF]fire[-]; grade 3). x1 from HERO_NAME_101", run.Shown[5]);
+		Assert.Equal("HERO_NAME_105", run.Shown[6]);
+		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[7]);
 	}
 
 	[Fact]
