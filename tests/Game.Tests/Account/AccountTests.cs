@@ -37,7 +37,9 @@ public class AccountTests : ServerRunTest
 		StartRun.Settings settings = Settings(580008, 60, "show Localization.language", "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
 			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "show AccountLanguageItemController[0].LanguageText",
 			"AccountLanguageItemController[0].OnClick_Button", "SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language",
-			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText");
+			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
+			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "AccountLanguageItemController[2].OnClick_Button",
+			"SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language", "show StorePreloadManager.BannerList");
 		settings.Culture = "en-US";	// the first start of an English device in the US takes English, not RUSSIA (which holds "US")
 
 		StartRun.Result run = StartRun.Go(settings);
@@ -47,6 +49,9 @@ public class AccountTests : ServerRunTest
 		Assert.StartsWith("Weekly reward ", run.Shown[1]);	// the attendance popup of the login, then again after the change
 		Assert.Equal(new[] { "한국어", "KO" }, run.Shown.Skip(2).Take(2));
 		Assert.StartsWith("주간 보상 ", run.Shown[4]);
+		// Japanese chosen by hand has its banners (Image_Manager's language 3 rows).
+		Assert.Equal("JP", run.Shown[5]);
+		Assert.StartsWith("2: ", run.Shown[6]);
 	}
 
 	[Fact]
