@@ -340,13 +340,12 @@ public class TweenScale : UITweener
 }
 
 /// <summary>
-/// Plays the tweens of its object in playDirection when its trigger comes: here OnEnable, each time
-/// the object is shown (a finished tween has switched itself off); from their start with resetOnPlay.
+/// Plays the tweens of its object when its trigger comes: here OnEnable, each time the object is
+/// shown (a finished tween has switched itself off); from their start with resetOnPlay.
 /// </summary>
 public class UIPlayTween : MonoBehaviour
 {
 	public Trigger trigger = Trigger.OnClick;
-	public Direction playDirection = Direction.Forward;
 	public bool resetOnPlay = false;
 
 	void OnEnable()
@@ -356,7 +355,6 @@ public class UIPlayTween : MonoBehaviour
 
 	public void Play(bool forward)
 	{
-		if (playDirection == Direction.Reverse) forward = !forward;
 		foreach (UITweener tw in gameObject.GetComponents<UITweener>())
 		{
 			if (resetOnPlay)
