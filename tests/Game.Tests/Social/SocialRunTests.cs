@@ -63,29 +63,37 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
-	public void TheFreeSummonIsTakenOnceAndThenWaitsForItsTime()
+	public void TheFreeSummonIsTakenOnceAndEachRevealEndsOnTheGachaPage()
 	{
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(610009, out created);
 		int heroes = account.Heroes.Count, garnet = account.Garnet + account.FreeGarnet;
-		StartRun.Result run = Run(610009, "Summoner",
-			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeBtn",
-			"GachaPage.OnClickBuyFreeGarnetButton", "wait 1", "HeroGachaBuyPage.OnClickConfirm", "wait 8",
-			"show HeroViewPopup._heroName", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton",
-			"HeroGachaBuyPage.OnClose", "wait 2", "GachaPage.OnClickOpenPageGarnet", "wait 2",
-			"show GachaPage._garnetFreeBtn", "show GachaPage._garnetOneBtn", "show GachaPage._garnetFreeTimeLabel");
+		string[] reveal = { "HeroGachaBuyPage.OnClickConfirm", "wait 8", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton" };
+		StartRun.Result run = Run(610009, "Summoner", new[] { "AttendManager.OnClickExitButton",
+			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeBtn", "GachaPage.OnClickBuyFreeGarnetButton", "wait 1",
+			"HeroGachaBuyPage.OnClickConfirm", "wait 8", "show HeroViewPopup._heroName", "show HeroViewPopup._endButton", "show HeroViewPopup._oneMoreButton",
+			"HeroGachaBuyPage.OnClose", "wait 2", "show GachaPage", "show ResourceMenu.defaultGoodGroups_",
+			"show GachaPage._garnetFreeBtn", "show GachaPage._garnetOneBtn", "show GachaPage._garnetFreeTimeLabel",
+			"GachaPage.OnClickBuyOneGarnetButton", "wait 1" }.Concat(reveal).Concat(new[] { "HeroGachaBuyPage.OnReBuy", "wait 1" }).Concat(reveal).ToArray());
 
-		Assert.Equal(heroes + 1, account.Heroes.Count);
-		Assert.Equal(garnet, account.Garnet + account.FreeGarnet);
+		// The free summon and two paid ones (Gacha_Store row 2: 30 garnets); their three heroes have three or four
+		// stars, so two of the reveals show the same star rank.
+		Assert.Equal(heroes + 3, account.Heroes.Count);
+		Assert.Equal(garnet - 60, account.Garnet + account.FreeGarnet);
 		// Free before; the reveal names the new hero (its model's key) and offers its end, not one more of a free summon;
-		// after it, the page offers the paid summon and counts down to the next free one.
+		// the end lands on the gacha page with its resource bar, which offers the paid summon and counts down to the
+		// next free one. Each paid reveal ends with its end and one-more buttons.
 		Assert.StartsWith("_garnetFreeBtn (shown", run.Shown[0]);
-		Assert.Equal("Hero_" + account.Heroes.Last().TableId, run.Shown[1]);
+		Assert.Equal("Hero_" + account.Heroes[heroes].TableId, run.Shown[1]);
 		Assert.StartsWith("_endButton (shown", run.Shown[2]);
 		Assert.StartsWith("_oneMoreButton (hidden", run.Shown[3]);
-		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[4]);
-		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[5]);
-		Assert.NotEqual("", run.Shown[6]);
+		Assert.StartsWith("GachaPage (shown", run.Shown[4]);
+		Assert.StartsWith("defaultGoodGroups_ (shown", run.Shown[5]);
+		Assert.StartsWith("_garnetFreeBtn (hidden", run.Shown[6]);
+		Assert.StartsWith("_garnetOneBtn (shown", run.Shown[7]);
+		Assert.NotEqual("", run.Shown[8]);
+		Assert.Equal(new[] { "_endButton (shown", "_oneMoreButton (shown", "_endButton (shown", "_oneMoreButton (shown" },
+			run.Shown.Skip(9).Select(l => l.Substring(0, l.IndexOf(','))));
 	}
 
 	[Fact]
@@ -102,6 +110,7 @@ public class SocialRunTests : ServerRunTest
 			"show MailPopupItemController[1]._MyItemText",
 			"show AccountDataManager.gold",
 			"MailReceivedPopup.OnClickConfirm",
+			"show MailItemController[0]._MailDescriptionLabel",
 			"MailItemController[0].OnClick_ReceiveThisItem",
 			"wait 2",
 			"show MailUnitModelManager.MyHeroName",
@@ -115,24 +124,20 @@ public class SocialRunTests : ServerRunTest
 		Assert.Contains("2,000", run.Shown[2]);
 		Assert.Contains("100", run.Shown[3]);
 		Assert.Equal("32000", run.Shown[4]);
-		// The hero mail left: its receipt shows the hero in the mail's viewer, whose detail button opens the hero's page.
-		Assert.Equal("HERO_NAME_105", run.Shown[5]);
-		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[6]);
+		// The hero mail left: its row names the hero, its count and its sender in the text's places; its receipt shows
+		// the hero in the mail's viewer, whose detail button opens the hero's page.
+		Assert.Equal("[00FFDF][HERO_NAME_101][-] Received HERO_NAME_105 ([D22727FF]fire[-]; grade 3). x1 from HERO_NAME_101", run.Shown[5]);
+		Assert.Equal("HERO_NAME_105", run.Shown[6]);
+		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[7]);
 	}
 
 	[Fact]
-	public void AFriendRequestIsAcceptedBetweenTwoUsersAndDeleteAllRefusesTheRest()
+	public void AFriendRequestIsAcceptedBetweenTwoUsersAndADeleteAndARejectReachTheOther()
 	{
+		string[] findBen = { "FriendsManager.OnClick_FriendAdd", "wait 1", "FriendsManager.AddFriend_InputField = Ben", "FriendsManager.InputSend", "wait 3" };
 		StartRun.Result[] runs = RunTwo(
-			610003, "Ann", new[]
+			610003, "Ann", new[] { "LobbyPage.OnOpenFriendPage FriendPage", "wait 3" }.Concat(findBen).Concat(new[]
 			{
-				"LobbyPage.OnOpenFriendPage FriendPage",
-				"wait 3",
-				"FriendsManager.OnClick_FriendAdd",
-				"wait 1",
-				"FriendsManager.AddFriend_InputField = Ben",
-				"FriendsManager.InputSend",
-				"wait 3",
 				"show FriendsUserInfoPopupManager.InfoNameText",
 				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
 				"wait 100",
@@ -140,7 +145,21 @@ public class SocialRunTests : ServerRunTest
 				"wait 3",
 				"show FriendManager.List_MyFriendList",
 				"show FriendManager.List_MyFriendList.1.strUserNickName",
-			},
+				"wait 30",
+				"FriendsManager.RefreshCall",
+				"wait 3",
+				"show FriendManager.List_MyFriendList",
+			}).Concat(findBen).Concat(new[]
+			{
+				"FriendsUserInfoPopupManager.OnClick_FriendRequest",
+				"wait 3",
+				"show FriendManager.List_MyRequestList",
+				"wait 40",
+				"FriendsManager.RefreshCall",
+				"wait 3",
+				"show FriendManager.List_MyRequestList",
+				"show FriendManager.List_MyRequestList.0.strUserNickName",
+			}).ToArray(),
 			610004, "Ben", new[]
 			{
 				"wait 50",
@@ -156,8 +175,19 @@ public class SocialRunTests : ServerRunTest
 				"wait 3",
 				"show FriendManager.List_MyFriendList",
 				"show FriendManager.List_MyFriendList.1.strUserNickName",
+				"wait 60",
+				"FriendsManager.OnClick_FriendsList",
+				"wait 1",
+				"FriendsManager.OnClick_DeleteFriend",
+				"show FriendListItemController[3].NickName_Label",
+				"FriendListItemController[3].OnClick_Delete",
+				"PopupDialog.OnClick2ndButton",
+				"wait 40",
+				"FriendsManager.RefreshCall",
+				"wait 3",
 				"FriendsManager.OnClick_ReceiveRequestList",
 				"wait 1",
+				"show FriendManager.List_FriendReceiveRequestList",
 				"FriendsManager.OnClick_FriendRequest_AllDelete",
 				"PopupDialog.OnClick2ndButton",
 				"wait 2",
@@ -165,13 +195,19 @@ public class SocialRunTests : ServerRunTest
 			});
 		// Ann found Ben and sent the request; Ben's received requests showed it, his popup accepted it, and
 		// Ann's next refresh has Ben beside the starting account's friend.
-		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown);
-		// Ben's delete-all button then refuses the starting account's two requests.
-		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann", "0" }, runs[1].Shown);
+		Assert.Equal(new[] { "Ben", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ben" }, runs[0].Shown.Take(3));
+		Assert.Equal(new[] { "Ann", "Ann", "2: FriendManager+FriendStruct; FriendManager+FriendStruct", "Ann" }, runs[1].Shown.Take(4));
+		// Ben then deleted Ann: her next refresh has only the starting account's friend. Her new request to Ben
+		// (beside the starting account's sent one) came to Ben's received requests, whose delete-all refused it with
+		// the starting account's two, and her next refresh has only the starting account's sent request.
+		Assert.Equal("Ann", runs[1].Shown[4]);
+		Assert.Equal(new[] { "1: FriendManager+FriendStruct", "2: FriendManager+FriendStruct; FriendManager+FriendStruct",
+			"1: FriendManager+FriendStruct", "Lutist" }, runs[0].Shown.Skip(3));
+		Assert.Equal(new[] { "3: FriendManager+FriendStruct; FriendManager+FriendStruct; FriendManager+FriendStruct", "0" }, runs[1].Shown.Skip(5));
 		bool created;
 		ServerAccount ann = server.Game.Accounts.Get(610003, out created), ben = server.Game.Accounts.Get(610004, out created);
-		Assert.Contains(ann.Friends, f => f.Uid == ben.Uid);
-		Assert.Contains(ben.Friends, f => f.Uid == ann.Uid);
+		Assert.DoesNotContain(ann.Friends, f => f.Uid == ben.Uid);
+		Assert.DoesNotContain(ben.Friends, f => f.Uid == ann.Uid);
 		Assert.DoesNotContain(ann.SentRequests, f => f.Uid == ben.Uid);
 		Assert.Empty(ben.ReceivedRequests);
 	}
