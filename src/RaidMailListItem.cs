@@ -29,7 +29,7 @@ public class RaidMailListItem : MonoBehaviour
 	{
 		nameLabel.text = _mailData.masterName;
 
-		string controlText = string.Format(Localization.Get("msg_Recv_Invite_Raid"), _mailData.masterName, _mailData.roomName);
+		string controlText = string.Format(Localization.Get("msg_Recv_Invite_Raid"), _mailData.masterName, _mailData.roomNumber);
 		messageLabel.text = controlText;
 
 		mailData = _mailData;

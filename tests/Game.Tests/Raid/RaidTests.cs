@@ -226,17 +226,19 @@ public class RaidTests : ServerRunTest
 		alice.Friends.Add(new FriendEntry { Uid = bob.Uid, Vid = bob.Vid, Nickname = "Bob", Online = 1 });
 		StartRun.Result[] runs = StartRun.Together(
 			Settings(220021, 240, "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2",
-				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount"),
+				"RaidReadyPage.OnClickInviteButton", "wait 1", "InviteListItem[0].OnClickInviteButton", "wait 60", "show RaidManager.UserCount", "show RaidReadyPage.roomNumberLabel"),
 			Settings(220022, 240, "wait 30", "tap LobbyPage.raidMailButton", "wait 1", "show RaidInviteMailPopup.countLabel",
-				"RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject", "wait 40",
+				"show RaidMailListItem[0].messageLabel", "RaidMailListItem[0].OnClickEnter", "wait 3", "show RaidManager.UserCount", "show RaidReadyPage.gameObject", "wait 40",
 				"ResourceMenu.OnClickBackButton", "PopupDialog.OnClick2ndButton", "wait 2", "show RaidPage.gameObject"));
 		Checked(runs[0]);
 		Checked(runs[1]);
 
-		Assert.Equal(new[] { "2" }, runs[0].Shown.ToArray());
-		Assert.Equal(new[] { "1/1", "2" }, runs[1].Shown.Take(2).ToArray());
-		Assert.StartsWith("RaidReadyPage (shown", runs[1].Shown[2]);
+		Assert.Equal("2", runs[0].Shown[0]);
+		// the mail names the room that the invitation carries
+		Assert.Equal("Alice invited you to raid room " + runs[0].Shown[1].Replace("Room ", "") + ".", runs[1].Shown[1]);
+		Assert.Equal(new[] { "1/1", "2" }, new[] { runs[1].Shown[0], runs[1].Shown[2] });
+		Assert.StartsWith("RaidReadyPage (shown", runs[1].Shown[3]);
 		// the friend's back, confirmed, leaves the room for the raid page
-		Assert.StartsWith("RaidPage (shown", runs[1].Shown[3]);
+		Assert.StartsWith("RaidPage (shown", runs[1].Shown[4]);
 	}
 }
