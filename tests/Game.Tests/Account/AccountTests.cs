@@ -39,19 +39,21 @@ public class AccountTests : ServerRunTest
 			"AccountLanguageItemController[0].OnClick_Button", "SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language",
 			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText", "AttendManager.OnClickExitButton",
 			"AccountPopup.Show", "wait 5", "AccountPopup.OnClickLanguage", "wait 5", "AccountLanguageItemController[2].OnClick_Button",
-			"SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language", "show StorePreloadManager.BannerList");
+			"SelectLanguagePopup.OnConfirm", "wait 5", "show Localization.language", "show StorePreloadManager.BannerList",
+			"AccountPopup.OnCancel", "AttendManager.Show", "wait 5", "show AttendManager.WeekCheckText");
 		settings.Culture = "en-US";	// the first start of an English device in the US takes English, not RUSSIA (which holds "US")
 
 		StartRun.Result run = StartRun.Go(settings);
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Equal("COUNTRY_USA", run.Shown[0]);
-		Assert.StartsWith("Weekly reward ", run.Shown[1]);	// the attendance popup of the login, then again after the change
+		Assert.StartsWith("Weekly reward ", run.Shown[1]);	// the attendance popup of the login, then again after each change
 		Assert.Equal(new[] { "한국어", "KO" }, run.Shown.Skip(2).Take(2));
 		Assert.StartsWith("주간 보상 ", run.Shown[4]);
 		// Japanese chosen by hand has its banners (Image_Manager's language 3 rows).
 		Assert.Equal("JP", run.Shown[5]);
 		Assert.StartsWith("2: ", run.Shown[6]);
+		Assert.StartsWith("週間報酬 ", run.Shown[7]);
 	}
 
 	[Fact]
@@ -85,7 +87,7 @@ public class AccountTests : ServerRunTest
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
 		Assert.Contains("-> S2C_PLATFORM_ACCOUNT_EXCHANGE no account for vid 620012", serverLog.ToString());
-		Assert.Equal(new[] { "MSG_INVALID_ACCOUNT", "610011", "Play_GuestState" }, run.Shown);
+		Assert.Equal(new[] { "This account is not valid.", "610011", "Play_GuestState" }, run.Shown);
 	}
 
 	[Fact]

@@ -69,12 +69,12 @@ public class AdventureTests : ServerRunTest
 			"show UnitDeckManager.unitList.2",
 		}).ToArray());
 
-		Assert.Equal(new[] { "msg_NotEnterableYet", "1" }, run.Shown.Take(2).ToArray());
+		Assert.Equal(new[] { "You cannot enter this chapter yet.", "1" }, run.Shown.Take(2).ToArray());
 		Assert.Equal(before[0].ToString(), run.Shown[2]);
 		Assert.Equal("0", run.Shown[3]);
 		long[] party = new[] { long.Parse(run.Shown[4]) }.Concat(before.Skip(1)).ToArray();
 		Assert.Equal(party, account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE));
-		Assert.Equal("msg_MaxJoinHeroSlot", run.Shown[5]);
+		Assert.Equal("Up to 4 heroes can join a team.", run.Shown[5]);
 		string shown = run.Shown[6];
 
 		StartRun.Result again = Run(550005, "show UnitDeckManager.unitList.2");
@@ -301,7 +301,7 @@ public class AdventureTests : ServerRunTest
 			"CinematicUI.OnClickSkipButton", "wait 12", "show LobbyPage.gameObject", "show LobbyPage.congratulationPopup.openLabel.text",
 			"show ContentsManager.openContents.isReserve");
 
-		Assert.Equal(new[] { "True", "CinematicWithPlayMaker (shown", "LobbyPage (shown", "ScenarioOpen", "False" },
+		Assert.Equal(new[] { "True", "CinematicWithPlayMaker (shown", "LobbyPage (shown", "Song of the Bard is now open!", "False" },
 			run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		Assert.Contains("Loading scene Contents_Open_Scenario", run.Log);
 		Assert.True(account.Stages.ContainsKey(10101));

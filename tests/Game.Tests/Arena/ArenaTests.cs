@@ -73,7 +73,7 @@ public class ArenaTests : ServerRunTest
 			"show ArenaHeroSelectPage.gameObject", "show ArenaHeroSelectPage.otherPlayerName");
 
 		// The search is shown with its cancel; the cancelled search finds nobody, the next one finds Piper.
-		Assert.Equal("msg_FindingMatchingUser", run.Shown[0]);
+		Assert.Equal("Looking for an opponent...", run.Shown[0]);
 		Assert.StartsWith("ArenaHeroSelectPage (hidden", run.Shown[1]);
 		Assert.StartsWith("ArenaHeroSelectPage (shown", run.Shown[2]);
 		Assert.Equal("Piper", run.Shown[3]);
@@ -90,7 +90,7 @@ public class ArenaTests : ServerRunTest
 		StartRun.Result run = Run(710006, "ArenaRankingBattlePage.OnClickStartMatchingButton", "wait 5",
 			"show PopupDialog.defaultLayout.description", "show ArenaHeroSelectPage.gameObject");
 
-		Assert.Equal("notenough_hero", run.Shown[0]);
+		Assert.Equal("Not enough heroes to start a match.", run.Shown[0]);
 		Assert.StartsWith("ArenaHeroSelectPage (hidden", run.Shown[1]);
 		Assert.Contains("-> S2C_PVP_MACTHING 4 heroes: MSG_PVP_MATCHING_HERO_LACK", serverLog.ToString());
 		Assert.DoesNotContain("searching", serverLog.ToString());
@@ -122,7 +122,7 @@ public class ArenaTests : ServerRunTest
 			"show PopupDialog.defaultLayout.description");
 
 		// Silver: NormalReward1 gold and NormalReward3 free garnets, once.
-		Assert.Equal(new[] { "Weekly reward 20, 1", "MSG_ALREADY_RECEIVED" }, run.Shown);
+		Assert.Equal(new[] { "Weekly reward 20, 1", "You have already received this reward." }, run.Shown);
 		Assert.Equal(gold + 20, account.Gold);
 		Assert.Equal(free + 1, account.FreeGarnet);
 	}
@@ -190,7 +190,7 @@ public class ArenaTests : ServerRunTest
 
 		// The battle, given up: a loss of 10 points, in the season record, the records and the heroes' results, the
 		// most drafted first (103, in its two earlier matches).
-		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "HERO_NAME_103", "0 W 2 L", "0 W 1 L" }, run.Shown);
+		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "Sylva", "0 W 2 L", "0 W 1 L" }, run.Shown);
 		Assert.Contains("-> S2C_PVP_PLAY_READY ok", serverLog.ToString());
 		Assert.Contains("-> ACK.PVP_END lost (PVP_RESULT_GIVE_UP)", serverLog.ToString());
 		Assert.Equal(coins + 5, account.ArenaCoin);

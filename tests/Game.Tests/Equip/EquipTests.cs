@@ -83,7 +83,7 @@ public class EquipTests : ServerRunTest
 			"show EquipPromotionPage.mainEquipHandler.itemSortList_.Count",	// the given-up key 5 has left the list
 		}).ToArray());
 
-		Assert.Equal(new[] { "0 / 1", "1 / 1", "EQUIP_NAME_2003", "2" }, run.Shown);
+		Assert.Equal(new[] { "0 / 1", "1 / 1", "Silver Blade", "2" }, run.Shown);
 		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
 
@@ -126,7 +126,7 @@ public class EquipTests : ServerRunTest
 		ServerAccount account = server.Game.Accounts.Get(170005, out created);
 		Assert.Equal(account.Materials.Keys.Count(id => id >= 3001 && id <= 3003).ToString(), run.Shown[0]);
 		Assert.Equal("1", run.Shown[1]);
-		Assert.Equal("MATERIAL_NAME_" + run.Shown[2], run.Shown[3]);
+		Assert.Equal(new[] { "3002", "Evolution Stone" }, run.Shown.Skip(2));
 	}
 
 	[Fact]
@@ -189,7 +189,7 @@ public class EquipTests : ServerRunTest
 			"ProductionTabPage.OnClickProduction", "wait 2",
 			"show PopupDialog.defaultLayout.description");
 
-		Assert.Equal(new[] { "Production (shown, 7 children) ProductionTabPage", "msg_Invalid_Value" }, run.Shown);
+		Assert.Equal(new[] { "Production (shown, 7 children) ProductionTabPage", "The request has an invalid value." }, run.Shown);
 		Assert.Contains("<- CM_QRY_ADVENTURE_MELTING value 0 manufacture 0", serverLog.ToString());
 	}
 
@@ -220,7 +220,7 @@ public class EquipTests : ServerRunTest
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show AccountDataManager.gold");
 
-		Assert.Equal(new[] { "1", "EQUIP_NAME_2004", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
+		Assert.Equal(new[] { "1", "Drake Scale Mail", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
 		Assert.Equal(new[] { "49/1", "29000" }, run.Shown.Skip(9));
 		Assert.Single(serverLog.ToString().Split('\n').Where(l => l.Contains("<- CM_QRY_ADVENTURE_REMODELING")));
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
@@ -248,7 +248,7 @@ public class EquipTests : ServerRunTest
 			"ItemCombineListPage.OnClikItemCombine", "wait 2",
 			"show ItemCombineListPage.acquiredItemPopup_.popupMSG_");
 
-		Assert.Equal(new[] { "1,000", "2002", "Got EQUIP_NAME_2004." }, run.Shown);
+		Assert.Equal(new[] { "1,000", "2002", "Got Drake Scale Mail." }, run.Shown);
 		Assert.Contains("<- CM_QRY_ITEM_COMBINE result 2004 keys 2,0", serverLog.ToString());
 	}
 
@@ -269,7 +269,7 @@ public class EquipTests : ServerRunTest
 			"show ChapterPage.mapName",
 			"show StageInfoPopup.stageName");
 
-		Assert.Equal(new[] { "STAGE_DESC_10102", "Lobby_icon_go", "True", "ui/chaptermap/chaptermap_001.abd", "STAGE_NAME_10102" }, run.Shown);
+		Assert.Equal(new[] { "Clear the monsters from the mossy path.", "Lobby_icon_go", "True", "ui/chaptermap/chaptermap_001.abd", "Mossy Path" }, run.Shown);
 	}
 
 	[Fact]
@@ -303,7 +303,8 @@ public class EquipTests : ServerRunTest
 			"show EquipManagerPage.mainHandler_.itemSortList_.Count",
 		}).ToArray());
 
-		Assert.Equal(new[] { "1,453", "EQUIP_NAME_2001", "1,373", "99", "0", "1", "1,453", "msg_weapon_equip_confirm", "7", "3" }, run.Shown);
+		// (the popup's item name is the table's key: EquipPopup.cs:639 reads the name column without its localKey)
+		Assert.Equal(new[] { "1,453", "EQUIP_NAME_2001", "1,373", "99", "0", "1", "1,453", "A weapon is already equipped. Replace it?", "7", "3" }, run.Shown);
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(170012, out created);
 		Assert.Equal(99, account.Crystal);

@@ -61,7 +61,7 @@ public class HeroesTests : ServerRunTest
 			"show AccountDataManager.RepresentHeroUniqueKey",
 			"show InfiniteItemBehavior[0].HeroSlot.representMark_.gameObject", "show InfiniteItemBehavior[1].HeroSlot.representMark_.gameObject");
 
-		Assert.Equal(new[] { leader.ToString(), chosen.ToString(), "MSG_HERO_USE_REPRESENT", "HERO_NAME_102", "3" }, run.Shown.Take(5).ToArray());
+		Assert.Equal(new[] { leader.ToString(), chosen.ToString(), "This hero is already your leader.", "Merel", "3" }, run.Shown.Take(5).ToArray());
 		Assert.StartsWith("child2 (shown", run.Shown[5]);
 		Assert.Equal(chosen.ToString(), run.Shown[6]);
 		Assert.StartsWith("representMark_ (hidden", run.Shown[7]);
@@ -89,7 +89,7 @@ public class HeroesTests : ServerRunTest
 			"show HeroReinfoceResultPopup.CurrentheroStatVal_.child0.UILabel", "show HeroReinforcePage.heroLevelLabel");
 
 		// Hero 103 (level 1) fed with 102 and 104 (300 exp each): level 2 in the result popup and on the page.
-		Assert.Equal(new[] { target.ToString(), Key(account, 101).ToString(), "msg_cant_use_material_leaderhero", "60", "60" },
+		Assert.Equal(new[] { target.ToString(), Key(account, 101).ToString(), "The leader hero cannot be used as material.", "60", "60" },
 			new[] { run.Shown[0], run.Shown[1], run.Shown[4], run.Shown[5], run.Shown[6] });
 		Assert.StartsWith("HeroReinfoceResultPopup (shown", run.Shown[7]);
 		Assert.Equal(new[] { "1", "2", "2" }, run.Shown.Skip(8).ToArray());
@@ -208,8 +208,8 @@ public class HeroesTests : ServerRunTest
 			"show PopupDialog.defaultLayout.description", "show InfiniteItemBehavior[1].HeroSlot.uniqueKey");
 
 		// The leader (first row) is refused; 102 and 103 are sold for 1,500 gold each, and the list moves up.
-		Assert.Equal(new[] { leader.ToString(), first.ToString(), second.ToString(), "msg_cant_sell_leaderhero", "3,000", "3,000",
-			"msg_herosell_complete", next.ToString() }, run.Shown.ToArray());
+		Assert.Equal(new[] { leader.ToString(), first.ToString(), second.ToString(), "The leader hero cannot be sold.", "3,000", "3,000",
+			"The heroes have been sold.", next.ToString() }, run.Shown.ToArray());
 		Assert.Null(account.Hero(first));
 		Assert.Null(account.Hero(second));
 		Assert.NotNull(account.Hero(leader));

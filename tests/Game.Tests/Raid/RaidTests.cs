@@ -75,7 +75,7 @@ public class RaidTests : ServerRunTest
 			ItemHandlers.ResearchTime = TimeSpan.FromHours(1);
 		}
 
-		Assert.Equal(new[] { "msg_RESEARCH_EMPTY_HERO_SLOT", "4" }, run.Shown.Take(2).ToArray());
+		Assert.Equal(new[] { "Place a hero in the research slot first.", "4" }, run.Shown.Take(2).ToArray());
 		Assert.StartsWith("LaboratoryPage (shown", run.Shown[2]);
 		Assert.StartsWith("ResearchCompletePopup (shown", run.Shown[3]);
 		Assert.Equal("SLOT_USABLE", run.Shown[4]);

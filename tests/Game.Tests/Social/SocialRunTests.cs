@@ -125,9 +125,10 @@ public class SocialRunTests : ServerRunTest
 		Assert.Contains("100", run.Shown[3]);
 		Assert.Equal("32000", run.Shown[4]);
 		// The hero mail left: its row names the hero, its count and its sender in the text's places; its receipt shows
-		// the hero in the mail's viewer, whose detail button opens the hero's page.
-		Assert.Equal("[00FFDF][HERO_NAME_101][-] Received HERO_NAME_105 ([D22727FF]fire[-]; grade 3). x1 from HERO_NAME_101", run.Shown[5]);
-		Assert.Equal("HERO_NAME_105", run.Shown[6]);
+		// the hero in the mail's viewer, whose detail button opens the hero's page. (The row's hero name is the table's key:
+		// MailItemController.cs:256 reads the name column without its localKey.)
+		Assert.Equal("[00FFDF][Ardan][-] Received HERO_NAME_105 ([D22727FF]Fire[-]; grade 3). x1 from Ardan", run.Shown[5]);
+		Assert.Equal("Pyra", run.Shown[6]);
 		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[7]);
 	}
 
@@ -315,12 +316,16 @@ public class SocialRunTests : ServerRunTest
 			"wait 1",
 			"StorePopupController.OnClick_ConfirmButton",
 			"wait 2",
-			"show AccountDataManager.mandolin");
+			"show AccountDataManager.mandolin",
+			"StoreItemController[0].OnClick",
+			"wait 1",
+			"show PopupDialog.defaultLayout.description");
 
 		// The gold tab's daily pack (Store row 9) sells twice a day: one buy counts 1/2, and the day's cool time that
 		// it starts locks the tile (the client locks a limited product while its cool time runs); the time powder's
-		// ten keys fill the 35.
-		Assert.Equal(new[] { "0/2", "1/2", "True", "35" }, run.Shown);
+		// ten keys fill the 35, and
+		// another buy is refused with its sentence.
+		Assert.Equal(new[] { "0/2", "1/2", "True", "35", "You already have the maximum number of stage keys." }, run.Shown);
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(610007, out created);
 		Assert.Equal(1, account.Store.Single(e => e.Index == 9).BuyCount);

@@ -71,7 +71,7 @@ public class StartTests : ServerRunTest
 		StartRun.Result run = StartRun.Script(settings, "Login", "wait 50", "show PopupDialog.defaultLayout.description", "PopupDialog.OnClick1stButton", "wait 1");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "msg_invalid_game_version" }, run.Shown);
+		Assert.Equal(new[] { "A new version is out. Please update the game." }, run.Shown);
 		Assert.True(run.Quit, "the update popup's button did not end the run");
 		Assert.DoesNotContain("<- LOGIN", serverLog.ToString());
 	}

@@ -39,7 +39,7 @@ public class StoryTests : ServerRunTest
 			"show AdventurePage.gameObject", "show AchievementPage.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "Achievement_Move", "AdventurePage (shown", "AchievementPage (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		Assert.Equal(new[] { "Go", "AdventurePage (shown", "AchievementPage (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 	}
 
 	[Fact]
@@ -62,7 +62,7 @@ public class StoryTests : ServerRunTest
 			"show AchievementItemController[2]._AchvBtnText", "show AchievementItemController[2]._AchvReceiveRewardBtn.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "ACHIEVEMENT_NAME_3", "3/3", "Reward_Receive", "Mission_GetReward_Complete", "Mission_GetReward_Complete",
+		Assert.Equal(new[] { "Gathering Allies", "3/3", "Claim", "Reward claimed", "Reward claimed",
 			"_AchvReceiveRewardBtn (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 3 progress 3", serverLog.ToString());
 		Assert.Equal(material + 3, account.Materials[3001]);
@@ -94,8 +94,9 @@ public class StoryTests : ServerRunTest
 			"ResourceMenu.OnClickHomeButton", "wait 2", garnet));
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "550", "AchievementPopupController (hidden", "True", "AchievementPopupController (shown", "Achievement_Complete",
-			"ACHIEVEMENT_TEXT_2", "555", "5/5", "Reward_Receive", "575" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		// (the popup's description is the table's key: BattleUI.ShowAchievement puts SUBSTANCE_LOCAL_KEY in the label as it is)
+		Assert.Equal(new[] { "550", "AchievementPopupController (hidden", "True", "AchievementPopupController (shown", "Achievement Complete!",
+			"ACHIEVEMENT_TEXT_2", "555", "5/5", "Claim", "575" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 2 progress 5", serverLog.ToString());
 		Assert.True(account.Social.Achievements.Single(r => r.Key == 2).Rewarded);
 		Assert.Equal(575, account.Garnet + account.FreeGarnet);
@@ -113,7 +114,7 @@ public class StoryTests : ServerRunTest
 			"AchievementTopItemController.OnTouchMissionAllClearButton", "wait 2");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "100%", "Mission_GetReward_Complete" }, run.Shown.ToArray());
+		Assert.Equal(new[] { "100%", "Reward claimed" }, run.Shown.ToArray());
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(560002, out created);
 		Assert.Equal(550, account.Garnet);
