@@ -154,7 +154,8 @@ public class StoryTests : ServerRunTest
 			"show TutorialBattle.gameObject" };
 		for (int step = 0; step <= 18; ++step)
 		{
-			lines.AddRange(new[] { "TutorialBattle.NextStep " + step, "wait 4" });
+			// the last step's timer (3 s) and the second cinematic's load take longer than a step
+			lines.AddRange(new[] { "TutorialBattle.NextStep " + step, step == 18 ? "wait 8" : "wait 4" });
 			if (step == 4 || step == 5)
 				lines.Add("show HeroController.currentTile.idx");
 			if (step == 9)
