@@ -636,10 +636,10 @@ public class EquipPopup :  LobbyDirectnalPopup
         if (result)
         {
             if (defaultItemName_)
-                defaultItemName_.text = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemInfo.uniqueID, FieldEquipment.FIELD.NAME);
+                defaultItemName_.text = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemInfo.uniqueID, FieldEquipment.FIELD.NAME, true);
 
             if (defaultItemDesc_)
-                defaultItemDesc_.text = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemInfo.uniqueID, FieldEquipment.FIELD.MENT);
+                defaultItemDesc_.text = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemInfo.uniqueID, FieldEquipment.FIELD.MENT, true);
         }
     }
 

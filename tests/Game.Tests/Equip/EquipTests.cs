@@ -283,6 +283,7 @@ public class EquipTests : ServerRunTest
 			"show EquipManagerPage.attackPower_",
 			"tap MainEquipmentSlot[0].itemButton", "wait 1",
 			"show EquipManagerPage.heroEquipPopup_.defaultItemName_",
+			"show EquipManagerPage.heroEquipPopup_.defaultItemDesc_",
 			"EquipPopup.OnClickDisMounting EquipManagerPage", "wait 1",
 			"PopupDialog.OnClick2ndButton", "wait 2",
 			"show EquipManagerPage.attackPower_",
@@ -303,8 +304,7 @@ public class EquipTests : ServerRunTest
 			"show EquipManagerPage.mainHandler_.itemSortList_.Count",
 		}).ToArray());
 
-		// (the popup's item name is the table's key: EquipPopup.cs:639 reads the name column without its localKey)
-		Assert.Equal(new[] { "1,453", "EQUIP_NAME_2001", "1,373", "99", "0", "1", "1,453", "A weapon is already equipped. Replace it?", "7", "3" }, run.Shown);
+		Assert.Equal(new[] { "1,453", "Iron Sword", "A plain iron sword. Good for beginners.", "1,373", "99", "0", "1", "1,453", "A weapon is already equipped. Replace it?", "7", "3" }, run.Shown);
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(170012, out created);
 		Assert.Equal(99, account.Crystal);
