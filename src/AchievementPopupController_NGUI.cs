@@ -121,7 +121,7 @@ public class AchievementPopupController_NGUI : MonoBehaviour
 
 			_Title.text	= Localization.Get("Achievement_Complete");
 		}
-		_Desc.text	= _GetDesc;
+		_Desc.text	= Localization.Get(_GetDesc);
 		
 		// If the object was inactive, activating it runs OnEnable, which starts the animation. The
 		// call below also covers a popup that is already active.

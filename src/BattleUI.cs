@@ -1729,7 +1729,7 @@ public class BattleUI : MonoBehaviour {
 			TitleText.text = Localization.Get("Achievement_Complete");
 		}
 
-		DescriptionText.text = _GetDescText;
+		DescriptionText.text = Localization.Get(_GetDescText);
 
 		AchievementPopupController.ShowAchievementUI();
 	}

@@ -53,6 +53,7 @@ public class StoryTests : ServerRunTest
 		StartRun.Result run = Run(560008,
 			"GachaPage.OnClickOpenPageGarnet", "wait 2", "GachaPage.OnClickBuyTenGarnetButton", "wait 1",
 			"HeroGachaBuyPage.OnClickConfirm", "wait 8", "ResourceMenu.OnClickHomeButton", "wait 2",
+			"show AchievementPopupController_NGUI._Desc",
 			"LobbyPage.OnClickAchievementMainButton AchievementMainPage", "wait 1",
 			"AchievementMainPage.OnClickAchievementButton AchievementPage", "wait 2",
 			"show AchievementItemController[2]._AchvName", "show AchievementItemController[2]._AchvPercentValue",
@@ -62,7 +63,7 @@ public class StoryTests : ServerRunTest
 			"show AchievementItemController[2]._AchvBtnText", "show AchievementItemController[2]._AchvReceiveRewardBtn.gameObject");
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		Assert.Equal(new[] { "Gathering Allies", "3/3", "Claim", "Reward claimed", "Reward claimed",
+		Assert.Equal(new[] { "You summoned 3 heroes!", "Gathering Allies", "3/3", "Claim", "Reward claimed", "Reward claimed",
 			"_AchvReceiveRewardBtn (hidden" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 3 progress 3", serverLog.ToString());
 		Assert.Equal(material + 3, account.Materials[3001]);
@@ -94,9 +95,8 @@ public class StoryTests : ServerRunTest
 			"ResourceMenu.OnClickHomeButton", "wait 2", garnet));
 
 		Assert.True(run.Exceptions.Count == 0, run.Log);
-		// (the popup's description is the table's key: BattleUI.ShowAchievement puts SUBSTANCE_LOCAL_KEY in the label as it is)
 		Assert.Equal(new[] { "550", "AchievementPopupController (hidden", "True", "AchievementPopupController (shown", "Achievement Complete!",
-			"ACHIEVEMENT_TEXT_2", "555", "5/5", "Claim", "575" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+			"You won 5 battles!", "555", "5/5", "Claim", "575" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		Assert.Contains("-> S2C_ACHIEVEMENT_INFO achievement 2 progress 5", serverLog.ToString());
 		Assert.True(account.Social.Achievements.Single(r => r.Key == 2).Rewarded);
 		Assert.Equal(575, account.Garnet + account.FreeGarnet);
