@@ -53,7 +53,7 @@ public class HeroGachaBuyPage : RevertiblePage {
 		switch(costType){
 		case TypeCOSTTYPE.COST_TYPE.COST_GARNET:
 			int buyCostoneCount = ClientTableDataBaseDefine.GachaStore.GetintColumn((int)_gachaType, FieldGachaStore.FIELD.EX_BUY_COM_COST_VALUE);
-			_confirmButtonLabel.text = string.Format(Localization.Get("Purchase"), 0);
+			_confirmButtonLabel.text = string.Format(Localization.Get("Purchase"), buyCostoneCount);
 			_confirmButtonIcon.spriteName = ClientGameDefine.GetCommonAtlasCostTypeName(TypeCOSTTYPE.COST_TYPE.COST_GARNET);
 			_infoViewIcon.spriteName = _confirmButtonIcon.spriteName;
 			_oneMoreButtonLabel.text =_confirmButtonLabel.text;

@@ -253,7 +253,7 @@ public class MailItemController : MonoBehaviour {
 				// despite the variable name.
 				strLevel = GetAttributeColor(ClientTableDataBaseDefine.Hero.GetintColumn(_ItemTDBID, FieldHero.FIELD.Attribute));
 				strNumber = ClientTableDataBaseDefine.Hero.GetintColumn(_ItemTDBID, FieldHero.FIELD.Grade) + string.Empty;
-				strName = ClientTableDataBaseDefine.Hero.GetStringColumn(_ItemTDBID, FieldHero.FIELD.Name, false);
+				strName = ClientTableDataBaseDefine.Hero.GetStringColumn(_ItemTDBID, FieldHero.FIELD.Name, true);
 				return string.Format(Localization.Get("mail_receive_heroinfo"), strLevel, strNumber, strName);
 			case TypeREWARDTYPE.REWARD_TYPE.MAINEQUIP : 
 				return Localization.Get(TypeCOSTTYPE.COST_TYPE.BULLION_PURPLE.ToString());

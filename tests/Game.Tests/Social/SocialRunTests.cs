@@ -48,6 +48,7 @@ public class SocialRunTests : ServerRunTest
 			"wait 2",
 			"GachaPage.OnClickBuyTenGarnetButton",
 			"wait 1",
+			"show HeroGachaBuyPage._confirmButtonLabel",
 			"HeroGachaBuyPage.OnClickConfirm",
 			"wait 8",
 			"show HeroGachaConfirm._heroMiniInfo",
@@ -56,10 +57,12 @@ public class SocialRunTests : ServerRunTest
 			"show HeroGachaConfirm._buttonGroup");
 
 		Assert.Equal(heroes + 11, account.Heroes.Count);
-		// The eleven books of the summon shown, and once they have opened, the confirm's buttons.
-		Assert.StartsWith("11: ", run.Shown[0]);
-		Assert.Equal(11, run.Shown[0].Split(';').Count(b => b.Contains("(shown")));
-		Assert.StartsWith("_buttonGroup (shown", run.Shown[1]);
+		// The confirm button's price (Gacha_Store row 3: 270 garnets), the eleven books of the summon shown, and once
+		// they have opened, the confirm's buttons.
+		Assert.Equal("Buy (270)", run.Shown[0]);
+		Assert.StartsWith("11: ", run.Shown[1]);
+		Assert.Equal(11, run.Shown[1].Split(';').Count(b => b.Contains("(shown")));
+		Assert.StartsWith("_buttonGroup (shown", run.Shown[2]);
 	}
 
 	[Fact]
@@ -125,9 +128,8 @@ public class SocialRunTests : ServerRunTest
 		Assert.Contains("100", run.Shown[3]);
 		Assert.Equal("32000", run.Shown[4]);
 		// The hero mail left: its row names the hero, its count and its sender in the text's places; its receipt shows
-		// the hero in the mail's viewer, whose detail button opens the hero's page. (The row's hero name is the table's key:
-		// MailItemController.cs:256 reads the name column without its localKey.)
-		Assert.Equal("[00FFDF][Ardan][-] Received HERO_NAME_105 ([D22727FF]Fire[-]; grade 3). x1 from Ardan", run.Shown[5]);
+		// the hero in the mail's viewer, whose detail button opens the hero's page.
+		Assert.Equal("[00FFDF][Ardan][-] Received Pyra ([D22727FF]Fire[-]; grade 3). x1 from Ardan", run.Shown[5]);
 		Assert.Equal("Pyra", run.Shown[6]);
 		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[7]);
 	}
