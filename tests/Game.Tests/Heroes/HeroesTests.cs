@@ -107,14 +107,14 @@ public class HeroesTests : ServerRunTest
 		StartRun.Result run = Run(610003,
 			"HeroPage.OnHeroPromotionButton HeroEvolvePage", "wait 2",
 			"show InfiniteItemBehavior[0].HeroSlot.uniqueKey", "tap InfiniteItemBehavior[0].eventButton", "wait 1",
-			"show HeroEvolvePage.promotionCost_", "show HeroEvolvePage.promotionCount2_",
+			"show HeroEvolvePage.promotionCost_", "show HeroEvolvePage.promotionCount2_", "show HeroEvolvePage.labelName",
 			"HeroEvolvePage.OnClickPromotion", "wait 1", "HeroEvolvePopup.OnClickConfirm", "wait 4",
 			"show HeroEvolvePage.stat", "show HeroReinforceCharView.heroId");
 
-		// The level-30 103 becomes 203 at star 4; the recipe's gold and materials (3002 x5, 3003 x2) are taken.
-		Assert.Equal(new[] { hero.ToString(), "5,000", "2: [FFFFFFFF]5/5; [FFFFFFFF]2/2" }, run.Shown.Take(3).ToArray());
-		Assert.Contains("uniqueID=203, starRank=4", run.Shown[3]);
-		Assert.Equal("203", run.Shown[4]);
+		// The level-30 103 (named Sylva) becomes 203 at star 4; the recipe's gold and materials (3002 x5, 3003 x2) are taken.
+		Assert.Equal(new[] { hero.ToString(), "5,000", "2: [FFFFFFFF]5/5; [FFFFFFFF]2/2", "Sylva" }, run.Shown.Take(4).ToArray());
+		Assert.Contains("uniqueID=203, starRank=4", run.Shown[4]);
+		Assert.Equal("203", run.Shown[5]);
 		Assert.Equal(203, account.Hero(hero).TableId);
 		Assert.Equal(4, account.Hero(hero).Star);
 		Assert.False(account.Materials.ContainsKey(3003) && account.Materials[3003] > 0);

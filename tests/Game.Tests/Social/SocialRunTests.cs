@@ -80,11 +80,12 @@ public class SocialRunTests : ServerRunTest
 		// stars, so two of the reveals show the same star rank.
 		Assert.Equal(heroes + 3, account.Heroes.Count);
 		Assert.Equal(garnet - 60, account.Garnet + account.FreeGarnet);
-		// Free before; the reveal names the new hero (its model's key) and offers its end, not one more of a free summon;
+		// Free before; the reveal names the new hero (its English name) and offers its end, not one more of a free summon;
 		// the end lands on the gacha page with its resource bar, which offers the paid summon and counts down to the
 		// next free one. Each paid reveal ends with its end and one-more buttons.
 		Assert.StartsWith("_garnetFreeBtn (shown", run.Shown[0]);
-		Assert.Equal("Hero_" + account.Heroes[heroes].TableId, run.Shown[1]);
+		Assert.Equal(File.ReadLines(Path.Combine(data, "Localization.csv"))
+			.First(l => l.StartsWith("HERO_NAME_" + account.Heroes[heroes].TableId + ",")).Split(',')[1], run.Shown[1]);
 		Assert.StartsWith("_endButton (shown", run.Shown[2]);
 		Assert.StartsWith("_oneMoreButton (hidden", run.Shown[3]);
 		Assert.StartsWith("GachaPage (shown", run.Shown[4]);
