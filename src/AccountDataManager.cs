@@ -64,9 +64,9 @@ public class AccountDataManager : ISingletonDontDestroy<AccountDataManager> {
 		if (currtime < _startTime)
 			currtime += 24 * 60 * 60;
 
-		// The subtraction happens in uint before widening to long, so a cooldown below ServerTime
-		// wraps to a large positive value instead of going negative.
-		long remainingTime = (ServerGachaGarnetCoolTime - ServerTime - Convert.ToInt64(currtime - _startTime));
+		// The subtraction is done in long, so a cooldown below ServerTime goes negative and
+		// returns zero.
+		long remainingTime = ((long)ServerGachaGarnetCoolTime - ServerTime - Convert.ToInt64(currtime - _startTime));
 		if (remainingTime <= 0)
 			return 0;
 		else
@@ -88,7 +88,7 @@ public class AccountDataManager : ISingletonDontDestroy<AccountDataManager> {
 		if (currtime < _startTime)
 			currtime += 24 * 60 * 60;
 
-		long remainingTime = (ServerGachaFriendCoolTime - ServerTime - Convert.ToInt64(currtime - _startTime));
+		long remainingTime = ((long)ServerGachaFriendCoolTime - ServerTime - Convert.ToInt64(currtime - _startTime));
 		if (remainingTime <= 0)
 			return 0;
 		else
