@@ -63,6 +63,8 @@ public class AchievementPopupController_UGUI : MonoBehaviour
 		
 		_EndTween.eventReceiver	= gameObject;
 		_EndTween.callWhenFinished	= "OnEnd";
+
+        _isAlpha = 0;
 	}
 	
 	void OnEnd()
