@@ -260,8 +260,7 @@ public class AcquiredUnitList : ISingletonDontDestroy<AcquiredUnitList>
 
             if (herotype == 4)
                 sortedHeroList.Add(iter.Value);
-
-            if (group == ClientTableDataBaseDefine.Hero.GetintColumn(heroStat.uniqueID, FieldHero.FIELD.GROUP_ID))
+            else if (group == ClientTableDataBaseDefine.Hero.GetintColumn(heroStat.uniqueID, FieldHero.FIELD.GROUP_ID))
                 sortedHeroList.Add(iter.Value);
         }
     }
