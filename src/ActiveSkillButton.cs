@@ -60,8 +60,9 @@ public class ActiveSkillButton : AttackButton
 		// shown only on that first crossing.
 		if (tooltipPressTimer > -1 && tooltipPressTimer < 10f)
 		{
+			float prevPressTimer = tooltipPressTimer;
 			tooltipPressTimer += Time.deltaTime;
-			if (tooltipPressTimer > tooltipPressTime)
+			if (prevPressTimer <= tooltipPressTime && tooltipPressTimer > tooltipPressTime)
 			{
 				tooltipPressTimer = 5f;
 				if (tooltipType == TooltipType.SkillInfo)
