@@ -46,9 +46,9 @@ public class AddSceneManager : ISingletonDontDestroy<AddSceneManager> {
 	{
 		currentType_ = type;
 		destroyType_ = destroyType;
-		// Starts the timer now; DoneLoadScene restarts it once loading finishes, so load time is
-		// not counted toward play time.
-		currTime_ = Time.time;
+		// The timer stays idle while loading; DoneLoadScene starts it once loading finishes, so
+		// load time is not counted toward play time.
+		currTime_ = 0.0f;
 		endCall_ = endCall;
 		Main.Instance.ShowWait();
 		switch( type )
@@ -84,7 +84,7 @@ public class AddSceneManager : ISingletonDontDestroy<AddSceneManager> {
 	{
 		ResourceMenu.Instance.OnHide();
 		List<ABFunction> funcs = new List<ABFunction>();
-		// DoneLoadScene goes first so the timer restarts before the caller's start callback runs.
+		// DoneLoadScene goes first so the timer starts before the caller's start callback runs.
 		funcs.Add(new ABFunction(DoneLoadScene));
 		if( null != callBack ) funcs.Add(callBack);
 
