@@ -102,15 +102,15 @@ public class AdventurePage : RevertiblePage
 	void PlayContentsOpenEffect()
 	{
 		// Touch stays blocked from here until InvokeUnlockButton, 4 seconds after the effect
-		// loads. If the load returns null, nothing in this class lifts the block.
+		// loads. If the load returns null, the block is lifted right away.
 		Main.Instance.SetTouchBlock(true);
+		effectPlayCollider.SetActive(true);
 		if (contentsOpenEffect != null)
 		{
 			GameObject.Destroy(contentsOpenEffect);
 			contentsOpenEffect = null;
 		}
 		StartCoroutine(AssetBundleManager.Instance.DoLoadCoroutine("effect/ui.abd", contentsOpenEffectName, OnLoadCompleteContentsOpenEffect, SafeInstantiater.InstantiateType.Effect, true, ABLoadingType.Lobby));
-		effectPlayCollider.SetActive(true);
 	}
 
 	bool OnLoadCompleteContentsOpenEffect(Object obj, string abName)
@@ -118,6 +118,8 @@ public class AdventurePage : RevertiblePage
 		if (obj == null)
 		{
 			AssetBundleManager.UnloadAssetBundle(abName, false);
+			effectPlayCollider.SetActive(false);
+			Invoke("InvokeUnlockButton", 0f);
 			return false;
 		}
 
