@@ -116,7 +116,12 @@ public class AdventureQuestCompletePopup : LobbyPopup
 	{
 		if (gameObject.activeSelf)
 		{
+			bool runsOnDisable = gameObject.activeInHierarchy;
 			gameObject.SetActive(false);
+			if (runsOnDisable)
+			{
+				return;
+			}
 		}
 
 		// When a profession skill level-up is pending, OnConfirm is skipped here.
