@@ -65,6 +65,7 @@ public class AfterImage : MonoBehaviour
                     // The object is destroyed but the entry stays in the buffer. Unity's null
                     // check on ai.ani then skips it until it is replaced.
                     Destroy(ai.ani.gameObject);
+                    foreach (Material mat in ai.materials) { Destroy(mat); }
                 }
                 else
                 {
@@ -98,6 +99,7 @@ public class AfterImage : MonoBehaviour
             if (aiiOld != null && aiiOld.ani != null)
             {
                 Destroy(aiiOld.ani.gameObject);
+                foreach (Material mat in aiiOld.materials) { Destroy(mat); }
             }
         }
     }
@@ -226,6 +228,10 @@ public class AfterImage : MonoBehaviour
                 {
                     mat.shader = ShaderManager.Instance.characterAlpha;
                     materialRemoved.Add(mat);
+                }
+                else
+                {
+                    Destroy(mat);
                 }
             }
             rend.materials = materialRemoved.ToArray();
