@@ -187,6 +187,8 @@ public class ArenaHeroSelectPage : RevertiblePage
 		changePick.SetActive(false);
 		heroScrollhandler.Init();
 		ReleaseSelect();
+		changeOrgSlotIndex = -1;
+		SetChangeSlotEffect();
 
 		playerScoreLabel.text = ArenaManager.Score.ToString();
 		otherPlayerScoreLabel.text = ArenaManager.OtherPlayerELOScore.ToString();
