@@ -562,9 +562,9 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
         StartCoroutine(request);
 
 
-        // Waits at most one frame before reading the asset. The other loaders wait for the whole
-        // operation instead.
-        if (!request.IsDone())
+        // Waits until the whole operation is done before reading the asset, as the other loaders
+        // do.
+        while (!request.IsDone())
             yield return null;
 
         UnityEngine.Object prefab = request.GetAsset<UnityEngine.Object>();
@@ -799,11 +799,11 @@ public class AssetBundleManager : ISingletonDontDestroy<AssetBundleManager>
                 {
                     if (download.error != null)
                     {
+                        m_DownloadingErrors[item.assetBundleName] = download.error;
                         m_DownloadingWWWs.Remove(item.assetBundleName);
                         download.Dispose();
                     }
-
-                    if (download.isDone)
+                    else if (download.isDone)
                     {
                         // Writes into the placeholder that LoadAssetBundleInternal created, so
                         // that entry must still be in m_LoadedAssetBundles. The dictionary indexer
