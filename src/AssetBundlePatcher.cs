@@ -699,7 +699,7 @@ public class AssetBundlePatcher : MonoBehaviour
                 zip.ExtractAll(zipOutputFilePath, ExtractExistingFileAction.OverwriteSilently);
             }
         }
-        catch (IOException exception)
+        catch (Exception exception)
         {
             unZipFailedError = exception.Message;
         }
