@@ -79,8 +79,8 @@ public class AttackButtonsManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True locks every button through onClick, false unlocks them. It assumes semiautoHudButton is
-	/// assigned.
+	/// True locks every button through onClick, false unlocks them. semiautoHudButton is skipped when
+	/// unassigned.
 	/// </summary>
 	public void DontTouchAllButtons(bool _disable)
 	{
@@ -91,7 +91,8 @@ public class AttackButtonsManager : MonoBehaviour
 		}
 		cancelActionButton.SetOnClick(_disable);
 		waitButton.SetOnClick(_disable);
-		semiautoHudButton.SetOnClick(_disable);
+		if(semiautoHudButton)
+			semiautoHudButton.SetOnClick(_disable);
 	}
 
 	public void	OnEnableButtonFX( Vector3 _buttonPos, SkillBase _skill = null )
