@@ -30,6 +30,9 @@ public class AttendManager : LobbyPopup {
 	public 	GameObject[] SelectedBG;
 	int PickWeek = 0;
 	
+	Vector3 _OriginalScale;
+	bool _ScaleHidden = false;
+	
 	public	GameObject Week1Check;
 	public	GameObject Week2Check;
 	public	GameObject Week3Check;
@@ -95,6 +98,11 @@ public class AttendManager : LobbyPopup {
 		if(LoadingScreen.Instance.isActiveAndEnabled)
 		{
 			
+			if(!_ScaleHidden)
+			{
+				_OriginalScale = this.gameObject.transform.localScale;
+				_ScaleHidden = true;
+			}
 			this.gameObject.transform.localScale = Vector3.zero;
 			CancelInvoke("Init");
 			Invoke("Init", 0.5f);
@@ -108,6 +116,11 @@ public class AttendManager : LobbyPopup {
 	public	void	Init()
 	{
 		this.gameObject.SetActive(true);
+		if(_ScaleHidden)
+		{
+			this.gameObject.transform.localScale = _OriginalScale;
+			_ScaleHidden = false;
+		}
 		// Client-only mode uses fixed values: type 1, state 1, day 25.
 		if( ClientGlobalDefine.clientOnly )
 		{
