@@ -196,8 +196,10 @@ public class BaseItemSlot : MonoBehaviour {
 
     public virtual bool Display(bool grayCheck = false)
     {
-        // This redraws from info_ itself, so Copy receives its own instance.
-        return Display(info_, grayCheck);
+        // This redraws from a copy of info_, since Initialize clears info_ before Copy runs.
+        ItemDataManager.ItemInfo current = new ItemDataManager.ItemInfo();
+        current.Copy(info_);
+        return Display(current, grayCheck);
     }
 
 
