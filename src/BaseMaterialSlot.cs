@@ -134,7 +134,9 @@ public class BaseMaterialSlot : MonoBehaviour
 
     public virtual bool Display(bool grayCheck = false)
     {
-        return Display(info_, grayCheck);
+        ItemDataMaterialManager.ItemMaterialInfo info = new ItemDataMaterialManager.ItemMaterialInfo();
+        info.Copy(info_);
+        return Display(info, grayCheck);
     }
 
 
