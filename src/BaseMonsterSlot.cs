@@ -87,12 +87,15 @@ public class BaseMonsterSlot : UnitSlot
     }
 
     /// <summary>
-    /// Unlike the hero slot, this does not check whether the slot was destroyed before the atlas
+    /// Like the hero slot, this checks whether the slot was destroyed before the atlas
     /// finished loading.
     /// </summary>
     public bool GetMonsterIconCallBack(Object obj, int tdbId)
     {
         if (obj == null)
+            return false;
+
+        if (this == null || faceSprite == null)
             return false;
 
         ClientGameDefine.GetMonsterSprite(uniqueID, faceSprite);
