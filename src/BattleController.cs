@@ -894,6 +894,7 @@ public class BattleController : MonoBehaviour
             totalCnt = Instance.PlayerTeamUnits.Count;
             for(int i = 0; i < totalCnt; i++)
 			{
+                targetExist = false;
                 if(_caster && _caster == Instance.PlayerTeamUnits[i])
                 {
                     continue;
@@ -920,6 +921,7 @@ public class BattleController : MonoBehaviour
 			totalCnt = Instance.EnemyTeamUnits.Count;
 			for(int i = 0; i < totalCnt; i++)
 			{
+                targetExist = false;
                 if(_caster && _caster == Instance.EnemyTeamUnits[i])
                 {
                     continue;
