@@ -570,9 +570,9 @@ namespace BattleCoreDll
 				{
 					break;
 				}
-				// Attack areas are only tested from tiles with a unit on them in this walk; the
-				// retry walk below tests only empty tiles.
-				if (_mapCore.GetTileUniqueId (iter) != -1)
+				// Attack areas are only tested from empty tiles, in this walk and in the retry
+				// walk below.
+				if (_mapCore.GetTileUniqueId (iter) == -1)
 				{
 					if (skillInfo._skillRangeType == TypeSKILLUSEAREA.SKILL_USE_AREA.SKILL_USE_AREA_CROSS)
 					{
