@@ -10,6 +10,8 @@ namespace BattleCoreDll
     {
         public ErrorLog _errorLog;
 
+        private static Random _random = new Random();
+
         public EffectUtil()
         {
 
@@ -331,12 +333,9 @@ namespace BattleCoreDll
             // the chance is 30%.
             fAttributeCriticalRate = fCriticalRate * fAttributeCriticalRate;
 
-            // A new Random seeded from the clock is made on each call, so calls close together can
-            // give the same roll.
-            Random random = new Random();
-            // random.Next(0, 100) gives 0 to 99, so any rate of 100 or more always crits and any
+            // _random.Next(0, 100) gives 0 to 99, so any rate of 100 or more always crits and any
             // rate of 0 or less never does.
-            if (fCriticalRate + fAttributeCriticalRate > random.Next(0, 100))
+            if (fCriticalRate + fAttributeCriticalRate > _random.Next(0, 100))
             {
                 bCritical = true;
             }
@@ -494,8 +493,7 @@ namespace BattleCoreDll
             }
             // A roll from 0 to 99 against the BLOCK stat, so a block chance of 100 or more always
             // blocks.
-            Random random = new Random();
-            if (heroInfo._total_stat.GetValue(TypeUNITSTATUS.UNIT_STATUS.BLOCK) > random.Next(0, 100))
+            if (heroInfo._total_stat.GetValue(TypeUNITSTATUS.UNIT_STATUS.BLOCK) > _random.Next(0, 100))
             {
                 bBlock = true;
             }
