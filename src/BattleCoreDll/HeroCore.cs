@@ -2409,8 +2409,8 @@ namespace BattleCoreDll
 		}
 
 		/// <summary>
-		/// activeCount is stored in _useCount, which is the field StartDamageProcess checks before
-		/// counting a use. _currentUseCount is left as it is.
+		/// activeCount is stored in _currentUseCount, the count GetSkillActiveCount reports. The
+		/// use limit _useCount is left as it is.
 		/// </summary>
 		public void SetSkillCoolSet(int uniqueId, int skillId, int currentCoolTurn, int activeCount, int castTurn)
 		{
@@ -2429,7 +2429,7 @@ namespace BattleCoreDll
 			HeroSkillInfo heroSkillInfo = heroData._heroInfo._dicSkillFirstId[skillId];
 
 			heroSkillInfo._currentCool = currentCoolTurn;
-            heroSkillInfo._useCount = activeCount;
+            heroSkillInfo._currentUseCount = activeCount;
             heroSkillInfo._currentCast = castTurn;
 		}
 		#endregion
