@@ -63,6 +63,7 @@ public class BattleTextManager : MonoBehaviour
 		}
 
 		_gameObject.transform.parent = transform;
+		_gameObject.transform.position = _link.position;
 		
 		if(_battleText.uiLabel == null)
 			return null;
