@@ -30,9 +30,8 @@ public class BattleUnitPortrait : MonoBehaviour
 	{
 		if (unitAttribute)
 		{
-			// This condition is true for every value except 6 and below 1 at once, so in practice
-			// the mark is always shown.
-			if (_attributeType > 0 || _attributeType != 6)
+			// The mark is shown for any positive value other than 6; otherwise it is hidden.
+			if (_attributeType > 0 && _attributeType != 6)
 			{
 				unitAttribute.gameObject.SetActive(true);
 				unitAttribute.sprite = BattleUI.Instance.resourceContainer.GetAttributeMark(_attributeType);
