@@ -159,9 +159,10 @@ public class BossController : MonsterController
 			overheadGauge.gameObject.SetActive(false);
 		}
 
-		// Reads the dead clip length even when the ragdoll was used, so the model needs a dead
-		// clip.
-		StartCoroutine("DeadEffect", modelAnimation["dead"].length);				
+		// Reads the dead clip length even when the ragdoll was used; without a dead clip the
+		// length is 0.
+		AnimationState deadState = modelAnimation != null ? modelAnimation["dead"] : null;
+		StartCoroutine("DeadEffect", deadState != null ? deadState.length : 0.0f);				
 	}
 
 	/// <summary>
