@@ -58,6 +58,7 @@ public class BottomHeroList : MonoBehaviour
         if(spawedHeroUniqueKey == AccountDataManager.RepresentHeroUniqueKey)
             return;
 
+        long oldRepresentHeroUniqueKey = AccountDataManager.RepresentHeroUniqueKey;
         for (int i = 0; i < _infiniteList.ItemPool.Count; ++i)
         {
             HeroSlot slot = _infiniteList.ItemPool[i].GetComponent<HeroSlot>();
@@ -66,7 +67,7 @@ public class BottomHeroList : MonoBehaviour
 
             // Clears the mark on the old representative slot; only the matching slot's Display is
             // called with true.
-            if (slot.uniqueKey == AccountDataManager.RepresentHeroUniqueKey)
+            if (slot.uniqueKey == oldRepresentHeroUniqueKey)
             {
                 slot.Display(slot.uniqueKey, false);
             }
