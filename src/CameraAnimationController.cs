@@ -111,13 +111,16 @@ public class CameraAnimationController : MonoBehaviour {
   public void Pause()
   {
     if( useCameraAnimation ) {
-      // Detaches the camera root and resets it; the caster goes back to where it stood before
-      // playback.
+      // Detaches the camera root and resets it; the caster goes back below to where it stood
+      // before playback.
       cameraParent.parent = null;
       cameraParent.localRotation = Quaternion.identity;
       cameraParent.localPosition = Vector3.zero;
       Camera.main.fieldOfView = CameraControler.prevFov;
+    }
 
+    if (unitBase != null)
+    {
       unitBase.transform.position = oldPos;
     }
   }
@@ -188,6 +191,8 @@ public class CameraAnimationController : MonoBehaviour {
       {
         play = false;
         Restore();
+        SetTimeScale(1f);
+        UpdateSpeed();
         yield break;
       }
 
