@@ -668,6 +668,16 @@ public class CameraControler : MonoBehaviour
 				this.cameraBearing = CameraControler.CameraBearing.West;
 			}
 		}
+		// Walls of bearings outside this turn are settled at full alpha on their plain shader, so a
+		// fade cut short below does not leave them half-transparent.
+		for (CameraControler.CameraBearing bearing = CameraControler.CameraBearing.South; bearing <= CameraControler.CameraBearing.West; bearing++)
+		{
+			if (bearing != cameraBearing && bearing != this.cameraBearing)
+			{
+				this.SetHideObjectAlpha(bearing, 1f);
+				this.ChangeShaderHideObject(bearing, false);
+			}
+		}
 		// Coroutines are started by name so they can be stopped by name. A rotation begun during a
 		// running fade replaces the old fade rather than running alongside it.
 		base.StopCoroutine("SetFadeOutObject");
