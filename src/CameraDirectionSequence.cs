@@ -73,9 +73,9 @@ public class CameraDirectionSequence : MonoBehaviour
 			return;
 		}
 
-		if (autoMoving) {
-			// Dividing by timeScale keeps the sweep length in real seconds; a timeScale of 0 would
-			// divide by zero.
+		if (autoMoving && Time.timeScale > 0f) {
+			// Dividing by timeScale keeps the sweep length in real seconds; the sweep holds while
+			// timeScale is 0.
 			sequenceValue += Time.deltaTime / Time.timeScale / durationTime;
 			// Capped just above 1 so CheckFinish, which waits for a value over 1.0, can end while
 			// the curve itself is clamped at 1.
@@ -154,7 +154,9 @@ public class CameraDirectionSequence : MonoBehaviour
 
 		// DestroyImmediate on the spline object also removes this component when both share a
 		// GameObject, as Awake's GetComponent implies.
-		Object.DestroyImmediate(spline.gameObject);
+		if (spline) {
+			Object.DestroyImmediate(spline.gameObject);
+		}
 		Object.DestroyImmediate(this);
 	}
 
