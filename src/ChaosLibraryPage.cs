@@ -185,12 +185,17 @@ public class ChaosLibraryPage : RevertiblePage
 		// The event may already be gone by the time the delayed Invoke runs.
 		if (clearEvent.isReserve == false)
 		{
+			RefreshAll();
 			return;
 		}
 
 		if (clearEvent.eventType == ClearEventType.NextChapter)
 		{
 			StartCoroutine("PlayNextChapterOpenEffect");
+		}
+		else
+		{
+			RefreshAll();
 		}
 
 		// 이벤트 정리
