@@ -61,7 +61,10 @@ public class ChapterNode : MonoBehaviour
 		iTween.Stop(gameObject, true);
 		// Stopping the tweens on both objects keeps a zoom left from an earlier click from
 		// overriding the reset above.
-		iTween.Stop(mapCamera.gameObject, true);
+		if (mapCamera != null)
+		{
+			iTween.Stop(mapCamera.gameObject, true);
+		}
 	}
 
 	private void Display()
@@ -78,6 +81,11 @@ public class ChapterNode : MonoBehaviour
 
 		for (int i = 0; i < clearStar.Length; i++)
 		{
+			if (clearStar[i] == null)
+			{
+				continue;
+			}
+
 			if (StageManager.IsClearChapterAndDifficulty(chapterID, (StageDifficult)(i + 1)))
 			{
 				clearStar[i].spriteName = "Lobby_scenario_clear_star";
@@ -110,7 +118,7 @@ public class ChapterNode : MonoBehaviour
 	{
 		if (mapCamera == null)
 		{
-			yield return null;
+			yield break;
 		}
 
 		WorldMapManager.isCameraWorkPlay = true;
