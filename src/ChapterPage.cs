@@ -161,15 +161,15 @@ public class ChapterPage : RevertiblePage
 		go.transform.parent = uiMapLayer.transform;
 
 		int pos = abName.IndexOf("_");
-		abName = abName.Remove(0, pos + 2);
+		abName = abName.Remove(0, pos + 1);
 		pos = abName.IndexOf("_");
-		abName = abName.Remove(pos, abName.Length - 1);
+		abName = abName.Remove(pos);
 
 		int chapter = int.Parse(abName);
-		if (!bgEffectList.ContainsKey(StageManager.Chapter))
+		if (!bgEffectList.ContainsKey(chapter))
 		{
-			// The effect is stored under the chapter current at callback time.
-			bgEffectList.Add(StageManager.Chapter, go);
+			// The effect is stored under the chapter named in its bundle.
+			bgEffectList.Add(chapter, go);
 		}
 		SetBGEffect(StageManager.Chapter);
 		
