@@ -38,18 +38,23 @@ public class ChatItemInfo : LobbyPopup {
 	{
 		Main.Instance.ShowWait ();
 		gameObject.SetActive (true);
-		// When the lookup fails, the popup is hidden but execution continues and the fields below
-		// are still filled.
+		// When the lookup fails, the popup is hidden and the fields below are not filled.
 		if (!ItemCheck (MyItemType, _ItemTDBID)) {	//연결된 아이템 DB가 없을경우
 			Main.Instance.PopupDialogDefault (PopupDialog.Type.ConfirmButton,
 				Localization.Get ("Notice"), Localization.Get ("msg_LoadFail"));
 			Main.Instance.HideWait ();
 			gameObject.SetActive (false);
+			return;
 		}
 		// The builder is recreated on each call, so text from an earlier item never carries over.
 		sb = new StringBuilder ();
 		sb.Remove (0, sb.Length);
 		SetItemIcon (MyItemType,_ItemTDBID);
+		if (MyItemType != REWARD_TYPE.INC_RP_EQUIP) {
+			ItemDesc.text = sb.ToString ();
+			Main.Instance.HideWait ();
+			return;
+		}
 
 		sb.AppendLine (ClientTableDataBaseDefine.Equipment.GetStringColumn(_ItemTDBID, FieldEquipment.FIELD.DESCRIPTION, true));
 		sb.AppendLine();
