@@ -71,6 +71,7 @@ public class ChatItemInfoPopup : LobbyPopup {
 				Localization.Get ("Notice"), Localization.Get ("msg_LoadFail"));
 			Main.Instance.HideWait ();
 			gameObject.SetActive (false);
+			return;
 		}
 		// 아이템 아이콘 로딩
 		StringBuilder sb = new StringBuilder ();
