@@ -266,7 +266,7 @@ public class ChatManager : LobbyPopup
 					{
 						Debug.Log("로비_레이드 준비");
 
-						if (ResourceMenu.Instance == null && background == null)
+						if (background == null)
 						{
 							background = this.gameObject.GetComponent<UITexture> ();
 						}
