@@ -81,6 +81,8 @@ public class CinematicCutsceneFaceIcon : MonoBehaviour {
             return;
         }
 
+        gameObject.SetActive(true);
+
         string iconName = GetActorFaceImageName(_uniqueID, _faceType, _unitType);
         // An empty icon name returns before the face, background and facing are updated, so the
         // previous portrait stays shown.
