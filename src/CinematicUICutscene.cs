@@ -37,7 +37,7 @@ public class CinematicUICutscene : MonoBehaviour
             return;
         }
 
-        CinematicCutsceneFaceIcon face = faceSlot[_slotIndex].GetComponentInChildren<CinematicCutsceneFaceIcon>();
+        CinematicCutsceneFaceIcon face = faceSlot[_slotIndex].GetComponentInChildren<CinematicCutsceneFaceIcon>(true);
         if (face != null)
         {
             face.Set(_uniqueID, _faceType, _unitType, _facePosition);
@@ -210,8 +210,8 @@ public class CinematicUICutscene : MonoBehaviour
 
         tweenPosition.duration = _playTime;
         tweenPosition.ResetToBeginning();
-        // slideIn stays set after this call; DownUpFace does not reset it, so a later bounce still
-        // hides the face if the last slide was an exit.
+        // slideIn stays set after this call; DownUpFace sets it to true, so a later bounce does not
+        // hide the face.
         tweenPosition.PlayForward();
     }
 
@@ -236,6 +236,7 @@ public class CinematicUICutscene : MonoBehaviour
 
         fsmStateAction = _fsmStateAction;
         slotIndex = _slotIndex;
+        slideIn = true;
 
         if (_downUp)
         {
@@ -335,12 +336,11 @@ public class CinematicUICutscene : MonoBehaviour
     // 이동 끝
     void OnMoveFaceEnd(List<Transform> _faceIconList)
     {
-        // The FSM is released before the icons are reparented, so the next action runs while they
-        // are still outside their slots.
-        FsmStateActionFinish();
-
+        // The FSM is released after the icons are reparented, so the next action finds them in
+        // their slots.
         if (_faceIconList.Count < 2)
         {
+            FsmStateActionFinish();
             return;
         }
 
@@ -351,6 +351,8 @@ public class CinematicUICutscene : MonoBehaviour
 
         _faceIconList[1].transform.parent = faceSlot[slotIndex];
         _faceIconList[1].transform.localPosition = Vector3.zero;
+
+        FsmStateActionFinish();
     }
 
     public void OnTweenScaleFinish(GameObject _face)
