@@ -1234,7 +1234,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 
 		// The parse fills color with the brownish default first, so a rank outside 1 to 6 keeps
 		// that default while the method still returns true.
-		UnityEngine.ColorUtility.TryParseHtmlString("B59178FF",out color);
+		UnityEngine.ColorUtility.TryParseHtmlString("#B59178FF",out color);
 
 		int itemRareingIndex = ClientTableDataBaseDefine.Equipment.GetintColumn(itemUID, FieldEquipment.FIELD.RARING_INDEX);
 		switch(itemRareingIndex)
@@ -1267,7 +1267,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 		if( !ClientTableDataBaseDefine.Material.Check(itemUID) ) 
 			return false;
 
-		UnityEngine.ColorUtility.TryParseHtmlString("B59178FF",out color);
+		UnityEngine.ColorUtility.TryParseHtmlString("#B59178FF",out color);
 
 		return true;
 	}
@@ -1321,8 +1321,8 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 
 		ServerStat statInfo = null;
 
-		// In the local path searchKeyValue stays 0, so the Hero table check is done against ID 0
-		// and not against a key derived from uniqueKey.
+		// In the local path searchKeyValue is taken from uniqueKey, used directly as a Hero table
+		// ID for the check and the stats.
 		if(isLocalValueUse == false) {
 			searchKeyValue = ISingletonDontDestroy<AcquiredUnitList>.Instance.GetUnitUniqueID(uniqueKey);
 			if(searchKeyValue < 0) return false;
@@ -1335,6 +1335,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 				statInfo.Init(uniqueKey);
 			}
 		}else {
+			searchKeyValue = (int)uniqueKey;
 			if(!ClientTableDataBaseDefine.Hero.Check(searchKeyValue))return false;
 
 			statInfo = new ServerStat();
@@ -2572,7 +2573,7 @@ public class ClientGameDefine : UnityEngine.MonoBehaviour
 			int attackPower = 0; int moveRange = 0; int attackRange = 0;
 		 	// Empty deck slots (key 0) are skipped, and each remaining hero adds its displayed
 		 	// power to the team total.
-		 	ClientGameDefine.GetHeroRepresentStat(listKeys[i], ref attackPower, ref moveRange, ref attackRange);
+		 	ClientGameDefine.GetHeroRepresentStat(listKeys[i], ref attackPower, ref moveRange, ref attackRange, true);
 			totalTeamBattlePower += attackPower;
 		}
 		
