@@ -403,9 +403,8 @@ public partial class ClientTableDataBaseDefine
 		}
 
 		/// <summary>
-		/// Fills the outputs with only the leading promotion materials that have a positive item
-		/// UID. tempCount counts every positive slot, yet the copy takes slots 0..tempCount-1.
-		/// Example: IDs {5, 0, 7} give a count of 2 and copy slots 0 and 1, yielding {5, 0}.
+		/// Fills the outputs with only the promotion materials that have a positive item UID, in
+		/// slot order. Example: IDs {5, 0, 7} give a count of 2 and yield {5, 7}.
 		/// Returns false, with the outputs untouched, when the evolve UID has no row.
 		/// </summary>
 		public static bool	GetMaterialForPromotion	( int evolveUID, ref int[] needItemID, ref int[] needItemCnt, ref int costGold )
@@ -432,10 +431,13 @@ public partial class ClientTableDataBaseDefine
 			// sized to the count.
 			needItemID		= new int[ tempCount ];
 			needItemCnt		= new int[ tempCount ];
-			for( int i = 0; i < tempCount; ++i )
+			int		outIndex	= 0;
+			for( int i = 0; i < 3; ++i )
 			{
-				needItemID[i]	= tempItemID[i];
-				needItemCnt[i]	= tempItemCnt[i];
+				if( tempItemID[i] <= 0 )	continue;
+				needItemID[outIndex]	= tempItemID[i];
+				needItemCnt[outIndex]	= tempItemCnt[i];
+				++outIndex;
 			}
 
 			return true;
@@ -466,15 +468,13 @@ public partial class ClientTableDataBaseDefine
 		}
 
 		/// <summary>
-		/// Same two-field search as Hero_MaxLevel, except that this scan starts at 0 and stops at
-		/// count-1. UID 0 always fails Check and reads as 0 in every field, so it matches only when
-		/// data1 and data2 are both 0.
+		/// Same two-field search as Hero_MaxLevel, scanning UIDs 1..count.
 		/// </summary>
 		public static int GetintTwoField(int data1, FieldHeroContentsCost.FIELD type1, int data2, FieldHeroContentsCost.FIELD type2, FieldHeroContentsCost.FIELD getType)
 		{
 			int count = (int)TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Hero, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Hero_Hero_Contents_Cost);
 
-			for (int i = 0; i < count; ++i)
+			for (int i = 1; i <= count; ++i)
 			{
 				int tempData1 = GetintColumn(i, type1);
 				int tempData2 = GetintColumn(i, type2);
@@ -599,15 +599,14 @@ public partial class ClientTableDataBaseDefine
 		/// <summary>
 		/// Recursively spends _exp against each level's per-level max exp, stepping the level up
 		/// while enough remains. Example: max 100 at level 1 and 150 at level 2 with _exp 260 gives
-		/// 1 -&gt; 2 (160 left) -&gt; 3 (10 left), so 3. There is no level cap here: a level whose
-		/// max column reads 0 always satisfies _exp &gt;= 0, so the recursion only stops on table
-		/// data that yields a positive max.
+		/// 1 -&gt; 2 (160 left) -&gt; 3 (10 left), so 3. There is no level cap here: the recursion
+		/// stops at a level whose max column reads 0, such as one past the end of the table.
 		/// </summary>
 		public static int GetHeroNextLevel(int _exp, int level, int _starRank)
 		{
 			int maxExp = (int)GetMaxHeroExp(level, _starRank);
 
-			if (_exp >= maxExp)
+			if (maxExp > 0 && _exp >= maxExp)
 			{
 				_exp -= maxExp;
 				level = GetHeroNextLevel(_exp, level + 1, _starRank);
