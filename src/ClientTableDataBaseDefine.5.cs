@@ -434,9 +434,9 @@ public partial class ClientTableDataBaseDefine
 
 		static public int GetStartIndex(TypeATTENDANCECHECKACCOUNT.ATTENDANCE_CHECK_ACCOUNT MyAccountType)
 		{
-			// Starts at UID 1 and stops before the record count, so the row whose UID equals the
-			// count is never checked. Returns the first matching UID, or -1 when none matches.
-			for (int i = 1; i < TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Attendance_Check); i++)
+			// Starts at UID 1 and runs up to the record count inclusive, so the row whose UID equals
+			// the count is checked too. Returns the first matching UID, or -1 when none matches.
+			for (int i = 1; i <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Attendance_Check); i++)
 			{
 				if (Attendance.GetIntColumn(i, FieldAttendanceCheck.FIELD.ATTENDANCE_CHECK_ACCOUNT) == (int)MyAccountType)
 					return i;
