@@ -682,7 +682,7 @@ public partial class ClientTableDataBaseDefine
             uid = TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_UID_1);
             rewardType = (TypeREWARDTYPE.REWARD_TYPE)(int)TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_TYPE_1);
 #endif
-            if (ClientTableDataBaseDefine.Material.Check((int)uid))
+            if ((rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_MATERIAL && ClientTableDataBaseDefine.Material.Check((int)uid)) || (rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_EQUIPMENT && ClientTableDataBaseDefine.Equipment.Check((int)uid)))
 			{
 				items.Add((int)uid);
 #if BMGAME_USE_SMALL_MEMORY
@@ -703,7 +703,7 @@ public partial class ClientTableDataBaseDefine
             uid = TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_UID_2);
             rewardType = (TypeREWARDTYPE.REWARD_TYPE)(int)TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_TYPE_2);
 #endif
-            if (ClientTableDataBaseDefine.Material.Check((int)uid))
+            if ((rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_MATERIAL && ClientTableDataBaseDefine.Material.Check((int)uid)) || (rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_EQUIPMENT && ClientTableDataBaseDefine.Equipment.Check((int)uid)))
 			{
 				items.Add((int)uid);
 #if BMGAME_USE_SMALL_MEMORY
@@ -724,7 +724,7 @@ public partial class ClientTableDataBaseDefine
             uid = TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_UID_3);
             rewardType = (TypeREWARDTYPE.REWARD_TYPE)(int)TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_TYPE_3);
 #endif
-            if (ClientTableDataBaseDefine.Material.Check((int)uid))
+            if ((rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_MATERIAL && ClientTableDataBaseDefine.Material.Check((int)uid)) || (rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_EQUIPMENT && ClientTableDataBaseDefine.Equipment.Check((int)uid)))
 			{
 				items.Add((int)uid);
 #if BMGAME_USE_SMALL_MEMORY
@@ -745,7 +745,7 @@ public partial class ClientTableDataBaseDefine
             uid = TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_UID_4);
             rewardType = (TypeREWARDTYPE.REWARD_TYPE)(int)TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Accessary_Combine, recordID, (uint)(int)FieldAccessaryCombine.FIELD.ITEM_TYPE_4);
 #endif
-            if (ClientTableDataBaseDefine.Material.Check((int)uid))
+            if ((rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_MATERIAL && ClientTableDataBaseDefine.Material.Check((int)uid)) || (rewardType == TypeREWARDTYPE.REWARD_TYPE.ITEM_EQUIPMENT && ClientTableDataBaseDefine.Equipment.Check((int)uid)))
 			{
 				items.Add((int)uid);
 #if BMGAME_USE_SMALL_MEMORY
