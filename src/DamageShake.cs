@@ -44,8 +44,8 @@ public class DamageShake : MonoBehaviour
 				Mathf.Sin(6.28318f * elapseTime * 7 + 0.2f) * amplitude +
 				Mathf.Sin(6.28318f * elapseTime * 15 + 0.5f) * 1.1f) * (playTime - elapseTime) / playTime;
 			Vector3 pos = targetTransform.localPosition;
-			pos.x += Mathf.Cos(rotate) * frac;
-			pos.z += Mathf.Sin(rotate) * frac;
+			pos.x = Mathf.Cos(rotate) * frac;
+			pos.z = Mathf.Sin(rotate) * frac;
 			targetTransform.localPosition = pos;
 		} else {
 			// Assumes the target rests at local zero; any other rest offset is lost.
