@@ -44,8 +44,8 @@ public class DecompositionPopup : LobbyPopup
             TestSetting();
         }
 
-        // Initialize creates slotCount new slots on every enable, so the grid grows each time it
-        // opens.
+        // Initialize creates the missing slots up to slotCount, so later openings reuse the
+        // existing ones.
         Initialize();
         StartCoroutine(ExpUpEvent());
         RefreshAll();
@@ -76,7 +76,7 @@ public class DecompositionPopup : LobbyPopup
 
     private void Initialize()
     {
-        for (int i = 0; i < slotCount; ++i)
+        for (int i = resultItemGrid.transform.childCount; i < slotCount; ++i)
         {
             GameObject itemSlot = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab, SafeInstantiater.InstantiateType.UI) as GameObject;
             itemSlot.name = "ResultItem_" + i.ToString();
