@@ -43,6 +43,7 @@ public class EquipHeroMenu : MonoBehaviour {
 	{
 		equipMenu.SetActive (false);
 		heroMenu.SetActive (false);
+		closeCollider.SetActive (false);
 	}
 
 	/// <summary>
