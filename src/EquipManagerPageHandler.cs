@@ -826,9 +826,9 @@ public class EquipManagerPageHandler : BaseItemScroll
             if (false == ClientTableDataBaseDefine.Equipment.Check(item.uniqueID))
                 continue;
 
-            // Rows whose item the hero can equip get the red barred mark; the others are
+            // Rows whose item the hero cannot equip get the red barred mark; the others are
             // unchecked.
-            if (true == ClientGameDefine.CheckEquipableMainItem(heroGroupID, item.uniqueID))
+            if (false == ClientGameDefine.CheckEquipableMainItem(heroGroupID, item.uniqueID))
                 item.SetChecked(true, InventoryItemSlot.ItemCheckType.Disabled);
             else
                 item.SetChecked(false);
