@@ -181,6 +181,8 @@ public class EquipPopup :  LobbyDirectnalPopup
 	/// </summary>
 	public void OpenWindow(ItemDataManager.ItemInfo itemInfo, bool showIcon = false)
 	{
+		_heroUniqueKey = 0;
+
 		if (mountingBtn_)
             mountingBtn_.SetActive(false);
 
@@ -282,6 +284,8 @@ public class EquipPopup :  LobbyDirectnalPopup
                 if (showIcon1)
                 {
                     CreateEquipSlot(ref mainSlot_, ref equipSlot_, slotPosition_, info1, optionTypes_, currentOptionValues_);
+
+					slotPosition_.gameObject.SetActive( true );
                 }
                 else
                 {
@@ -293,6 +297,9 @@ public class EquipPopup :  LobbyDirectnalPopup
 					if (showIcon2)
 					{
 						CreateEquipSlot( ref mainSlot2_, ref equipSlot2_, slotPosition2_, info2, optionTypes_, currentOptionValues2_);
+
+						if (slotPosition2_)
+							slotPosition2_.gameObject.SetActive(true);
 					}
 					else
 					{
