@@ -188,7 +188,7 @@ public class EquipSalePage : RevertiblePage
             // Removal matches by the item's uniqueKey rather than by object identity, so clicking
             // a shown slot frees the slot at that same index. The empty placeholder at that index
             // is shown again so the index can be claimed by the next pick.
-            if (slot.info_.uniqueKey == targetSlot.info_.uniqueKey)
+            if (mainSlots_[i].gameObject.activeSelf && slot.info_.uniqueKey == targetSlot.info_.uniqueKey)
             {
                 mainSlots_[i].gameObject.SetActive(false);
                 emptySlots_[i].gameObject.SetActive(true);
@@ -205,7 +205,7 @@ public class EquipSalePage : RevertiblePage
         for (int i = 0; i < equipSlots_.Count; i++)
         {
             EquipmentSlot slot = equipSlots_[i].gameObject.GetComponent<EquipmentSlot>();
-            if (slot.info_.uniqueKey == targetSlot.info_.uniqueKey)
+            if (equipSlots_[i].gameObject.activeSelf && slot.info_.uniqueKey == targetSlot.info_.uniqueKey)
             {
                 equipSlots_[i].gameObject.SetActive(false);
                 emptySlots_[i].gameObject.SetActive(true);
@@ -380,7 +380,7 @@ public class EquipSalePage : RevertiblePage
     }
 
     /// <summary>
-    /// Hides every slot whose uniqueKey matches the source and re-shows the paired empty
+    /// Hides every shown slot whose uniqueKey matches the source and re-shows the paired empty
     /// placeholder. Despite the name it returns nothing; a duplicate registration would free
     /// several indices.
     /// </summary>
@@ -390,7 +390,7 @@ public class EquipSalePage : RevertiblePage
         {
             InventoryItemSlot slot = slotList[i].gameObject.GetComponent(className) as InventoryItemSlot;
 
-            if (slot.info_.uniqueKey == src.info_.uniqueKey)
+            if (slotList[i].gameObject.activeSelf && slot.info_.uniqueKey == src.info_.uniqueKey)
             {
                 slotList[i].gameObject.SetActive(false);
                 emptySlots_[i].gameObject.SetActive(true);
