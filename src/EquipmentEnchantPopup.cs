@@ -180,10 +180,11 @@ public class EquipmentEnchantPopup : LobbyPopup
 	/// </summary>
 	public void OnConfirm()
 	{
-		int cost = int.Parse(enchantCost_.text, System.Globalization.NumberStyles.AllowHexSpecifier);
+		int cost = int.Parse(enchantCost_.text, System.Globalization.NumberStyles.Integer);
 		if(AccountDataManager.gold < cost)
 		{
 			ClientGameDefine.MsgNotify("MSG_GOLD_SHORTAGE", true);
+			return;
 		}
 
 		if(confirmFunc == null)
