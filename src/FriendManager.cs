@@ -1130,8 +1130,8 @@ public class FriendManager : ISingletonDontDestroy<FriendManager>
 				packet.parse(ref newStruct.byLoginls);
 				packet.parse(ref newStruct.nChannel);
 				packet.parse(ref newStruct.dwLastLoginTime);
-				// Received requests are added without setting byRelation, so these entries keep
-				// relation 0 rather than the 2 set by RecvReceivedRequestList.
+				// Received requests get relation 2, matching RecvReceivedRequestList.
+				newStruct.byRelation = 2;
 				AddFriendItem(FriendListType.Friend_Receive_Request_List, newStruct);
 				newStruct.ClearFriendStruct();
 			}
@@ -1269,15 +1269,15 @@ public class FriendManager : ISingletonDontDestroy<FriendManager>
 		// to it by order, not by the returned uid.
 		HivePicture hivePicture = List_GetHivePicture.Dequeue();
 		// The callback runs only while its target is alive and active; otherwise the entry is
-		// dropped and no further request is scheduled from here.
+		// dropped. Either way the next queued request is scheduled.
 		if (!(hivePicture.target == null) && hivePicture.pc != null && hivePicture.target.activeInHierarchy)
 		{
 			hivePicture.pc(uid, nickName, profileImageURL, isFaceBook);
-			CancelInvoke("GetHivePicture");
-			if (List_GetHivePicture.Count > 0)
-			{
-				Invoke("GetHivePicture", 0.5f);
-			}
+		}
+		CancelInvoke("GetHivePicture");
+		if (List_GetHivePicture.Count > 0)
+		{
+			Invoke("GetHivePicture", 0.5f);
 		}
 	}
 
