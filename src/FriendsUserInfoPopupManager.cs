@@ -404,6 +404,7 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 			if (FriendsManager.Instance != null && ISingletonDontDestroy<FriendManager>.Instance.isAddRequest() == false) {
 				ClientGameDefine.MsgNotify("msg_no_more_registration_friends", true);
 				OnClick_Exit();
+				return;
 			}
 			switch ((FriendManager.__FRIEND_RELATION_TYPE__)_MyInfo.byRelation) {
 				case FriendManager.__FRIEND_RELATION_TYPE__.FRT_NONE: {
@@ -432,6 +433,9 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 		// 내 친구 최대 인원일경우 친구 추가 불가
 		if (_CallFriendPage && ISingletonDontDestroy<FriendManager>.Instance.isAddRequest() == false) {
 			ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_no_more_registration_friends"), OnClick_Exit, Localization.Get("Confirm"));
+			if (_MyInfo.byRelation != (byte)FriendManager.__FRIEND_RELATION_TYPE__.FRT_RECEIVED_REQUEST) {
+				return;
+			}
 		}
 
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
@@ -479,6 +483,7 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 				PacketSend packetSend = Net.Instance.GetPacketSend((ushort)PROTOCOL.COMMUNITY_REFRESH_COMMON_INFO_REQ);
 				Net.Instance.SendPacket(packetSend);
 
+				ISingletonDontDestroy<Main>.Instance.HideWait();
 				this.gameObject.SetActive(false);
 				return false;
 			} else if (Result == (ushort)EN_MESSAGE_FLAG.FLAG.MSG_RESULT_ERR_1_NORMAL) {
@@ -499,6 +504,7 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 					Net.Instance.SendPacket(packetSend);
 				}
 
+				ISingletonDontDestroy<Main>.Instance.HideWait();
 				this.gameObject.SetActive(false);
 				return false;
 			}
@@ -583,6 +589,7 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 
 				ClientGameDefine.MsgNotify(((EN_MESSAGE_FLAG.FLAG)Result).ToString(), false);
 
+				ISingletonDontDestroy<Main>.Instance.HideWait();
 				this.gameObject.SetActive(false);
 				return false;
 			} else if (Result == (ushort)EN_MESSAGE_FLAG.FLAG.MSG_RESULT_ERR_17_FRIEND_MY_REQUEST_FULL) {
@@ -595,6 +602,7 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 
 				ClientGameDefine.MsgNotify(((EN_MESSAGE_FLAG.FLAG)Result).ToString(), false);
 
+				ISingletonDontDestroy<Main>.Instance.HideWait();
 				this.gameObject.SetActive(false);
 				return false;
 			}
