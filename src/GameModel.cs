@@ -140,6 +140,7 @@ public class GameModel : BaseModel
 
 	#region Shadow
 	private Transform shadowTransform;
+	private Vector3 shadowBaseScale = Vector3.one;
 	
 	public void ShowShadow(bool _show)
 	{
@@ -169,6 +170,7 @@ public class GameModel : BaseModel
 			return false;
 		}
 		
+		shadowBaseScale = shadowTransform.localScale;
 		this.SettingShadow(transform.parent);
 		
 		return true;
@@ -274,7 +276,7 @@ public class GameModel : BaseModel
 		Vector3 parentScale = this.transform.localScale;
 		float shadowScale = 1;
 		
-		Vector3 sdScale = this.shadowTransform.localScale * shadowScale;
+		Vector3 sdScale = shadowBaseScale * shadowScale;
 		this.shadowTransform.localScale = sdScale / parentScale.x;
 	}
 	#endregion
