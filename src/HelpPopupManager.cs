@@ -137,8 +137,8 @@ public class HelpPopupManager : LobbyPopup {
     }
     private bool GetisValidType(ref List<TypeHELP.HELP> GetList, TypeHELP.HELP TargetType)
     {
-        // The search starts at index 1, so a type found only at index 0 is treated as invalid.
-        for (int i = 1; i < GetList.Count; i++)
+        // The search covers every element of the list.
+        for (int i = 0; i < GetList.Count; i++)
         {
             if (GetList[i] == TargetType)
             {
