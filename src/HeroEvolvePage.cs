@@ -256,13 +256,14 @@ public class HeroEvolvePage : RevertiblePage
 			}
 			for (int m = 0; m < _needItemUID.Length; m++)
 			{
-				// A slot is reused if present. It stays parented to the anchor it was first
-				// created under, which can belong to a different layout group.
+				// A slot is reused if present, and is moved under the current layout's anchor,
+				// since it may have been created under a different layout group.
 				if (needItemSlot_[m] == null)
 				{
 					GameObject obj2 = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[m]);
 					needItemSlot_[m] = obj2.GetComponent<MaterialSlot>();
 				}
+				needItemSlot_[m].transform.SetParent(_currentPromotionPos[m], false);
 				needItemSlot_[m].Display(_needItemUID[m], 0);
 				needItemSlot_[m].SetCount(0);
 				SlotToolTip component2 = needItemSlot_[m].GetComponent<SlotToolTip>();
