@@ -192,6 +192,10 @@ public class HeroEvolvePopup : LobbyPopup
 					GameObject obj2 = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[m]);
 					needItemSlot_[m] = obj2.GetComponent<MaterialSlot>();
 				}
+				else
+				{
+					needItemSlot_[m].transform.SetParent(_currentPromotionPos[m], false);
+				}
 				needItemSlot_[m].Display(_needItemUID[m], 0);
 				needItemSlot_[m].SetCount(0);
 				int itemCount2 = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[m]);
