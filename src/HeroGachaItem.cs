@@ -19,6 +19,7 @@ public class HeroGachaItem : MonoBehaviour
 
     bool _isAction;
     bool _isActive;
+    bool _isOpened;
 
     string _idleAnimation               = string.Empty;
     string _actionAnimation             = string.Empty;
@@ -50,6 +51,7 @@ public class HeroGachaItem : MonoBehaviour
     {
         // Marked unopened; it turns true only once the open effect has loaded.
         _isActive = false;
+        _isOpened = false;
         _openCallBack = cb;
         if (_heroSlot == null)
         {
@@ -117,8 +119,11 @@ public class HeroGachaItem : MonoBehaviour
         _animationController.Play(_idleAnimation);
         // The tap button shows only after the book model is ready, so OnClickBook always has
         // something to animate.
-        _heroSlot.gameObject.SetActive(false);
-        _button.SetActive(true);
+        if (!_isOpened)
+        {
+            _heroSlot.gameObject.SetActive(false);
+            _button.SetActive(true);
+        }
         return true;
     }
 
@@ -126,6 +131,7 @@ public class HeroGachaItem : MonoBehaviour
     {
          // Button hidden at once so a second tap cannot start another effect load.
          _button.SetActive(false);
+         _isOpened = true;
 
         ISingletonWithPrefab<SoundManager>.Instance.PlayOneShotByAB(_openSoundBundleName, _openSoundAssetName, SoundManager.SoundType.UI, this.gameObject);
         StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine(_effectBundleName, _effectAssetName, InstanceEffect, SafeInstantiater.InstantiateType.UI, true, ABLoadingType.Lobby));
