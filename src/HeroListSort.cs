@@ -192,11 +192,11 @@ public class HeroListSort : MonoBehaviour
         currentSortingLabels_[0].text = Localization.Get(sortingType);
         currentSortingLabels_[1].text = Localization.Get(sortingType);
 
-        // When the flag is set, this single sort passes the inverse of the flag, false, instead of
+        // When the flag is set, this single sort passes the flag, true, instead of
         // DeckFront. The flag is then cleared.
         if(oneDeckFront == true)
         {
-            AcquiredUnitList.Instance.SortHeroList(type, _ascendingOrder, null, !oneDeckFront);
+            AcquiredUnitList.Instance.SortHeroList(type, _ascendingOrder, null, oneDeckFront);
             oneDeckFront = false;
         }
         else
