@@ -640,6 +640,7 @@ public class HeroSettingPage : RevertiblePage
 	{
         DontDisable_ = false;
         targetHeroUniqueKey_ = -1;
+        ContentsVersion(true);
         base.OnClickOpenPage();
 	}
 	
