@@ -108,7 +108,7 @@ public class HeroSlot : BaseHeroSlot
                 checkedTypeSprite.atlas = ISingletonDontDestroy<AtlasManager>.Instance.GetAtlas(TypeATLAS.ATLAS.COMMON);
                 checkedTypeSprite.spriteName = "Lobby_icon_check";
                 checkFrame_.spriteName = "Common_frame_metal_r4_effect";
-                if(gameObject.activeSelf)
+                if(enable && gameObject.activeSelf)
                     StartCoroutine(ISingletonDontDestroy<AssetBundleManager>.Instance.DoLoadCoroutine(
                         _checkEffectBundleName, _checkEffectAssetName, InstanceCallBack, SafeInstantiater.InstantiateType.UI, true, ABLoadingType.Lobby));
                 break;
