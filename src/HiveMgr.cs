@@ -152,9 +152,10 @@ public class HiveMgr
                         if (autoLoginType != null && autoLoginType.Equals("platform"))
                         {
                             ISingletonDontDestroy<Main>.Instance.ShowWait();
-                            if (!C2SModule.Sns.Login(null, out error))
+                            C2SModule.Error platformLoginError;
+                            if (!C2SModule.Sns.Login(null, out platformLoginError))
                             {
-                                HiveMain.Log(error);
+                                HiveMain.Log(platformLoginError);
                             }
                         }
                         else
