@@ -46,7 +46,7 @@ namespace HutongGames.PlayMaker.Actions {
         public override void OnLateUpdate() {
             // startTime is zero only when OnEnter ran at game time zero, and then the move is
             // skipped for that frame.
-            if(startTime == 0.0f) {
+            if(startTime == 0.0f && Time.time == 0.0f) {
                 return;
             }
 
@@ -54,7 +54,7 @@ namespace HutongGames.PlayMaker.Actions {
 
             UpdateMove(interpolate);
 
-            if (interpolate >= 1.0f) {
+            if (elapseTime >= playTime) {
                 Finish();
             }
         }
