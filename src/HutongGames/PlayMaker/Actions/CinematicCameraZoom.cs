@@ -29,16 +29,16 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnLateUpdate()
         {
-            // startTime is zero only when OnEnter ran at game time zero, and then the zoom is
-            // skipped for that frame.
-            if (startTime == 0.0f)
+            // Game time is zero only on the first frame, and then the zoom is skipped for that
+            // frame.
+            if (Time.time == 0.0f)
             {
                 return;
             }
 
             float interpolate = CalculateInterpolate();
             UpdateZoom(interpolate);
-            if (interpolate >= 1.0f)
+            if (elapseTime >= playTime)
             {
                 Finish();
             }
@@ -49,8 +49,8 @@ namespace HutongGames.PlayMaker.Actions
             float returnDelta = 1.0f;
             elapseTime = Time.time - startTime;
 
-            // The ratio is clamped to 1, so the action ends once playTime has passed and the curve
-            // reaches 1 at its end.
+            // The ratio is clamped to 1, so the curve is sampled only over 0..1 and the action ends
+            // once playTime has passed.
             if (elapseTime < playTime)
             {
                 returnDelta = elapseTime / playTime;
