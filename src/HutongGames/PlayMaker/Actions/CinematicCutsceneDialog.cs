@@ -33,6 +33,7 @@ namespace HutongGames.PlayMaker.Actions {
         bool isEndDialog = false;
 
         string updateText;
+        string textSource = null;
 
         public override void OnEnter() {
             Initialize();
@@ -64,15 +65,19 @@ namespace HutongGames.PlayMaker.Actions {
 
             textLabel = cutsceneUI.dialogLabel;
 
-            // The field itself is overwritten with the localized, colored string. Entering the
-            // state again would localize and wrap an already processed text.
-            text = Localization.Get(text);
+            // The field is overwritten with the localized, colored string; the key is kept, so
+            // entering the state again starts from the key.
+            if (textSource == null) {
+                textSource = text;
+            }
+            text = Localization.Get(textSource);
             string textColorString = ColorUtility.ToHtmlStringRGBA(textColor);
             text = "[" + textColorString + "]" + text + "[-]";
             // textSize and the typing count include the color tag characters, not just the visible
             // letters.
             textSize = text.Length;
             displayedTextCount = 0;
+            isEndDialog = false;
 
             if (colorText == null) {
                 colorText = new ColorText();
@@ -129,11 +134,12 @@ namespace HutongGames.PlayMaker.Actions {
                 return;
             }
 
-            // The text is filled before the end check, so that check always passes and one tap
-            // both completes and closes the dialog.
+            // The end check is taken before the text is filled, so a tap during typing only
+            // completes the text and a later tap closes the dialog.
+            bool wasEnd = IsEnd();
             EndUpdateText();
 
-            if (IsEnd() == true)
+            if (wasEnd == true)
             {
                 CloseDialog();
             }
