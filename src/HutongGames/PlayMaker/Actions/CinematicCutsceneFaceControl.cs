@@ -49,14 +49,21 @@ namespace HutongGames.PlayMaker.Actions
         {
             Initialize();
 
+            if (cutsceneUI == null)
+            {
+                Finish();
+                return;
+            }
+
             Play();
         }
         void Initialize()
         {
-            // Only the cinematic UI is used here, not the tutorial fallback. Without it each Play
-            // method is skipped and the action never finishes from this code.
+            // Only the cinematic UI is used here, not the tutorial fallback. Without it the
+            // action finishes at once without playing.
             if (CinematicUI.Instance == null)
             {
+                cutsceneUI = null;
                 return;
             }
 
