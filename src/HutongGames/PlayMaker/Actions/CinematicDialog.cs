@@ -136,6 +136,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		private bool isShow;
 
+		private bool isSourceSaved = false;
+		private string nameSource;
+		private string textSource;
+
 		#endregion
 
 		public override void Reset()
@@ -144,6 +148,16 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
+			if (isSourceSaved == false)
+			{
+				nameSource = name;
+				textSource = text;
+				isSourceSaved = true;
+			}
+			name = nameSource;
+			text = textSource;
+			isEndDialog = false;
+
 			// An empty key ends the action at once, before any bubble is shown.
 			if (text.Length == 0)
 			{
