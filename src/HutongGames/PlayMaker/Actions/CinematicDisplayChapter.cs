@@ -61,8 +61,8 @@ namespace HutongGames.PlayMaker.Actions
 				alphaTween.value = 1.0f;
 			}
 
-			// If the label has no TweenAlpha, alphaTween is null and this line throws.
-			if (alphaTween.onFinished.Count == 0)
+			// If the label has no TweenAlpha, no fade callback is registered.
+			if (alphaTween != null && alphaTween.onFinished.Count == 0)
 			{
 				EventDelegate.Add(alphaTween.onFinished, OnEndTweenAlpha, true);
 			}
@@ -92,6 +92,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			if (alphaTween == null)
 			{
+				Finish();
 				return;
 			}
 
