@@ -91,7 +91,7 @@ namespace HutongGames.PlayMaker.Actions
 				alphaTween.value = 1.0f;
 			}
 
-			if (alphaTween.onFinished.Count == 0)
+			if (alphaTween != null && alphaTween.onFinished.Count == 0)
 			{
 				EventDelegate.Add(alphaTween.onFinished, OnEndTweenAlpha, true);
 			}
@@ -161,7 +161,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 
 			// While the fade is running, a touch does not jump to the full text.
-			if (alphaTween.isActiveAndEnabled == true)
+			if (alphaTween != null && alphaTween.isActiveAndEnabled == true)
 			{
 				return;
 			}
@@ -180,7 +180,13 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// The isActiveAndEnabled check keeps a fade that is already running from restarting,
 			// whether it was started by a touch or by typing.
-			if (alphaTween == null || alphaTween.isActiveAndEnabled == true)
+			if (alphaTween == null)
+			{
+				Finish();
+				return;
+			}
+
+			if (alphaTween.isActiveAndEnabled == true)
 			{
 				return;
 			}
