@@ -30,8 +30,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		private void Initialize()
 		{
-			// Without a CinematicUI the action ends, but Play still runs next and titleUI is null
-			// there.
+			// Without a CinematicUI the action ends, and Play then does nothing.
 			if (CinematicUI.Instance == null)
 			{
 				Finish();
@@ -43,6 +42,11 @@ namespace HutongGames.PlayMaker.Actions
 
 		private void Play()
 		{
+			if (CinematicUI.Instance == null)
+			{
+				return;
+			}
+
 			// The title UI gets this action, presumably so it can end it once playTime has passed.
 			titleUI.Play(this, chapter, title, scene, isEnd, playTime);
 		}
