@@ -179,10 +179,14 @@ namespace HutongGames.PlayMaker.Actions
             float distance = CalculateDistanceToDestination();
 
             // Compares squared distance, so the threshold is 1 unit in true distance as well; the
-            // move step below still runs on the frame that ends it.
+            // move step below still runs on the frame that ends it when a target exists.
             if (distance < 1)
             {
                 OnMoveEnd();
+                if (targetGameObject == null)
+                {
+                    return;
+                }
             }
 
             Vector3 ownerPos = Owner.transform.position;
@@ -233,7 +237,7 @@ namespace HutongGames.PlayMaker.Actions
 
         void ProcessTargetReaction()
         {
-            if (targetObject == null)
+            if (targetObject == null || targetGameObject == null)
             {
                 return;
             }
