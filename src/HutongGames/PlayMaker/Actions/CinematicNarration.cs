@@ -256,6 +256,11 @@ namespace HutongGames.PlayMaker.Actions
             isTweening = true;
             isFadeOut = true;
 
+            if (alphaTween.onFinished.Count == 0)
+            {
+                EventDelegate.Add(alphaTween.onFinished, OnEndTweenAlpha, true);
+            }
+
             alphaTween.from = 1;
             alphaTween.to = 0;
             alphaTween.enabled = true;
