@@ -55,7 +55,7 @@ namespace HutongGames.PlayMaker.Actions
             }
             else
             {
-                effectList.Remove(effectType);
+                effectList.RemoveAll(e => e == effectType);
             }
         }
 
