@@ -27,7 +27,8 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     SoundManager.Instance.StopBGM();
                 }
-                // Stop returns without Finish, so the state is not completed by this action.
+                // Stop finishes here without playing anything.
+                Finish();
                 return;
             }
 
