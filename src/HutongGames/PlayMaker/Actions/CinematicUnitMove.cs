@@ -51,6 +51,7 @@ namespace HutongGames.PlayMaker.Actions
 		private bool isJumpToUp;
 		private float readyJumpMotionTime;
 		private float jumpMotionTime;
+		private float teleportTimer;
 		
 		public GameObject GetGameObject()
 		{
@@ -431,16 +432,17 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			
 			// The unit stays hidden until teleportTime runs out in UpdateTeleport.
+			teleportTimer = teleportTime;
 			go.SetActive(false);
 		}
 		
 		private void UpdateTeleport()
 		{
-			// teleportTime is reduced in place, so a second entry of this state starts with
-			// whatever time is left.
-			teleportTime -= Time.deltaTime;
+			// A working copy of teleportTime is counted down, so each entry of this state waits
+			// the full configured time.
+			teleportTimer -= Time.deltaTime;
 			
-			if(teleportTime < 0f)
+			if(teleportTimer < 0f)
 			{
 				go.transform.position = targetPos;
 				go.SetActive(true);
