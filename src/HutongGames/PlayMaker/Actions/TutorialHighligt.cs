@@ -70,7 +70,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             if (highlightUI != null)
             {
-                for (int i = 0; i < highlightUI.Length; i++)
+                for (int i = 0; i < highlightUI.Length && i < parentList.Count; i++)
                 {
                     highlightUI[i].layer = layerList[i];
 
