@@ -23,9 +23,10 @@ namespace HutongGames.PlayMaker.Actions
                 if (TutorialManager.Instance != null)
                     cutsceneUI = TutorialManager.Instance.cutsceneUI;
 
-            // The message field is a localization key, not display text; this line needs a
-            // TutorialManager instance.
-            TutorialManager.Instance.SetMessage(true, Localization.Get(message));
+            // The message field is a localization key, not display text; it is shown only
+            // when a TutorialManager instance exists.
+            if (TutorialManager.Instance != null)
+                TutorialManager.Instance.SetMessage(true, Localization.Get(message));
         }
 
         public override void OnUpdate()
@@ -40,7 +41,8 @@ namespace HutongGames.PlayMaker.Actions
 
         public void OnTouch()
         {
-            TutorialManager.Instance.SetMessage(false, null);
+            if (TutorialManager.Instance != null)
+                TutorialManager.Instance.SetMessage(false, null);
             Finish();
         }
     }
