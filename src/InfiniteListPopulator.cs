@@ -144,6 +144,9 @@ public class InfiniteListPopulator : MonoBehaviour
 			// Until this delayed call runs, the pool stays hidden. CancelInvoke makes repeated
 			// inits within the delay produce a single reposition.
 			Invoke ("RepositionList", 0.1f);
+		} else {
+			CancelInvoke ("RepositionList");
+			RepositionList ();
 		}
 	}
 	
@@ -187,11 +190,10 @@ public class InfiniteListPopulator : MonoBehaviour
 
 			} else if ((orderingType == OrderingType.Horizontal)) {
 				if (itemPrefabPivot == UIWidget.Pivot.Center) {
-                    // Adds to the view's current x instead of replacing it. Index 2 with cellWidth
-                    // 94 shifts it by 188.
-                    item.localPosition = new Vector3(item.localPosition.x + (currentIndex * cellWidth), 0, item.localPosition.z);
+                    // Sets x from the index alone. Index 2 with cellWidth 94 lands at x = 188.
+                    item.localPosition = new Vector3(currentIndex * cellWidth, 0, item.localPosition.z);
 				} else { 
-                    item.localPosition = new Vector3(item.localPosition.x + (currentIndex * cellWidth), -(cellHeight/2) , item.localPosition.z);
+                    item.localPosition = new Vector3(currentIndex * cellWidth, -(cellHeight/2) , item.localPosition.z);
                 }
 					
 			}
