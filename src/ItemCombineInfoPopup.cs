@@ -120,6 +120,7 @@ public class ItemCombineInfoPopup : LobbyPopup
 		{
 			this.acquireLocationBtn_.SetActive(false);
 			this.itemChangeBtn_.SetActive(false);
+			this.RefreshMaterialSlot(itemInfo);
 			return;
 		}
 		this.acquireLocationBtn_.SetActive(true);
@@ -328,7 +329,7 @@ public class ItemCombineInfoPopup : LobbyPopup
 					{
 						component.gameObject.SetActive(true);
 						component2.gameObject.SetActive(true);
-						string text = ((FieldEquipmentEnchantStatus.FIELD)list[i]).ToString();
+						string text = ((FieldEquipmentStatus.FIELD)list[i]).ToString();
 						text = Localization.Get(text);
 						component.text = text;
 						component2.text = list2[i].ToString();
