@@ -248,8 +248,8 @@ public class ItemDataManager : ISingletonDontDestroy<ItemDataManager>
 
     /// <summary>
     /// Replaces an existing entry with a freshly built ItemInfo and returns false when the key is
-    /// missing. The new object starts with equipHeroUniqueKey 0, so an item mounted on a hero comes
-    /// back unmounted and counts as a used slot again.
+    /// missing. The new object keeps the stored equipHeroUniqueKey, so an item mounted on a hero
+    /// stays mounted.
     /// </summary>
     private bool CheckChangedElement(long uniqueKey, int uniqueID, TypeEQUIPTYPE.EQUIP_TYPE category, int exp, int lv, byte craftingCount, byte[] randomTypes = null, short[] randomValues = null)
     {
@@ -264,6 +264,7 @@ public class ItemDataManager : ISingletonDontDestroy<ItemDataManager>
         info.exp = exp;
         info.level = lv;
         info.type = category;
+        info.equipHeroUniqueKey = elements_[uniqueKey].equipHeroUniqueKey;
         info.craftingCount = craftingCount;
         info.limitLevel = 30u + 4u * craftingCount;
 
@@ -1055,7 +1056,10 @@ public class ItemDataManager : ISingletonDontDestroy<ItemDataManager>
             info.uniqueID = itemUID;
 
             ISingletonDontDestroy<ItemDataManager>.Instance.SetItemCount(itemUniqueKey, info);
-            mainEquipPromotionCall_(itemUniqueKey);
+            if (mainEquipPromotionCall_ != null)
+            {
+                mainEquipPromotionCall_(itemUniqueKey);
+            }
         }
         else
         {
