@@ -72,6 +72,7 @@ public class ItemDataMaterialManager : ISingletonDontDestroy<ItemDataMaterialMan
 			itemData.uniqueID	= uniqueID;
 			itemData.type		= type;
 			itemData.count		= cnt;
+			itemData.changed	= isChanged;
 			
 			_dicItemDatas.Add(uniqueID, itemData);
 		}
@@ -186,14 +187,15 @@ public class ItemDataMaterialManager : ISingletonDontDestroy<ItemDataMaterialMan
 					else
 						tempItemData.count = 999;
 
-					// Unchanged stacks go before the first entry whose ID is equal or greater, so
-					// for one ID each later stack lands ahead of the earlier ones.
+					// Unchanged stacks go before the first unchanged entry whose ID is equal or
+					// greater, so for one ID each later stack lands ahead of the earlier ones.
 					int j = 0;
 					
 					// ID 순으로 배치 되어야 해서...
 					for( j=0; j<_lstDisplayItems.Count; ++j)
 					{
-						if( _lstDisplayItems[j].uniqueID >= tempItemData.uniqueID)
+						if( _lstDisplayItems[j].changed == false
+							&& _lstDisplayItems[j].uniqueID >= tempItemData.uniqueID)
 							break;
 					}
 					
