@@ -119,6 +119,7 @@ public class LDRBloom : MonoBehaviour
 		{
 			Debug.Log("srry, Hidden/LDRBloom not find");
 			isSupported = false;
+			enabled = false;
 			return;
 		}
 		
@@ -167,7 +168,7 @@ public class LDRBloom : MonoBehaviour
 	private void OnEnable()
 	{
 		CheckCamera();
-		EnableEffecst(true);
+		EnableEffecst(isSupported);
 	}
 	
 	private void OnDisable()
