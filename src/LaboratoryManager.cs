@@ -52,10 +52,15 @@ public class LaboratoryManager : ISingletonDontDestroy<LaboratoryManager>
 
 		researchList[_slotIndex] = _researchInfo;
 		// Only in-progress slots refresh their timer. A slot that leaves the in-progress state
-		// keeps its old end time in researchEndTimeList, so the shortest-time checks still see it.
+		// has its stored times removed, so the shortest-time checks no longer see it.
 		if (_researchInfo.m_bySlotState == SLOT_STATE_STUDY_ING)
 		{
 			SetTime(_slotIndex, _researchInfo.m_trLaboratorEndTime);
+		}
+		else
+		{
+			researchEndTimeList.Remove(_slotIndex);
+			researchTimeList.Remove(_slotIndex);
 		}
 	}
 
