@@ -85,9 +85,9 @@ public class LaboratorySelectHeroPopup : LobbyPopup
 
         int arrayIndes = row * heroListColumCount;
 
-        // The slots are built only while the scroll list has no items, so later refreshes reuse
-        // the slots that already exist.
-        if (dynamicScrollList.items.Count == 0 && dynamicScrollList.itemCount != arrayIndes)
+        // The slots are built while the scroll list has no items or the slot count changes, so
+        // other refreshes reuse the slots that already exist.
+        if (dynamicScrollList.items.Count == 0 || dynamicScrollList.itemCount != arrayIndes)
         {
             dynamicScrollList.InitScrollList(arrayIndes, arrayIndes);
         }
