@@ -479,6 +479,7 @@ public class LoadingScreen : ISingletonWithPrefab<LoadingScreen>
             percent.gameObject.SetActive(false);
             loadingBar.gameObject.SetActive(false);
 
+            raidUI.gameObject.SetActive(false);
             arenaUI.gameObject.SetActive(true);
 
             arenaUI.Display();
@@ -486,6 +487,7 @@ public class LoadingScreen : ISingletonWithPrefab<LoadingScreen>
 
         else if (_type == LoadingType.Raid)
         {
+            arenaUI.gameObject.SetActive(false);
             raidUI.gameObject.SetActive(true);
 
             raidUI.Display();
