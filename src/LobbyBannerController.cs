@@ -169,7 +169,10 @@ public class LobbyBannerController : MonoBehaviour
         // These handlers are added on every successful InitBanner, which runs on every enable.
         MyCenterOnChild.onCenter += OnCenterCallback;
         MyCenterOnChild.CenterOn(BannerList[0].transform);
-        Invoke("NextBanner", BannerMoveTime);
+        if (MyBannerList.Length > 1)
+        {
+            Invoke("NextBanner", BannerMoveTime);
+        }
         UWC.onInitializeItem += OnInitItem;
     }
 
@@ -270,7 +273,7 @@ public class LobbyBannerController : MonoBehaviour
         using (WWW www = new WWW(StorePreloadManager.Instance.MyBannerFilePath + MyBannerList[GetIndex].UID + StorePreloadManager.Instance.FileExtansion))
         {
             yield return www;
-            if (www.isDone)
+            if (string.IsNullOrEmpty(www.error))
             {
                 MyBannerList[GetIndex].Picture = www.texture;
                 yield break;
