@@ -362,6 +362,7 @@ public class LobbyPage : BasePage
 	
 	private int initIndex = 0;
 	private int initCount = 0;
+	private List<long> initDeckList = null;
 	
 	/// <summary>
 	/// Puts the adventure deck into the lobby slots. Slots already showing the same sprite are
@@ -398,6 +399,8 @@ public class LobbyPage : BasePage
 			}
 		}
 		
+		initDeckList = unitDeckList;
+
 		if(objectInit)
 		{
 			// 모두 찾아서 초기화 시점에 넣어주자.
@@ -492,7 +495,7 @@ public class LobbyPage : BasePage
 		
 		Vector3 lobbyWadePoint = Vector3.zero;
 
-		List<long> unitDeckList = UnitDeckManager.GetCurrentUnitList();
+		List<long> unitDeckList = initDeckList;
 		
 		ISingletonWithPrefab<LoadingScreen>.Instance.IncreaseLoadedResourceCount(abName);
 							 
