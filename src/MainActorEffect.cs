@@ -279,7 +279,10 @@ public class MainActorEffect : MonoBehaviour
 		{
 			foreach(MainActor ma in lstMainActor.Values)
 			{
-				ClientUtilityDefine.SetLayerRecursive(ma.actor.transform, ma.layer);
+				if(ma.actor != null)
+				{
+					ClientUtilityDefine.SetLayerRecursive(ma.actor.transform, ma.layer);
+				}
 			}
 		}
 		
