@@ -220,7 +220,7 @@ public class MapNavTile : MonoBehaviour
                             {
                                 // Shifts by half of (size-1) tiles. Example: size 2 with scale 1
                                 // moves the marker +0.5 on x and z from the anchor.
-                                markerTrans.localPosition
+                                markerTrans.position
                                     = new Vector3(((int)monster.monsterTileSize - 1) * 0.5f * transform.localScale.x + x,
                                     y,
                                     ((int)monster.monsterTileSize - 1) * 0.5f * transform.localScale.z+ z);
@@ -552,9 +552,7 @@ public class MapNavTile : MonoBehaviour
 
         if (activeUnit.Movement == null)
         {
-            range--;
-            if (range < 0)
-                return;
+            return;
         }
 
         if (!activeUnit.Movement.canMoveTile.Contains(this))
