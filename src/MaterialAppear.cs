@@ -168,7 +168,8 @@ public class MaterialAppear : MonoBehaviour
 
     void Awake()
     {
-        if(ISingletonDontDestroy<OptionManager>.Instance.GetGraphicQuality() != OptionManager.GraphicQuality.LOW)
+        if(ISingletonDontDestroy<OptionManager>.Instance.GetGraphicQuality() != OptionManager.GraphicQuality.LOW &&
+           ISingletonDontDestroy<OptionManager>.Instance.IsSupportHDR())
         {
             // Renderers stay hidden until Init turns them back on, so the character doesn't show
             // before the clip starts.
