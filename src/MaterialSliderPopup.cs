@@ -118,14 +118,14 @@ public class MaterialSliderPopup : LobbyPopup
 	public void OnMinus()
 	{
 		_currentCount--;
-		if(_currentCount <= 0)
+		if(_currentCount <= 1)
 		{
 			_currentCount = 1;
 			_countSlider.value = 0.0f;
 		}
 
 		// 축약된 값에 대한 빠른 아이템 1개만 뺏을 때
-		if(_countSlider.value != (float)_currentCount / (float)_itemMaterialInfo.count)
+		if(_countSlider.value != (_currentCount > 1 ? (float)_currentCount / (float)_itemMaterialInfo.count : 0.0f))
 		{
 			_isOneAdd = true;
 		}
