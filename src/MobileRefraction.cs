@@ -25,7 +25,8 @@ public class MobileRefraction : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
     {	
-        parentCamera = GetComponent<Camera>();
+        if (parentCamera == null)
+            parentCamera = GetComponent<Camera>();
         isSupported = true;
         refractionShader = Shader.Find("Hidden/MobileRefraction");
 		
@@ -112,6 +113,14 @@ public class MobileRefraction : MonoBehaviour {
 				DestroyImmediate(refractionMaterial);
 			else
 				Destroy(refractionMaterial);
+		}
+
+		if (refrCamera != null)
+        {
+			if (Application.isEditor)
+				DestroyImmediate(refrCamera.gameObject);
+			else
+				Destroy(refrCamera.gameObject);
 		}
 	}
 
