@@ -80,8 +80,8 @@ public class MobileVignette : MonoBehaviour {
     }
 
 	public void EnableVignette(int _arrIdx){
-		// Index 0 is never accepted here, so element 0 cannot be started through this method.
-		if(_arrIdx > 0 && _arrIdx < pingPongPowerValues.Length){
+		// Any index within the array, including 0, can be started through this method.
+		if(_arrIdx >= 0 && _arrIdx < pingPongPowerValues.Length){
 			enabled = true;
 			currentArrIdx = _arrIdx;
 			// Each run starts at the lower bound and rises first.
