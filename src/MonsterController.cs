@@ -412,9 +412,9 @@ public class MonsterController : UnitBase {
 			overheadGauge.gameObject.SetActive(false);
 		}
 
-		// Reads the dead clip length directly, so a model without a dead clip fails here even when
-		// the ragdoll was used.
-		StartCoroutine("DeadEffect", modelAnimation["dead"].length);
+		// Waits for the dead clip length, or no time when the model has no dead clip.
+		AnimationClip deadClip = modelAnimation.GetClip( "dead" );
+		StartCoroutine("DeadEffect", deadClip != null ? deadClip.length : 0.0f);
 	}
 
 	/// <summary>
