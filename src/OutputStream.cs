@@ -89,7 +89,7 @@ public class OutputStream {
     /// field width on the wire, independent of the string's length.
     /// </summary>
     public void WriteString(string val, int size) {
-        this.ManageBuffer(2 + val.Length );
+        this.ManageBuffer(2 + val.Length * 2);
         Array.Copy((Encoding.GetEncoding("unicode").GetBytes(val)), 0, ringBuffer.buffer, ringBuffer.index + ringBuffer.length, val.Length * 2);
         ringBuffer.Forward(size);
     }
