@@ -76,8 +76,8 @@ public class OverheadGauge : MonoBehaviour
 			// until the shield reaches its target.
 			if(shieldGauge.transform.parent.gameObject.activeSelf)
 			{
-				// Exact float equality stops the trail; the shield step has no clamp, so a frame
-				// can step past the target.
+				// Exact float equality stops the trail; the shield step is clamped so it lands
+				// on the target.
 				if(bg_shieldGauge.fillAmount == destShieldRate)
 				{					
 					if(shieldGauge.fillAmount <= 0)
@@ -100,6 +100,10 @@ public class OverheadGauge : MonoBehaviour
 				else
 				{
 					bg_shieldGauge.fillAmount -= Time.deltaTime * animationSpeed;
+					if(bg_shieldGauge.fillAmount < destShieldRate)
+					{
+						bg_shieldGauge.fillAmount = destShieldRate;
+					}
 				}
 			}
 			else
