@@ -47,7 +47,7 @@ public class ParabolaToTarget : MonoBehaviour
 		// height is reached.
 		if(transform.position.y < highestPointHeight && !isArrivalHighestPoint)
 		{
-			transform.LookAt(transform.position - startPos);  
+			transform.LookAt(transform.position + (transform.position - startPos));  
 		}
 		else
 		{
@@ -77,16 +77,17 @@ public class ParabolaToTarget : MonoBehaviour
 		}
 		
 		// 计算加速度
-		accelerationGravity = 2.0f * highestPointHeight / (highestPointTime * highestPointTime);
+		float riseHeight = highestPointHeight - startPos.y;
+		accelerationGravity = 2.0f * riseHeight / (highestPointTime * highestPointTime);
 		
 		// 计算Y轴初始速度
-		yAxisSpeed = Mathf.Sqrt(2 * accelerationGravity * highestPointHeight);  
+		yAxisSpeed = Mathf.Sqrt(2 * accelerationGravity * riseHeight);  
 		
 		
 		// 计算到达终点的时间
 		float b = -2 * yAxisSpeed;  
-		float c = 2 * _height;  
-		// Takes the larger root of ½g t² - v0 t + height = 0; with g=4, v0=4, height=1, t =
+		float c = 2 * (arrivalPos.y - startPos.y);  
+		// Takes the larger root of ½g t² - v0 t + (target.y - start.y) = 0; with g=4, v0=4, target.y - start.y = 1, t =
 		// (8+√32)/8 ≈ 1.71 s.
 		arrivalPointTime = (-b + Mathf.Sqrt(b * b - 4 * accelerationGravity * c)) / (2 * accelerationGravity); 
 		
