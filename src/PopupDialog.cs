@@ -59,14 +59,14 @@ public class PopupDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback runs before Hide, so a callback that opens a new dialog has it closed again
-    /// straight away by Hide.
+    /// Hide runs before the callback, so a callback that opens a new dialog keeps it open.
     /// </summary>
     public void OnClick1stButton()
     {
-        if( event1stButton != null )
-            event1stButton();
+        ClientGlobalDefine.OnEvent ev = event1stButton;
         Hide();
+        if( ev != null )
+            ev();
     }
 
     public void OnClick2ndButton()
@@ -178,12 +178,12 @@ public class PopupDialog : MonoBehaviour
         else if (_iconType == ClientGameDefine.IconType.Hero)
         {
             ClientGameDefine.GetHeroSprite(_iconID, _layout.iconSprite);
-            _layout.iconTexture.gameObject.SetActive(true);
+            _layout.iconSprite.gameObject.SetActive(true);
         }
         else if (_iconType == ClientGameDefine.IconType.Monster)
         {
             ClientGameDefine.GetMonsterSprite(_iconID, _layout.iconSprite);
-            _layout.iconTexture.gameObject.SetActive(true);
+            _layout.iconSprite.gameObject.SetActive(true);
         }
         else if (_iconType == ClientGameDefine.IconType.Skill)
         {
@@ -330,7 +330,7 @@ public class PopupDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs the end callback at most once, clearing it after the call.
+    /// Runs the end callback at most once, clearing it before the call.
     /// </summary>
     public void Hide()
     {
@@ -343,8 +343,9 @@ public class PopupDialog : MonoBehaviour
 
         if (_endCallback != null)
         {
-            _endCallback();
+            EndCallback cb = _endCallback;
             _endCallback = null;
+            cb();
         }
     }
 
