@@ -123,11 +123,11 @@ class RPPacketCharacterHeroInfoReq:Packet
                 outputStream.WriteUInt16(m_acCharacterHeroInfo[i].m_sEnchantExp[j2]);
             }
 
-            // Enchant levels are bytes here but are written as 2-byte values, giving 52 bytes per
-            // hero, while the reply reads them as single bytes.
+            // Enchant levels are written as single bytes, giving 46 bytes per hero, as the reply
+            // reads them.
             for(ushort j3 = 0; j3 < 6; j3++)
             {
-                outputStream.WriteUInt16(m_acCharacterHeroInfo[i].m_ucEnchantLevel[j3]);
+                outputStream.WriteByte(m_acCharacterHeroInfo[i].m_ucEnchantLevel[j3]);
             }
         }
     }
