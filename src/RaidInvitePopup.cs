@@ -95,6 +95,7 @@ public class RaidInvitePopup : LobbyPopup
 				_friendList.Add (friend);
 			}
 
+			prevSearchWord = string.Empty;
 			return;
 		}
 		
