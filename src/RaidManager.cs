@@ -511,7 +511,7 @@ public class RaidManager : ISingletonDontDestroy<RaidManager>
                 if (userTeam == TeamMember.FLAG.MEMBER1) { continue; }
 
                 AddHero(heroID, userTeam);
-                AddOtherPlayerPickHero(heroID, j, slotNumber, starRank);
+                AddOtherPlayerPickHero(heroID, slotNumber, starRank, 0);
             }
         }
 
