@@ -312,7 +312,10 @@ public class RaidReadyPage : RevertiblePage
                 {
                     if ( RaidManager.UserCount > 1)
                     {
-                        SetMemberPhase(RaidPickPhase.Complete);
+                        if ( RaidManager.MemberReady )
+                        {
+                            SetMemberPhase(RaidPickPhase.Complete);
+                        }
                     }
                     else
                     {                        
