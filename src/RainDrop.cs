@@ -60,6 +60,17 @@ public class RainDrop : MonoBehaviour
 
     void OnDestroy()
     {
+        if (refrCam != null)
+        {
+            if (Application.isEditor)
+            {
+                DestroyImmediate(refrCam.gameObject);
+            }
+            else
+            {
+                Destroy(refrCam.gameObject);
+            }
+        }
         if (refractionMaterial != null)
         {
             if (Application.isEditor)
