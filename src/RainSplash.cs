@@ -5,6 +5,7 @@ public class RainSplash : MonoBehaviour {
 
 	public GameObject splashPrefab;
 	int layerMask;
+	bool splashing;
 	public Vector2 landSize = new Vector2(10, 10);
 	public float interval = 0.1f;
 
@@ -22,7 +23,17 @@ public class RainSplash : MonoBehaviour {
 		// Prewarms a pool of 100 splashes far away before spawning begins.
 		SpawnPool.InstantiatePrefab (splashPrefab, new Vector3(1000, 0, 1000), Quaternion.identity, 100);
 		
+		splashing = true;
 		InvokeRepeating("CreateSplash", 0, interval);
+	}
+
+	void OnEnable()
+	{
+		if (splashing)
+		{
+			this.CancelInvoke("CreateSplash");
+			InvokeRepeating("CreateSplash", 0, interval);
+		}
 	}
 
 	void CreateSplash()
