@@ -100,6 +100,7 @@ public class ResearchListItem : MonoBehaviour
         openableState.SetActive(false);
         readyState.SetActive(false);
         progressState.SetActive(false);
+        lockState.SetActive(false);
         completeImmediatelyButton.SetActive(false);
         completeButton.SetActive(false);
         progressLabel.gameObject.SetActive(false);
@@ -138,8 +139,7 @@ public class ResearchListItem : MonoBehaviour
         }
         else if (state == AdventureLaboratorySlotState.ADVENTURE_LABORATORY_SLOT_STATE.LOCK)
         {
-            // lockState is never turned off in SetState, so once shown it stays until something
-            // else hides it.
+            // lockState is hidden with the other parts above, so it shows only while locked.
             lockState.SetActive(true);
         }
     }
@@ -164,11 +164,10 @@ public class ResearchListItem : MonoBehaviour
         long progressSeconds = _researchTime.Seconds;
         float progressTotalSecond = progressSeconds + progressMinutes * 60 + progressHours * 60 * 60 + progressDay * 60 * 60 * 24;
 
-        string leftTimeStr = _leftTime.ToString();
+        string leftTimeStr = string.Format("{0:00}:{1:00}:{2:00}", (long)_leftTime.TotalHours, _leftTime.Minutes, _leftTime.Seconds);
 
-        // Takes the first eight characters of TimeSpan text, which is "hh:mm:ss" only with no day
-        // part; with days the day prefix shifts it.
-        leftTimeLabel.text = leftTimeStr.Substring(0, 8);
+        // Shows "hh:mm:ss", with any days folded into the hours.
+        leftTimeLabel.text = leftTimeStr;
 
         // Time run out switches the row to COMPLETE on the spot, without waiting for the server.
         if (leftTotalSecond <= 0)
