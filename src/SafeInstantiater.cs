@@ -59,7 +59,7 @@ public class SafeInstantiater : ISingletonDontDestroy<SafeInstantiater>
             for (int i = 0; i < cachedRenderer.Length; i++)
             {
                 var renderer = cachedRenderer[i];
-                foreach (var material in renderer.materials)
+                foreach (var material in renderer.sharedMaterials)
                 {
                     // Each counter is added at most once per spawned object, however many
                     // materials use the shader, and always on the root, not the renderer's object.
