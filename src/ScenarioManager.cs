@@ -174,7 +174,10 @@ public class ScenarioManager : ISingletonDontDestroy<ScenarioManager>
                         State = ScenarioState.Battle_1st;
 
                         if (Replay == true)
+                        {
                             DoNextState();
+                            return;
+                        }
                     }
                     else if (endingScene1st.Length != 0 && endingScene1st != "0")
                     {
@@ -189,7 +192,10 @@ public class ScenarioManager : ISingletonDontDestroy<ScenarioManager>
                         State = ScenarioState.Battle_2nd;
 
                         if (Replay == true)
+                        {
                             DoNextState();
+                            return;
+                        }
                     }
                     else if (endingScene2nd.Length != 0 && endingScene2nd != "0")
                     {
@@ -219,7 +225,10 @@ public class ScenarioManager : ISingletonDontDestroy<ScenarioManager>
                         State = ScenarioState.Battle_2nd;
 
                         if (Replay == true)
+                        {
                             DoNextState();
+                            return;
+                        }
                     }
                     else if (endingScene2nd.Length != 0 && endingScene2nd != "0")
                     {
@@ -245,7 +254,10 @@ public class ScenarioManager : ISingletonDontDestroy<ScenarioManager>
                         State = ScenarioState.Battle_2nd;
 
                         if (Replay == true)
+                        {
                             DoNextState();
+                            return;
+                        }
                     }
                     else if (endingScene2nd.Length != 0 && endingScene2nd != "0")
                     {
@@ -267,7 +279,10 @@ public class ScenarioManager : ISingletonDontDestroy<ScenarioManager>
                         State = ScenarioState.Battle_2nd;
 
                         if (Replay == true)
+                        {
                             DoNextState();
+                            return;
+                        }
                     }
                     else if (endingScene2nd.Length != 0 && endingScene2nd != "0")
                     {
@@ -665,10 +680,13 @@ public class ScenarioManager : ISingletonDontDestroy<ScenarioManager>
 
         EN_MESSAGE_FLAG.FLAG retFlag = (EN_MESSAGE_FLAG.FLAG)nFlag;
 
-        // On a failure flag the wait indicator is left shown; only a null packet or
+        // On a null packet or a failure flag the wait indicator is hidden here; otherwise
         // ProcessNonBattle hides it.
         if (retFlag != EN_MESSAGE_FLAG.FLAG.SUCCEED)
+        {
+            ISingletonDontDestroy<Main>.Instance.HideWait();
             return false;
+        }
 
         StartCoroutine(ProcessNonBattle(packet));
 
