@@ -371,9 +371,9 @@ public class ShaderManager : ISingletonWithPrefab<ShaderManager>
 					}
 				}
 				
-				// Indices were added in ascending order, so after the first RemoveAt the later
-				// ones point one slot too far.
-				for (int j = 0; j < lstRemoveState.Count; ++j)
+				// Indices were added in ascending order, so they are removed from the last one
+				// down, which keeps the earlier ones pointing at the right slot.
+				for (int j = lstRemoveState.Count - 1; j >= 0; --j)
 					stateInfo.RemoveMultiPassState(lstRemoveState[j]);
 			}
 		}
