@@ -107,9 +107,9 @@ public class ShaderStateAlphaBlendRaise : ShaderStateMultiPass {
 			for (int j = 0; j < renderer.materials.Length; ++j)
 			{
 				Material material = renderer.materials[j];
-				// This looks for the damage shader name, not the height-clip one, so a renderer
-				// already carrying a damage pass reuses it instead of getting a new copy.
-				if (material.shader.name == "Hidden/ATM/CharacterDamage")
+				// This looks for the height-clip shader name, so a renderer already carrying
+				// this pass reuses it instead of getting a new copy.
+				if (material.shader.name == "ATM/MeshAlphaBlendHeightClip")
 				{
 					lstMaterial.Add (material);
 					alreadyHave = true;
