@@ -51,7 +51,8 @@ public class ShaderStateBurn : ShaderStateSinglePass {
 			{
 				// Ending resets the shader to the manager's character shader rather than whatever
 				// shader was there before.
-				lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
+				if (lstMaterial[i] != null)
+					lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
 			}
 
 			Deactive();
