@@ -89,10 +89,12 @@ public class SimpleField : MonoBehaviour
 			// Hold time is whatever remains after both fades, e.g. 2 - 0.2 - 0.5 = 1.3 seconds.
 			blendingkeepTime = blendingTime - fadeInTime - fadeOutTime;
 			
-			// If the fades exceed the total, blendingRemain keeps its old value.
-			if(blendingkeepTime >= 0) {
-				blendingRemain = blendingTime;
+			// If the fades exceed the total, the hold time is clamped to zero and both fades
+			// still run in full.
+			if(blendingkeepTime < 0) {
+				blendingkeepTime = 0f;
 			}
+			blendingRemain = fadeInTime + blendingkeepTime + fadeOutTime;
 			
 			if(fadeInTime > 0)
 			{
