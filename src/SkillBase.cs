@@ -949,11 +949,10 @@ public class SkillBase : MonoBehaviour
 
 		for (int i = 0; i < _numberOfTargets; i++)
 		{
-			// A null entry ends the whole hit event, so targets after it get no hit, and the
-			// attack hit count and caster effects below are skipped too.
+			// A null entry is skipped, so the remaining targets still get their hit.
 			if (_targets[i] == null)
 			{
-				return;
+				continue;
 			}
 
 			OnHitOneTarget(_targets[i], _effectIndex, hitType);
