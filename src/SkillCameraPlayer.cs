@@ -78,6 +78,9 @@ public class SkillCameraPlayer : MonoBehaviour
         else if (prevScw.moveToTarget == ClientGameDefine.SelectTarget.Target)
             ub = _skillBase.GetTargets().FirstOrDefault();
 
+        if (ub == null)
+            return;
+
         ClientGameDefine.LinkNode lastNode = prevScw.moveTo;
         if (prevScw.moveTo == ClientGameDefine.LinkNode.None)
             lastNode = ClientGameDefine.LinkNode.Link_Bottom;
@@ -98,6 +101,9 @@ public class SkillCameraPlayer : MonoBehaviour
         }
         else if( _scw.moveFromTarget == ClientGameDefine.SelectTarget.Target)
             fromUb = _skillBase.GetTargets().FirstOrDefault();
+
+        if (fromUb == null)
+            return;
 
         Transform fromTr = fromUb.GetLinkNode(_scw.fromTo);
         if (_scw.fromTo != ClientGameDefine.LinkNode.None && fromTr == null)
@@ -137,17 +143,6 @@ public class SkillCameraPlayer : MonoBehaviour
         
         if (scw.playTime <= 0.0f)
             return;
-
-        // 최종 카메라 복귀 여부 처리
-        isRestoreCameraWork = false;
-
-        targetPos = Vector3.zero;
-
-        CheckIsLastCameraWork(scw, skillBase);
-
-        // Must run before the Link_None defaults below are written into scw, so that it still sees
-        // the fromTo value the editor set.
-        CheckCameraWorkContinued(scw, skillBase);
         
         GameObject fromGo = null;
         UnitBase fromUb = null;
@@ -181,6 +176,17 @@ public class SkillCameraPlayer : MonoBehaviour
 
         if (fromUb == null || toUb == null || targetUb == null)
             return;
+
+        // 최종 카메라 복귀 여부 처리
+        isRestoreCameraWork = false;
+
+        targetPos = Vector3.zero;
+
+        CheckIsLastCameraWork(scw, skillBase);
+
+        // Must run before the Link_None defaults below are written into scw, so that it still sees
+        // the fromTo value the editor set.
+        CheckCameraWorkContinued(scw, skillBase);
 
         // 카메라워크 의 link 후보인 Node 설정
         if (scw.lookAt == ClientGameDefine.LinkNode.None)
@@ -238,8 +244,10 @@ public class SkillCameraPlayer : MonoBehaviour
         // look at offset
         lookAtOffset = scw.lookAtOffset;
 
-		// targetPos starts at zero, so it holds only the offset and no node position; the restore
+		// targetPos starts at the look-at node position and adds the offset; the restore
 		// step aims at it when not linked.
+		if (targetTr != null)
+			targetPos = targetTr.position;
 		targetPos += Camera.main.transform.right * lookAtOffset.x;
 		targetPos += Camera.main.transform.up * lookAtOffset.y;
 		targetPos += Camera.main.transform.forward * lookAtOffset.z;
