@@ -262,7 +262,15 @@ public class SkillCameraPlayerOrtho : MonoBehaviour
     void PlayEndSize()
     {
         if (mainCamera)
+        {
             mainCamera.orthographicSize = startSize;
+
+            if (mae == null)
+                mae = mainCamera.GetComponent<MainActorEffect>();
+
+            if (mae != null)
+                mae.UpateOrthographicSize(startSize);
+        }
     }
 
 
