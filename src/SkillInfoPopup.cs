@@ -33,16 +33,17 @@ public class SkillInfoPopup : LobbyDirectnalPopup
 
         directionalSprite_.transform.localPosition = localPos;
 
-		// The skill slot is made and displayed only on the first opening; later openings keep the
-		// first skill's icon.
+		// The skill slot is made only on the first opening; every opening displays the current
+		// skill's icon.
 		if(skillPosition_ != null && skillSlot_ == null)
 		{
 			GameObject go = ClientGameDefine.CreateDynamicObject(skillPrefab_, skillPosition_, SafeInstantiater.InstantiateType.None);
 			
 			skillSlot_ = go.gameObject.GetComponent<HeroSkillSlot>();
-
-            skillSlot_.Display(_unitID, _skillIndex, false);
 		}
+
+		if(skillSlot_ != null)
+            skillSlot_.Display(_unitID, _skillIndex, false);
 
         // For any other unit type both stay NONE, the labels keep their old text and the type
         // marks are left alone.
