@@ -73,9 +73,9 @@ public class SkillToolInterface : MonoBehaviour
 		unit.modelAnimation.Stop();
 		animationState.weight = 1f;
 		animationState.normalizedTime = 0f;
-		// Time is set after normalizedTime, so the slider value wins and is read in seconds, not
-		// as a 0..1 fraction.
-		animationState.time = skillAnimationSlider.value;
+		// Time is set after normalizedTime, so the slider value wins and is read as a 0..1
+		// fraction of the clip length.
+		animationState.time = skillAnimationSlider.value * animationState.length;
 		animationState.enabled = true;
 		unit.modelAnimation.Sample();
 		animationState.enabled = false;
