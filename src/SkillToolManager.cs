@@ -593,6 +593,12 @@ public class SkillToolManager : MonoBehaviour
 
                 _event.isStoreDurationEffects = true;
             }
+            else if (_eventType == "phase4")
+            {
+                _event = testUnit.eventPhaseFX[3];
+
+                _event.isStoreDurationEffects = true;
+            }
 
             if (_event != null)
             {
