@@ -502,10 +502,10 @@ public class SongOfBardPage : RevertiblePage
 		if (enterType == EnterType.Battle)
 		{
 			StageManager.SetBattleType(ClientGameDefine.BattleType.Scenario);
-			// Battle entry always uses the first battle stage ID, even when only the second is set
-			// and shown.
-			StageManager.StageUniqueID = battleStageID_1;
-			StageManager.SceneID = ClientTableDataBaseDefine.Stage.GetIntColumn(battleStageID_1, FieldStageInfo.FIELD.BATTLE_SCENE);
+			// Battle entry uses the displayed battle stage ID, which is the second one when only
+			// the second is set.
+			StageManager.StageUniqueID = displayBattleStageID;
+			StageManager.SceneID = ClientTableDataBaseDefine.Stage.GetIntColumn(displayBattleStageID, FieldStageInfo.FIELD.BATTLE_SCENE);
 			ScenarioManager.BardSongStageID = currentBardStage;
 			UIPageManager.SetPage("BattleReadyPage");
 			ScenarioManager.Replay = false;
