@@ -205,7 +205,7 @@ public class SpriteAnimation : MonoBehaviour
 
         if (randomAngle)
         {
-            _transform.localRotation = Quaternion.Euler(_transform.localRotation.x, _transform.localRotation.y, Random.Range(minAngleValue, maxAngleValue));
+            _transform.localRotation = Quaternion.Euler(_transform.localEulerAngles.x, _transform.localEulerAngles.y, Random.Range(minAngleValue, maxAngleValue));
         }
         if (randomScale)
         {
