@@ -156,6 +156,7 @@ public class StorePreloadManager : ISingletonDontDestroy<StorePreloadManager>
 				BannerPictureBytes = new byte[www.bytesDownloaded];
 				BannerPictureBytes = www.bytes;
 				SaveBanner(GetIndex);
+				BannerList[GetIndex].Picture = www.texture;
 			}
 			else
 			{
@@ -178,6 +179,7 @@ public class StorePreloadManager : ISingletonDontDestroy<StorePreloadManager>
 		{
 			if (BannerList[GetIndex].MD5.Equals(GetMD5(www.bytes)))
 			{
+				BannerList[GetIndex].Picture = www.texture;
 			}
 			else
 			{
