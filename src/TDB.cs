@@ -180,10 +180,9 @@ public class TDB : ISingletonDontDestroy<TDB>
 
                     XmlDocument xml = new XmlDocument();
                     xml.XmlResolver = null;
-                    // GetBuffer returns the whole internal buffer, which can be longer than the
-                    // data written, so any trailing zero bytes are removed by the Trim below. The
-                    // file is decoded as UTF-16 little-endian.
-                    byte[] data = tbdMemStream.GetBuffer();
+                    // ToArray returns only the data written, without the spare buffer capacity.
+                    // The file is decoded as UTF-16 little-endian.
+                    byte[] data = tbdMemStream.ToArray();
                     string strResult = System.Text.Encoding.Unicode.GetString(data);
                     strResult = strResult.Trim();
                     System.IO.TextReader tr = new System.IO.StringReader(strResult);
@@ -235,11 +234,12 @@ public class TDB : ISingletonDontDestroy<TDB>
                 {
                     memStream.Position = 0;
 
-                    // When a table fails to parse, the rest of this type is skipped, but isFailed
-                    // is not set, so the load can still be reported as successful.
+                    // When a table fails to parse, isFailed is set and the rest of this type is
+                    // skipped.
                     byte nAssert = _tdbManager.LoadTdbFile((uint)typeIndex, memStream, value.dwTableIndex);
                     if (nAssert != TDBManager.ASSERT_OP_SUCCESS)
                     {
+                        isFailed = true;
                         memStream.Close();
                         break;
                     }
@@ -337,6 +337,7 @@ public class TDB : ISingletonDontDestroy<TDB>
                     {
                         RT_ASSERT.Assert( nAssert == TDBLoader.TDBManager.ASSERT_OP_SUCCESS,
                             string.Format("레코드 배열 번호로 필드 실수 값 가져오기 실패 TdbType : {0}, TableIndex : {1}\r\n이유 : {2}", typeIndex.ToString(), upperStrPath, TDBLoader.TDBManager.GetAssertString(nAssert)));
+                        isFailed = true;
                         memStream.Close();
                         break;
                     }
