@@ -241,14 +241,13 @@ public class TutorialManager : MonoBehaviour
     {
         // Scans every active GameObject, so this is costly and only suits a one-off shutdown.
         GameObject[] arrayObj = (GameObject[])FindObjectsOfType(typeof(GameObject));
-        PlayMakerFSM fsm = null;
         foreach (GameObject item in arrayObj)
         {
-            fsm = item.GetComponent<PlayMakerFSM>();
-            if (fsm == null)
-                continue;
-            // Disabling the component stops all FSMs in the scene, not only tutorial ones.
-            fsm.enabled = false;
+            foreach (PlayMakerFSM fsm in item.GetComponents<PlayMakerFSM>())
+            {
+                // Disabling the component stops all FSMs in the scene, not only tutorial ones.
+                fsm.enabled = false;
+            }
         }
     }
 }
