@@ -147,11 +147,13 @@ public class UIBattleResultPVP : UIBattleResultBase
         {
             yield return new WaitForSeconds(1f);
 
+            infoWindow.SetActive(true);
+
             if (rewards)
                 rewards.SetActive(true);
 
-            // On defeat the info window is never activated here, yet its tween duration is still
-            // read, so infoWindow must be assigned.
+            // On defeat the info window is activated here and its tween duration is read, so
+            // infoWindow must be assigned.
             yield return new WaitForSeconds(infoWindow.GetComponent<UGUIAlphaTween>().duration);
         }
 
