@@ -35,9 +35,11 @@ public class UIBattleStatisticsWindow : MonoBehaviour
 
 	void OnEnable()
 	{
-		statisticsDataType = BattleStatisticsType.TakeDmg;
-		statisticsType = StatisticsType.PlayerBattleData;		
-		OnValueChangedToggleButton(0);
+		toggleGroup[(int)statisticsDataType].SetActive(false);
+		statisticsDataType = BattleStatisticsType.GiveDmg;
+		toggleGroup[(int)statisticsDataType].SetActive(true);
+		statisticsType = StatisticsType.EnemyBattleData;
+		SetPlayerStatisticsPage();
 	}
 
 	public void AddStatisticsUnitInfos(UnitBase _unit)
@@ -143,8 +145,7 @@ public class UIBattleStatisticsWindow : MonoBehaviour
 	{
 		// The toggle index maps straight onto BattleStatisticsType and indexes toggleGroup too.
 		BattleStatisticsType idx = (BattleStatisticsType)__idx;
-		// Selecting the current type does nothing, so OnEnable fills the page only if the type
-		// differs from TakeDmg.
+		// Selecting the current type does nothing.
 		if(statisticsDataType != idx)
 		{
 			toggleGroup[(int)statisticsDataType].SetActive(false);
