@@ -193,7 +193,7 @@ public class UI_EquipmentEnchantEffect : MonoBehaviour {
 
 		for(int i = 0 ; i < materialSlotRoot.Length ; i++)
 		{
-			materialSlotRoot[i].gameObject.SetActive(true);	
+			materialSlotRoot[i].gameObject.SetActive(i < slotCount);	
 		}
 		
 		TweenAlpha tweenAlpha = backgorundBlack.GetComponent<TweenAlpha>();
