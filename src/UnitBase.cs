@@ -1047,7 +1047,7 @@ public class UnitBase : MonoBehaviour
 	public void LoadAnimationData()
 	{
 		// The count is taken before the loads start. CallbackLoadAnimation decrements it once per
-		// clip that arrives, and CheckEndAction waits for it to reach 0.
+		// clip load that calls back, and CheckEndAction waits for it to reach 0.
 		loadAnimationCount = model.animationNames.Length;
 		if (loadAnimationCount > 0)
 		{
@@ -1083,6 +1083,7 @@ public class UnitBase : MonoBehaviour
 	{
 		if (_obj == null)
 		{
+			loadAnimationCount--;
 			return false;
 		}
 
@@ -1638,7 +1639,7 @@ public class UnitBase : MonoBehaviour
 
 	public IEnumerator CheckLoadAnimation(float _endDelay)
 	{
-		// Polls once per frame until every clip requested by LoadAnimationData has arrived through
+		// Polls once per frame until every clip requested by LoadAnimationData has called back through
 		// CallbackLoadAnimation. If a clip load never calls back, this loop never exits and the
 		// turn never ends.
 		while (loadAnimationCount != 0)
