@@ -119,12 +119,15 @@ public class UnitCinematic : BaseModel
 	}
 
 	/// <summary>
-	/// Runs on every activation, so each enable starts another shadow load.
+	/// Runs on every activation; a shadow load starts only while no shadow exists yet.
 	/// </summary>
 	void OnEnable()
 	{
 		// Model 껐다 켜질 경우 Initialize에서 막아놔서 못됨. (Model.Initialize에 작성한 놈으로 동작)
-		CreateShadow();
+		if (shadowTransform == null)
+		{
+			CreateShadow();
+		}
 	}
 
 	/// <summary>
