@@ -443,14 +443,18 @@ public class UnitDisplay : MonoBehaviour
 
                 if (!string.IsNullOrEmpty(dummyBundleName) && !string.IsNullOrEmpty(soundName))
                     PlayVoiceSound(dummyBundleName, soundName);
+                else
+                    isSoundPlayStart = true;
 
-                // Waits for OnSoundPlay. If the voice never starts, this loop never ends and the
-                // bubble stays up.
-                while (!isSoundPlayStart)
+                // Waits for OnSoundPlay, but no longer than the clip length if the voice never
+                // starts.
+                float waited = 0f;
+                while (!isSoundPlayStart && waited < aniLength)
                 {
                     yield return new WaitForSeconds(0.1f);
+                    waited += 0.1f;
                 }
-                // By this point aniLength has been replaced by the voice clip length that
+                // If the voice started, aniLength has been replaced by the voice clip length that
                 // OnSoundPlay reported.
                 yield return new WaitForSeconds(aniLength);
             }
@@ -526,10 +530,14 @@ public class UnitDisplay : MonoBehaviour
 
 				if (!string.IsNullOrEmpty(dummyBundleName) && !string.IsNullOrEmpty(soundName))
 					PlayVoiceSound(dummyBundleName, soundName);
+				else
+					isSoundPlayStart = true;
 
-				while (!isSoundPlayStart)
+				float waited = 0f;
+				while (!isSoundPlayStart && waited < aniLength)
 				{
 					yield return new WaitForSeconds(0.1f);
+					waited += 0.1f;
 				}
 				yield return new WaitForSeconds(aniLength);
 			}
