@@ -26,6 +26,16 @@ public class uteCombineChildren : MonoBehaviour {
 			{
 				instance.transform=myTransform*filter.transform.localToWorldMatrix;
 				
+				// The running count includes meshes whose renderers were skipped. When it
+				// passes 64000, this instance and later ones go into a fresh table and
+				// become separate batch objects.
+				if  (vertexCountTper > 64000)
+				{
+					vertexCountTper = instance.mesh.vertexCount;
+					batchCount++;
+				materialToMesh.Add (new Hashtable());
+				}
+
 				Material[] materials=curRenderer.sharedMaterials;
 				for (int i2=0;i2<materials.Length;i2++)
 				{
@@ -33,6 +43,7 @@ public class uteCombineChildren : MonoBehaviour {
 					// materials on a two-submesh mesh, material 2 takes submesh 1.
 					instance.subMeshIndex = System.Math.Min(i2, instance.mesh.subMeshCount - 1);
 				
+					if (materials[i2]==null) continue;
 					ArrayList objects=(ArrayList)materialToMesh[batchCount][materials[i2]];
 					if (objects!=null) {
 						objects.Add(instance);
@@ -42,15 +53,6 @@ public class uteCombineChildren : MonoBehaviour {
 						objects=new ArrayList ();
 						objects.Add(instance);
 						materialToMesh[batchCount].Add(materials[i2], objects);
-					}
-					// The running count includes meshes whose renderers were skipped. Once it
-					// passes 64000, later instances go into a fresh table and become separate
-					// batch objects.
-					if  (vertexCountTper > 64000)
-					{
-						vertexCountTper = 0;
-						batchCount++;
-					materialToMesh.Add (new Hashtable());
 					}
 				}
 
