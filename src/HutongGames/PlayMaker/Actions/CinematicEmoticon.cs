@@ -28,6 +28,8 @@ namespace HutongGames.PlayMaker.Actions {
 
         public Vector3 offset = new Vector3(0, 0, 0);
 
+        private float playTimer;
+
         #region Emoticon Effect
 
         /// <summary>
@@ -102,6 +104,8 @@ namespace HutongGames.PlayMaker.Actions {
 
 		public override void OnEnter()
         {
+            playTimer = playTime;
+
             GameObject speakerObj = Fsm.GetOwnerDefaultTarget(speaker);
 
             if (speakerObj == null)
@@ -174,14 +178,14 @@ namespace HutongGames.PlayMaker.Actions {
         }
 
 		/// <summary>
-		/// Counts down the field itself, so playTime is already used up if the same instance enters
-		/// again.
+		/// Counts down a working copy of playTime, so each entry of this state shows the icon for
+		/// the full configured time.
 		/// </summary>
 		public override void OnLateUpdate()
         {
-            playTime -= Time.deltaTime;
+            playTimer -= Time.deltaTime;
 
-            if (playTime < 0)
+            if (playTimer < 0)
             {
                 Finish();
             }
