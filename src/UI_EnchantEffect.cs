@@ -110,7 +110,7 @@ public class UI_EnchantEffect : MonoBehaviour
 
 		for (int i = 0; i < materialSlotRoot.Length; i++)
 		{
-			materialSlotRoot[i].gameObject.SetActive(true);
+			materialSlotRoot[i].gameObject.SetActive(i < slotCount);
 		}
 
 		TweenAlpha tweenAlpha = backgorundBlack.GetComponent<TweenAlpha>();
