@@ -1018,7 +1018,8 @@ public class BattleController : MonoBehaviour
 
 	public void RemoveTeamUnit(UnitBase _unit)
     {
-		float time = _unit.modelAnimation["dead"].length;
+		AnimationClip deadClip = _unit.modelAnimation.GetClip("dead");
+		float time = deadClip != null ? deadClip.length : 0.0f;
 		finishEventTime = time;
 		if(_unit.ObjectType == ClientGameDefine.ObjectType.Player)
 		{
