@@ -1463,8 +1463,9 @@ public class UnitBase : MonoBehaviour
 
 	public IEnumerator OnDotDamageDie()
 	{
-		// Waits for the length of the "dead" clip, which must exist in the Animation component.
-		float _delay = modelAnimation["dead"].length;
+		// Waits for the length of the "dead" clip, or no time when the model has no dead clip.
+		AnimationClip deadClip = modelAnimation.GetClip("dead");
+		float _delay = deadClip != null ? deadClip.length : 0.0f;
 		yield return new WaitForSeconds(_delay);
 
 		BattleController.SendBattle_Action(true, null);
