@@ -176,9 +176,10 @@ public class UITransition : MonoBehaviour
 		if (currentTime_ < (tEffect_.typeList_[index].duration))
 		{
 			materialAni_ = true;
-			// Dividing by timeScale keeps the duration in real seconds; with timeScale 0 this
-			// yields NaN or infinity.
-			currentTime_ += Time.deltaTime / Time.timeScale;
+			// Dividing by timeScale keeps the duration in real seconds; the effect holds while
+			// timeScale is 0.
+			if (Time.timeScale > 0f)
+				currentTime_ += Time.deltaTime / Time.timeScale;
 			// Runs before MakeMaterialParameter because that method reads the sign set here.
 			GetShaderType(index);
 			// Must run before shaderParam is written to the material, so the _TransitionTime
