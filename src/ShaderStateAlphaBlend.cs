@@ -53,9 +53,8 @@ public class ShaderStateAlphaBlend : ShaderStateSinglePass
                     lstMaterial[i].SetColor("_RimColor", c);
                     lstMaterial[i].SetFloat("_RimPower", v2);
                 }
-                // Runs even for destroyed entries, so the null check above does not guard this
-                // line.
-                lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
+                if (lstMaterial[i] != null)
+                    lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
             }
 
             Deactive();
