@@ -36,7 +36,8 @@ public class ShaderStatePoison : ShaderStateSinglePass
 		if (timeOver)
 		{
 			for (int i = 0; i < lstMaterial.Count; ++i)
-				lstMaterial[i].shader = ShaderManager.Instance.characterShader;
+				if (lstMaterial[i] != null)
+					lstMaterial[i].shader = ShaderManager.Instance.characterShader;
 
 			Deactive();
 		}
