@@ -119,7 +119,8 @@ public class ShaderStateDissolve : ShaderStateSinglePass {
 		// Restore always drops back to the character shader at once, forced or not.
 		for (int i = 0; i < lstMaterial.Count; ++i)
 		{
-			lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
+			if (lstMaterial[i] != null)
+				lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
 		}
 
 		Deactive();
