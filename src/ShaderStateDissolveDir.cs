@@ -115,7 +115,8 @@ public class ShaderStateDissolveDir : ShaderStateSinglePass {
 		// Shaders are restored right away; this state has no fade-out.
 		for (int i = 0; i < lstMaterial.Count; ++i)
 		{
-			lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
+			if (lstMaterial[i] != null)
+				lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
 		}
 
 		Deactive();
