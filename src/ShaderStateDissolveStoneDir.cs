@@ -233,7 +233,8 @@ public class ShaderStateDissolveStoneDir : ShaderStateSinglePass {
 		currentShader = ShaderType.Multiply;
 		for (int i = 0; i < lstMaterial.Count; ++i)
 		{
-			lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
+			if (lstMaterial[i] != null)
+				lstMaterial[i].shader = ISingletonWithPrefab<ShaderManager>.Instance.characterShader;
 		}
 
 		Deactive();
