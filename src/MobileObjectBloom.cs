@@ -65,7 +65,7 @@ public class MobileObjectBloom : MonoBehaviour
 			((Behaviour)bloomCam).enabled = false;
 
             // HideAndDontSave keeps the helper camera out of the hierarchy and saved scenes, and
-            // it is not destroyed on scene load. Nothing here destroys it.
+            // it is not destroyed on scene load. OnDestroy destroys it.
             go.hideFlags = HideFlags.HideAndDontSave;
 
             bloomCamera = go.AddComponent<MobileObjectBloomCamera>();
@@ -102,6 +102,14 @@ public class MobileObjectBloom : MonoBehaviour
 			DestroyImmediate(this.bloomMaterial);
 		else
 			Destroy(this.bloomMaterial);
+
+		if (bloomCamera != null)
+		{
+			if (Application.isEditor)
+				DestroyImmediate(bloomCamera.gameObject);
+			else
+				Destroy(bloomCamera.gameObject);
+		}
 			
         // Gives back the temporary render textures, which are held across frames rather than
         // returned each frame.
