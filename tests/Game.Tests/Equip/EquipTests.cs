@@ -87,6 +87,40 @@ public class EquipTests : ServerRunTest
 		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
 	}
 
+	// The leader wears 2001 level 30 (key 7): its promotion from the hero's own slot keeps it on the hero, so it
+	// takes no inventory slot (the equipment page's count loses the given-up material alone).
+	[Fact]
+	public void PromotingAWornWeaponKeepsItOnItsHero()
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(170014, out created);
+		OwnedHero hero = account.Heroes.Single(h => h.Leader);
+		hero.WeaponKey = 7;
+		StartRun.Result run = Run(170014, new[]
+		{
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"show InvenCounter._currentCountLabel",
+			"ResourceMenu.OnClickHomeButton", "wait 2",
+		}.Concat(ToEquipManager).Concat(new[]
+		{
+			"tap MainEquipmentSlot[0].itemButton", "wait 1",
+			"EquipManagerPage.OnClickPromotionPage EquipPromotionPage", "wait 1",
+			"tap MainEquipmentSlot[2].itemButton",	// key 5
+			"EquipPromotionPage.OnClickPromotion", "wait 1",
+			"EquipmentPromotionPopup.OnConfirm", "wait 2",
+			"show EquipPromotionPage.selectItemNameLabel",
+			"PopupDialog.OnClick1stButton", "wait 1",
+			"show MainEquipmentSlot[0].info_.equipHeroUniqueKey",
+			"ResourceMenu.OnClickHomeButton", "wait 2",
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"show InvenCounter._currentCountLabel",
+		}).ToArray());
+
+		Assert.Equal(new[] { "6/50", "Silver Blade", hero.Key.ToString(), "5/50" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_RANKUP item 7 materials 5", serverLog.ToString());
+		Assert.Equal(7, hero.WeaponKey);
+	}
+
 	[Fact]
 	public void SaleOfTwoWeaponsPaysTheirPrices()
 	{
