@@ -180,7 +180,7 @@ public class ArenaTests : ServerRunTest
 		int coins = account.ArenaCoin;
 		StartRun.Result run = Run(710004, Drafted.Concat(new[] {
 			"BattleUI.OnClickPauseButton", "wait 1", "UIPvpGiveUpWindow.ClickRightButton", "wait 8",
-			"show UIBattleResultPVP.score", "show UIBattleResultPVP.addScore",
+			"show UIBattleResultPVP.score", "show UIBattleResultPVP.addScore", "show UIBattleResultPVP.infoWindow",
 			"BattleUI.OnClickArenaMain", "wait 10",
 			"show ArenaRankingBattlePage.winLoseLabel",
 			"ArenaRankingBattlePage.OnClickRanking", "wait 2", "ArenaRankingPopup.OnClickArenaRecordTab", "wait 2",
@@ -189,8 +189,11 @@ public class ArenaTests : ServerRunTest
 			"show ArenaFavoriteHeroPopup.nameLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.0", "show ArenaFavoriteHeroPopup.recordLabel.4" }).ToArray());
 
 		// The battle, given up: a loss of 10 points, in the season record, the records and the heroes' results, the
-		// most drafted first (103, in its two earlier matches).
-		Assert.Equal(new[] { "Battle", "140", "- 10", "4 W 4 L", "Piper", "(-10)", "Sylva", "0 W 2 L", "0 W 1 L" }, run.Shown);
+		// most drafted first (103, in its two earlier matches). The result's score and its change are in its info
+		// window, shown on the defeat too.
+		Assert.Equal(new[] { "Battle", "140", "- 10" }, run.Shown.Take(3));
+		Assert.StartsWith("infoWindow (shown", run.Shown[3]);
+		Assert.Equal(new[] { "4 W 4 L", "Piper", "(-10)", "Sylva", "0 W 2 L", "0 W 1 L" }, run.Shown.Skip(4));
 		Assert.Contains("-> S2C_PVP_PLAY_READY ok", serverLog.ToString());
 		Assert.Contains("-> ACK.PVP_END lost (PVP_RESULT_GIVE_UP)", serverLog.ToString());
 		Assert.Equal(coins + 5, account.ArenaCoin);
