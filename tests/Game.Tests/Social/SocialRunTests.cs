@@ -101,6 +101,22 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AFreeSummonWhoseCoolTimeHasPassedHasNoTimeLeft()
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(610014, out created);
+		account.GachaGarnetCoolTime = 1;	// both free summons came due long before the server's time
+		account.GachaFriendCoolTime = 1;
+		StartRun.Result run = Run(610014, "Summoner", "AttendManager.OnClickExitButton",
+			"GachaPage.OnClickOpenPageGarnet", "wait 2", "show GachaPage._garnetFreeTimeLabel", "show GachaPage._friendFreeTimeLabel",
+			"wait 3", "show GachaPage._garnetFreeTimeLabel");
+
+		// The gacha page counts down no time to either free summon, and a few seconds on still none: a cool time
+		// already past is no time left, not days on end.
+		Assert.Equal(new[] { "[FF0000]0h 0m 0s", "[FF0000]0h 0m 0s", "[FF0000]0h 0m 0s" }, run.Shown);
+	}
+
+	[Fact]
 	public void ReceiveAllTakesTheCurrencyMailsAndTheHeroMailShowsItsHero()
 	{
 		StartRun.Result run = Run(610002, "Postman",
