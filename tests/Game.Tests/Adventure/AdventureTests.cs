@@ -63,19 +63,22 @@ public class AdventureTests : ServerRunTest
 		// the list's first row is a hero of the party: out; a hero outside it: in; another while the party is full: refused
 		StartRun.Result run = Run(550005, ToParty.Concat(new[]
 		{
-			"show HeroSlot[4].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show HeroSlot[0].uniqueKey",
+			"show BattleReadyPage.teamBattlePower", "show HeroSlot[4].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show HeroSlot[0].uniqueKey",
 			"show HeroSlot[8].uniqueKey", "BattleReadyPage.OnClickHeroSlot HeroSlot[8] true", "wait 1",
 			"BattleReadyPage.OnClickHeroSlot HeroSlot[4] true", "wait 1", "show Main.popupDialog.defaultLayout.description",
 			"show UnitDeckManager.unitList.2",
 		}).ToArray());
 
 		Assert.Equal(new[] { "You cannot enter this chapter yet.", "1" }, run.Shown.Take(2).ToArray());
-		Assert.Equal(before[0].ToString(), run.Shown[2]);
-		Assert.Equal("0", run.Shown[3]);
-		long[] party = new[] { long.Parse(run.Shown[4]) }.Concat(before.Skip(1)).ToArray();
+		// the stored party's power: heroes 101, 102, 103 and 104 of data/GameServer/account.txt at their own levels
+		// (5, 3, 1, 1), three stars and skills, each hero's power summed
+		Assert.Equal("3,843", run.Shown[2]);
+		Assert.Equal(before[0].ToString(), run.Shown[3]);
+		Assert.Equal("0", run.Shown[4]);
+		long[] party = new[] { long.Parse(run.Shown[5]) }.Concat(before.Skip(1)).ToArray();
 		Assert.Equal(party, account.Deck((int)EN_SERVER_COMMON.__DECK__.DECK_ADVENTURE));
-		Assert.Equal("Up to 4 heroes can join a team.", run.Shown[5]);
-		string shown = run.Shown[6];
+		Assert.Equal("Up to 4 heroes can join a team.", run.Shown[6]);
+		string shown = run.Shown[7];
 
 		StartRun.Result again = Run(550005, "show UnitDeckManager.unitList.2");
 		Assert.Equal("4: " + string.Join("; ", party), again.Shown[0]);
