@@ -200,6 +200,34 @@ public class RaidTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AMemberWhoOnlyPickedIsNotShownReadyToTheReadyLeaderAndSeesTheLeadersPicksStarRank()
+	{
+		ServerAccount alice = Account(220013, "Alice");
+		Account(220014, "Bob");
+		string[] picks = Picks.Take(Picks.Length - 1).ToArray();
+		StartRun.Result[] runs = StartRun.Together(
+			Settings(220013, 300, new[] { "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickCreateButton", "wait 2" }.Concat(picks)
+				.Concat(new[] { "wait 200", "RaidReadyPage.OnClickReadyButton", "wait 5", "show RaidManager.MasterReady", "show RaidManager.MemberReady",
+					"show RaidReadyPage.memberReadyCompleteLabel", "show RaidReadyPage.memberSelectingLabel" }).ToArray()),
+			Settings(220014, 300, new[] { "wait 100", "RaidPage.OnClickOpenPage", "wait 2", "RaidPage.OnClickFindRoomButton",
+				"RaidPopup.roomNumberInput = " + (1000 + alice.Uid % 9000), "RaidPopup.OnConfirmButton", "wait 3" }.Concat(picks)
+				.Concat(new[] { "show RaidManager.otherPlayerPickHeroData.0.heroKey", "show RaidManager.otherPlayerPickHeroData.0.starRank",
+					"show RaidManager.otherPlayerPickHeroData.0.level", "wait 200" }).ToArray()));
+		StartRun.Result leader = Checked(runs[0]), member = Checked(runs[1]);
+
+		// The leader picks before the member joins and gets ready after the member's three picks, with no ready of the
+		// member's: the leader's page shows the member still picking, not ready.
+		Assert.Equal(new[] { "True", "False" }, leader.Shown.Take(2).ToArray());
+		Assert.StartsWith("memberReadyCompleteLabel (hidden", leader.Shown[2]);
+		Assert.StartsWith("memberSelectingLabel (shown", leader.Shown[3]);
+		// The member reads the leader's picks from the room's snapshot (hero, slot, star rank; it carries no level):
+		// the first is the leader's hero at its star rank on the server's account.
+		Assert.Equal("101", member.Shown[0]);
+		OwnedHero first = alice.Heroes.First(h => h.TableId == 101);
+		Assert.Equal(new[] { first.Star.ToString(), "0" }, member.Shown.Skip(1).Take(2).ToArray());
+	}
+
+	[Fact]
 	public void TheRaidButtonOfABattlesResultOpensTheRaidPageInTheLobby()
 	{
 		ServerAccount account = Account(220031, "Alice");
