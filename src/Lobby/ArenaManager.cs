@@ -247,16 +247,16 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 
 	public static void NetInit()
 	{
-		Net.Instance.AddNetworkFunction(176, new _NetworkFunction(RecvMatching));
-		Net.Instance.AddNetworkFunction(177, new _NetworkFunction(RecvPickLobbyInfo));
-		Net.Instance.AddNetworkFunction(187, new _NetworkFunction(RecvLoading));
-		Net.Instance.AddNetworkFunction(191, new _NetworkFunction(RecvSeasonInfo));
-		Net.Instance.AddNetworkFunction(193, new _NetworkFunction(RecvHeroPickStatics));
-		Net.Instance.AddNetworkFunction(195, new _NetworkFunction(RecvLeagueRankingInfo));
-		Net.Instance.AddNetworkFunction(197, new _NetworkFunction(RecvHighRankingInfo));
-		Net.Instance.AddNetworkFunction(199, new _NetworkFunction(RecvRecordInfo));
-		Net.Instance.AddNetworkFunction(201, new _NetworkFunction(RecvSeasonReward));
-		Net.Instance.AddNetworkFunction(214, new _NetworkFunction(RecvMatchingCancel));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_MACTHING, new _NetworkFunction(RecvMatching));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_PICK_LOBBY_INFO, new _NetworkFunction(RecvPickLobbyInfo));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_LOADING, new _NetworkFunction(RecvLoading));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_SEASON_INFO, new _NetworkFunction(RecvSeasonInfo));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_HERO_PICK_STASTICS_INFO, new _NetworkFunction(RecvHeroPickStatics));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_LEAGUE_RANK_USER_INFO, new _NetworkFunction(RecvLeagueRankingInfo));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_TOTAL_TOP_RANK_USER_INFO, new _NetworkFunction(RecvHighRankingInfo));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_MATCH_HISTORY_INFO, new _NetworkFunction(RecvRecordInfo));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_INFO_SEASON_REWARD_RECEIVE, new _NetworkFunction(RecvSeasonReward));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_PVP_MACTHING_CANCEL, new _NetworkFunction(RecvMatchingCancel));
 		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.SM_REP_INVITE_FRIEND_BATTLE, new _NetworkFunction(RecvInviteFriend));
 	}
 
@@ -270,7 +270,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
 		isMatching = true;
-		PacketSend packet = Net.Instance.GetPacketSend(175);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_MACTHING);
 		Net.Instance.SendPacket(packet);
 	}
 
@@ -334,7 +334,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 			return;
 
 		isMatching = false;
-		PacketSend packet = Net.Instance.GetPacketSend(213);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_MACTHING_CANCEL);
 		Net.Instance.SendPacket(packet);
 	}
 
@@ -425,7 +425,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	/// </summary>
 	public static void SendLoading(byte _percent)
 	{
-		PacketSend packet = Net.Instance.GetPacketSend(186);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_LOADING);
 		packet.Add<byte>(ref _percent);
 		Net.Instance.SendPacket(packet);
 	}
@@ -470,7 +470,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	public static void SendSeasonInfoReq()
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
-		PacketSend packet = Net.Instance.GetPacketSend(190);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_SEASON_INFO);
 		Net.Instance.SendPacket(packet);
 	}
 
@@ -543,7 +543,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	public static void SendSeasonRewardReq()
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
-		PacketSend packet = Net.Instance.GetPacketSend(200);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_INFO_SEASON_REWARD_RECEIVE);
 		Net.Instance.SendPacket(packet);
 	}
 
@@ -592,7 +592,7 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	public static void SendHeroPickStaticsReq()
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
-		PacketSend packet = Net.Instance.GetPacketSend(192);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_HERO_PICK_STASTICS_INFO);
 		Net.Instance.SendPacket(packet);
 	}
 
@@ -652,21 +652,21 @@ public class ArenaManager : ISingletonDontDestroy<ArenaManager>
 	public static void SendLeagueRankingInfoReq()
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
-		PacketSend packet = Net.Instance.GetPacketSend(194);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_LEAGUE_RANK_USER_INFO);
 		Net.Instance.SendPacket(packet);
 	}
 
 	public static void SendHighRankingInfoReq()
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
-		PacketSend packet = Net.Instance.GetPacketSend(196);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_TOTAL_TOP_RANK_USER_INFO);
 		Net.Instance.SendPacket(packet);
 	}
 
 	public static void SendRecordInfoReq()
 	{
 		ISingletonDontDestroy<Main>.Instance.ShowWait();
-		PacketSend packet = Net.Instance.GetPacketSend(198);
+		PacketSend packet = Net.Instance.GetPacketSend((ushort)Client_Header.CLIENT_PROTOCOL.C2S_PVP_MATCH_HISTORY_INFO);
 		Net.Instance.SendPacket(packet);
 	}
 
