@@ -39,7 +39,7 @@ public class MailSystemManager : ISingletonDontDestroy<MailSystemManager>
 	public void Init()
 	{
 		mailList.Clear();
-		Net.Instance.AddNetworkFunction(51, new _NetworkFunction(RecvNewMail));
+		Net.Instance.AddNetworkFunction((ushort)Client_Header.CLIENT_PROTOCOL.S2C_MAIL_NEW_INSERT, new _NetworkFunction(RecvNewMail));
 	}
 
 	#region Mail list
