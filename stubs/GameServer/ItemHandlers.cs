@@ -637,7 +637,7 @@ namespace GameServer
 				Dictionary<int, int> materials = new Dictionary<int, int>();
 				List<OwnedItem> items = new List<OwnedItem>();
 				List<long> freeKeys = keys.Where(k => k != 0).ToList();
-				for (int i = 0; i < 5 && result == 0; ++i)
+				for (int i = 0; i < 5 && result == _SM_REP_ITEM_COMBINE.SM_REP_ITEM_COMBINE.OK; ++i)
 				{
 					int column = (int)FieldAccessaryCombine.FIELD.ITEM_TYPE_0 + 3 * i;
 					TypeREWARDTYPE.REWARD_TYPE type = (TypeREWARDTYPE.REWARD_TYPE)TableData.Int(combine, recipe, column);
