@@ -54,8 +54,7 @@ namespace UnityEngine
 
 		internal static AssetBundle Empty(string name)
 		{
-			AssetBundle b = new AssetBundle(name);
-			return b;
+			return new AssetBundle(name);
 		}
 
 		void ReadZip(byte[] data)
