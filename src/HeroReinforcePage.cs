@@ -323,7 +323,7 @@ public class HeroReinforcePage : RevertiblePage
 			{
 				sameAttributeType = 1.5f;
 			}
-			num2 += (int)((float)ClientTableDataBaseDefine.Hero.GetintColumn(heroServerStat.uniqueID, FieldHero.FIELD.ingredient_experience) * sameAttributeType);
+			num2 += (int)(ClientTableDataBaseDefine.Hero.GetintColumn(heroServerStat.uniqueID, FieldHero.FIELD.ingredient_experience) * sameAttributeType);
 		}
 		// totalExp is the hero's cumulative experience from level 1, so adding the materials'
 		// experience gives a cumulative total that the level table can map back to a level.
@@ -333,7 +333,7 @@ public class HeroReinforcePage : RevertiblePage
 		// calExp is the experience left over inside the predicted level. It is measured from the
 		// cumulative total needed to reach that level.
 		calExp = num - num3;
-		int maxHeroExp = (int)ClientTableDataBaseDefine.HeroExp.GetMaxHeroExp((int)nextLevel, heroSelectSlot_.GetStarRank());
+		int maxHeroExp = (int)ClientTableDataBaseDefine.HeroExp.GetMaxHeroExp(nextLevel, heroSelectSlot_.GetStarRank());
 		addExpAfterPer = ClientUtilityDefine.GetPercentage(calExp, maxHeroExp);
 		coroutineing = true;
 		// This is a negative difference when a material is removed and the preview drops below the
@@ -634,27 +634,15 @@ public class HeroReinforcePage : RevertiblePage
 			// target has been chosen.
 			if (isSelectSlot && selectHeroSlot.uniqueKey == AccountDataManager.RepresentHeroUniqueKey)
 			{
-				Main instance = ISingletonDontDestroy<Main>.Instance;
-				PopupDialog.Type play_sound_type = PopupDialog.Type.ConfirmButton;
-				string text = Localization.Get("Notice");
-				string text2 = Localization.Get("msg_cant_use_material_leaderhero");
-				instance.PopupDialogDefault(play_sound_type, text, text2, null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty);
+				ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_cant_use_material_leaderhero"), null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty);
 			}
 			else if (isSelectSlot && heroSelectSlot_.GetMaxLevel() <= nextLevel && !selectHeroSlot.IsChecked)
 			{
-				Main instance2 = ISingletonDontDestroy<Main>.Instance;
-				PopupDialog.Type play_sound_type2 = PopupDialog.Type.ConfirmButton;
-				string text3 = Localization.Get("Notice");
-				string text4 = Localization.Get("MAX_RANK");
-				instance2.PopupDialogDefault(play_sound_type2, text3, text4, null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty);
+				ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("MAX_RANK"), null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty);
 			}
 			else if (materialHeros.Count < 5 && selectHeroSlot.GetStarRank() >= 4 && isSelectSlot && !selectHeroSlot.IsChecked)
 			{
-				Main instance3 = ISingletonDontDestroy<Main>.Instance;
-				PopupDialog.Type play_sound_type3 = PopupDialog.Type.TwoButton;
-				string text5 = Localization.Get("Notice");
-				string text6 = Localization.Get("msg_choosehero_warning");
-				instance3.PopupDialogDefault(play_sound_type3, text5, text6, null, null, SelectHeroCheck, null, ClientGameDefine.IconType.None, 0, string.Empty);
+				ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.TwoButton, Localization.Get("Notice"), Localization.Get("msg_choosehero_warning"), null, null, SelectHeroCheck, null, ClientGameDefine.IconType.None, 0, string.Empty);
 			}
 			else
 			{
