@@ -300,15 +300,7 @@ public class HeroTranscendPage : RevertiblePage
 		{
 			if (this._selectHeroSlot.uniqueKey == AccountDataManager.RepresentHeroUniqueKey)
 			{
-				Main instance = ISingletonDontDestroy<Main>.Instance;
-				PopupDialog.Type type = PopupDialog.Type.ConfirmButton;
-				string message = Localization.Get("Notice");
-				string message2 = Localization.Get("msg_cant_use_material_leaderhero");
-				Action onConfirm = null;
-				Action onCancel = null;
-				Action onSecondConfirm = null;
-				ClientGameDefine.IconType iconType = ClientGameDefine.IconType.None;
-				instance.PopupDialogDefault(type, message, message2, null, null, null, null, iconType, 0, string.Empty, null);
+				ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_cant_use_material_leaderhero"), null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty, null);
 				return;
 			}
 		}
@@ -377,15 +369,7 @@ public class HeroTranscendPage : RevertiblePage
 			// instead.
 			if (this.materialSlot_.gameObject.activeSelf)
 			{
-				Main instance = ISingletonDontDestroy<Main>.Instance;
-				PopupDialog.Type type = PopupDialog.Type.ConfirmButton;
-				string message = Localization.Get("Notice");
-				string message2 = Localization.Get("msg_NotSelectItem");
-				Action onConfirm = null;
-				Action onCancel = null;
-				Action onSecondConfirm = null;
-				ClientGameDefine.IconType iconType = ClientGameDefine.IconType.None;
-				instance.PopupDialogDefault(type, message, message2, null, null, null, null, iconType, 0, string.Empty, null);
+				ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_NotSelectItem"), null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty, null);
 			}
 			else
 			{
@@ -422,15 +406,7 @@ public class HeroTranscendPage : RevertiblePage
 		}
 		if (this.materialUniqueKey == -1L)
 		{
-			Main instance = ISingletonDontDestroy<Main>.Instance;
-			PopupDialog.Type type = PopupDialog.Type.ConfirmButton;
-			string message = Localization.Get("Notice");
-			string message2 = Localization.Get("msg_NotSelectItem");
-			Action onConfirm = null;
-			Action onCancel = null;
-			Action onSecondConfirm = null;
-			ClientGameDefine.IconType iconType = ClientGameDefine.IconType.None;
-			instance.PopupDialogDefault(type, message, message2, null, null, null, null, iconType, 0, string.Empty, null);
+			ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(PopupDialog.Type.ConfirmButton, Localization.Get("Notice"), Localization.Get("msg_NotSelectItem"), null, null, null, null, ClientGameDefine.IconType.None, 0, string.Empty, null);
 			return;
 		}
 		if (this._heroTranscendPopup)
