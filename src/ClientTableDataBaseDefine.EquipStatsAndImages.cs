@@ -552,7 +552,7 @@ public partial class ClientTableDataBaseDefine
 			int num3 = 1;
 			// The widening to long keeps the int counter from being compared as a negative number
 			// against a large unsigned count.
-			while ((long)num3 <= (long)((ulong)TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager)))
+			while (num3 <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager))
 			{
 				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.language) == num2)
 				{
@@ -621,7 +621,7 @@ public partial class ClientTableDataBaseDefine
 			int num = 0;
 			int num2 = (int)ClientGlobalDefine.currentLanguage;
 			int num3 = 1;
-			while ((long)num3 <= (long)((ulong)TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager)))
+			while (num3 <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager))
 			{
 				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.language) == num2 && ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.scene) == (int)MyScene)
 				{
