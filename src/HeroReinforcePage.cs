@@ -219,8 +219,8 @@ public class HeroReinforcePage : RevertiblePage
 			// This is cumulative experience for all levels below the current one, plus progress
 			// within this level. Example: 500 for levels below, plus 120 now, makes a totalExp of
 			// 620.
-			int num = (int)ClientTableDataBaseDefine.HeroExp.GetTotalHeroExp(heroSelectSlot_.GetLevel() - 1, heroSelectSlot_.GetStarRank());
-			totalExp = exp + num;
+			int lowerLevelsExp = (int)ClientTableDataBaseDefine.HeroExp.GetTotalHeroExp(heroSelectSlot_.GetLevel() - 1, heroSelectSlot_.GetStarRank());
+			totalExp = exp + lowerLevelsExp;
 		}
 	}
 
@@ -302,8 +302,8 @@ public class HeroReinforcePage : RevertiblePage
 				heroExpPerSliderFront.gameObject.SetActive(false);
 			}
 		}
-		int num = 0;
-		int num2 = 0;
+		int totalExpAfter = 0;
+		int materialExp = 0;
 		needCost_ = 0;
 		// Gold cost is the target hero's heart_point value times the number of materials, so it
 		// scales with the target, not with the materials. Example: heart_point 200 with 3
@@ -323,23 +323,23 @@ public class HeroReinforcePage : RevertiblePage
 			{
 				sameAttributeType = 1.5f;
 			}
-			num2 += (int)(ClientTableDataBaseDefine.Hero.GetintColumn(heroServerStat.uniqueID, FieldHero.FIELD.ingredient_experience) * sameAttributeType);
+			materialExp += (int)(ClientTableDataBaseDefine.Hero.GetintColumn(heroServerStat.uniqueID, FieldHero.FIELD.ingredient_experience) * sameAttributeType);
 		}
 		// totalExp is the hero's cumulative experience from level 1, so adding the materials'
 		// experience gives a cumulative total that the level table can map back to a level.
-		num = totalExp + num2;
-		nextLevel = (int)ClientTableDataBaseDefine.HeroExp.GetHeroLevelToExp(num, heroSelectSlot_.GetStarRank(), heroSelectSlot_.GetMaxLevel());
-		int num3 = (int)ClientTableDataBaseDefine.HeroExp.GetTotalHeroExp(nextLevel - 1, heroSelectSlot_.GetStarRank());
+		totalExpAfter = totalExp + materialExp;
+		nextLevel = (int)ClientTableDataBaseDefine.HeroExp.GetHeroLevelToExp(totalExpAfter, heroSelectSlot_.GetStarRank(), heroSelectSlot_.GetMaxLevel());
+		int levelStartExp = (int)ClientTableDataBaseDefine.HeroExp.GetTotalHeroExp(nextLevel - 1, heroSelectSlot_.GetStarRank());
 		// calExp is the experience left over inside the predicted level. It is measured from the
 		// cumulative total needed to reach that level.
-		calExp = num - num3;
+		calExp = totalExpAfter - levelStartExp;
 		int maxHeroExp = (int)ClientTableDataBaseDefine.HeroExp.GetMaxHeroExp(nextLevel, heroSelectSlot_.GetStarRank());
 		addExpAfterPer = ClientUtilityDefine.GetPercentage(calExp, maxHeroExp);
 		coroutineing = true;
 		// This is a negative difference when a material is removed and the preview drops below the
 		// level already shown, so the gauge animates downward.
-		int num4 = nextLevel - addExpLevel;
-		if (num4 >= 0)
+		int levelChange = nextLevel - addExpLevel;
+		if (levelChange >= 0)
 		{
 			// At the cap the gauge is pinned full, whatever leftover experience the table reports.
 			if (nextLevel >= heroSelectSlot_.GetMaxLevel())
@@ -347,11 +347,11 @@ public class HeroReinforcePage : RevertiblePage
 				isMaxLevel = true;
 				addExpAfterPer = 100f;
 			}
-			StartCoroutine(ExpUpAnimaion(addPreExp, addExpAfterPer, addExpLevel, nextLevel, num4));
+			StartCoroutine(ExpUpAnimaion(addPreExp, addExpAfterPer, addExpLevel, nextLevel, levelChange));
 		}
 		else
 		{
-			StartCoroutine(ExpDownAnimaion(addPreExp, addExpAfterPer, addExpLevel, nextLevel, Mathf.Abs(num4)));
+			StartCoroutine(ExpDownAnimaion(addPreExp, addExpAfterPer, addExpLevel, nextLevel, Mathf.Abs(levelChange)));
 		}
 	}
 
@@ -455,10 +455,10 @@ public class HeroReinforcePage : RevertiblePage
 		}
 		if ((bool)heroAddLevelLabel)
 		{
-			int num = nextLevel - heroSelectSlot_.GetLevel();
-			if (num > 0)
+			int addedLevels = nextLevel - heroSelectSlot_.GetLevel();
+			if (addedLevels > 0)
 			{
-				heroAddLevelLabel.text = $"+{num}";
+				heroAddLevelLabel.text = $"+{addedLevels}";
 			}
 			else
 			{
@@ -817,12 +817,12 @@ public class HeroReinforcePage : RevertiblePage
 	{
 		// The old level and star rank are captured before SetServerStat overwrites the stored
 		// stat, so the result popup can show before and after.
-		int num = stat.level;
-		int num2 = stat.starRank;
+		int oldLevel = stat.level;
+		int oldStarRank = stat.starRank;
 		SetServerStat();
 		if ((bool)_heroReinfoceLevelUpPopup)
 		{
-			_heroReinfoceLevelUpPopup.SetInfo(saveHeroUKEY, num2, num, _NextLevel, _isGreatSuccess);
+			_heroReinfoceLevelUpPopup.SetInfo(saveHeroUKEY, oldStarRank, oldLevel, _NextLevel, _isGreatSuccess);
 		}
 		ResourceMenu.Instance.OnDisplay();
 		enchantEffect.gameObject.SetActive(false);
