@@ -11,15 +11,15 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static bool GetUID(int level, ref uint uid)
 		{
-			uint num = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp);
-			for (uint num2 = 0u; num2 < num; num2 += 1u)
+			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp);
+			for (uint row = 0u; row < recordCount; row += 1u)
 			{
-				uint columnIntValueByArrayIndex = TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp, num2, 0u);
+				uint columnIntValueByArrayIndex = TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp, row, 0u);
 				// Column 0 is read as unsigned and cast to int. A stored value above int.MaxValue
 				// becomes negative and can only match a negative level.
 				if (level == (int)columnIntValueByArrayIndex)
 				{
-					uid = TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp, num2);
+					uid = TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp, row);
 					return true;
 				}
 			}
@@ -45,12 +45,12 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetintColumnByLevel(int level, FieldAccountExp.FIELD type)
 		{
-			uint num = 0u;
-			if (!ClientTableDataBaseDefine.AccountExp.GetUID(level, ref num))
+			uint uid = 0u;
+			if (!ClientTableDataBaseDefine.AccountExp.GetUID(level, ref uid))
 			{
 				return -1;
 			}
-			uint columnIntValueByUID = TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp, num, (uint)type);
+			uint columnIntValueByUID = TDB.GetColumnIntValueByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Exp, uid, (uint)type);
 			return (int)columnIntValueByUID;
 		}
 	}
@@ -71,8 +71,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Equipment_Status, (uint)uid);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Equipment_Status, (uint)uid);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldEquipmentStatus.FIELD type)
@@ -138,15 +138,15 @@ public partial class ClientTableDataBaseDefine
 		public static int GetUniqueID(int grade)
 		{
 			int result = 0;
-			uint num = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Weapon_Upgrade);
-			for (uint num2 = 0u; num2 < num; num2 += 1u)
+			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Weapon_Upgrade);
+			for (uint row = 0u; row < recordCount; row += 1u)
 			{
-				uint columnIntValueByArrayIndex = TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Weapon_Upgrade, num2, 0u);
+				uint columnIntValueByArrayIndex = TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Weapon_Upgrade, row, 0u);
 				// The comparison widens to long, so a negative grade never matches an unsigned
 				// column value.
 				if (grade == (long)columnIntValueByArrayIndex)
 				{
-					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Weapon_Upgrade, num2);
+					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Weapon_Upgrade, row);
 					break;
 				}
 			}
@@ -166,8 +166,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Equipment_Enchant_Status, (uint)uid);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Equipment_Enchant_Status, (uint)uid);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldEquipmentEnchantStatus.FIELD type)
@@ -200,20 +200,20 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetFieldIndex(int uid, FieldEquipmentStatus.FIELD fieldEnum)
 		{
-			string strA = fieldEnum.ToString();
-			string text = string.Empty;
+			string statusFieldName = fieldEnum.ToString();
+			string enchantFieldName = string.Empty;
 			int columnCountByUID = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Equipment_Enchant_Status, (uint)uid);
-			int num = 0;
-			while (num < columnCountByUID)
+			int column = 0;
+			while (column < columnCountByUID)
 			{
 				// Casting an integer that has no named member makes ToString return the digits.
 				// Such an index can never equal a member name.
-				text = ((FieldEquipmentEnchantStatus.FIELD)num).ToString();
-				if (strA == text)
+				enchantFieldName = ((FieldEquipmentEnchantStatus.FIELD)column).ToString();
+				if (statusFieldName == enchantFieldName)
 				{
-					return num;
+					return column;
 				}
-				num++;
+				column++;
 			}
 			return -1;
 		}
@@ -235,8 +235,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Help, (uint)_ID);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Help, (uint)_ID);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldHelp.FIELD type)
@@ -294,11 +294,11 @@ public partial class ClientTableDataBaseDefine
 			// Help rows are addressed by UID here, not by array index. The loop assumes UIDs run
 			// without gaps from 1 to the record count. With 5 records, UIDs 1 through 5 are read,
 			// and a sixth UID would never be visited.
-			int num = (int)(ClientTableDataBaseDefine.Help.GetRecordCount() + 1u);
+			int endUid = (int)(ClientTableDataBaseDefine.Help.GetRecordCount() + 1u);
 			// The loop starts at 1, so a record with UID 0 is never considered. Matching rows are
 			// appended in UID order, and the two lists stay index-aligned because each match adds
 			// to both.
-			for (int i = 1; i < num; i++)
+			for (int i = 1; i < endUid; i++)
 			{
 				if (ClientTableDataBaseDefine.Help.GetintColumn(i, FieldHelp.FIELD.Tab) == (int)GetType)
 				{
@@ -314,8 +314,8 @@ public partial class ClientTableDataBaseDefine
 		{
 			// Same UID walk as GetTypeCount. One entry is added per record, so a tab type shared
 			// by several rows appears once for each row.
-			int num = (int)(ClientTableDataBaseDefine.Help.GetRecordCount() + 1u);
-			for (int i = 1; i < num; i++)
+			int endUid = (int)(ClientTableDataBaseDefine.Help.GetRecordCount() + 1u);
+			for (int i = 1; i < endUid; i++)
 			{
 				GetTypeList.Add((TypeHELP.HELP)ClientTableDataBaseDefine.Help.GetintColumn(i, FieldHelp.FIELD.Tab));
 			}
@@ -325,8 +325,8 @@ public partial class ClientTableDataBaseDefine
 		{
 			// Only the first row in UID order whose Tab matches is used. If no row matches, the
 			// result is an empty string, not null.
-			int num = (int)(ClientTableDataBaseDefine.Help.GetRecordCount() + 1u);
-			for (int i = 1; i < num; i++)
+			int endUid = (int)(ClientTableDataBaseDefine.Help.GetRecordCount() + 1u);
+			for (int i = 1; i < endUid; i++)
 			{
 				if (ClientTableDataBaseDefine.Help.GetintColumn(i, FieldHelp.FIELD.Tab) == (int)TargetHelpType)
 				{
@@ -351,8 +351,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Change_Reward, (uint)_ID);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Account_Change_Reward, (uint)_ID);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldAccountChangeReward.FIELD type)
@@ -414,8 +414,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, (uint)uid);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, (uint)uid);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldAtlasManager.FIELD type)
@@ -446,14 +446,14 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetUniqueID(TypeATLAS.ATLAS type)
 		{
-			uint num = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager);
+			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager);
 			int result = 0;
-			for (uint num2 = 0u; num2 < num; num2 += 1u)
+			for (uint row = 0u; row < recordCount; row += 1u)
 			{
-				TypeATLAS.ATLAS atlas = (TypeATLAS.ATLAS)TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, num2, 2u);
+				TypeATLAS.ATLAS atlas = (TypeATLAS.ATLAS)TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, row, 2u);
 				if (atlas == type)
 				{
-					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, num2);
+					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, row);
 					return result;
 				}
 			}
@@ -467,13 +467,13 @@ public partial class ClientTableDataBaseDefine
 		public static int GetUniqueID(string abName)
 		{
 			int result = 0;
-			uint num = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager);
-			for (uint num2 = 0u; num2 < num; num2 += 1u)
+			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager);
+			for (uint row = 0u; row < recordCount; row += 1u)
 			{
-				string m_string = TDB.GetColumnStrValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, num2, 0u).m_string;
+				string m_string = TDB.GetColumnStrValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, row, 0u).m_string;
 				if (m_string == abName)
 				{
-					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, num2);
+					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Atlas_Manager, row);
 					break;
 				}
 			}
@@ -493,8 +493,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, (uint)uid);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, (uint)uid);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldImageManager.FIELD type)
@@ -526,15 +526,15 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetUniqueID(TypeSCENE.SCENE sceneType, TypeSTOREMOVE.STORE_MOVE displayType)
 		{
-			uint num = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager);
+			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager);
 			int result = 0;
-			for (uint num2 = 0u; num2 < num; num2 += 1u)
+			for (uint row = 0u; row < recordCount; row += 1u)
 			{
-				TypeSCENE.SCENE scene = (TypeSCENE.SCENE)TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, num2, 0u);
-				TypeSTOREMOVE.STORE_MOVE store_MOVE = (TypeSTOREMOVE.STORE_MOVE)TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, num2, 1u);
+				TypeSCENE.SCENE scene = (TypeSCENE.SCENE)TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, row, 0u);
+				TypeSTOREMOVE.STORE_MOVE store_MOVE = (TypeSTOREMOVE.STORE_MOVE)TDB.GetColumnIntValueByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, row, 1u);
 				if (sceneType == scene && displayType == store_MOVE)
 				{
-					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, num2);
+					result = (int)TDB.GetRecordUIDByArrayIndex(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager, row);
 					return result;
 				}
 			}
@@ -547,20 +547,20 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetBannerCount()
 		{
-			int num = 0;
-			int num2 = (int)ClientGlobalDefine.currentLanguage;
-			int num3 = 1;
+			int count = 0;
+			int language = (int)ClientGlobalDefine.currentLanguage;
+			int uid = 1;
 			// The widening to long keeps the int counter from being compared as a negative number
 			// against a large unsigned count.
-			while (num3 <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager))
+			while (uid <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager))
 			{
-				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.language) == num2)
+				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(uid, FieldImageManager.FIELD.language) == language)
 				{
-					num++;
+					count++;
 				}
-				num3++;
+				uid++;
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -571,21 +571,21 @@ public partial class ClientTableDataBaseDefine
 		public static int GetBannerList(ref StorePreloadManager.BannerType[] MyBannerList)
 		{
 			int result = 0;
-			int num = 0;
-			int num2 = (int)ClientGlobalDefine.currentLanguage;
+			int filled = 0;
+			int language = (int)ClientGlobalDefine.currentLanguage;
 			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager);
 			for (int i = 1; i <= (int)recordCount; i++)
 			{
-				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.language) == num2)
+				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.language) == language)
 				{
 					// The UID stored is the loop counter, so it is valid only while UIDs equal
 					// positions 1..count.
-					MyBannerList[num].UID = i;
-					MyBannerList[num].Scene = (TypeSCENE.SCENE)ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.scene);
-					MyBannerList[num].URL = ClientTableDataBaseDefine.ImageManager.GetStringColumn(i, FieldImageManager.FIELD.url, false);
-					MyBannerList[num].MD5 = ClientTableDataBaseDefine.ImageManager.GetStringColumn(i, FieldImageManager.FIELD.md5, false);
-					MyBannerList[num].DisplayType = (TypeSTOREMOVE.STORE_MOVE)ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.displayType);
-					num++;
+					MyBannerList[filled].UID = i;
+					MyBannerList[filled].Scene = (TypeSCENE.SCENE)ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.scene);
+					MyBannerList[filled].URL = ClientTableDataBaseDefine.ImageManager.GetStringColumn(i, FieldImageManager.FIELD.url, false);
+					MyBannerList[filled].MD5 = ClientTableDataBaseDefine.ImageManager.GetStringColumn(i, FieldImageManager.FIELD.md5, false);
+					MyBannerList[filled].DisplayType = (TypeSTOREMOVE.STORE_MOVE)ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.displayType);
+					filled++;
 				}
 			}
 			// The return value stays at its initial 0 whatever was written. Use GetBannerCount for
@@ -599,17 +599,17 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetBannerTypeCount(TypeSCENE.SCENE sceneType)
 		{
-			int num = 0;
-			int num2 = (int)ClientGlobalDefine.currentLanguage;
+			int count = 0;
+			int language = (int)ClientGlobalDefine.currentLanguage;
 			uint recordCount = TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager);
 			for (int i = 1; i <= (int)recordCount; i++)
 			{
-				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.scene) == (int)sceneType && ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.language) == num2)
+				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.scene) == (int)sceneType && ClientTableDataBaseDefine.ImageManager.GetintColumn(i, FieldImageManager.FIELD.language) == language)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -618,27 +618,27 @@ public partial class ClientTableDataBaseDefine
 		/// </summary>
 		public static int GetBannerTypeList(ref StorePreloadManager.BannerType[] MyBannerList, TypeSCENE.SCENE MyScene)
 		{
-			int num = 0;
-			int num2 = (int)ClientGlobalDefine.currentLanguage;
-			int num3 = 1;
-			while (num3 <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager))
+			int count = 0;
+			int language = (int)ClientGlobalDefine.currentLanguage;
+			int uid = 1;
+			while (uid <= TDB.GetRecordCount(ClientTDBDefine.ClientTDBPath.Account, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Account_Image_Manager))
 			{
-				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.language) == num2 && ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.scene) == (int)MyScene)
+				if (ClientTableDataBaseDefine.ImageManager.GetintColumn(uid, FieldImageManager.FIELD.language) == language && ClientTableDataBaseDefine.ImageManager.GetintColumn(uid, FieldImageManager.FIELD.scene) == (int)MyScene)
 				{
-					MyBannerList[num].UID = num3;
-					MyBannerList[num].Scene = (TypeSCENE.SCENE)ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.scene);
-					MyBannerList[num].URL = ClientTableDataBaseDefine.ImageManager.GetStringColumn(num3, FieldImageManager.FIELD.url, false);
-					MyBannerList[num].MD5 = ClientTableDataBaseDefine.ImageManager.GetStringColumn(num3, FieldImageManager.FIELD.md5, false);
-					MyBannerList[num].DisplayType = (TypeSTOREMOVE.STORE_MOVE)ClientTableDataBaseDefine.ImageManager.GetintColumn(num3, FieldImageManager.FIELD.displayType);
+					MyBannerList[count].UID = uid;
+					MyBannerList[count].Scene = (TypeSCENE.SCENE)ClientTableDataBaseDefine.ImageManager.GetintColumn(uid, FieldImageManager.FIELD.scene);
+					MyBannerList[count].URL = ClientTableDataBaseDefine.ImageManager.GetStringColumn(uid, FieldImageManager.FIELD.url, false);
+					MyBannerList[count].MD5 = ClientTableDataBaseDefine.ImageManager.GetStringColumn(uid, FieldImageManager.FIELD.md5, false);
+					MyBannerList[count].DisplayType = (TypeSTOREMOVE.STORE_MOVE)ClientTableDataBaseDefine.ImageManager.GetintColumn(uid, FieldImageManager.FIELD.displayType);
 					// Unlike GetBannerList, this one also fetches the picture from the preload
 					// manager singleton for each matching UID. So the manager instance must be
 					// available when this is called.
-					MyBannerList[num].Picture = ISingletonDontDestroy<StorePreloadManager>.Instance.GetBannerPicture(num3);
-					num++;
+					MyBannerList[count].Picture = ISingletonDontDestroy<StorePreloadManager>.Instance.GetBannerPicture(uid);
+					count++;
 				}
-				num3++;
+				uid++;
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -657,8 +657,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Hero, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Hero_HERO_DIALOGUE, (uint)uid);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Hero, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Hero_HERO_DIALOGUE, (uint)uid);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldHERODIALOGUE.FIELD type)
@@ -700,8 +700,8 @@ public partial class ClientTableDataBaseDefine
 			{
 				return false;
 			}
-			int num = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Inven_Slot_Expansion, (uint)_ID);
-			return num > 0;
+			int columnCount = (int)TDB.GetColumnCountByUID(ClientTDBDefine.ClientTDBPath.Item, DefineTdbTableIndex.TDB_TABLE_INDEX_FLAG.Item_Inven_Slot_Expansion, (uint)_ID);
+			return columnCount > 0;
 		}
 
 		public static int GetintColumn(int uid, FieldInvenSlotExpansion.FIELD type)
