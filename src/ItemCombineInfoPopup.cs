@@ -265,10 +265,10 @@ public class ItemCombineInfoPopup : LobbyPopup
 
 	private void RefreshEquipItemEnchantInfo(ItemDataManager.ItemInfo itemInfo)
 	{
-		int num = 0;
-		int num2 = 0;
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		int index = 0;
+		int value = 0;
+		List<int> statColumns = new List<int>();
+		List<int> statValues = new List<int>();
 		this.itemName_.text = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemInfo.uniqueID, FieldEquipment.FIELD.ItemName, true);
 		this.itemDesc_.text = ClientTableDataBaseDefine.Equipment.GetStringColumn(itemInfo.uniqueID, FieldEquipment.FIELD.ItemInfo, true);
 		int intColumn = ClientTableDataBaseDefine.Equipment.GetintColumn(itemInfo.uniqueID, FieldEquipment.FIELD.EquipStatusTable);
@@ -276,68 +276,68 @@ public class ItemCombineInfoPopup : LobbyPopup
 		{
 			return;
 		}
-		num = 0;
+		index = 0;
 		// Scans stat columns 0 through 21 and keeps every column with a non-zero value.
-		while (num <= 21)
+		while (index <= 21)
 		{
-			num2 = ClientTableDataBaseDefine.EquipmentStat.GetintColumn(intColumn, (FieldEquipmentStatus.FIELD)num);
-			if (num2 != 0)
+			value = ClientTableDataBaseDefine.EquipmentStat.GetintColumn(intColumn, (FieldEquipmentStatus.FIELD)index);
+			if (value != 0)
 			{
-				list.Add(num);
-				list2.Add(num2);
+				statColumns.Add(index);
+				statValues.Add(value);
 			}
-			num++;
+			index++;
 		}
 		// More than 6 stats cannot be shown, so the stat area keeps its old contents.
-		if (list.Count > 6)
+		if (statColumns.Count > 6)
 		{
 			return;
 		}
-		num = 0;
-		while (num < list.Count)
+		index = 0;
+		while (index < statColumns.Count)
 		{
 			// Enchant columns are offset by 2 from the base stat columns. Example: base column 5
 			// reads enchant column 3.
-			num2 = ClientTableDataBaseDefine.EquipmentEnchantStat.GetintColumn(intColumn, (FieldEquipmentEnchantStatus.FIELD)(list[num] - 2));
+			value = ClientTableDataBaseDefine.EquipmentEnchantStat.GetintColumn(intColumn, (FieldEquipmentEnchantStatus.FIELD)(statColumns[index] - 2));
 			// The value is the base plus the per-level gain times the item level. Example: base
 			// 10, gain 2, level 3 gives 16.
-			list2[num] += num2 * itemInfo.level;
-			num++;
+			statValues[index] += value * itemInfo.level;
+			index++;
 		}
-		List<Transform> childList = this.optionTypes_.GetChildList();
-		List<Transform> childList2 = this.currentOptionValues_.GetChildList();
-		if (childList == null || childList.Count == 0)
+		List<Transform> typeLabels = this.optionTypes_.GetChildList();
+		List<Transform> valueLabels = this.currentOptionValues_.GetChildList();
+		if (typeLabels == null || typeLabels.Count == 0)
 		{
 			return;
 		}
 		// Fewer label rows than stats: the popup shows none rather than cutting the list short.
-		if (childList.Count < list.Count)
+		if (typeLabels.Count < statColumns.Count)
 		{
 			return;
 		}
-		for (int i = 0; i < childList.Count; i++)
+		for (int i = 0; i < typeLabels.Count; i++)
 		{
-			UILabel component = childList[i].GetComponent<UILabel>();
-			if (!(component == null))
+			UILabel typeLabel = typeLabels[i].GetComponent<UILabel>();
+			if (!(typeLabel == null))
 			{
 				// The value grid is read with the type grid's index, so both grids need at least
 				// as many children.
-				UILabel component2 = childList2[i].GetComponent<UILabel>();
-				if (!(component2 == null))
+				UILabel valueLabel = valueLabels[i].GetComponent<UILabel>();
+				if (!(valueLabel == null))
 				{
-					if (list.Count > i)
+					if (statColumns.Count > i)
 					{
-						component.gameObject.SetActive(true);
-						component2.gameObject.SetActive(true);
-						string text = ((FieldEquipmentStatus.FIELD)list[i]).ToString();
+						typeLabel.gameObject.SetActive(true);
+						valueLabel.gameObject.SetActive(true);
+						string text = ((FieldEquipmentStatus.FIELD)statColumns[i]).ToString();
 						text = Localization.Get(text);
-						component.text = text;
-						component2.text = list2[i].ToString();
+						typeLabel.text = text;
+						valueLabel.text = statValues[i].ToString();
 					}
 					else
 					{
-						component.gameObject.SetActive(false);
-						component2.gameObject.SetActive(false);
+						typeLabel.gameObject.SetActive(false);
+						valueLabel.gameObject.SetActive(false);
 					}
 				}
 			}
