@@ -213,43 +213,43 @@ public class SongOfBardPage : RevertiblePage
 		chapterCount = 3;
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject gameObject = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(chapterSlotPrefab) as GameObject;
-			gameObject.name = "ChapterSlot_" + i;
-			gameObject.transform.parent = chapterSlotTable.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
+			GameObject chapterSlot = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(chapterSlotPrefab) as GameObject;
+			chapterSlot.name = "ChapterSlot_" + i;
+			chapterSlot.transform.parent = chapterSlotTable.transform;
+			chapterSlot.transform.localPosition = Vector3.zero;
+			chapterSlot.transform.localScale = Vector3.one;
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			GameObject gameObject2 = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab) as GameObject;
-			gameObject2.name = "ObtainableIcon_" + j;
-			gameObject2.transform.parent = obtainableItemGrid.transform;
-			gameObject2.transform.localPosition = Vector3.zero;
-			gameObject2.transform.localScale = Vector3.one;
-			RewardItemSlot component = gameObject2.GetComponent<RewardItemSlot>();
-			if (!(component == null))
+			GameObject itemIcon = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab) as GameObject;
+			itemIcon.name = "ObtainableIcon_" + j;
+			itemIcon.transform.parent = obtainableItemGrid.transform;
+			itemIcon.transform.localPosition = Vector3.zero;
+			itemIcon.transform.localScale = Vector3.one;
+			RewardItemSlot rewardSlot = itemIcon.GetComponent<RewardItemSlot>();
+			if (!(rewardSlot == null))
 			{
 				// Each icon passes its own GameObject to the click handler, so one handler serves
 				// every slot.
-				EventDelegate eventDelegate = new EventDelegate(this, "OnClickRewardItemIcon");
-				eventDelegate.parameters[0] = ClientUtilityDefine.MakeParameter(gameObject2.gameObject, typeof(GameObject));
-				EventDelegate.Add(component.itemButton.onClick, eventDelegate);
-				ClientUtilityDefine.SetLayerRecursive(gameObject2.transform, LayerMask.NameToLayer("UI_Page"));
+				EventDelegate rewardClick = new EventDelegate(this, "OnClickRewardItemIcon");
+				rewardClick.parameters[0] = ClientUtilityDefine.MakeParameter(itemIcon.gameObject, typeof(GameObject));
+				EventDelegate.Add(rewardSlot.itemButton.onClick, rewardClick);
+				ClientUtilityDefine.SetLayerRecursive(itemIcon.transform, LayerMask.NameToLayer("UI_Page"));
 			}
 		}
 		for (int k = 0; k < 10; k++)
 		{
-			GameObject gameObject3 = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(monsterIconPrefab) as GameObject;
-			gameObject3.name = "MonsterIcon_" + k;
-			gameObject3.transform.parent = appearanceMonsterGrid.transform;
-			gameObject3.transform.localPosition = Vector3.zero;
-			gameObject3.transform.localScale = Vector3.one;
-			MonsterSlot component2 = gameObject3.GetComponent<MonsterSlot>();
-			if (!(component2 == null))
+			GameObject monsterIcon = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(monsterIconPrefab) as GameObject;
+			monsterIcon.name = "MonsterIcon_" + k;
+			monsterIcon.transform.parent = appearanceMonsterGrid.transform;
+			monsterIcon.transform.localPosition = Vector3.zero;
+			monsterIcon.transform.localScale = Vector3.one;
+			MonsterSlot monsterSlot = monsterIcon.GetComponent<MonsterSlot>();
+			if (!(monsterSlot == null))
 			{
-				EventDelegate eventDelegate2 = new EventDelegate(this, "OnClickMonsterIcon");
-				eventDelegate2.parameters[0] = ClientUtilityDefine.MakeParameter(gameObject3.gameObject, typeof(GameObject));
-				EventDelegate.Add(component2.eventButton.onClick, eventDelegate2);
+				EventDelegate monsterClick = new EventDelegate(this, "OnClickMonsterIcon");
+				monsterClick.parameters[0] = ClientUtilityDefine.MakeParameter(monsterIcon.gameObject, typeof(GameObject));
+				EventDelegate.Add(monsterSlot.eventButton.onClick, monsterClick);
 			}
 		}
 		ClientUtilityDefine.SetLayerRecursive(appearanceMonsterGrid.transform, LayerMask.NameToLayer("UI_Page"));
@@ -352,14 +352,14 @@ public class SongOfBardPage : RevertiblePage
 		{
 			stageType.spriteName = "Lobby_icon_bard_scenario_2";
 		}
-		string stringColumn = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_TITLE, false);
-		stageName.text = Localization.Get(stringColumn);
-		string stringColumn2 = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_DESC, false);
-		stageDesc.text = Localization.Get(stringColumn2);
-		int intColumn = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.CHAPTER);
-		int intColumn2 = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.MAIN_ID);
+		string titleKey = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_TITLE, false);
+		stageName.text = Localization.Get(titleKey);
+		string descKey = ClientTableDataBaseDefine.BardScenario_Info.GetStringColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.LABEL_DESC, false);
+		stageDesc.text = Localization.Get(descKey);
+		int chapter = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.CHAPTER);
+		int mainId = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStage, FieldBARDSCENARIOINFO.FIELD.MAIN_ID);
 		// Shown as chapter-main, for example chapter 2 and main ID 5 give "2-5".
-		stageNumber.text = intColumn + "-" + intColumn2;
+		stageNumber.text = chapter + "-" + mainId;
 	}
 
 	private void DisplayAppearMonsterIcon(int _battleStageID_1, int _battleStageID_2)
@@ -370,8 +370,8 @@ public class SongOfBardPage : RevertiblePage
 		{
 			return;
 		}
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		List<int> monsterIds = new List<int>();
+		List<int> monsterLevels = new List<int>();
 		List<Transform> childList = appearanceMonsterGrid.GetChildList();
 		if (childList == null || childList.Count == 0)
 		{
@@ -379,15 +379,15 @@ public class SongOfBardPage : RevertiblePage
 		}
 		if (_battleStageID_1 != 0)
 		{
-			int intColumn = ClientTableDataBaseDefine.Stage.GetIntColumn(_battleStageID_1, FieldStageInfo.FIELD.MONSTER_GROUP_ID);
+			int monsterGroupId = ClientTableDataBaseDefine.Stage.GetIntColumn(_battleStageID_1, FieldStageInfo.FIELD.MONSTER_GROUP_ID);
 			// Both battle stages add to the same lists, so the monsters of stage 1 come first,
-			// then those of stage 2; list and list2 run in step as monster ID and level.
-			ClientTableDataBaseDefine.MonsterSpawn.GetMonsterList(intColumn, ref list, ref list2);
+			// then those of stage 2; monsterIds and monsterLevels run in step.
+			ClientTableDataBaseDefine.MonsterSpawn.GetMonsterList(monsterGroupId, ref monsterIds, ref monsterLevels);
 		}
 		if (_battleStageID_2 != 0)
 		{
-			int intColumn2 = ClientTableDataBaseDefine.Stage.GetIntColumn(_battleStageID_2, FieldStageInfo.FIELD.MONSTER_GROUP_ID);
-			ClientTableDataBaseDefine.MonsterSpawn.GetMonsterList(intColumn2, ref list, ref list2);
+			int monsterGroupId = ClientTableDataBaseDefine.Stage.GetIntColumn(_battleStageID_2, FieldStageInfo.FIELD.MONSTER_GROUP_ID);
+			ClientTableDataBaseDefine.MonsterSpawn.GetMonsterList(monsterGroupId, ref monsterIds, ref monsterLevels);
 		}
 		for (int i = 0; i < childList.Count; i++)
 		{
@@ -399,15 +399,15 @@ public class SongOfBardPage : RevertiblePage
 			transform.gameObject.SetActive(value: false);
 			// Every slot is first hidden; slots past the list end or with ID 0 stay hidden, and
 			// entries beyond the 10 slots are dropped.
-			if (i >= list.Count || list[i] == 0)
+			if (i >= monsterIds.Count || monsterIds[i] == 0)
 			{
 				continue;
 			}
 			MonsterSlot component = transform.gameObject.GetComponent<MonsterSlot>();
 			if (!(component == null))
 			{
-				component.SetLevel(list2[i], 0, true);
-				component.Display(list[i]);
+				component.SetLevel(monsterLevels[i], 0, true);
+				component.Display(monsterIds[i]);
 			}
 		}
 	}
@@ -419,18 +419,18 @@ public class SongOfBardPage : RevertiblePage
 		{
 			return;
 		}
-		TypeREWARDTYPE.REWARD_TYPE[] array = new TypeREWARDTYPE.REWARD_TYPE[3];
-		int[] array2 = new int[3];
-		int[] array3 = new int[3];
-		array[0] = (TypeREWARDTYPE.REWARD_TYPE)ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_TYPE_1);
-		array2[0] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_ITEM_1);
-		array3[0] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_COUNT_1);
-		array[1] = (TypeREWARDTYPE.REWARD_TYPE)ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_TYPE_2);
-		array2[1] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_ITEM_2);
-		array3[1] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_COUNT_2);
-		array[2] = (TypeREWARDTYPE.REWARD_TYPE)ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_TYPE_3);
-		array2[2] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_ITEM_3);
-		array3[2] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_COUNT_3);
+		TypeREWARDTYPE.REWARD_TYPE[] rewardTypes = new TypeREWARDTYPE.REWARD_TYPE[3];
+		int[] rewardItemIds = new int[3];
+		int[] rewardCounts = new int[3];
+		rewardTypes[0] = (TypeREWARDTYPE.REWARD_TYPE)ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_TYPE_1);
+		rewardItemIds[0] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_ITEM_1);
+		rewardCounts[0] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_COUNT_1);
+		rewardTypes[1] = (TypeREWARDTYPE.REWARD_TYPE)ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_TYPE_2);
+		rewardItemIds[1] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_ITEM_2);
+		rewardCounts[1] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_COUNT_2);
+		rewardTypes[2] = (TypeREWARDTYPE.REWARD_TYPE)ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_TYPE_3);
+		rewardItemIds[2] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_ITEM_3);
+		rewardCounts[2] = ClientTableDataBaseDefine.BardScenario_Info.GetIntColumn(_bardStageID, FieldBARDSCENARIOINFO.FIELD.OB_COUNT_3);
 		List<Transform> childList = obtainableItemGrid.GetChildList();
 		// Each slot takes the entry at its own index, so more than 3 children would run past the
 		// arrays. The count column is read but not shown.
@@ -439,7 +439,7 @@ public class SongOfBardPage : RevertiblePage
 			RewardItemSlot component = childList[i].GetComponent<RewardItemSlot>();
 			if (!(component == null))
 			{
-				component.Display(array[i], array2[i], false);
+				component.Display(rewardTypes[i], rewardItemIds[i], false);
 			}
 		}
 	}
