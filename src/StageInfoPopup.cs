@@ -79,34 +79,34 @@ public class StageInfoPopup : LobbyPopup
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject gameObject = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab) as GameObject;
-			gameObject.name = "ObtainableIcon_" + i;
-			gameObject.transform.parent = obtainableGrid.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			RewardItemSlot component = gameObject.GetComponent<RewardItemSlot>();
-			if (!(component == null))
+			GameObject itemIcon = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(itemIconPrefab) as GameObject;
+			itemIcon.name = "ObtainableIcon_" + i;
+			itemIcon.transform.parent = obtainableGrid.transform;
+			itemIcon.transform.localPosition = Vector3.zero;
+			itemIcon.transform.localScale = Vector3.one;
+			RewardItemSlot rewardSlot = itemIcon.GetComponent<RewardItemSlot>();
+			if (!(rewardSlot == null))
 			{
-				EventDelegate eventDelegate = new EventDelegate(this, "OnClickRewardItemIcon");
-				eventDelegate.parameters[0] = ClientUtilityDefine.MakeParameter(gameObject.gameObject, typeof(GameObject));
-				EventDelegate.Add(component.itemButton.onClick, eventDelegate);
-				ClientUtilityDefine.SetLayerRecursive(gameObject.transform, LayerMask.NameToLayer("UI_Popup"));
+				EventDelegate rewardClick = new EventDelegate(this, "OnClickRewardItemIcon");
+				rewardClick.parameters[0] = ClientUtilityDefine.MakeParameter(itemIcon.gameObject, typeof(GameObject));
+				EventDelegate.Add(rewardSlot.itemButton.onClick, rewardClick);
+				ClientUtilityDefine.SetLayerRecursive(itemIcon.transform, LayerMask.NameToLayer("UI_Popup"));
 			}
 		}
 		for (int j = 0; j < 5; j++)
 		{
-			GameObject gameObject2 = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(monsterIconPrefab) as GameObject;
-			gameObject2.name = "MonsterIcon_" + j;
-			gameObject2.transform.parent = appearanceMonsterGrid.transform;
-			gameObject2.transform.localPosition = Vector3.zero;
-			gameObject2.transform.localScale = Vector3.one;
-			MonsterSlot component2 = gameObject2.GetComponent<MonsterSlot>();
-			if (!(component2 == null))
+			GameObject monsterIcon = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(monsterIconPrefab) as GameObject;
+			monsterIcon.name = "MonsterIcon_" + j;
+			monsterIcon.transform.parent = appearanceMonsterGrid.transform;
+			monsterIcon.transform.localPosition = Vector3.zero;
+			monsterIcon.transform.localScale = Vector3.one;
+			MonsterSlot monsterSlot = monsterIcon.GetComponent<MonsterSlot>();
+			if (!(monsterSlot == null))
 			{
-				EventDelegate eventDelegate2 = new EventDelegate(this, "OnClickMonsterIcon");
-				eventDelegate2.parameters[0] = ClientUtilityDefine.MakeParameter(gameObject2.gameObject, typeof(GameObject));
-				EventDelegate.Add(component2.eventButton.onClick, eventDelegate2);
-				ClientUtilityDefine.SetLayerRecursive(gameObject2.transform, LayerMask.NameToLayer("UI_Popup"));
+				EventDelegate monsterClick = new EventDelegate(this, "OnClickMonsterIcon");
+				monsterClick.parameters[0] = ClientUtilityDefine.MakeParameter(monsterIcon.gameObject, typeof(GameObject));
+				EventDelegate.Add(monsterSlot.eventButton.onClick, monsterClick);
+				ClientUtilityDefine.SetLayerRecursive(monsterIcon.transform, LayerMask.NameToLayer("UI_Popup"));
 			}
 		}
 		appearanceMonsterGrid.Reposition();
