@@ -191,103 +191,103 @@ public class CameraControler : MonoBehaviour
 
 	public void SetShaderHideObject()
 	{
-		MeshRenderer[] array = null;
-		for (int i = 0; i < this.southHideWall.Length; i++)
+		MeshRenderer[] renderers = null;
+		for (int wall = 0; wall < this.southHideWall.Length; wall++)
 		{
-			if (!(this.southHideWall[i] == null))
+			if (!(this.southHideWall[wall] == null))
 			{
 				// Only renderers on the "Map_Object" layer are collected. The materials are
 				// gathered once here and then reused by every later shader and alpha change.
-				array = this.southHideWall[i].GetComponentsInChildren<MeshRenderer>();
-				int num = array.Length;
-				if (num > 0)
+				renderers = this.southHideWall[wall].GetComponentsInChildren<MeshRenderer>();
+				int rendererCount = renderers.Length;
+				if (rendererCount > 0)
 				{
 					if (this.southHideWallMaterials == null)
 					{
 						this.southHideWallMaterials = new Queue<Material>();
 					}
-					for (int j = 0; j < num; j++)
+					for (int ren = 0; ren < rendererCount; ren++)
 					{
-						if (array[j].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
+						if (renderers[ren].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
 						{
-							for (int k = 0; k < array[j].materials.Length; k++)
+							for (int mat = 0; mat < renderers[ren].materials.Length; mat++)
 							{
-								this.southHideWallMaterials.Enqueue(array[j].materials[k]);
+								this.southHideWallMaterials.Enqueue(renderers[ren].materials[mat]);
 							}
 						}
 					}
 				}
 			}
 		}
-		for (int l = 0; l < this.eastHideWall.Length; l++)
+		for (int wall = 0; wall < this.eastHideWall.Length; wall++)
 		{
-			if (!(this.eastHideWall[l] == null))
+			if (!(this.eastHideWall[wall] == null))
 			{
-				array = this.eastHideWall[l].GetComponentsInChildren<MeshRenderer>();
-				int num2 = array.Length;
-				if (num2 > 0)
+				renderers = this.eastHideWall[wall].GetComponentsInChildren<MeshRenderer>();
+				int rendererCount = renderers.Length;
+				if (rendererCount > 0)
 				{
 					if (this.eastHideWallMaterials == null)
 					{
 						this.eastHideWallMaterials = new Queue<Material>();
 					}
-					for (int m = 0; m < num2; m++)
+					for (int ren = 0; ren < rendererCount; ren++)
 					{
-						if (array[m].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
+						if (renderers[ren].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
 						{
-							for (int n = 0; n < array[m].materials.Length; n++)
+							for (int mat = 0; mat < renderers[ren].materials.Length; mat++)
 							{
-								this.eastHideWallMaterials.Enqueue(array[m].materials[n]);
+								this.eastHideWallMaterials.Enqueue(renderers[ren].materials[mat]);
 							}
 						}
 					}
 				}
 			}
 		}
-		for (int num3 = 0; num3 < this.northHideWall.Length; num3++)
+		for (int wall = 0; wall < this.northHideWall.Length; wall++)
 		{
-			if (!(this.northHideWall[num3] == null))
+			if (!(this.northHideWall[wall] == null))
 			{
-				array = this.northHideWall[num3].GetComponentsInChildren<MeshRenderer>();
-				int num4 = array.Length;
-				if (num4 > 0)
+				renderers = this.northHideWall[wall].GetComponentsInChildren<MeshRenderer>();
+				int rendererCount = renderers.Length;
+				if (rendererCount > 0)
 				{
 					if (this.northHideWallMaterials == null)
 					{
 						this.northHideWallMaterials = new Queue<Material>();
 					}
-					for (int num5 = 0; num5 < num4; num5++)
+					for (int ren = 0; ren < rendererCount; ren++)
 					{
-						if (array[num5].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
+						if (renderers[ren].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
 						{
-							for (int num6 = 0; num6 < array[num5].materials.Length; num6++)
+							for (int mat = 0; mat < renderers[ren].materials.Length; mat++)
 							{
-								this.northHideWallMaterials.Enqueue(array[num5].materials[num6]);
+								this.northHideWallMaterials.Enqueue(renderers[ren].materials[mat]);
 							}
 						}
 					}
 				}
 			}
 		}
-		for (int num7 = 0; num7 < this.westHideWall.Length; num7++)
+		for (int wall = 0; wall < this.westHideWall.Length; wall++)
 		{
-			if (!(this.westHideWall[num7] == null))
+			if (!(this.westHideWall[wall] == null))
 			{
-				array = this.westHideWall[num7].GetComponentsInChildren<MeshRenderer>();
-				int num8 = array.Length;
-				if (num8 > 0)
+				renderers = this.westHideWall[wall].GetComponentsInChildren<MeshRenderer>();
+				int rendererCount = renderers.Length;
+				if (rendererCount > 0)
 				{
 					if (this.westHideWallMaterials == null)
 					{
 						this.westHideWallMaterials = new Queue<Material>();
 					}
-					for (int num9 = 0; num9 < num8; num9++)
+					for (int ren = 0; ren < rendererCount; ren++)
 					{
-						if (array[num9].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
+						if (renderers[ren].gameObject.layer == LayerMask.NameToLayer("Map_Object"))
 						{
-							for (int num10 = 0; num10 < array[num9].materials.Length; num10++)
+							for (int mat = 0; mat < renderers[ren].materials.Length; mat++)
 							{
-								this.westHideWallMaterials.Enqueue(array[num9].materials[num10]);
+								this.westHideWallMaterials.Enqueue(renderers[ren].materials[mat]);
 							}
 						}
 					}
@@ -697,23 +697,23 @@ public class CameraControler : MonoBehaviour
 		}
 		if (this.currentRotateDegree < 90f)
 		{
-			float num = this.rotateSpeed * Time.deltaTime;
-			this.currentRotateDegree += num;
+			float step = this.rotateSpeed * Time.deltaTime;
+			this.currentRotateDegree += step;
 			// The last step is trimmed so the total turn is exactly 90°. At 150°/s and 0.1 s per
 			// frame with 85° done, the raw step would be 15°; the excess of 10° is removed,
 			// leaving a step of 5°.
 			if (this.currentRotateDegree > 90f)
 			{
-				float num2 = this.currentRotateDegree - 90f;
-				num -= num2;
+				float overshoot = this.currentRotateDegree - 90f;
+				step -= overshoot;
 			}
 			if (this.rotateDirection)
 			{
-				base.transform.RotateAround(this.rotateStandard, Vector3.up, -num);
+				base.transform.RotateAround(this.rotateStandard, Vector3.up, -step);
 			}
 			else
 			{
-				base.transform.RotateAround(this.rotateStandard, Vector3.up, num);
+				base.transform.RotateAround(this.rotateStandard, Vector3.up, step);
 			}
 		}
 		else
@@ -772,30 +772,30 @@ public class CameraControler : MonoBehaviour
 
 	public void Zoom(float zoomValue)
 	{
-		float num = 0f;
-		float num2 = 1f;
+		float targetSize = 0f;
+		float currentSize = 1f;
 		if (CameraControler.mainCamera.orthographic)
 		{
-			num2 = CameraControler.mainCamera.orthographicSize;
+			currentSize = CameraControler.mainCamera.orthographicSize;
 		}
 		// Zoom is a two-state snap rather than a gradual change. A positive value jumps straight
 		// to minDistance and a negative value jumps to maxDistance. A value of zero, or a size
 		// already past the limit, leaves the camera unchanged.
-		if (zoomValue > 0f && num2 > this.minDistance)
+		if (zoomValue > 0f && currentSize > this.minDistance)
 		{
-			num = this.minDistance;
+			targetSize = this.minDistance;
 		}
-		else if (zoomValue < 0f && num2 < this.maxDistance)
+		else if (zoomValue < 0f && currentSize < this.maxDistance)
 		{
-			num = this.maxDistance;
+			targetSize = this.maxDistance;
 		}
-		if (num == 0f)
+		if (targetSize == 0f)
 		{
 			return;
 		}
 		if (CameraControler.mainCamera.orthographic)
 		{
-			CameraControler.mainCamera.orthographicSize = num;
+			CameraControler.mainCamera.orthographicSize = targetSize;
 		}
 	}
 
@@ -878,12 +878,12 @@ public class CameraControler : MonoBehaviour
 			Vector3 normalized = (vector - base.transform.position).normalized;
 			// A half move covers 70% of the way to the target. If that is under 2.5 units, meaning
 			// the full gap is under about 3.57, the camera does not move at all.
-			float num = (base.transform.position - vector).magnitude * 0.7f;
-			if (num < 2.5f)
+			float halfDistance = (base.transform.position - vector).magnitude * 0.7f;
+			if (halfDistance < 2.5f)
 			{
 				return;
 			}
-			vector = base.transform.position + normalized * num;
+			vector = base.transform.position + normalized * halfDistance;
 		}
 		if (this.cameraFocusPlayer == null)
 		{
