@@ -107,12 +107,12 @@ public class HeroEvolvePage : RevertiblePage
 		{
 			return;
 		}
-		int num = (int)stat.starRank;
+		int starRank = (int)stat.starRank;
 		// Star rank 6 is treated as the cap, so the layout switches to the max panel with no
 		// materials or cost.
-		if (num < 6)
+		if (starRank < 6)
 		{
-			RefreshPromotionableSlots(num);
+			RefreshPromotionableSlots(starRank);
 		}
 		else
 		{
@@ -152,14 +152,14 @@ public class HeroEvolvePage : RevertiblePage
 	private void RefreshMaterialSlot()
 	{
 		bool flag = ClientTableDataBaseDefine.Hero.Check(_heroUniqueID);
-		int intColumn = ClientTableDataBaseDefine.Hero.GetintColumn(_heroUniqueID, FieldHero.FIELD.UNIT_INIT_PROMOTION_ID);
+		int promotionId = ClientTableDataBaseDefine.Hero.GetintColumn(_heroUniqueID, FieldHero.FIELD.UNIT_INIT_PROMOTION_ID);
 		DisplayHeroInfo();
 		// With table data, a failed material lookup leaves the slots and cost showing the previous
 		// hero. Without it, the slots are still built but hidden, because their visibility follows
 		// flag.
 		if (flag)
 		{
-			bool materialForPromotion = ClientTableDataBaseDefine.HeroEvolve.GetMaterialForPromotion(intColumn, ref _needItemUID, ref _needItemCnt, ref _needCost);
+			bool materialForPromotion = ClientTableDataBaseDefine.HeroEvolve.GetMaterialForPromotion(promotionId, ref _needItemUID, ref _needItemCnt, ref _needCost);
 			if (!materialForPromotion)
 			{
 				return;
@@ -167,7 +167,7 @@ public class HeroEvolvePage : RevertiblePage
 		}
 		else
 		{
-			ClientTableDataBaseDefine.HeroEvolve.GetMaterialForPromotion(intColumn, ref _needItemUID, ref _needItemCnt, ref _needCost);
+			ClientTableDataBaseDefine.HeroEvolve.GetMaterialForPromotion(promotionId, ref _needItemUID, ref _needItemCnt, ref _needCost);
 		}
 		if (needItemSlot_ == null)
 		{
@@ -191,25 +191,25 @@ public class HeroEvolvePage : RevertiblePage
 			}
 			for (int i = 0; i < _needItemUID.Length; i++)
 			{
-				GameObject obj = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[i]);
-				needItemSlot_[i] = obj.GetComponent<MaterialSlot>();
+				GameObject materialIcon = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[i]);
+				needItemSlot_[i] = materialIcon.GetComponent<MaterialSlot>();
 				needItemSlot_[i].Display(_needItemUID[i], 0);
 				needItemSlot_[i].SetCount(0);
-				SlotToolTip component = needItemSlot_[i].GetComponent<SlotToolTip>();
-				if ((bool)component)
+				SlotToolTip toolTip = needItemSlot_[i].GetComponent<SlotToolTip>();
+				if ((bool)toolTip)
 				{
-					component.useTooltip = true;
+					toolTip.useTooltip = true;
 				}
-				int itemCount = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[i]);
-				if (itemCount >= _needItemCnt[i])
+				int ownedCount = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[i]);
+				if (ownedCount >= _needItemCnt[i])
 				{
 					// The tags are NGUI colour codes: white when owned covers needed, red when
 					// short, e.g. "[FF0000FF]3/5".
-					_currentPromotionCount[i].text = "[FFFFFFFF]" + itemCount + "/" + _needItemCnt[i];
+					_currentPromotionCount[i].text = "[FFFFFFFF]" + ownedCount + "/" + _needItemCnt[i];
 				}
 				else
 				{
-					_currentPromotionCount[i].text = "[FF0000FF]" + itemCount + "/" + _needItemCnt[i];
+					_currentPromotionCount[i].text = "[FF0000FF]" + ownedCount + "/" + _needItemCnt[i];
 				}
 				_currentPromotionPos[i].gameObject.SetActive(flag);
 				_currentPromotionCount[i].gameObject.SetActive(flag);
@@ -221,16 +221,16 @@ public class HeroEvolvePage : RevertiblePage
 			// old slots stay alive; their anchors are hidden below.
 			if (needItemSlot_.Length < _needItemUID.Length)
 			{
-				MaterialSlot[] array = new MaterialSlot[_needItemUID.Length];
-				for (int j = 0; j < array.Length; j++)
+				MaterialSlot[] grownSlots = new MaterialSlot[_needItemUID.Length];
+				for (int j = 0; j < grownSlots.Length; j++)
 				{
-					array[j] = null;
+					grownSlots[j] = null;
 				}
 				for (int k = 0; k < needItemSlot_.Length; k++)
 				{
-					array[k] = needItemSlot_[k];
+					grownSlots[k] = needItemSlot_[k];
 				}
-				needItemSlot_ = array;
+				needItemSlot_ = grownSlots;
 			}
 			// The previous layout's anchors are hidden before switching, because a 2-material
 			// layout can follow a 3-material one.
@@ -260,25 +260,25 @@ public class HeroEvolvePage : RevertiblePage
 				// since it may have been created under a different layout group.
 				if (needItemSlot_[m] == null)
 				{
-					GameObject obj2 = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[m]);
-					needItemSlot_[m] = obj2.GetComponent<MaterialSlot>();
+					GameObject materialIcon = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[m]);
+					needItemSlot_[m] = materialIcon.GetComponent<MaterialSlot>();
 				}
 				needItemSlot_[m].transform.SetParent(_currentPromotionPos[m], false);
 				needItemSlot_[m].Display(_needItemUID[m], 0);
 				needItemSlot_[m].SetCount(0);
-				SlotToolTip component2 = needItemSlot_[m].GetComponent<SlotToolTip>();
-				if ((bool)component2)
+				SlotToolTip toolTip = needItemSlot_[m].GetComponent<SlotToolTip>();
+				if ((bool)toolTip)
 				{
-					component2.useTooltip = true;
+					toolTip.useTooltip = true;
 				}
-				int itemCount2 = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[m]);
-				if (itemCount2 >= _needItemCnt[m])
+				int ownedCount = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[m]);
+				if (ownedCount >= _needItemCnt[m])
 				{
-					_currentPromotionCount[m].text = "[FFFFFFFF]" + itemCount2 + "/" + _needItemCnt[m];
+					_currentPromotionCount[m].text = "[FFFFFFFF]" + ownedCount + "/" + _needItemCnt[m];
 				}
 				else
 				{
-					_currentPromotionCount[m].text = "[FF0000FF]" + itemCount2 + "/" + _needItemCnt[m];
+					_currentPromotionCount[m].text = "[FF0000FF]" + ownedCount + "/" + _needItemCnt[m];
 				}
 				_currentPromotionPos[m].gameObject.SetActive(flag);
 				_currentPromotionCount[m].gameObject.SetActive(flag);
