@@ -100,10 +100,10 @@ public class HeroFinalityEnchantPage : RevertiblePage
 	{
 		if (this.heroSelectSlot_ == null)
 		{
-			GameObject gameObject = ClientGameDefine.CreateDynamicObject(this.heroPrefab_, this.heroSelectSlotPos_, SafeInstantiater.InstantiateType.None);
-			this.heroSelectSlot_ = gameObject.gameObject.GetComponent<HeroSlot>();
-			IconScaleModifier component = this.heroSelectSlotPos_.GetComponent<IconScaleModifier>();
-			component.CopyComponentToChild();
+			GameObject heroIcon = ClientGameDefine.CreateDynamicObject(this.heroPrefab_, this.heroSelectSlotPos_, SafeInstantiater.InstantiateType.None);
+			this.heroSelectSlot_ = heroIcon.gameObject.GetComponent<HeroSlot>();
+			IconScaleModifier scaleModifier = this.heroSelectSlotPos_.GetComponent<IconScaleModifier>();
+			scaleModifier.CopyComponentToChild();
 			this.heroSelectSlot_.gameObject.SetActive(false);
 		}
 		if (this.heroUKEY == -1L)
@@ -117,11 +117,11 @@ public class HeroFinalityEnchantPage : RevertiblePage
 
 		// This adds another OnClickCancel delegate each time the slot is refreshed, so a click on
 		// the target slot resets the whole page.
-		UIButton component2 = this.heroSelectSlot_.GetComponent<UIButton>();
-		if (component2)
+		UIButton selectSlotButton = this.heroSelectSlot_.GetComponent<UIButton>();
+		if (selectSlotButton)
 		{
 			EventDelegate value = new EventDelegate(this, "OnClickCancel");
-			EventDelegate.Add(component2.onClick, value);
+			EventDelegate.Add(selectSlotButton.onClick, value);
 		}
 	}
 
@@ -156,58 +156,58 @@ public class HeroFinalityEnchantPage : RevertiblePage
 
 	public void RefreshItemContents()
 	{
-		uint num = 0u;
-		ItemDataManager.ItemInfo itemInfo2 = new ItemDataManager.ItemInfo();
+		uint slot = 0u;
+		ItemDataManager.ItemInfo displayInfo = new ItemDataManager.ItemInfo();
 		// The six equipment slot objects are built once, on the first refresh; later refreshes
 		// only redisplay them.
 		if (this.equipSlots_ == null)
 		{
 			this.equipSlots_ = new EquipmentSlot[6];
-			num = 0u;
-			while (num < 6u)
+			slot = 0u;
+			while (slot < 6u)
 			{
 				ItemDataManager.ItemInfo itemInfo = null;
 				if (this.stat != null)
 				{
-					itemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(this.stat.equipmentUniqueKey[(int)num]);
+					itemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(this.stat.equipmentUniqueKey[(int)slot]);
 				}
 				if (itemInfo == null)
 				{
 					itemInfo = new ItemDataManager.ItemInfo();
 					itemInfo.Clear();
 				}
-				// Each slot is shown from the shared itemInfo2 copy, and an empty cleared item
+				// Each slot is shown from the shared displayInfo copy, and an empty cleared item
 				// stands in when there is no stat or no item for that key.
-				itemInfo2.Copy(itemInfo);
-				GameObject gameObject = ClientGameDefine.CreateDynamicObject(this.equipPrefab_, this.equipsItemTransform[(int)num], SafeInstantiater.InstantiateType.None);
-				this.equipSlots_[(int)num] = gameObject.gameObject.GetComponent<EquipmentSlot>();
-				this.equipSlots_[(int)num].Display(itemInfo2, false);
+				displayInfo.Copy(itemInfo);
+				GameObject equipIcon = ClientGameDefine.CreateDynamicObject(this.equipPrefab_, this.equipsItemTransform[(int)slot], SafeInstantiater.InstantiateType.None);
+				this.equipSlots_[(int)slot] = equipIcon.gameObject.GetComponent<EquipmentSlot>();
+				this.equipSlots_[(int)slot].Display(displayInfo, false);
 				IconScaleModifier component = this.equipsItemTransform[0].parent.gameObject.GetComponent<IconScaleModifier>();
 				if (component)
 				{
 					component.UpdateScale();
 				}
-				num += 1u;
+				slot += 1u;
 			}
 		}
 		else
 		{
-			num = 0u;
-			while (num < this.equipSlots_.Length)
+			slot = 0u;
+			while (slot < this.equipSlots_.Length)
 			{
-				ItemDataManager.ItemInfo itemInfo3 = null;
+				ItemDataManager.ItemInfo itemInfo = null;
 				if (this.stat != null)
 				{
-					itemInfo3 = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(this.stat.equipmentUniqueKey[(int)num]);
+					itemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(this.stat.equipmentUniqueKey[(int)slot]);
 				}
-				if (itemInfo3 == null)
+				if (itemInfo == null)
 				{
-					itemInfo3 = new ItemDataManager.ItemInfo();
-					itemInfo3.Clear();
+					itemInfo = new ItemDataManager.ItemInfo();
+					itemInfo.Clear();
 				}
-				itemInfo2.Copy(itemInfo3);
-				this.equipSlots_[(int)num].Display(itemInfo2, false);
-				num += 1u;
+				displayInfo.Copy(itemInfo);
+				this.equipSlots_[(int)slot].Display(displayInfo, false);
+				slot += 1u;
 			}
 		}
 		// With no hero every slot shows as locked; otherwise the first currentItemSlotCount slots
