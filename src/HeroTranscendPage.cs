@@ -98,10 +98,10 @@ public class HeroTranscendPage : RevertiblePage
 	{
 		if (this.heroSelectSlot_ == null)
 		{
-			GameObject gameObject = ClientGameDefine.CreateDynamicObject(this.heroPrefab_, this.heroSelectSlotPos_, SafeInstantiater.InstantiateType.None);
-			this.heroSelectSlot_ = gameObject.gameObject.GetComponent<HeroSlot>();
-			IconScaleModifier component = this.heroSelectSlotPos_.GetComponent<IconScaleModifier>();
-			component.CopyComponentToChild();
+			GameObject heroIcon = ClientGameDefine.CreateDynamicObject(this.heroPrefab_, this.heroSelectSlotPos_, SafeInstantiater.InstantiateType.None);
+			this.heroSelectSlot_ = heroIcon.gameObject.GetComponent<HeroSlot>();
+			IconScaleModifier scaleModifier = this.heroSelectSlotPos_.GetComponent<IconScaleModifier>();
+			scaleModifier.CopyComponentToChild();
 			this.heroSelectSlot_.gameObject.SetActive(false);
 		}
 		// With no hero picked, the slot is reset instead of showing a key of -1.
@@ -115,11 +115,11 @@ public class HeroTranscendPage : RevertiblePage
 		}
 		// This runs on every refresh and adds the cancel handler again each time. It relies on
 		// EventDelegate.Add skipping a delegate already in the list, so one click cancels once.
-		UIButton component2 = this.heroSelectSlot_.GetComponent<UIButton>();
-		if (component2)
+		UIButton selectSlotButton = this.heroSelectSlot_.GetComponent<UIButton>();
+		if (selectSlotButton)
 		{
 			EventDelegate eventDelegate = new EventDelegate(this, "OnClickCancel");
-			EventDelegate.Add(component2.onClick, eventDelegate);
+			EventDelegate.Add(selectSlotButton.onClick, eventDelegate);
 		}
 	}
 
@@ -330,10 +330,10 @@ public class HeroTranscendPage : RevertiblePage
 			this.heroUniqueKey = this._selectHeroSlot.uniqueKey;
 			this.handler_.UnRegisterAll();
 			this.RefreshContents();
-			int intColumn = ClientTableDataBaseDefine.Hero.GetintColumn(this.stat.uniqueID, FieldHero.FIELD.Group);
+			int heroGroup = ClientTableDataBaseDefine.Hero.GetintColumn(this.stat.uniqueID, FieldHero.FIELD.Group);
 			// The list narrows to same-group heroes for the material choice, and the picked hero
 			// itself is removed from it.
-			ISingletonDontDestroy<AcquiredUnitList>.Instance.ReSetSortList(AcquiredUnitList.Condition.MAXSTAR_SAMEGROUP, intColumn, -1);
+			ISingletonDontDestroy<AcquiredUnitList>.Instance.ReSetSortList(AcquiredUnitList.Condition.MAXSTAR_SAMEGROUP, heroGroup, -1);
 			this.handler_.RemoveItem(this._selectHeroSlot.uniqueKey);
 			this.isSelectSlot = true;
 			int transcendence = (int)this.stat.transcendence;
