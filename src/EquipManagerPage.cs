@@ -195,18 +195,18 @@ public class EquipManagerPage : RevertiblePage
 
 				mainEquipSlot_[i].Display(resultInfo, false);
 
-				EventDelegate.Parameter obj1 = new EventDelegate.Parameter();
-				obj1.obj = mainEquipSlot_[i].gameObject;
+				EventDelegate.Parameter slotParam = new EventDelegate.Parameter();
+				slotParam.obj = mainEquipSlot_[i].gameObject;
 
-				EventDelegate.Parameter obj2 = new EventDelegate.Parameter();
-				obj2.obj = mainEquipSlot_[i];
+				EventDelegate.Parameter infoParam = new EventDelegate.Parameter();
+				infoParam.obj = mainEquipSlot_[i];
 				// Setting field to "info_" makes the click pass the slot's info_ as it is at click
 				// time, not as it was when this delegate was built.
-				obj2.field = "info_";
+				infoParam.field = "info_";
 
 				EventDelegate eventDeivdeEquipment = new EventDelegate(base.gameObject.GetComponent<EquipManagerPage>(), "OnClickHeroEquipedItem");
-				eventDeivdeEquipment.parameters[0] = obj1;
-				eventDeivdeEquipment.parameters[1] = obj2;		
+				eventDeivdeEquipment.parameters[0] = slotParam;
+				eventDeivdeEquipment.parameters[1] = infoParam;		
 				EventDelegate.Add(mainEquipSlot_[i].itemButton.onClick, eventDeivdeEquipment);
 			}
 		}
@@ -269,16 +269,16 @@ public class EquipManagerPage : RevertiblePage
 					resultInfo.Copy(info); // info 주소만 넘겨주는거라 disapear되면서 고장나버림.
 					equipSlots_[i].Display(resultInfo, false);
 
-					EventDelegate.Parameter obj1 = new EventDelegate.Parameter();
-					obj1.obj = equipSlots_[i].gameObject;
+					EventDelegate.Parameter slotParam = new EventDelegate.Parameter();
+					slotParam.obj = equipSlots_[i].gameObject;
 
-					EventDelegate.Parameter obj2 = new EventDelegate.Parameter();
-					obj2.obj = equipSlots_[i];
-					obj2.field = "info_";
+					EventDelegate.Parameter infoParam = new EventDelegate.Parameter();
+					infoParam.obj = equipSlots_[i];
+					infoParam.field = "info_";
 
 					EventDelegate eventDeivdeEquipment = new EventDelegate(base.gameObject.GetComponent<EquipManagerPage>(), "OnClickHeroEquipedItem");
-					eventDeivdeEquipment.parameters[0] = obj1;
-					eventDeivdeEquipment.parameters[1] = obj2;		
+					eventDeivdeEquipment.parameters[0] = slotParam;
+					eventDeivdeEquipment.parameters[1] = infoParam;		
 					EventDelegate.Add(equipSlots_[i].itemButton.onClick, eventDeivdeEquipment);
 				}
 			}
@@ -330,16 +330,16 @@ public class EquipManagerPage : RevertiblePage
 					resultInfo.Copy(info); // info 주소만 넘겨주는거라 disapear되면서 고장나버림.
 					sl.Display(resultInfo, false);
 
-					EventDelegate.Parameter obj1 = new EventDelegate.Parameter();
-					obj1.obj = sl.gameObject;
+					EventDelegate.Parameter slotParam = new EventDelegate.Parameter();
+					slotParam.obj = sl.gameObject;
 
-					EventDelegate.Parameter obj2 = new EventDelegate.Parameter();
-					obj2.obj = equipSlots_[i];
-					obj2.field = "info_";
+					EventDelegate.Parameter infoParam = new EventDelegate.Parameter();
+					infoParam.obj = equipSlots_[i];
+					infoParam.field = "info_";
 
 					EventDelegate eventDeivdeEquipment = new EventDelegate(base.gameObject.GetComponent<EquipManagerPage>(), "OnClickHeroEquipedItem");
-					eventDeivdeEquipment.parameters[0] = obj1;
-					eventDeivdeEquipment.parameters[1] = obj2;		
+					eventDeivdeEquipment.parameters[0] = slotParam;
+					eventDeivdeEquipment.parameters[1] = infoParam;		
 					EventDelegate.Add(sl.itemButton.onClick, eventDeivdeEquipment);
 				}
 			}
