@@ -162,7 +162,7 @@ public class HDRBloom : MonoBehaviour
 		int width = source.width / 4;
 		int height = source.height / 4;
 
-		RenderTexture value = source;
+		RenderTexture inputRT = source;
 
 		float blurSizeRate = 1.0f;
 		int arraySize = 2;
@@ -171,10 +171,10 @@ public class HDRBloom : MonoBehaviour
 
 		for (int i = 0; i < 2; ++i)
 		{
-			RenderTexture value2 = this.GetRenderTexture(width, height, i, format);
+			RenderTexture levelRT = this.GetRenderTexture(width, height, i, format);
 			// Pass 1 extracts bloom from the source; pass 4 downsamples the previous level.
-			Graphics.Blit(value, value2, material, i == 0 ? 1 : 4);
-			value = value2;
+			Graphics.Blit(inputRT, levelRT, material, i == 0 ? 1 : 4);
+			inputRT = levelRT;
 
 			for (int j = 0; j < arraySize; ++j)
 			{
@@ -182,14 +182,14 @@ public class HDRBloom : MonoBehaviour
 				material.SetFloat("_BlurSize", (blurSize * 0.5f + j) * blurSizeRate);
 
 				RenderTexture tmpRT = this.GetRenderTextureSub(width, height, 0, format);
-				Graphics.Blit(value2, tmpRT, material, 2);
-				value2 = tmpRT;
+				Graphics.Blit(levelRT, tmpRT, material, 2);
+				levelRT = tmpRT;
 
 				tmpRT = this.GetRenderTextureSub(width, height, 1, format);
-				Graphics.Blit(value2, tmpRT, material, 3);
-				value2 = tmpRT;
+				Graphics.Blit(levelRT, tmpRT, material, 3);
+				levelRT = tmpRT;
 
-				// After the swap, value2 refers to the texture now stored in the main buffer under
+				// After the swap, levelRT refers to the texture now stored in the main buffer under
 				// index i.
 				this.SwapRenderTexture(width, height, i, width, height, 1);
 			}
@@ -197,10 +197,10 @@ public class HDRBloom : MonoBehaviour
 			switch (i)
 			{
 				case 0:
-					material.SetTexture("_Bloom0", value2);
+					material.SetTexture("_Bloom0", levelRT);
 					break;
 				case 1:
-					material.SetTexture("_Bloom1", value2);
+					material.SetTexture("_Bloom1", levelRT);
 					break;
 			}
 
