@@ -107,9 +107,9 @@ public class HeroEvolvePopup : LobbyPopup
 	private void RefreshMaterialSlot()
 	{
 		bool flag = ClientTableDataBaseDefine.Hero.Check(_heroUniqueID);
-		int intColumn = ClientTableDataBaseDefine.Hero.GetintColumn(_heroUniqueID, FieldHero.FIELD.UNIT_INIT_PROMOTION_ID);
+		int promotionId = ClientTableDataBaseDefine.Hero.GetintColumn(_heroUniqueID, FieldHero.FIELD.UNIT_INIT_PROMOTION_ID);
 		// Unlike the page, a failed lookup is ignored here, and the previous arrays are drawn.
-		ClientTableDataBaseDefine.HeroEvolve.GetMaterialForPromotion(intColumn, ref _needItemUID, ref _needItemCnt, ref _costGold);
+		ClientTableDataBaseDefine.HeroEvolve.GetMaterialForPromotion(promotionId, ref _needItemUID, ref _needItemCnt, ref _costGold);
 		if (needItemSlot_ == null)
 		{
 			// The sizing and layout rules match the page: 1–3 materials pick the matching anchor
@@ -132,19 +132,19 @@ public class HeroEvolvePopup : LobbyPopup
 			}
 			for (int i = 0; i < _needItemUID.Length; i++)
 			{
-				GameObject obj = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[i]);
-				needItemSlot_[i] = obj.GetComponent<MaterialSlot>();
+				GameObject materialIcon = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[i]);
+				needItemSlot_[i] = materialIcon.GetComponent<MaterialSlot>();
 				needItemSlot_[i].Display(_needItemUID[i], 0);
 				needItemSlot_[i].SetCount(0);
-				int itemCount = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[i]);
+				int ownedCount = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[i]);
 				// Colour rule: white when owned ≥ needed, red when short, shown as "owned/needed".
-				if (itemCount >= _needItemCnt[i])
+				if (ownedCount >= _needItemCnt[i])
 				{
-					_currentPromotionCount[i].text = "[FFFFFFFF]" + itemCount + "/" + _needItemCnt[i];
+					_currentPromotionCount[i].text = "[FFFFFFFF]" + ownedCount + "/" + _needItemCnt[i];
 				}
 				else
 				{
-					_currentPromotionCount[i].text = "[FF0000FF]" + itemCount + "/" + _needItemCnt[i];
+					_currentPromotionCount[i].text = "[FF0000FF]" + ownedCount + "/" + _needItemCnt[i];
 				}
 				_currentPromotionPos[i].gameObject.SetActive(flag);
 				_currentPromotionCount[i].gameObject.SetActive(flag);
@@ -154,16 +154,16 @@ public class HeroEvolvePopup : LobbyPopup
 		{
 			if (needItemSlot_.Length < _needItemUID.Length)
 			{
-				MaterialSlot[] array = new MaterialSlot[_needItemUID.Length];
-				for (int j = 0; j < array.Length; j++)
+				MaterialSlot[] grownSlots = new MaterialSlot[_needItemUID.Length];
+				for (int j = 0; j < grownSlots.Length; j++)
 				{
-					array[j] = null;
+					grownSlots[j] = null;
 				}
 				for (int k = 0; k < needItemSlot_.Length; k++)
 				{
-					array[k] = needItemSlot_[k];
+					grownSlots[k] = needItemSlot_[k];
 				}
-				needItemSlot_ = array;
+				needItemSlot_ = grownSlots;
 			}
 			for (int l = 0; l < _currentPromotionPos.Length; l++)
 			{
@@ -189,8 +189,8 @@ public class HeroEvolvePopup : LobbyPopup
 			{
 				if (needItemSlot_[m] == null)
 				{
-					GameObject obj2 = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[m]);
-					needItemSlot_[m] = obj2.GetComponent<MaterialSlot>();
+					GameObject materialIcon = ClientGameDefine.CreateDynamicObject(materialPrefab_, _currentPromotionPos[m]);
+					needItemSlot_[m] = materialIcon.GetComponent<MaterialSlot>();
 				}
 				else
 				{
@@ -198,14 +198,14 @@ public class HeroEvolvePopup : LobbyPopup
 				}
 				needItemSlot_[m].Display(_needItemUID[m], 0);
 				needItemSlot_[m].SetCount(0);
-				int itemCount2 = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[m]);
-				if (itemCount2 >= _needItemCnt[m])
+				int ownedCount = ItemDataMaterialManager.Instance.GetItemCount(_needItemUID[m]);
+				if (ownedCount >= _needItemCnt[m])
 				{
-					_currentPromotionCount[m].text = "[FFFFFFFF]" + itemCount2 + "/" + _needItemCnt[m];
+					_currentPromotionCount[m].text = "[FFFFFFFF]" + ownedCount + "/" + _needItemCnt[m];
 				}
 				else
 				{
-					_currentPromotionCount[m].text = "[FF0000FF]" + itemCount2 + "/" + _needItemCnt[m];
+					_currentPromotionCount[m].text = "[FF0000FF]" + ownedCount + "/" + _needItemCnt[m];
 				}
 				_currentPromotionPos[m].gameObject.SetActive(flag);
 				_currentPromotionCount[m].gameObject.SetActive(flag);
