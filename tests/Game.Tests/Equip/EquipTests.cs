@@ -4,7 +4,7 @@ using System.Linq;
 using GameServer;
 using Xunit;
 
-// The equipment and material jobs from Player's own start (issue 17): each run logs a new user in
+// The equipment and material jobs from Player's own start: each run logs a new user in
 // (data/GameServer/account.txt) and gives the lines a user's taps would give, through the pages the
 // user presses, to the stand-in server in this process; results are read back with `show` lines.
 [Collection("Engine")]
