@@ -1018,8 +1018,7 @@ public class BattleController : MonoBehaviour
 
 	public void RemoveTeamUnit(UnitBase _unit)
     {
-		AnimationClip deadClip = _unit.modelAnimation.GetClip("dead");
-		float time = deadClip != null ? deadClip.length : 0.0f;
+		float time = _unit.GetAnimationLength("dead");
 		finishEventTime = time;
 		if(_unit.ObjectType == ClientGameDefine.ObjectType.Player)
 		{

@@ -161,8 +161,7 @@ public class BossController : MonsterController
 
 		// Reads the dead clip length even when the ragdoll was used; without a dead clip the
 		// length is 0.
-		AnimationState deadState = modelAnimation != null ? modelAnimation["dead"] : null;
-		StartCoroutine("DeadEffect", deadState != null ? deadState.length : 0.0f);				
+		StartCoroutine("DeadEffect", GetAnimationLength("dead"));				
 	}
 
 	/// <summary>

@@ -413,8 +413,7 @@ public class MonsterController : UnitBase {
 		}
 
 		// Waits for the dead clip length, or no time when the model has no dead clip.
-		AnimationClip deadClip = modelAnimation.GetClip( "dead" );
-		StartCoroutine("DeadEffect", deadClip != null ? deadClip.length : 0.0f);
+		StartCoroutine("DeadEffect", GetAnimationLength("dead"));
 	}
 
 	/// <summary>

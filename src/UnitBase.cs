@@ -1132,6 +1132,13 @@ public class UnitBase : MonoBehaviour
 		}
 		return modelAnimation.IsPlaying(_name);
 	}
+
+	// The clip's length, or 0 when the model has no such clip.
+	public float GetAnimationLength(string _name)
+	{
+		AnimationClip clip = modelAnimation != null ? modelAnimation.GetClip(_name) : null;
+		return clip != null ? clip.length : 0.0f;
+	}
 	/// <summary>
 	/// 애니메이션만 바꿈.. 상태는 이곳에서 바꾸지 않음.
 	/// </summary>
@@ -1464,8 +1471,7 @@ public class UnitBase : MonoBehaviour
 	public IEnumerator OnDotDamageDie()
 	{
 		// Waits for the length of the "dead" clip, or no time when the model has no dead clip.
-		AnimationClip deadClip = modelAnimation.GetClip("dead");
-		float _delay = deadClip != null ? deadClip.length : 0.0f;
+		float _delay = GetAnimationLength("dead");
 		yield return new WaitForSeconds(_delay);
 
 		BattleController.SendBattle_Action(true, null);
