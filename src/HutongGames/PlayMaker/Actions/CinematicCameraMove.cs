@@ -44,9 +44,9 @@ namespace HutongGames.PlayMaker.Actions {
         }
 
         public override void OnLateUpdate() {
-            // startTime is zero only when OnEnter ran at game time zero, and then the move is
-            // skipped for that frame.
-            if(startTime == 0.0f && Time.time == 0.0f) {
+            // Game time is zero only on the first frame, and then the move is skipped for that
+            // frame.
+            if(Time.time == 0.0f) {
                 return;
             }
 

@@ -136,7 +136,6 @@ namespace HutongGames.PlayMaker.Actions
 
 		private bool isShow;
 
-		private bool isSourceSaved = false;
 		private string nameSource;
 		private string textSource;
 
@@ -148,11 +147,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			if (isSourceSaved == false)
+			if (textSource == null)
 			{
 				nameSource = name;
 				textSource = text;
-				isSourceSaved = true;
 			}
 			name = nameSource;
 			text = textSource;
