@@ -432,7 +432,7 @@ public partial class ClientTableDataBaseDefine
 			needItemID		= new int[ tempCount ];
 			needItemCnt		= new int[ tempCount ];
 			int		outIndex	= 0;
-			for( int i = 0; i < 3; ++i )
+			for( int i = 0; i < tempItemID.Length; ++i )
 			{
 				if( tempItemID[i] <= 0 )	continue;
 				needItemID[outIndex]	= tempItemID[i];
