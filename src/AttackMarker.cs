@@ -183,7 +183,7 @@ public class AttackMarker : MonoBehaviour {
 			return;
 					
 		int markIdx = _tileOnUnit.teamArrayIdx;
-		if(_tileOnUnit.UnitType != TypeMONSTERTYPE.MONSTER_TYPE.SANDBAG)
+		if(_tileOnUnit.ObjectType != ClientGameDefine.ObjectType.Player)
 		{
 			markIdx += playerUnitCount;
 		}			
