@@ -19,8 +19,7 @@ public class HeightMarkerController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only UP shows a marker. Every other flag hides both markers, including the default one that
-	/// Awake shows.
+	/// UP shows the up marker; every other flag shows the default one that Awake shows.
 	/// </summary>
 	public void SetHeightMarker(BattleCoreDll.PublicCore_HeightCheckFlag heightCheckFlag)
 	{
@@ -42,7 +41,7 @@ public class HeightMarkerController : MonoBehaviour {
 			{
 				if(_defaultMarker != null)
 				{
-					_defaultMarker.SetActive(false);
+					_defaultMarker.SetActive(true);
 				}
 				if(_upMarker != null)
 				{
