@@ -258,6 +258,7 @@ public class SkillContainer : MonoBehaviour {
 		
 		tmp.parent = ownerUnit.transform;
 		
+		if(_skillIdx > 0) skill.uSkillID = (uint)_skillIdx;
 		skill.InitSkillData(ownerUnit);
 		
 		skill.animName = _name;
