@@ -33,9 +33,6 @@ public class UIStatDatailInfo : MonoBehaviour
             {
                 element = ISingletonDontDestroy<SafeInstantiater>.Instance.SafeInstantiate(displayStatPrefab, SafeInstantiater.InstantiateType.None) as GameObject;
                 element.name = type.ToString();
-                // The increment runs before the type is assigned below, so row 0 is named MAX_HP
-                // but typed as the next value; names and types are offset by one.
-                type++;
 
                 // Without a ScrollRect child the rows are still created and tracked, just left
                 // unparented.
@@ -43,7 +40,7 @@ public class UIStatDatailInfo : MonoBehaviour
                     element.transform.SetParent(content.content, false);
 
                 var unitStatus = element.GetComponent<InfoUnitStatus>();
-                unitStatus.type = type;
+                unitStatus.type = type++;
                 unitStatus.Reset();
 
                 infoUnitStatus.Add(unitStatus);
