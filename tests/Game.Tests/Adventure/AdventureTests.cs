@@ -278,9 +278,11 @@ public class AdventureTests : ServerRunTest
 			"DailyDungeonStageItem[0].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
 			"touch MonsterController[1]", "wait 4", "AttackButton[3].OnClickTurnCancelButton", "wait 6",
-			"touch MonsterController[1]", "wait 4", "touch MonsterController[1]", "wait 6", "show MonsterController[1].Health.HP");
+			"touch MonsterController[1]", "wait 4", "show HeightMarkerController[0]._defaultMarker", "touch MonsterController[1]", "wait 6",
+			"show MonsterController[1].Health.HP");
 
-		Assert.Equal(new[] { "348" }, run.Shown.ToArray());
+		// the attack arrow over the monster in reach shows its default (level ground) height marker
+		Assert.Equal(new[] { "_defaultMarker (shown, 0 children)", "348" }, run.Shown.ToArray());
 		string log = serverLog.ToString();
 		Assert.Contains("<- C2S_BATTLE_MOVE unit=2 tile=16", log);
 		Assert.Contains("-> S2C_BATTLE_SKILL unit 2 skill 1021 on tile 21", log);
