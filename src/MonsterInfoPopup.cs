@@ -105,8 +105,7 @@ public class MonsterInfoPopup : MonoBehaviour
 		int cHP = (int)ClientTableDataBaseDefine.MonsterStat.GetFloatColumn(_monsterID, FieldMonsterStat.FIELD.StatusHP);
 		int cAP = (int)ClientTableDataBaseDefine.MonsterStat.GetFloatColumn(_monsterID, FieldMonsterStat.FIELD.StatusAP);
 		int cAC = (int)ClientTableDataBaseDefine.MonsterStat.GetFloatColumn(_monsterID, FieldMonsterStat.FIELD.StatusAC);
-		// The MP slot reads StatusAC, so AC is counted twice in the sum.
-		int cMP = (int)ClientTableDataBaseDefine.MonsterStat.GetFloatColumn(_monsterID, FieldMonsterStat.FIELD.StatusAC);
+		int cMP = (int)ClientTableDataBaseDefine.MonsterStat.GetFloatColumn(_monsterID, FieldMonsterStat.FIELD.SPECIAL_ATTACK);
 		int cMD = (int)ClientTableDataBaseDefine.MonsterStat.GetFloatColumn(_monsterID, FieldMonsterStat.FIELD.StatusDodge);
 		int sum = cHP + cAP + cAC + cMP + cMD;
 

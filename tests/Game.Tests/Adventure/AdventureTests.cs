@@ -321,12 +321,14 @@ public class AdventureTests : ServerRunTest
 
 		StartRun.Result run = Run(600023,
 			"AdventurePage.OnClickOpenPage", "wait 2", "ChapterPage.OnClickOpenPage", "wait 2",
-			"NewStageNode[2].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
+			"NewStageNode[2].OnClick", "wait 1", "tap MonsterSlot[0].eventButton", "wait 1", "show MonsterInfoPopup.battlePowerLabel.text",
+			"StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton", "wait 14",
 			"show BossController.currentTile", "ActiveSkillButton[1].OnClickActiveSkill", "wait 1", "touch MapNavTile[17]", "wait 4",
 			"show BattleController.CurrentActiveUnit.currentTile", "touch MapNavTile[17]", "wait 6", "show BossController.Health.HP");
 
-		Assert.Equal(new[] { "Tile_21 (shown", "Tile_7 (shown", "1380" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
+		// the stage's first monster (1) in its info popup: Monster_Stat's HP, attack, defence, magic and dodge summed
+		Assert.Equal(new[] { "390", "Tile_21 (shown", "Tile_7 (shown", "1380" }, run.Shown.Select(x => x.Split(',')[0]).ToArray());
 		string log = serverLog.ToString();
 		Assert.Contains("<- C2S_BATTLE_MOVE unit=3 tile=7", log);
 		Assert.Contains("-> S2C_BATTLE_SKILL unit 3 skill 1033 on tile 17", log);
