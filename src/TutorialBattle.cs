@@ -82,11 +82,11 @@ public class TutorialBattle : MonoBehaviour
         // loads the cinematic instead.
         _isEnd = true;
 
-        // A coroutine cannot start on an inactive object, so the scene change is skipped in that
-        // case.
+        // The scene change is skipped while this object is inactive. It runs on the bundle manager,
+        // as turning off the scene's roots would stop a coroutine of this object at its wait.
         if (gameObject.activeSelf)
         {
-            StartCoroutine(PlayOpenningScene());
+            ISingletonDontDestroy<AssetBundleManager>.Instance.StartCoroutine(PlayOpenningScene());
         }
     }
 
@@ -181,7 +181,7 @@ public class TutorialBattle : MonoBehaviour
                     _isEnd = true;
                     if (gameObject.activeSelf)
                     {
-                        StartCoroutine(PlayOpenningScene());
+                        ISingletonDontDestroy<AssetBundleManager>.Instance.StartCoroutine(PlayOpenningScene());
                     }
                 }
             }
