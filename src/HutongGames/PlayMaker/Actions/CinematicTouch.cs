@@ -15,10 +15,9 @@ namespace HutongGames.PlayMaker.Actions
         public TouchType type;
         
         /// <summary>
-        /// Nothing here fills this list, so Object mode finishes only if entries are added
-        /// elsewhere.
+        /// The objects whose tap finishes the state in Object mode, as the state's action sets them.
         /// </summary>
-        List<GameObject> touchObjectList = new List<GameObject>();
+        public GameObject[] touchObjectList;
 
         void Initialize()
         {
@@ -48,7 +47,7 @@ namespace HutongGames.PlayMaker.Actions
             }
             else if (type == TouchType.Object)
             {
-                for (int i = 0; i < touchObjectList.Count; ++i)
+                for (int i = 0; i < touchObjectList.Length; ++i)
                 {
                     TouchCheckObject(touchObjectList[i]);
                 }
