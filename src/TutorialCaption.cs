@@ -37,7 +37,8 @@ public class TutorialCaption : MonoBehaviour
 			}
 		}
 
-		// Between captions the label is cleared.
+		// Between captions the label is cleared, and a caption reached again is set again.
+		_currentIndex = -1;
 		_captionLabel.text = string.Empty;
 	}
 
