@@ -464,10 +464,9 @@ public class UnitDeckManager : ISingletonDontDestroy<UnitDeckManager>
 	public static void SwapUnitByHeroKey( EN_SERVER_COMMON.__DECK__ _deckType, long _heroKey1, long _heroKey2 )
 	{
 		int maxCount = GetSlotCount( _deckType );
-		// Both indices start at 0, so a key not found in the deck takes part in the swap as if it
-		// sat in slot 0.
-		int _slotIndex1 = 0;
-		int _slotIndex2 = 0;
+		// Both indices start at -1, so a key not found in the deck leaves the deck unchanged.
+		int _slotIndex1 = -1;
+		int _slotIndex2 = -1;
 
 		for( int i = 0; i < maxCount; i++ )
 		{
