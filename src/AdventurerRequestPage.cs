@@ -79,6 +79,11 @@ public class AdventurerRequestPage : RevertiblePage
 				break;
 			}
 
+			if (record.Value.group != selectGroup)
+			{
+				continue;
+			}
+
 			questScrollList.items[n].SetActive(true);
 
 			AdventureRequestCard card = questScrollList.items[n].GetComponent<AdventureRequestCard>();
