@@ -103,11 +103,6 @@ public class RaidPage : RevertiblePage
 	
 	void DisplayMonsterInfo()
 	{
-		// Boss details are filled in only for raid 1. Other bosses leave the labels as they were.
-		if(RaidManager.RaidID != 1) {
-			return;
-		}
-		
 		string monsterName = ClientTableDataBaseDefine.Raid_Info.GetStringColumn(RaidManager.RaidID, (int)FieldRaidInfo.FIELD.RaidBossName);
 		monsterNameLabel.text = Localization.Get(monsterName);
 		
@@ -117,10 +112,6 @@ public class RaidPage : RevertiblePage
 	
 	void DisplayReward()
 	{
-		if(RaidManager.RaidID != 1) {
-			return;
-		}
-
 		int exp = ClientTableDataBaseDefine.Raid_Info.GetIntColumn(RaidManager.RaidID, (int)FieldRaidInfo.FIELD.RewardCharPoint);
 		expLabel.text = exp.ToString();
 		
@@ -136,10 +127,6 @@ public class RaidPage : RevertiblePage
 	
 	void DisplayRaidInfo()
 	{
-		if(RaidManager.RaidID != 1) {
-			return;
-		}
-		
 		string raidName = ClientTableDataBaseDefine.Raid_Info.GetStringColumn(RaidManager.RaidID, (int)FieldRaidInfo.FIELD.RaidName);
 		raidNameLabel.text = Localization.Get(raidName);
 		

@@ -240,10 +240,14 @@ public class RaidTests : ServerRunTest
 			"NewStageNode[1].OnClick", "wait 1", "StageInfoPopup.OnClickReadyButton", "wait 1",
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
 			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
-			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickRaid", "wait 20", "show RaidPage.gameObject");
+			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickRaid", "wait 20", "show RaidPage.gameObject",
+			"RaidPage.OnTab2ndMonsterButton", "wait 2", "show RaidPage.monsterNameLabel", "show RaidPage.raidStoryLabel");
 
 		Assert.Equal("True", run.Shown[0]);
 		Assert.StartsWith("RaidPage (shown", run.Shown[1]);
+		// the second boss's tab shows its own name and story
+		Assert.Equal(new[] { "Tide Slime", "A giant slime has flooded the Tidal Grotto. Team up with an ally and bring it down." },
+			run.Shown.Skip(2).ToArray());
 	}
 
 	[Fact]
