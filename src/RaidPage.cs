@@ -41,10 +41,8 @@ public class RaidPage : RevertiblePage
 		RaidManager.RaidID = 1;
 		RaidManager.IsPublicRoom = 1;
 
-		// The texture loads only when none is assigned. Boss tab switches load it explicitly.
-		if(monsterSprite.mainTexture == null) {
-			StartCoroutine(LoadMonsterTexture());
-		}
+		// The texture of boss 1 loads unless it is the one already loaded.
+		StartCoroutine(LoadMonsterTexture());
 
 		InitializeTabButton();
 		RefreshAll();

@@ -241,13 +241,14 @@ public class RaidTests : ServerRunTest
 			"BattleReadyPage.OnBattleStart", "wait 1", "FriendAccompanyPopup.OnBattleStart", "wait 1", "PopupDialog.OnClick2ndButton",
 			"wait 14", "UIAutoModeButton.OnClickChangeButtonState", "wait 60", "show BattleController.isVictory",
 			"UIBattleResultPVE.OnClickTouchToScreen", "wait 8", "BattleUI.OnClickRaid", "wait 20", "show RaidPage.gameObject",
-			"RaidPage.OnTab2ndMonsterButton", "wait 2", "show RaidPage.monsterNameLabel", "show RaidPage.raidStoryLabel");
+			"RaidPage.OnTab2ndMonsterButton", "wait 2", "show RaidPage.monsterNameLabel", "show RaidPage.raidStoryLabel",
+			"ResourceMenu.OnClickBackButton", "wait 2", "RaidPage.OnClickOpenPage", "wait 2", "show RaidPage.monsterSprite");
 
 		Assert.Equal("True", run.Shown[0]);
 		Assert.StartsWith("RaidPage (shown", run.Shown[1]);
-		// the second boss's tab shows its own name and story
-		Assert.Equal(new[] { "Tide Slime", "A giant slime has flooded the Tidal Grotto. Team up with an ally and bring it down." },
-			run.Shown.Skip(2).ToArray());
+		// the second boss's tab shows its own name and story; the page opened again is back on the first boss and its picture
+		Assert.Equal(new[] { "Tide Slime", "A giant slime has flooded the Tidal Grotto. Team up with an ally and bring it down.",
+			"Raid_Monster_001 (UnityEngine.Texture2D)" }, run.Shown.Skip(2).ToArray());
 	}
 
 	[Fact]
