@@ -342,11 +342,10 @@ public class MailItemController : MonoBehaviour {
         switch (MyRewardType)
         {
             case TypeREWARDTYPE.REWARD_TYPE.HERO:
-                // The full-inventory cases return with the wait overlay still shown; the overlay
-                // is not hidden anywhere in this method.
                 if (!ISingletonDontDestroy<AcquiredUnitList>.Instance.IsAddSlotCount())
                 {
                     ClientGameDefine.MsgNotify("영웅 인벤토리가 가득 찼습니다.\n\n인벤토리를 비워 주세요");
+                    ISingletonDontDestroy<Main>.Instance.HideWait();
                     return;
                 }
 				break;
@@ -354,6 +353,7 @@ public class MailItemController : MonoBehaviour {
 				if (!ISingletonDontDestroy<ItemDataManager>.Instance.IsAddSlotCount())
 				{
 					ClientGameDefine.MsgNotify("장비 인벤토리가 가득 찼습니다.\n\n인벤토리를 비워 주세요");
+					ISingletonDontDestroy<Main>.Instance.HideWait();
 					return;
 				}
 				break;
@@ -362,6 +362,7 @@ public class MailItemController : MonoBehaviour {
 					if (!ISingletonDontDestroy<ItemDataMaterialManager>.Instance.IsAddSlotCount())
 					{
 						ClientGameDefine.MsgNotify("재료 인벤토리가 가득 찼습니다.\n\n인벤토리를 비워 주세요");
+						ISingletonDontDestroy<Main>.Instance.HideWait();
 						return;
 					}
 				break;

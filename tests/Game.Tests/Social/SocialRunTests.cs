@@ -152,6 +152,28 @@ public class SocialRunTests : ServerRunTest
 	}
 
 	[Fact]
+	public void AHeroMailWithTheHeroInventoryFullIsRefusedWithoutBlockingTheMailbox()
+	{
+		ServerAccount account = Account(610015, "Postman");
+		while (account.Heroes.Count < 40)	// Inven_Slot_Expansion row 1: 40 heroes
+		{
+			OwnedHero copy = account.Heroes[1].Clone();
+			copy.Key = account.NewKey();
+			copy.Leader = false;
+			copy.WeaponKey = 0;
+			copy.EquipKeys = new long[6];
+			account.Heroes.Add(copy);
+		}
+		StartRun.Result run = Run(610015, "Postman", "MailPage.OnClickOpenPage", "wait 2", "MailManager.AllReceive_MailItem_Click", "wait 2",
+			"MailReceivedPopup.OnClickConfirm", "MailItemController[0].OnClick_ReceiveThisItem", "wait 2", "show MailManager._receivedMailCountText",
+			"show Main.waitIcon");
+
+		// The hero mail stays, and the refusal leaves no wait icon over the mailbox.
+		Assert.Equal("1", run.Shown[0]);
+		Assert.StartsWith("WaitIcon(Clone) (hidden", run.Shown[1]);
+	}
+
+	[Fact]
 	public void AFriendRequestIsAcceptedBetweenTwoUsersAndADeleteAndARejectReachTheOther()
 	{
 		string[] findBen = { "FriendsManager.OnClick_FriendAdd", "wait 1", "FriendsManager.AddFriend_InputField = Ben", "FriendsManager.InputSend", "wait 3" };
