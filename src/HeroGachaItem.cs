@@ -40,7 +40,7 @@ public class HeroGachaItem : MonoBehaviour
 
     public bool IsActive()
     {
-        return _isActive;
+        return _isOpened;
     }
 
     /// <summary>
@@ -151,8 +151,8 @@ public class HeroGachaItem : MonoBehaviour
             _animationController.Play(_actionAnimation);
         }
 
-        // Both flags are set only after the effect has loaded, so auto-open still sees a book as
-        // unopened while its load is pending.
+        // Both flags are set only after the effect has loaded; auto-open reads _isOpened, which the
+        // tap sets, so a book still loading its effect is not opened twice.
         _isAction = true;
         _isActive = true;
         return true;

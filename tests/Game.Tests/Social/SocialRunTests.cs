@@ -52,17 +52,24 @@ public class SocialRunTests : ServerRunTest
 			"HeroGachaBuyPage.OnClickConfirm",
 			"wait 8",
 			"show HeroGachaConfirm._heroMiniInfo",
+			"show HeroGachaItem[0]._button",
+			"HeroGachaItem[0].OnClickBook",
+			"wait 0.03",
 			"HeroGachaConfirm.OnAutoOpen",
 			"wait 4",
-			"show HeroGachaConfirm._buttonGroup");
+			"show HeroGachaConfirm._buttonGroup",
+			"show HeroGachaConfirm._openCallBackCount");
 
 		Assert.Equal(heroes + 11, account.Heroes.Count);
 		// The confirm button's price (Gacha_Store row 3: 270 garnets), the eleven books of the summon shown, and once
-		// they have opened, the confirm's buttons.
+		// they have opened, the confirm's buttons. A book tapped just before the auto-open, its effect still loading,
+		// is opened once: one open a book.
 		Assert.Equal("Buy (270)", run.Shown[0]);
 		Assert.StartsWith("11: ", run.Shown[1]);
 		Assert.Equal(11, run.Shown[1].Split(';').Count(b => b.Contains("(shown")));
-		Assert.StartsWith("_buttonGroup (shown", run.Shown[2]);
+		Assert.StartsWith("_button (shown", run.Shown[2]);
+		Assert.StartsWith("_buttonGroup (shown", run.Shown[3]);
+		Assert.Equal("11", run.Shown[4]);
 	}
 
 	[Fact]
