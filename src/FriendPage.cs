@@ -39,8 +39,8 @@ public class FriendPage : RevertiblePage
 	public override void OnOpenPage (Texture blurTexture)
 	{
 		// Replaces the blur made in OnEnable with the texture the caller supplies.
-		blurTexture_.mainTexture = blurTexture;
 		gameObject.SetActive (true);
+		blurTexture_.mainTexture = blurTexture;
 	}
 
 	

@@ -397,6 +397,8 @@ public class SocialRunTests : ServerRunTest
 			{
 				"LobbyPage.OnOpenFriendPage FriendPage",
 				"wait 3",
+				"show FriendPage.blurTexture_.mainTexture.m_InstanceID",
+				"show BackgroundBlur.rt.m_InstanceID",
 				"show FriendListItemController[0].NickName_Label",
 				"FriendListItemController[0].OnClick_PvP",
 				"wait 15",
@@ -407,10 +409,12 @@ public class SocialRunTests : ServerRunTest
 			},
 			610009, "Finn", look.Concat(new[] { "show FriendPvPPopup.DescriptionText" }).ToArray());
 
+		// The friends page shows the blur that the lobby took as it opened it, not the one of the page's own enable.
+		Assert.NotEqual(runs[0].Shown[1], runs[0].Shown[0]);
 		// Eve's own popup waits while Finn's shows her invitation; her cancel closes both.
-		Assert.Equal("Finn", runs[0].Shown[0]);
-		Assert.StartsWith("FriendPvPPopup (shown", runs[0].Shown[1]);
-		Assert.StartsWith("FriendPvPPopup (hidden", runs[0].Shown[2]);
+		Assert.Equal("Finn", runs[0].Shown[2]);
+		Assert.StartsWith("FriendPvPPopup (shown", runs[0].Shown[3]);
+		Assert.StartsWith("FriendPvPPopup (hidden", runs[0].Shown[4]);
 		Assert.Contains(runs[1].Shown, l => l.StartsWith("FriendPvPPopup (shown"));
 		Assert.StartsWith("FriendPvPPopup (hidden", runs[1].Shown[14]);
 		Assert.Contains("Eve", runs[1].Shown[15]);
