@@ -42,7 +42,7 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 
 	/// <summary>
 	/// _CallFriendPage and _CallReceiveRequestPage choose which dialog button layout and which list
-	/// updates the reply handlers use. InitSelfUserInfoPopup sets both to true on every call.
+	/// updates the reply handlers use. InitUserInfoPopup sets them from its caller's flags.
 	/// </summary>
 	bool _CallFriendPage = true;
 	bool _CallReceiveRequestPage = false;
@@ -147,8 +147,6 @@ public class FriendsUserInfoPopupManager : LobbyPopup
 	// 친구 리스트, 요청에서 팝업 정보를 불러왔을 경우
 	public void InitSelfUserInfoPopup(FriendManager.FriendStruct _MySimpleInfo)
 	{
-		_CallFriendPage = true;
-		_CallReceiveRequestPage = true;
 		_MyInfo = _MySimpleInfo;
 
 		// 파티보기 HeroSlot을 새로 만들어 줌
