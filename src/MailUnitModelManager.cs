@@ -117,9 +117,9 @@ public class MailUnitModelManager : LobbyPopup
             firstSetting = true;
             _oldPosition = Model_Point.transform.localPosition;
             _oldRotation = Model_Point.transform.localRotation.eulerAngles;
-
-            Unit_Object.SetOldTransform(_oldPosition, _oldRotation, 1);
         }
+
+        Unit_Object.SetOldTransform(_oldPosition, _oldRotation, 1);
 
         Unit_Object.heroId = this.MyTDBID;
         Unit_Object.groupId = ClientTableDataBaseDefine.Hero.GetintColumn(MyTDBID, FieldHero.FIELD.GroupID);

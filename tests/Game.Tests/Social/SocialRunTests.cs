@@ -126,6 +126,9 @@ public class SocialRunTests : ServerRunTest
 	[Fact]
 	public void ReceiveAllTakesTheCurrencyMailsAndTheHeroMailShowsItsHero()
 	{
+		ServerAccount account = Account(610002, "Postman");
+		MailEntry pyra = account.Mails.Last();
+		account.Mails.Add(new MailEntry { Key = account.NewKey(), Type = pyra.Type, Category = pyra.Category, ItemId = 106, Count = 1, Expire = pyra.Expire });
 		StartRun.Result run = Run(610002, "Postman",
 			"MailPage.OnClickOpenPage",
 			"wait 2",
@@ -141,12 +144,19 @@ public class SocialRunTests : ServerRunTest
 			"MailItemController[0].OnClick_ReceiveThisItem",
 			"wait 2",
 			"show MailUnitModelManager.MyHeroName",
+			"MailUnitModelManager.OnClick_Confirm",
+			"wait 1",
+			"MailItemController[0].OnClick_ReceiveThisItem",
+			"wait 2",
+			"show MailUnitModelManager.MyHeroName",
+			"show MailUnitModelManager.Model_Object.UnitDisplay._toolType",
 			"MailUnitModelManager.OnClick_Detail",
 			"wait 1",
 			"show HeroDetailPopup");
 
-		// The starting account's gold and garnet mails and the day's attendance gold; its hero mail stays.
-		Assert.Equal(new[] { "4", "1" }, run.Shown.Take(2));
+		// The starting account's gold and garnet mails and the day's attendance gold, and a second hero mail; the hero
+		// mails stay.
+		Assert.Equal(new[] { "5", "2" }, run.Shown.Take(2));
 		// One card a currency, with the sum of its mails.
 		Assert.Contains("2,000", run.Shown[2]);
 		Assert.Contains("100", run.Shown[3]);
@@ -155,7 +165,9 @@ public class SocialRunTests : ServerRunTest
 		// the hero in the mail's viewer, whose detail button opens the hero's page.
 		Assert.Equal("[00FFDF][Ardan][-] Received Pyra ([D22727FF]Fire[-]; grade 3). x1 from Ardan", run.Shown[5]);
 		Assert.Equal("Pyra", run.Shown[6]);
-		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[7]);
+		// The second hero's model, like the first, gets the viewer's spawn transform (its tool type 1).
+		Assert.Equal(new[] { "Nerin", "1" }, run.Shown.Skip(7).Take(2));
+		Assert.StartsWith("HeroDetailPopup (shown", run.Shown[9]);
 	}
 
 	[Fact]
