@@ -542,9 +542,6 @@ public class EquipPopup :  LobbyDirectnalPopup
 				result = ClientGameDefine.IsEnableCraftItem( itemData.exp, itemData.level, itemData.GetGrade(), ( int )itemData.limitLevel );
 		}
 
-		result = false;
-
-
 		if( craftBtn_ != null )
 			craftBtn_.SetActive( result );
 	}
