@@ -357,9 +357,7 @@ public class EquipCraftingPage : RevertiblePage
 			return;
 		}
 
-		// The 64-bit keys are narrowed to int for the popup. The popup widens them back to long
-		// for its lookups, so keys above int range will not round-trip.
-		equipCraftingPopup.Set(EquipCraftingPopup.State.Ready, (int)selectItemUniqueKey, (int)materialItemUniqueKey, GetCost());
+		equipCraftingPopup.Set(EquipCraftingPopup.State.Ready, selectItemUniqueKey, materialItemUniqueKey, GetCost());
 	}
 
 	private void	OnConfirmGoToShop()

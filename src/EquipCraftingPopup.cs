@@ -28,8 +28,8 @@ public class EquipCraftingPopup : LobbyPopup
 
 
 	private State	state;
-	private int selectItemUniqueKey;
-	private int materialItemUniqueKey;
+	private long selectItemUniqueKey;
+	private long materialItemUniqueKey;
 	private MainEquipmentSlot selectItemIcon;
 	private MainEquipmentSlot materialItemIcon;
 	private int		cost;
@@ -76,7 +76,7 @@ public class EquipCraftingPopup : LobbyPopup
 	/// The cost is passed in from the page and not recomputed here, so the popup shows exactly what
 	/// the page showed.
 	/// </summary>
-	public void Set(State _state, int _selectItemUniqueKey, int _materialItemUniqueKey = 0, int _cost = 0)
+	public void Set(State _state, long _selectItemUniqueKey, long _materialItemUniqueKey = 0, int _cost = 0)
 	{
 		selectItemUniqueKey		= _selectItemUniqueKey;
 		materialItemUniqueKey	= _materialItemUniqueKey;
