@@ -531,6 +531,12 @@ public class EquipCraftingPage : RevertiblePage
 		packet.parse(ref limitLevel);
 		packet.parse(ref needGold);
 
+		if(compound != (short)EN_MESSAGE_FLAG.FLAG.SM_RESPONSE_SUCCEED)
+		{
+			ClientGameDefine.MsgNotify(((EN_MESSAGE_FLAG.FLAG)compound).ToString(), false);
+			return false;
+		}
+
 		ItemDataManager.ItemInfo itemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemKey);
 
 		if(!ClientTableDataBaseDefine.Equipment.Check( itemInfo.uniqueID ))
