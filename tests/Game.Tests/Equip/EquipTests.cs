@@ -121,6 +121,41 @@ public class EquipTests : ServerRunTest
 		Assert.Equal(7, hero.WeaponKey);
 	}
 
+	// The top-rank weapon 2005 at its level limit, 30, offers crafting in its popup; a second 2005 is the material.
+	// Their keys lie above the 32-bit range (the low half of the first is 7, the key of 2001 level 30). The crafting
+	// page's rows follow its two icons: the weapon itself (chosen first, the server refuses it), then the other 2005.
+	[Fact]
+	public void CraftingRaisesATopRankWeaponsLimit()
+	{
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(170015, out created);
+		account.Items.Add(new OwnedItem { Key = (1L << 32) + 7, TableId = 2005, Level = 30 });
+		account.Items.Add(new OwnedItem { Key = (1L << 32) + 8, TableId = 2005 });
+		StartRun.Result run = Run(170015, ToEquipManager.Concat(new[]
+		{
+			"tap MainEquipmentSlot[4].itemButton", "wait 1",
+			"show EquipManagerPage.invenEquipPopup_.craftBtn_.activeSelf",
+			"EquipManagerPage.OnClickCraftingPage EquipCraftingPage", "wait 1",
+			"show EquipCraftingPage.selectItemNameLabel",
+			"tap MainEquipmentSlot[1].itemButton",
+			"show EquipCraftingPage.costLabel",
+			"EquipCraftingPage.OnClickCraft", "wait 1",
+			"show EquipCraftingPopup.selectItemIcon.info_.uniqueID",
+			"EquipCraftingPopup.OnClickConfirm", "wait 2",
+			"show PopupDialog.defaultLayout.description",
+			"PopupDialog.OnClick1stButton", "wait 1",
+			"tap MainEquipmentSlot[3].itemButton",
+			"EquipCraftingPage.OnClickCraft", "wait 1",
+			"EquipCraftingPopup.OnClickConfirm", "wait 3",
+			"show AccountDataManager.gold",
+		}).ToArray());
+
+		Assert.Equal(new[] { "True", "Master Blade", "1000", "2005", "The material items are not valid.", "29000" }, run.Shown);
+		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 4294967303 material 4294967304", serverLog.ToString());
+		Assert.Equal(1, account.FindItem((1L << 32) + 7).Crafting);
+		Assert.Null(account.FindItem((1L << 32) + 8));
+	}
+
 	[Fact]
 	public void SaleOfTwoWeaponsPaysTheirPrices()
 	{
