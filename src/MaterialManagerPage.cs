@@ -186,7 +186,7 @@ public class MaterialManagerPage : RevertiblePage
 		// handler가 등록되어있으면 value 순서대로 받는다.
 		// scroll에서 handler에 Sort 요청
 		// handler에서 slot에 display 요청
-		handler.RegisterSlotData(slot.info_.uniqueID, -1, false);
+		handler.RegisterSlotData(slot.info_.displayIndex, -1, false);
 
 		// selectedInvenSlot_ holds the material's uniqueID, which RefreshItemContents passes to
 		// GetItemInfo.

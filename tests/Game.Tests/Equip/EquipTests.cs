@@ -188,6 +188,7 @@ public class EquipTests : ServerRunTest
 			"show MaterialManagerPage.mtlHandler_.itemSortList_.Count",
 			"show MaterialSlot[2].info_.uniqueID",
 			"tap MaterialSlot[2].itemButton",
+			"show MaterialSlot[2].IsChecked",
 			"show MaterialManagerPage.itemName_");
 
 		// Growth materials are the types 1 to 3 (3001 to 3003), equipment materials type 4 (3004).
@@ -195,7 +196,7 @@ public class EquipTests : ServerRunTest
 		ServerAccount account = server.Game.Accounts.Get(170005, out created);
 		Assert.Equal(account.Materials.Keys.Count(id => id >= 3001 && id <= 3003).ToString(), run.Shown[0]);
 		Assert.Equal("1", run.Shown[1]);
-		Assert.Equal(new[] { "3002", "Evolution Stone" }, run.Shown.Skip(2));
+		Assert.Equal(new[] { "3002", "True", "Evolution Stone" }, run.Shown.Skip(2));
 	}
 
 	[Fact]
