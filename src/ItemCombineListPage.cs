@@ -697,15 +697,14 @@ public class ItemCombineListPage : RevertiblePage
 			resultSlot_.SetChecked(false, InventoryItemSlot.ItemCheckType.None);
 		}
 		
+		// Keys are cleared before CheckResourceList gives each accessory slot its own item, so
+		// each selection starts empty and keeps its keys for the combine's enchanted-item check.
+		rowResUniqueKey_.Clear();
 		CheckResourceList();
 		magSelectRecipe_.SetActive(false);
 		itemCombineButton_.SetActive(true);
 
 		CalcCombineCost(slot.uniqueID);
-		// Keys are cleared after CheckResourceList has used them to give each accessory slot its
-		// own item. Every slot is assigned inside that one call, so the list can start empty for
-		// the next selection.
-		rowResUniqueKey_.Clear();
 		AddRecentlyFomula(slot.uniqueID);
 	}
 
@@ -742,12 +741,12 @@ public class ItemCombineListPage : RevertiblePage
 	public void OnClikItemCombine()
 	{
 		ItemDataManager.ItemInfo itemInfo = new ItemDataManager.ItemInfo();
-		// If any chosen material has a level above 0, the request waits for the player to confirm
-		// in a two-button dialog. Otherwise it is sent right away.
+		// If any chosen material has a level above 1, its first, the request waits for the player to
+		// confirm in a two-button dialog. Otherwise it is sent right away.
 		for (int i = 0; i < rowResUniqueKey_.Count; i++)
 		{
 			ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(rowResUniqueKey_[i], ref itemInfo);
-			if( itemInfo.level > 0 )
+			if( itemInfo.level > 1 )
 			{
 			    ISingletonDontDestroy<Main>.Instance.PopupDialogDefault(
 												PopupDialog.Type.TwoButton, 

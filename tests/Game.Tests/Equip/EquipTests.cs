@@ -306,6 +306,10 @@ public class EquipTests : ServerRunTest
 	public void CombineTakesAnItemAndAMaterialAndItsObtainPlaceLeadsToTheIngredientsRecipe()
 	{
 		// The recipe list: 2004 (row 0) and 2002 (row 1); then the result slot and the ingredient slots (2002 at 3).
+		// A second 2002, enchanted to level 2, is the ingredient of a second combine, which asks first.
+		bool created;
+		ServerAccount account = server.Game.Accounts.Get(170010, out created);
+		account.Items.Add(new OwnedItem { Key = 1000, TableId = 2002, Level = 2 });
 		StartRun.Result run = Run(170010,
 			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
 			"EquipmentPage.OnClickItemCombineButton ItemCombineListPage", "wait 2",
@@ -316,10 +320,16 @@ public class EquipTests : ServerRunTest
 			"show ItemCombineListPage.resultSlot_.info_.uniqueID",
 			"tap EquipmentSlot[0].itemButton",
 			"ItemCombineListPage.OnClikItemCombine", "wait 2",
-			"show ItemCombineListPage.acquiredItemPopup_.popupMSG_");
+			"show ItemCombineListPage.acquiredItemPopup_.popupMSG_",
+			"EquipPopup.OnConfirm", "wait 1",
+			"tap EquipmentSlot[0].itemButton",
+			"ItemCombineListPage.OnClikItemCombine", "wait 1",
+			"show PopupDialog.defaultLayout.description",
+			"PopupDialog.OnClick2ndButton", "wait 2");
 
-		Assert.Equal(new[] { "1,000", "2002", "Got Drake Scale Mail." }, run.Shown);
+		Assert.Equal(new[] { "1,000", "2002", "Got Drake Scale Mail.", "An enchanted item is selected as a material. Combine anyway?" }, run.Shown);
 		Assert.Contains("<- CM_QRY_ITEM_COMBINE result 2004 keys 2,0", serverLog.ToString());
+		Assert.Contains("<- CM_QRY_ITEM_COMBINE result 2004 keys 1000,0", serverLog.ToString());
 	}
 
 	[Fact]
