@@ -198,10 +198,11 @@ public class ProductionTabPage : BaseTabPage
 		}
 
 		MaterialSlot materialSlot = _gameObject.GetComponent<MaterialSlot>();
-		if(materialItemSlot == null) {
+		if(materialSlot == null) {
 			return;
 		}
 
+		selectProductionID = materialSlot.info_.uniqueID;
 		RefreshAll();
 	}
 	
