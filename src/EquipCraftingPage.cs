@@ -124,9 +124,9 @@ public class EquipCraftingPage : RevertiblePage
 
 		ItemDataManager.ItemInfo itemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(selectItemUniqueKey);
 
-		// Keys that are not in the Equipment table stop here, so the filter is never set and the
-		// page stays inactive.
-		if(!ClientTableDataBaseDefine.Equipment.Check( itemInfo.uniqueID ))
+		// No item (the equipment menu's button chooses none), or keys that are not in the Equipment
+		// table, stop here, so the filter is never set and the page stays inactive.
+		if(itemInfo == null || !ClientTableDataBaseDefine.Equipment.Check( itemInfo.uniqueID ))
 		{
 			return;
 		}

@@ -131,7 +131,13 @@ public class EquipTests : ServerRunTest
 		ServerAccount account = server.Game.Accounts.Get(170015, out created);
 		account.Items.Add(new OwnedItem { Key = (1L << 32) + 7, TableId = 2005, Level = 30 });
 		account.Items.Add(new OwnedItem { Key = (1L << 32) + 8, TableId = 2005 });
-		StartRun.Result run = Run(170015, ToEquipManager.Concat(new[]
+		StartRun.Result run = Run(170015, new[]
+		{
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickEquipCraftingButton EquipCraftingPage", "wait 1",	// no item chosen: the page stays shut
+			"show EquipCraftingPage.gameObject.activeSelf",
+			"ResourceMenu.OnClickHomeButton", "wait 2",
+		}.Concat(ToEquipManager).Concat(new[]
 		{
 			"tap MainEquipmentSlot[4].itemButton", "wait 1",
 			"show EquipManagerPage.invenEquipPopup_.craftBtn_.activeSelf",
@@ -150,7 +156,7 @@ public class EquipTests : ServerRunTest
 			"show AccountDataManager.gold",
 		}).ToArray());
 
-		Assert.Equal(new[] { "True", "Master Blade", "1000", "2005", "The material items are not valid.", "29000" }, run.Shown);
+		Assert.Equal(new[] { "False", "True", "Master Blade", "1000", "2005", "The material items are not valid.", "29000" }, run.Shown);
 		Assert.Contains("<- C2S_ITEM_MAX_ENCHANT_LV_UP item 4294967303 material 4294967304", serverLog.ToString());
 		Assert.Equal(1, account.FindItem((1L << 32) + 7).Crafting);
 		Assert.Null(account.FindItem((1L << 32) + 8));
