@@ -18,7 +18,6 @@ public class HeroGachaItem : MonoBehaviour
     GameObject _openEffect;
 
     bool _isAction;
-    bool _isActive;
     bool _isOpened;
 
     string _idleAnimation               = string.Empty;
@@ -49,8 +48,7 @@ public class HeroGachaItem : MonoBehaviour
     /// </summary>
     public void Init(long uniqueKey, int level, int maxLevel, int rank, string bookBundleName, string bookAssetName, string idleAnimation, string actionAnimation, string effectBundleName, string effectAssetName, string openBundleName, string openAssetName, string openSoundBundleName, string openSoundAssetName, OpenCallBack cb)
     {
-        // Marked unopened; it turns true only once the open effect has loaded.
-        _isActive = false;
+        // Marked unopened; the tap marks it opened.
         _isOpened = false;
         _openCallBack = cb;
         if (_heroSlot == null)
@@ -151,10 +149,9 @@ public class HeroGachaItem : MonoBehaviour
             _animationController.Play(_actionAnimation);
         }
 
-        // Both flags are set only after the effect has loaded; auto-open reads _isOpened, which the
+        // The action starts only after the effect has loaded; auto-open reads _isOpened, which the
         // tap sets, so a book still loading its effect is not opened twice.
         _isAction = true;
-        _isActive = true;
         return true;
      }
 
