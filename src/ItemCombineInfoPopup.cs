@@ -124,17 +124,18 @@ public class ItemCombineInfoPopup : LobbyPopup
 			return;
 		}
 		this.acquireLocationBtn_.SetActive(true);
-		this.DisplayObtainPlaceList(itemInfo.uniqueID);
+		this.DisplayObtainPlaceList(itemInfo.uniqueID, true);
 		this.itemChangeBtn_.SetActive(false);
 		this.RefreshMaterialSlot(itemInfo);
 	}
 
-	private void DisplayObtainPlaceList(int itemID)
+	private void DisplayObtainPlaceList(int itemID, bool isMaterial = false)
 	{
 		this.placeInfoList_.Clear();
-		TypeACQUIRETYPE.ACQUIRE_TYPE intColumn = (TypeACQUIRETYPE.ACQUIRE_TYPE)ClientTableDataBaseDefine.Equipment.GetintColumn(itemID, FieldEquipment.FIELD.EnhancementRoute);
-		TypeACQUIRETYPE.ACQUIRE_TYPE intColumn2 = (TypeACQUIRETYPE.ACQUIRE_TYPE)ClientTableDataBaseDefine.Equipment.GetintColumn(itemID, FieldEquipment.FIELD.Route1);
-		TypeACQUIRETYPE.ACQUIRE_TYPE intColumn3 = (TypeACQUIRETYPE.ACQUIRE_TYPE)ClientTableDataBaseDefine.Equipment.GetintColumn(itemID, FieldEquipment.FIELD.Route2);
+		// A material's routes are in the Material table, an equipment item's in the Equipment table.
+		TypeACQUIRETYPE.ACQUIRE_TYPE intColumn = (TypeACQUIRETYPE.ACQUIRE_TYPE)(isMaterial ? ClientTableDataBaseDefine.Material.GetintColumn(itemID, FieldMaterial.FIELD.EnhancementRoute) : ClientTableDataBaseDefine.Equipment.GetintColumn(itemID, FieldEquipment.FIELD.EnhancementRoute));
+		TypeACQUIRETYPE.ACQUIRE_TYPE intColumn2 = (TypeACQUIRETYPE.ACQUIRE_TYPE)(isMaterial ? ClientTableDataBaseDefine.Material.GetintColumn(itemID, FieldMaterial.FIELD.Route1) : ClientTableDataBaseDefine.Equipment.GetintColumn(itemID, FieldEquipment.FIELD.Route1));
+		TypeACQUIRETYPE.ACQUIRE_TYPE intColumn3 = (TypeACQUIRETYPE.ACQUIRE_TYPE)(isMaterial ? ClientTableDataBaseDefine.Material.GetintColumn(itemID, FieldMaterial.FIELD.Route2) : ClientTableDataBaseDefine.Equipment.GetintColumn(itemID, FieldEquipment.FIELD.Route2));
 		this.ParsePlaceInfo(intColumn, itemID);
 		this.ParsePlaceInfo(intColumn2, itemID);
 		this.ParsePlaceInfo(intColumn3, itemID);
