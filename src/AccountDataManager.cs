@@ -432,8 +432,7 @@ public class AccountDataManager : ISingletonDontDestroy<AccountDataManager> {
 	}
 
 	/// <summary>
-	/// Unlike RecvAccountInfo, GARNET here is set to paid plus free garnet, and FREEGARNET is not
-	/// set separately.
+	/// As in RecvAccountInfo, GARNET is set to the paid garnet and FREEGARNET to the free garnet.
 	/// </summary>
 	public static bool RecvCurrencyInfo(PacketRecv packet)
 	{
@@ -481,7 +480,8 @@ public class AccountDataManager : ISingletonDontDestroy<AccountDataManager> {
 		ISingletonDontDestroy<ItemDataMaterialManager>.Instance.CurrentSlotCountID = materialSlot;
 
 		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.CRYSTAL, cystal);
-		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.GARNET, garnet + freegarnet);
+		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.GARNET, garnet);
+		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.FREEGARNET, freegarnet);
 		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.GOLD, gold);
 		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.FRIENDSHIP_POINT, friendship_point);
 		ResourceMenu.SetGoodsDataStatic(TypeCOSTTYPE.COST_TYPE.ARENACOIN, arenaCoin);

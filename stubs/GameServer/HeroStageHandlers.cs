@@ -86,15 +86,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// All currencies at once; its handler keeps them without touching the lobby's menu, so it also works in battle.
-		/// The handler keeps the garnet plus the free garnet as the paid garnet, which the account info, UPDATE_GARNET
-		/// and the garnet shown (paid plus free) take as the paid one alone, and leaves the free garnet as it was: so the
-		/// free garnet goes as 0 here.
+		/// All currencies at once, the paid and the free garnet apart as in the account info; its handler keeps them
+		/// without touching the lobby's menu, so it also works in battle.
 		/// </summary>
 		internal static void SendCurrency(Session s, ServerAccount a)
 		{
 			s.Send(Wire.Packet((int)EN_NETWORK.ACK.CURRENCY_INFO).W(Wire.OK).W(a.HeroSlots).W(a.ItemSlots).W(a.MaterialSlots)
-				.W(a.Crystal).W(a.Garnet).W(0).W(a.Gold).W(a.FriendshipPoint).W(a.ArenaCoin)
+				.W(a.Crystal).W(a.Garnet).W(a.FreeGarnet).W(a.Gold).W(a.FriendshipPoint).W(a.ArenaCoin)
 				.W(a.Mandolin).W(a.MaxMandolin).W(a.KeyChargeSeconds), "gold=" + a.Gold + " garnet=" + a.Garnet + " mandolin=" + a.Mandolin);
 		}
 

@@ -74,7 +74,8 @@ public class StoryTests : ServerRunTest
 	public void AWonStageRaisesAnAchievementToItsReachedPopupAndReward()
 	{
 		// achievement 2 counts the battles won (MOVE_TYPE 1: its go-to is the adventure), 5 of them for 20 garnet; the
-		// account starts it at 4. The garnet shown (paid and free) follows the account: the stage's 5, then the reward's 20.
+		// account starts it at 4. The garnet shown (paid and free) follows the account: the stage's 5, then the reward's 20;
+		// the currencies sent with the battle's start and result (CURRENCY_INFO) carry the paid and free garnet apart.
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(560009, out created);
 		account.Social.MissionProgress[2] = 4;
