@@ -54,7 +54,8 @@ public class TutorialCaption : MonoBehaviour
 
 	void OnDisable()
 	{
-		// Forces the caption to be set again on the next enable.
+		// Forces the caption to be set again, and local mode to count from 0, on the next enable.
 		_currentIndex = -1;
+		_updateTimer = 0f;
 	}
 }
