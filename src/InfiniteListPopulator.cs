@@ -202,9 +202,8 @@ public class InfiniteListPopulator : MonoBehaviour
         switch (orderingType) {
             case OrderingType.Vertical:
             {
-                // Distance from the first to the last pool view. A recycled view jumps this plus
-                // one cell, which is one full pool span. For 11 views of 94 in one column: 940 +
-                // 94 = 1034.
+                // Distance from the first to the last pool view; a recycled view moves by the
+                // rows between its old and new cells (PrepareListItemWithIndex), not by this.
                 _offsetChange = ItemPool[0].localPosition.y - ItemPool[ItemPool.Count - 1].localPosition.y;
 
                 UIScrollView verticalScrollView = this.GetComponent<UIScrollView>();
@@ -293,21 +292,27 @@ public class InfiniteListPopulator : MonoBehaviour
     }
 
 	/// <summary>
-	/// Moves a view one pool span toward newIndex and rebinds it. In the vertical case a lower
-	/// index moves it up, and in the horizontal case left.
+	/// Moves a view to newIndex's cell, a pool span away, and rebinds it. In the vertical case a
+	/// lower index moves it up, and in the horizontal case left.
 	/// </summary>
 	void PrepareListItemWithIndex (Transform item, int newIndex, int oldIndex)    
 	{
 		
 		Transform itemPrefab = item;
 		if (orderingType == OrderingType.Vertical) {
+		    // The view goes to newIndex's cell as RepositionList lays it (data index startIndex in
+		    // cell 0; table.columns cells a row with the centre pivot, one otherwise). With 2 columns
+		    // and 11 views, cell 0 (row 0, column 0) goes to cell 11 (row 5, column 1).
+		    int columns = (itemPrefabPivot == UIWidget.Pivot.Center) ? table.columns : 1;
 		    if(newIndex < oldIndex){			    
                 Vector3 tposition = itemPrefab.localPosition;
-                tposition.y += _offsetChange + cellHeight;
+                tposition.x -= ((oldIndex - startIndex) % columns - (newIndex - startIndex) % columns) * cellWidth;
+                tposition.y += ((oldIndex - startIndex) / columns - (newIndex - startIndex) / columns) * cellHeight;
                 itemPrefab.localPosition = tposition;
 		    }else{
                 Vector3 tposition = itemPrefab.localPosition;
-                tposition.y -= _offsetChange + cellHeight;
+                tposition.x += ((newIndex - startIndex) % columns - (oldIndex - startIndex) % columns) * cellWidth;
+                tposition.y -= ((newIndex - startIndex) / columns - (oldIndex - startIndex) / columns) * cellHeight;
                 itemPrefab.localPosition = tposition;
 		    }
 		} else if (orderingType == OrderingType.Horizontal) {
