@@ -23,15 +23,12 @@ public class LightProbeIntensity : MonoBehaviour
     }
 
     /// <summary>
-    /// In edit mode the globals are pushed every frame, so changes in the inspector or an animation
-    /// show at once.
+    /// In edit mode and in play the globals are pushed every frame, so changes in the inspector or
+    /// an animation show at once.
     /// </summary>
     void Update()
     {
-        if (!Application.isPlaying)
-        {
-            Shader.SetGlobalFloat("_LightProbeMin", min);
-            Shader.SetGlobalFloat("_LightProbeMax", max);
-        }
+        Shader.SetGlobalFloat("_LightProbeMin", min);
+        Shader.SetGlobalFloat("_LightProbeMax", max);
     }
 }
