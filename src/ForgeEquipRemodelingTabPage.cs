@@ -522,9 +522,9 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
         this.GetRemodelingItemList(ref itemList);
         int count = this.itemList.Count;
 
-        // The scroll list is only built when it has no items yet, so later calls reuse the
-        // existing rows. Entries beyond the rows that exist are dropped by the break below.
-        if (this.dynamicScrollList.items.Count == 0 && this.dynamicScrollList.itemCount != count)
+        // The scroll list is built again whenever the item count changes: rows are added for a
+        // longer list, or all hidden for a shorter one, before the loop below shows the first count.
+        if (this.dynamicScrollList.items.Count == 0 || this.dynamicScrollList.itemCount != count)
         {
             this.dynamicScrollList.InitScrollList(count, count);
         }

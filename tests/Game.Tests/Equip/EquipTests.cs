@@ -276,6 +276,8 @@ public class EquipTests : ServerRunTest
 		// (key 3, rank MYSTERY) has one option slot: a lock on it locks them all (Convert_Random_Option's row of
 		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden and its ready state shown (a
 		// tap there sends nothing); unlocked, it is shown. The result shows the new option at once.
+		bool created;
+		OwnedItem item = server.Game.Accounts.Get(170009, out created).FindItem(3);
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
@@ -294,15 +296,27 @@ public class EquipTests : ServerRunTest
 			"tap ForgeEquipRemodelingTabPage[0].startStateButton", "wait 2",
 			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
-			"show AccountDataManager.gold");
+			"show AccountDataManager.gold",
+			"ResourceMenu.OnClickHomeButton", "wait 2",
+			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
+			"EquipmentPage.OnClickEquipSaleButton EquipSalePage", "wait 2",
+			"tap EquipSalePage.equipToggleBtn_", "wait 1",
+			"tap EquipmentSlot[1].itemButton",	// the armour tab's second row, 2004 (key 3)
+			"EquipSalePage.OnClickSellButton", "wait 1",
+			"ItemSalePopup.ClickConfirm", "wait 2",
+			"ResourceMenu.OnClickHomeButton", "wait 2",
+			"ForgePage.OnClickOpenPage", "wait 1",
+			"tap UIToggle[1]", "wait 1",
+			"show ForgeEquipRemodelingTabPage.itemList.Count",
+			"show EquipmentSlot[2]",
+			"tap EquipmentSlot[2].itemButton");
 
 		Assert.Equal(new[] { "1", "Drake Scale Mail", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
-		Assert.Equal(new[] { "49/1", "29000" }, run.Shown.Skip(9));
+		// Sold, 2004 leaves the list, and its row with it (a tap there finds nothing).
+		Assert.Equal(new[] { "49/1", "29000", "0", "no live EquipmentSlot[2]" }, run.Shown.Skip(9));
 		Assert.Single(serverLog.ToString().Split('\n').Where(l => l.Contains("<- CM_QRY_ADVENTURE_REMODELING")));
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
 		// The rank's one slot takes a new option, the other two stay empty.
-		bool created;
-		OwnedItem item = server.Game.Accounts.Get(170009, out created).FindItem(3);
 		Assert.Equal(item.RandomValue[0].ToString(), run.Shown[8]);
 		Assert.NotEqual(0, item.RandomType[0]);
 		Assert.Equal(new byte[] { 0, 0 }, item.RandomType.Skip(1));
