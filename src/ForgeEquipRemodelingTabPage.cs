@@ -458,11 +458,18 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
         // 옵션 힝목에 대한 아이템 능력치 출력.
         for (int i = 0; i < 3; i++)
         {
-            // Slots are only ever turned on here; slots above the count keep whatever active state
-            // they already had, though their labels are still written.
+            // Slots above the count are hidden and unlocked, so a lock left from a higher-rank item
+            // is neither shown nor counted nor sent; their labels are still written.
             if (optionSlotCount > i)
             {
                 optionSlot[i].gameObject.SetActive(true);
+            }
+            else
+            {
+                optionSlot[i].gameObject.SetActive(false);
+                slotState[i] = AdventureRemodelingLockType.FLAG.UNLOCK;
+                lockSprite[i].spriteName = "Lobby_icon_unlock";
+                lockMask[i].gameObject.SetActive(false);
             }
 
             TypeSTATUS.STATUS statusType = (TypeSTATUS.STATUS)selectItemInfo.randomType[i];

@@ -272,17 +272,20 @@ public class EquipTests : ServerRunTest
 	[Fact]
 	public void RemodelingFromTheForgeTabRerollsTheOptions()
 	{
-		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). The armour 2004
-		// (key 3, rank MYSTERY) has one option slot: a lock on it locks them all (Convert_Random_Option's row of
-		// one lock: 2 of 3004 and 2000 gold), which leaves the start button hidden and its ready state shown (a
-		// tap there sends nothing); unlocked, it is shown. The result shows the new option at once.
+		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). Its rows: the armour
+		// 2006 (key 1000, rank HEROIC, three option slots), then 2004 (key 3, rank MYSTERY), which has one option
+		// slot: a lock on it locks them all (Convert_Random_Option's row of one lock: 2 of 3004 and 2000 gold), which
+		// leaves the start button hidden and its ready state shown (a tap there sends nothing); unlocked, it is shown.
+		// The result shows the new option at once.
 		bool created;
-		OwnedItem item = server.Game.Accounts.Get(170009, out created).FindItem(3);
+		ServerAccount account = server.Game.Accounts.Get(170009, out created);
+		OwnedItem item = account.FindItem(3);
+		account.Items.Add(new OwnedItem { Key = 1000, TableId = 2006 });
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
 			"show ForgeEquipRemodelingTabPage.itemList.Count",
-			"tap EquipmentSlot[2].itemButton",
+			"tap EquipmentSlot[3].itemButton",
 			"show ForgeEquipRemodelingTabPage.selectItemName",
 			"show ForgeEquipRemodelingTabPage.costLabel",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
@@ -297,11 +300,16 @@ public class EquipTests : ServerRunTest
 			"show ForgeEquipRemodelingTabPage.optionValueLabel.0",
 			"show ForgeEquipRemodelingTabPage.materialCountLabel",
 			"show AccountDataManager.gold",
+			"tap EquipmentSlot[2].itemButton",
+			"ForgeEquipRemodelingTabPage.OnClickThirdOptionSlot",
+			"tap EquipmentSlot[3].itemButton",
+			"show ForgeEquipRemodelingTabPage.optionSlot.2.activeSelf",
+			"show ForgeEquipRemodelingTabPage.startStateButton.activeSelf",
 			"ResourceMenu.OnClickHomeButton", "wait 2",
 			"LobbyPage.OnClickEquipmentButton EquipmentPage", "wait 1",
 			"EquipmentPage.OnClickEquipSaleButton EquipSalePage", "wait 2",
 			"tap EquipSalePage.equipToggleBtn_", "wait 1",
-			"tap EquipmentSlot[1].itemButton",	// the armour tab's second row, 2004 (key 3)
+			"tap EquipmentSlot[1].itemButton", "tap EquipmentSlot[2].itemButton",	// the armour tab's 2004 (key 3) and 2006
 			"EquipSalePage.OnClickSellButton", "wait 1",
 			"ItemSalePopup.ClickConfirm", "wait 2",
 			"ResourceMenu.OnClickHomeButton", "wait 2",
@@ -311,9 +319,10 @@ public class EquipTests : ServerRunTest
 			"show EquipmentSlot[2]",
 			"tap EquipmentSlot[2].itemButton");
 
-		Assert.Equal(new[] { "1", "Drake Scale Mail", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
-		// Sold, 2004 leaves the list, and its row with it (a tap there finds nothing).
-		Assert.Equal(new[] { "49/1", "29000", "0", "no live EquipmentSlot[2]" }, run.Shown.Skip(9));
+		Assert.Equal(new[] { "2", "Drake Scale Mail", "1000", "50/1", "0", "50/2", "False", "True" }, run.Shown.Take(8));
+		// 2006's third slot locked, 2004 hides it and unlocks it: its one slot is open, so it can start. Sold, both
+		// leave the list, and their rows with them (a tap there finds nothing).
+		Assert.Equal(new[] { "49/1", "29000", "False", "True", "0", "no live EquipmentSlot[2]" }, run.Shown.Skip(9));
 		Assert.Single(serverLog.ToString().Split('\n').Where(l => l.Contains("<- CM_QRY_ADVENTURE_REMODELING")));
 		Assert.Contains("<- CM_QRY_ADVENTURE_REMODELING item 3 locks 0,0,0", serverLog.ToString());
 		// The rank's one slot takes a new option, the other two stay empty.
