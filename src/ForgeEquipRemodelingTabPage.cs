@@ -651,9 +651,9 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
                 RemodelingItemInfo remodelingItemInfo = new RemodelingItemInfo();
                 remodelingItemInfo.ownerHeroUniqueKey = heroInfo.uniqueKey;
                 remodelingItemInfo.itemUniqueKey = heroInfo.equipmentUniqueKey[i];
-                // The item is looked up again by the int-cast key; its uniqueID gives the rank and
-                // its random stats are copied.
-                ItemDataManager.ItemInfo gotItemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo((int)remodelingItemInfo.itemUniqueKey);
+                // The item is looked up again by its key; its uniqueID gives the rank and its random
+                // stats are copied.
+                ItemDataManager.ItemInfo gotItemInfo = ISingletonDontDestroy<ItemDataManager>.Instance.GetItemInfo(remodelingItemInfo.itemUniqueKey);
                 TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(gotItemInfo.uniqueID, FieldEquipment.FIELD.ItemRank);
                 remodelingItemInfo.rank = rank;
                 for (int j = 0; j < 3; j++)
@@ -685,7 +685,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             remodelingItemInfo.ownerHeroUniqueKey = 0;
             // Inventory entries are stored with owner 0, which is how SendRemodeling tells them
             // apart from equipped ones.
-            remodelingItemInfo.itemUniqueKey = (uint)info.uniqueKey;
+            remodelingItemInfo.itemUniqueKey = info.uniqueKey;
             TypeITEMRANK.ITEM_RANK rank = (TypeITEMRANK.ITEM_RANK)ClientTableDataBaseDefine.Equipment.GetintColumn(info.uniqueID, FieldEquipment.FIELD.ItemRank);
             remodelingItemInfo.rank = rank;
             for (int j = 0; j < 3; j++)
@@ -925,7 +925,7 @@ public class ForgeEquipRemodelingTabPage : BaseTabPage
             // Result 0 means success: the list is rebuilt with the new stats, the selection looked
             // up again in it and the screen redrawn.
             this.DisplayItemList();
-            this.SetSelectItemInfo((int)this.selectItemInfo.itemUniqueKey, this.selectItemInfo.ownerHeroUniqueKey);
+            this.SetSelectItemInfo(this.selectItemInfo.itemUniqueKey, this.selectItemInfo.ownerHeroUniqueKey);
             this.RefreshAll();
         }
         // 실패 - 값이 이상한 옵션이 전달

@@ -273,14 +273,14 @@ public class EquipTests : ServerRunTest
 	public void RemodelingFromTheForgeTabRerollsTheOptions()
 	{
 		// UIToggle[1] is the forge's second tab (the scene's first toggles are the forge's two). Its rows: the armour
-		// 2006 (key 1000, rank HEROIC, three option slots), then 2004 (key 3, rank MYSTERY), which has one option
-		// slot: a lock on it locks them all (Convert_Random_Option's row of one lock: 2 of 3004 and 2000 gold), which
-		// leaves the start button hidden and its ready state shown (a tap there sends nothing); unlocked, it is shown.
-		// The result shows the new option at once.
+		// 2006 (its key above the 32-bit range, rank HEROIC, three option slots), then 2004 (key 3, rank MYSTERY),
+		// which has one option slot: a lock on it locks them all (Convert_Random_Option's row of one lock: 2 of 3004
+		// and 2000 gold), which leaves the start button hidden and its ready state shown (a tap there sends nothing);
+		// unlocked, it is shown. The result shows the new option at once.
 		bool created;
 		ServerAccount account = server.Game.Accounts.Get(170009, out created);
 		OwnedItem item = account.FindItem(3);
-		account.Items.Add(new OwnedItem { Key = 1000, TableId = 2006 });
+		account.Items.Add(new OwnedItem { Key = (1L << 32) + 1000, TableId = 2006 });
 		StartRun.Result run = Run(170009,
 			"ForgePage.OnClickOpenPage", "wait 1",
 			"tap UIToggle[1]", "wait 1",
