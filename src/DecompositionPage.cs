@@ -221,9 +221,9 @@ public class DecompositionPage : ProfessionSkillBase
 
         int bound = maxRowCount * columCount;
 
-        // The scroll list is only built while it has no items, so later count changes do not
-        // rebuild it.
-        if (dynamicScrollList.items.Count == 0 && dynamicScrollList.itemCount != itemCount)
+        // The scroll list is built again whenever the item count changes: rows are added for a
+        // longer list, or all hidden for a shorter one, before the loop below shows the first count.
+        if (dynamicScrollList.items.Count == 0 || dynamicScrollList.itemCount != itemCount)
         {
             dynamicScrollList.InitScrollList(itemCount, itemCount);
         }

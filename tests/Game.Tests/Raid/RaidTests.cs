@@ -40,11 +40,14 @@ public class RaidTests : ServerRunTest
 			"tap EquipmentSlot[10].itemButton", "tap EquipmentSlot[11].itemButton",
 			"show DecompositionPage.selectList",
 			"DecompositionPage.OnClickDecomposition", "PopupDialog.OnClick2ndButton", "wait 2",
-			"show DecompositionPopup.gameObject", "show ItemDataManager.displayEles_");
+			"show DecompositionPopup.gameObject", "show ItemDataManager.displayEles_",
+			"show EquipmentSlot[13]", "show EquipmentSlot[14]");	// the rows ([10] on): the four items left, no stale row after them
 
 		Assert.StartsWith("2: ", run.Shown[1]);
 		Assert.StartsWith("DecompositionPopup (shown", run.Shown[2]);
 		Assert.Equal((int.Parse(run.Shown[0]) - 2).ToString(), run.Shown[3].Split(':')[0]);
+		Assert.StartsWith("3 (shown", run.Shown[4]);
+		Assert.Equal("no live EquipmentSlot[14]", run.Shown[5]);
 		Assert.Equal(items - 2, account.Items.Count);
 		Assert.True(account.Crystal > crystal);
 	}
