@@ -202,10 +202,6 @@ public class InfiniteListPopulator : MonoBehaviour
         switch (orderingType) {
             case OrderingType.Vertical:
             {
-                // Distance from the first to the last pool view; a recycled view moves by the
-                // rows between its old and new cells (PrepareListItemWithIndex), not by this.
-                _offsetChange = ItemPool[0].localPosition.y - ItemPool[ItemPool.Count - 1].localPosition.y;
-
                 UIScrollView verticalScrollView = this.GetComponent<UIScrollView>();
 
                 // Empty data disables scrolling and a full pool enables it. Otherwise it is
